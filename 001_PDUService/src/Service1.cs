@@ -1,0 +1,2010 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Diagnostics;
+using System.Linq;
+using System.ServiceProcess;
+using System.Runtime.InteropServices;
+using SnmpSharpNet;
+using System.Net.Mail;
+using System.Net;
+using System.Timers;
+using System.Data.SqlClient;
+using System.Data.OleDb;
+using System.Threading;
+using MySql.Data.MySqlClient;
+using System.Data.Odbc;
+
+
+namespace PDUService
+{
+    public partial class Service1 : ServiceBase
+    {
+
+
+
+        // constants
+        const int SC_MANAGER_ALL_ACCESS = 0xF003F;
+        const int SERVICE_ALL_ACCESS = 0xF01FF;
+        const int SERVICE_CONFIG_DESCRIPTION = 1;
+        const int SERVICE_CONFIG_FAILURE_ACTIONS = 2;
+        const int SERVICE_NO_CHANGE = -1;
+        const int ERROR_ACCESS_DENIED = 5;
+
+        // enumerator for AutoRestart options
+        public enum FailureActionType
+        {
+            None = 0,
+            Restart = 1,
+            RunCommand = 3
+        }
+
+
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct SC_ACTION
+        {
+            public int Type;
+            public int Delay;
+        }
+
+
+
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct SERVICE_FAILURE_ACTIONS
+        {
+            public int dwResetPeriod;
+            public String lpRebootMsg;
+            public String lpCommand;
+            public int cActions;
+            public IntPtr lpsaActions;
+
+        }
+
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        static extern IntPtr LockServiceDatabase(IntPtr hSCManager);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        public static extern IntPtr OpenSCManager(string machineName, string databaseName, UInt32 dwAccess);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        public static extern IntPtr OpenService(IntPtr SCHANDLE, string lpSvcName, int dwNumServiceArgs);
+
+
+        [DllImport("advapi32.dll", EntryPoint = "ChangeServiceConfig2", SetLastError = true)]
+        static extern bool ChangeServiceFailureActions(IntPtr hService, int dwInfoLevel, [MarshalAs(UnmanagedType.Struct)] ref SERVICE_FAILURE_ACTIONS lpInfo);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        static extern bool UnlockServiceDatabase(IntPtr hSCManager);
+
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        public static extern bool CloseServiceHandle(IntPtr hSCObject);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        static extern int GetLastError();
+
+        private EventLog oLog;
+        private System.Timers.Timer oTimer;
+
+        public Service1()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// This sets the service recovery options first, so an exception from SetServiceConfig
+        /// aborts the start before any timer exists.
+        /// </summary>
+        protected override void OnStart(string[] args)
+        {
+
+
+            SetServiceConfig("newPDUservce");
+            int snmprefreshperiod = 15;
+            AutoLog = false;
+            oTimer = new System.Timers.Timer();
+            oLog = new System.Diagnostics.EventLog();
+
+            // Checking or creating an event source requires administrative rights, and a newly
+            // created source may not be usable until the next start.
+            bool isExist = System.Diagnostics.EventLog.SourceExists("Services");
+            if (!isExist)
+            {
+                System.Diagnostics.EventLog.CreateEventSource("Services", "PDUServiceLog");
+            }
+            oLog.Source = "Services";
+            oLog.WriteEntry("Service Star");
+
+            OleDbConnection conn = new OleDbConnection();
+            // The Access database path is fixed and repeated in every method. The Jet 4.0 provider
+            // is available only to 32-bit processes.
+            conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            conn.Open();
+            try
+            {
+                System.Data.OleDb.OleDbCommand ecmd = new System.Data.OleDb.OleDbCommand();
+                ecmd.CommandType = System.Data.CommandType.Text;
+                ecmd.Connection = conn;
+                ecmd.CommandText = "SELECT period FROM stmp ";
+
+                System.Data.OleDb.OleDbDataReader dr = ecmd.ExecuteReader();
+
+                System.Data.DataTable st = new System.Data.DataTable();
+                int m = dr.FieldCount;
+
+                for (int j = 0; j < m; j++)
+                {
+                    string fieldname = dr.GetName(j);
+                    st.Columns.Add(fieldname);
+
+                }
+                while (dr.Read())
+                {
+
+                    // The stmp period is in minutes and the timer takes milliseconds. For example,
+                    // 5 becomes 300000. When several rows exist, the last one wins. With no row,
+                    // the initial value of 15 is used unconverted, as milliseconds.
+                    snmprefreshperiod = int.Parse(dr[0].ToString()) * 60000;
+                }
+            }
+            catch (Exception e)
+            {
+                Exception ea = e;
+            }
+
+            try
+            {
+                // Only local variables refer to these timers. Nothing here keeps them after
+                // OnStart returns, and OnStop does not stop them.
+                System.Timers.Timer myTimer = new System.Timers.Timer();
+                myTimer.Elapsed += new ElapsedEventHandler(pdustar);
+                myTimer.Interval = snmprefreshperiod;
+                myTimer.Start();
+            }
+            catch (Exception e)
+            {
+                Exception ea = e;
+                oLog.WriteEntry(ea.ToString());
+            }
+            try
+            {
+                System.Timers.Timer myTimer2 = new System.Timers.Timer();
+                myTimer2.Elapsed += new ElapsedEventHandler(pdustar2);
+                // The alert pass runs every 12000 ms, that is, 12 s, independent of the configured
+                // logging period.
+                myTimer2.Interval = 12000;
+                myTimer2.Start();
+            }
+            catch (Exception e)
+            {
+                Exception ea = e;
+                oLog.WriteEntry(ea.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Runs on each logging-period tick. It starts the per-device loadapp threads and the
+        /// group-total pass in parallel, and neither waits for the other.
+        /// </summary>
+        private void pdustar(object sender, ElapsedEventArgs e)
+        {
+            System.Threading.ThreadStart childref = new System.Threading.ThreadStart(loadallip);
+            Thread childthread = new Thread(childref);
+            childthread.Start();
+            Thread savedata = new Thread(savegroupdata);
+            savedata.Start();
+        }
+
+
+        /// <summary>
+        /// Runs on each 12 s tick. It seeds the state maps for every device in active groups,
+        /// probes each device, and hands it to its own sendemail thread.
+        /// </summary>
+        private void pdustar2(object sender, ElapsedEventArgs e)
+        {
+            int ll = 1;
+            string groupname = "";
+            string stringdevicename = "";
+            string[] arraydevicename;
+            int mm = 1;
+            OleDbConnection conn = new OleDbConnection();
+
+            conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            conn.Open();
+
+            try
+            {
+                mm = 1;
+                System.Data.OleDb.OleDbCommand cmd = new System.Data.OleDb.OleDbCommand();
+                cmd.CommandType = System.Data.CommandType.Text;
+                cmd.Connection = conn;
+                cmd.CommandText = "SELECT groupname,devicename FROM userinfo where statu = '1' ";
+
+                System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
+
+
+                System.Data.DataTable st = new System.Data.DataTable();
+                int m = dr.FieldCount;
+
+                for (int j = 0; j < m; j++)
+                {
+                    string fieldname = dr.GetName(j);
+                    st.Columns.Add(fieldname);
+
+                }
+                while (dr.Read())
+                {
+
+                    string[] s = new string[m];
+
+
+                    groupname = dr[0].ToString();
+                    stringdevicename = dr[1].ToString();
+
+
+
+
+
+
+
+                    if (groupname != "")
+                    {
+                        if (stringdevicename != "")
+                        {
+
+                            // The device list is comma separated with no trimming, so spaces
+                            // around commas stay part of the address that is passed to SNMP.
+                            arraydevicename = stringdevicename.Split(',');
+                            int buyong = 0;
+                            foreach (string strdevicename in arraydevicename)
+                            {
+                                string ip = strdevicename;
+
+                                try
+                                {
+                                    // The state maps are seeded with "normal" only the first time
+                                    // an address is seen. For an address already present, Add
+                                    // throws ArgumentException, which is ignored, so states saved
+                                    // on earlier ticks persist across ticks. Later code indexes
+                                    // these maps with ppdu and relies on this seeding having
+                                    // happened first.
+                                    ipstatu.Add(ip, "normal");
+                                    eventtemp.Add(ip, "normal");
+                                    eventtemp2.Add(ip, "normal");
+                                    eventhumidity.Add(ip, "normal");
+                                    eventhumidity2.Add(ip, "normal");
+                                    eventcurrent.Add(ip, "normal");
+                                    eventpercurrent.Add(ip, "normal");
+                                }
+                                catch (System.ArgumentException ez)
+                                {
+
+                                }
+
+                                OctetString community = new OctetString("public");
+                                AgentParameters param = new AgentParameters(community);
+
+                                param.Version = SnmpVersion.Ver1;
+
+
+                                // Construct the agent address object
+                                // IpAddress class is easy to use here because
+                                //  it will try to resolve constructor parameter if it doesn't
+                                //  parse to an IP address
+                                IpAddress agent = new IpAddress(ip);
+
+
+                                // Construct target
+                                UdpTarget target = new UdpTarget((System.Net.IPAddress)agent, 161, 2000, 1);
+
+                                // Pdu class used for all requests
+                                Pdu pdu = new Pdu(PduType.Get);
+
+
+                                pdu.VbList.Add("1.3.6.1.2.1.1.1.0");
+
+
+
+                                // The condition is evaluated for its SNMP call and state lookups
+                                // only, because the branch body is empty. The single & operator
+                                // evaluates every operand.
+                                if (pduadd("1.3.6.1.2.1.1.1.0", ip) == "iperror" & eventtemp[ip] == "normal" & eventtemp2[ip] == "normal" & eventhumidity[ip] == "normal" & eventcurrent[ip] == "normal")
+                                {
+                                }
+
+
+
+                                target.Dispose();
+
+
+                                // now send to all email
+
+
+                                try
+                                {
+
+
+                                    // Each device gets its own thread on every 12 s tick. A slow
+                                    // device does not hold up the others, but several threads may
+                                    // use the shared state maps at once.
+                                    ParameterizedThreadStart start = new ParameterizedThreadStart(sendemail);
+                                    Thread thread = new Thread(start);
+                                    // The argument packs four comma-separated values: address,
+                                    // group counter, position within the group, and running device
+                                    // counter. sendemail uses only the first one.
+                                    thread.Start("" + ip + "," + mm + "," + buyong + "," + ll);
+                                }
+                                catch (Exception ez)
+                                {
+                                    Exception iss = ez;
+                                }
+                                // buyong restarts at 0 for each group row. ll keeps counting
+                                // across all groups within one tick.
+                                buyong = buyong + 1;
+                                ll = ll + 1;
+
+                            }
+                        }
+                        // mm advances only for rows with a non-empty group name, whether or not
+                        // that group lists any devices.
+                        mm = mm + 1;
+                    }
+                }
+
+                dr.Close();
+                cmd.Dispose();
+                conn.Close();
+            }
+            catch (Exception ex)
+            {
+                Exception ez = ex;
+            }
+        }
+
+
+        /// <summary>
+        /// Runs the alert checks for one device. It first confirms the device answers sysName
+        /// (MIB-II 1.3.6.1.2.1.1.5.0), then loads SMTP settings and compares readings with the
+        /// device's own thresholds. Each check moves the matching state map between "normal",
+        /// "lower" and "upper", or between "normal", "warning" and "overload". E-mail and event
+        /// rows are written only when the state changes, so a condition that persists is reported
+        /// once.
+        /// </summary>
+        private void sendemail(object o)
+        {
+            string smtpserver = "";
+            string smtpuser = "";
+            string smtppassword = "";
+            string smtpsender = "";
+            string smtpmail1 = "";
+            string smtpmail2 = "";
+            string smtpmail3 = "";
+            string tempover = o.ToString();
+            string[] tempover1 = tempover.Split(',');
+            string ppdu = tempover1[0];
+
+            // A failed reachability probe skips every threshold check and only updates ipstatu, in
+            // the else branch at the end.
+            if (pduadd(".1.3.6.1.2.1.1.5.0", ppdu) != "iperror")
+            {
+                // GET STMP SETTUP AND EMAIL 
+                OleDbConnection conn = new OleDbConnection();
+                conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+                conn.Open();
+
+                try
+                {
+                    System.Data.OleDb.OleDbCommand cmd = new System.Data.OleDb.OleDbCommand();
+                    cmd.CommandType = System.Data.CommandType.Text;
+                    cmd.Connection = conn;
+                    cmd.CommandText = "SELECT server,userid,psw,sender,email1,email2,email3 FROM stmp";
+
+                    System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
+
+
+
+
+                    System.Data.DataTable st = new System.Data.DataTable();
+                    int m = dr.FieldCount;
+
+                    for (int j = 0; j < m; j++)
+                    {
+                        string fieldname = dr.GetName(j);
+                        st.Columns.Add(fieldname);
+
+                    }
+
+                    // If several stmp rows have both a server and a sender, the last of them wins.
+                    // Rows missing either value are ignored, and the settings stay empty, which
+                    // makes sendwaring send nothing.
+                    while (dr.Read())
+                    {
+                        if (dr[0].ToString() != "" & dr[3].ToString() != "")
+                        {
+                            smtpserver = dr[0].ToString();
+                            smtpuser = dr[1].ToString();
+                            smtppassword = dr[2].ToString();
+                            smtpsender = dr[3].ToString();
+                            smtpmail1 = dr[4].ToString();
+                            smtpmail2 = dr[5].ToString();
+                            smtpmail3 = dr[6].ToString();
+                        }
+                    }
+                }
+                catch (Exception ez)
+                {
+                    Exception iss = ez;
+                }
+                conn.Close();
+
+
+                // Reports recovery only after an earlier "unreachable" state. On the first
+                // successful poll the seeded "normal" value suppresses the mail.
+                if (ipstatu[ppdu] != "normal")
+                {
+                    sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] " + ppdu + "  connected");
+                    evendatabase(ppdu, "" + ppdu + "  connected");
+                    // Remove followed by Add replaces the stored value. Later comparisons against
+                    // these strings depend on the exact spelling "normal", "lower", "upper",
+                    // "warning" and "overload".
+                    ipstatu.Remove(ppdu);
+                    ipstatu.Add(ppdu, "normal");
+                }
+
+                // The thresholds are fetched as strings and parsed with int.Parse inside the
+                // comparisons. If the first reading passes its guard but a threshold comes back as
+                // "N/A" or "iperror", int.Parse throws and ends this device's thread for this
+                // tick.
+                string temperaturelow = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", ppdu);
+                string temperaturehigh = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", ppdu);
+                string Humiditylow = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", ppdu);
+                string Humiditihigh = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", ppdu);
+                string ACcurentlow = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", ppdu);
+                string ACcurenthigh = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", ppdu);
+                string DCcurentlow = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", ppdu);
+                string DCcurenthigh = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", ppdu);
+                string overload = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", ppdu);
+                string warning = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", ppdu);
+                // The slots are indexed as follows. 0–5 hold six threshold readings that are later
+                // scaled into i_lowrr. 6–7 feed the second sensor block. 8–10 are compared against
+                // i_lowrr pairs. 11–12 feed the first temperature and humidity block.
+                string[] sssss = new string[13];
+
+
+
+                sssss[0] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.7.0", ppdu);
+                sssss[1] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.7.0", ppdu);
+                sssss[2] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.8.0", ppdu);
+                sssss[3] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.8.0", ppdu);
+                sssss[4] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.9.0", ppdu);
+                sssss[5] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.9.0", ppdu);
+                sssss[6] = pduadd(".1.3.6.1.4.1.17420.1.2.7.1.0", ppdu);
+                sssss[7] = pduadd(".1.3.6.1.4.1.17420.1.2.8.1.0", ppdu);
+
+                sssss[8] = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ppdu);
+                sssss[9] = pduadd(".1.3.6.1.4.1.17420.1.3.17.0", ppdu);
+                sssss[10] = pduadd(".1.3.6.1.4.1.17420.1.3.27.0", ppdu);
+
+                sssss[11] = pduadd(".1.3.6.1.4.1.17420.1.2.7.0", ppdu);
+                sssss[12] = pduadd(".1.3.6.1.4.1.17420.1.2.8.0", ppdu);
+
+                string maxHumidity = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", ppdu);
+                string minHumidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", ppdu);
+
+
+                // Slot 12 alone decides whether slots 11 and 12 are parsed. A value of "0" is
+                // treated like an absent sensor, so a real reading of exactly 0 skips these
+                // checks.
+                if (sssss[12].ToString() != "0" & sssss[12].ToString() != "N/A" & sssss[12].ToString() != "iperror")
+                {
+                    // The outer test is the union of the two inner tests. A value inside the range
+                    // takes the else branch and may clear a previous alert.
+                    if (float.Parse(sssss[11].ToString()) < int.Parse(temperaturelow) | float.Parse(sssss[11].ToString()) > int.Parse(temperaturehigh))
+                    {
+                        if (float.Parse(sssss[11].ToString()) < int.Parse(temperaturelow))
+                        {
+                            if (eventtemp[ppdu] != "lower")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is below the lower threshold ");
+                                evendatabase(ppdu, "Temperature is below the lower threshold");
+                                eventtemp.Remove(ppdu);
+                                eventtemp.Add(ppdu, "lower");
+                            }
+                        }
+                        if (float.Parse(sssss[11].ToString()) > int.Parse(temperaturehigh))
+                        {
+                            if (eventtemp[ppdu] != "upper")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is higher than the upper threshold");
+                                evendatabase(ppdu, "Temperature is higher than the upper threshold");
+                                eventtemp.Remove(ppdu);
+                                eventtemp.Add(ppdu, "upper");
+                            }
+                        }
+                    }
+                    else
+                    {
+                        // Recovery is reported for both "lower" and "upper", since any state other
+                        // than "normal" counts as an alert.
+                        if (eventtemp[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "Temperature is is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is is back to normal");
+                            eventtemp.Remove(ppdu);
+                            eventtemp.Add(ppdu, "normal");
+                        }
+                    }
+
+                    //Humudity
+                    if (float.Parse(sssss[12].ToString()) < int.Parse(Humiditylow) | float.Parse(sssss[12].ToString()) > int.Parse(Humiditihigh))
+                    {
+                        if (float.Parse(sssss[12].ToString()) < int.Parse(Humiditylow))
+                        {
+                            if (eventhumidity[ppdu] != "lower")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is below the lower threshold");
+                                evendatabase(ppdu, "Humidity is below the lower threshold");
+                                eventhumidity.Remove(ppdu);
+                                eventhumidity.Add(ppdu, "lower");
+                            }
+                        }
+                        if (float.Parse(sssss[12].ToString()) > int.Parse(Humiditihigh))
+                        {
+                            if (eventhumidity[ppdu] != "upper")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is higher than the upper threshold");
+                                evendatabase(ppdu, "Humidity is higher than the upper threshold");
+                                eventhumidity.Remove(ppdu);
+                                eventhumidity.Add(ppdu, "upper");
+                            }
+                        }
+                    }
+                    else
+                    {
+                        if (eventhumidity[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "Humidity is is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is is back to normal");
+                            eventhumidity.Remove(ppdu);
+                            eventhumidity.Add(ppdu, "normal");
+                        }
+                    }
+
+                }
+                // This block is gated on minHumidity but also parses maxHumidity, and it shares
+                // eventtemp2 and eventhumidity2 with the sssss[6]/[7] block below. Whichever block
+                // runs later in the same call decides the stored state.
+                if (minHumidity != "N/A" & minHumidity != "0" & minHumidity != "iperror")
+                {
+                    // This block compares against the AC and DC current threshold strings, not the
+                    // temperature and humidity thresholds fetched above.
+                    if (float.Parse(maxHumidity) < int.Parse(ACcurentlow) | float.Parse(maxHumidity) > int.Parse(ACcurenthigh))
+                    {
+                        if (float.Parse(maxHumidity) < int.Parse(ACcurentlow))
+                        {
+                            if (eventtemp2[ppdu] != "lower")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is below the lower threshold ");
+                                evendatabase(ppdu, "Temperature is below the lower threshold");
+                                eventtemp2.Remove(ppdu);
+                                eventtemp2.Add(ppdu, "lower");
+                            }
+                        }
+                        if (float.Parse(maxHumidity) > int.Parse(ACcurenthigh))
+                        {
+                            if (eventtemp2[ppdu] != "upper")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is higher than the upper threshold");
+                                evendatabase(ppdu, "Temperature is higher than the upper threshold");
+                                eventtemp2.Remove(ppdu);
+                                eventtemp2.Add(ppdu, "upper");
+                            }
+                        }
+                    }
+                    else
+                    {
+                        if (eventtemp2[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "Temperature is is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is is back to normal");
+                            eventtemp2.Remove(ppdu);
+                            eventtemp2.Add(ppdu, "normal");
+                        }
+                    }
+
+                    //Humudity
+                    if (float.Parse(minHumidity) < int.Parse(DCcurentlow) | float.Parse(minHumidity) > int.Parse(DCcurenthigh))
+                    {
+                        if (float.Parse(minHumidity) < int.Parse(DCcurentlow))
+                        {
+                            if (eventhumidity2[ppdu] != "lower")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is below the lower threshold");
+                                evendatabase(ppdu, "Humidity is below the lower threshold");
+                                eventhumidity2.Remove(ppdu);
+                                eventhumidity2.Add(ppdu, "lower");
+                            }
+                        }
+                        if (float.Parse(minHumidity) > int.Parse(DCcurenthigh))
+                        {
+                            if (eventhumidity2[ppdu] != "upper")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is higher than the upper threshold");
+                                evendatabase(ppdu, "Humidity is higher than the upper threshold");
+                                eventhumidity2.Remove(ppdu);
+                                eventhumidity2.Add(ppdu, "upper");
+                            }
+                        }
+                    }
+                    else
+                    {
+                        if (eventhumidity2[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "Humidity is is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is is back to normal");
+                            eventhumidity2.Remove(ppdu);
+                            eventhumidity2.Add(ppdu, "normal");
+                        }
+                    }
+
+                }
+
+                // The second sensor block is gated on slot 7 only. Slot 6 is parsed without its
+                // own check.
+                if (sssss[7].ToString() != "0" & sssss[7].ToString() != "N/A" & sssss[7].ToString() != "iperror")
+                {
+                    if (float.Parse(sssss[6].ToString()) < int.Parse(ACcurentlow) | float.Parse(sssss[6].ToString()) > int.Parse(ACcurenthigh))
+                    {
+                        if (float.Parse(sssss[6].ToString()) < int.Parse(ACcurentlow))
+                        {
+                            if (eventtemp2[ppdu] != "lower")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is below the lower threshold ");
+                                evendatabase(ppdu, "Temperature is below the lower threshold");
+                                eventtemp2.Remove(ppdu);
+                                eventtemp2.Add(ppdu, "lower");
+                            }
+                        }
+                        if (float.Parse(sssss[6].ToString()) > int.Parse(ACcurenthigh))
+                        {
+                            if (eventtemp2[ppdu] != "upper")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is higher than the upper threshold");
+                                evendatabase(ppdu, "Temperature is higher than the upper threshold");
+                                eventtemp2.Remove(ppdu);
+                                eventtemp2.Add(ppdu, "upper");
+                            }
+                        }
+                    }
+                    else
+                    {
+                        if (eventtemp2[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "Temperature is is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is is back to normal");
+                            eventtemp2.Remove(ppdu);
+                            eventtemp2.Add(ppdu, "normal");
+                        }
+                    }
+
+                    //Humudity
+                    if (float.Parse(sssss[7].ToString()) < int.Parse(DCcurentlow) | float.Parse(sssss[7].ToString()) > int.Parse(DCcurenthigh))
+                    {
+                        if (float.Parse(sssss[7].ToString()) < int.Parse(DCcurentlow))
+                        {
+                            if (eventhumidity2[ppdu] != "lower")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is below the lower threshold");
+                                evendatabase(ppdu, "Humidity is below the lower threshold");
+                                eventhumidity2.Remove(ppdu);
+                                eventhumidity2.Add(ppdu, "lower");
+                            }
+                        }
+                        if (float.Parse(sssss[7].ToString()) > int.Parse(DCcurenthigh))
+                        {
+                            if (eventhumidity2[ppdu] != "upper")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is higher than the upper threshold");
+                                evendatabase(ppdu, "Humidity is higher than the upper threshold");
+                                eventhumidity2.Remove(ppdu);
+                                eventhumidity2.Add(ppdu, "upper");
+                            }
+                        }
+                    }
+                    else
+                    {
+                        if (eventhumidity2[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "Humidity is is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is is back to normal");
+                            eventhumidity2.Remove(ppdu);
+                            eventhumidity2.Add(ppdu, "normal");
+                        }
+                    }
+                }
+
+                //ACcurent
+                string curent = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ppdu);
+                float totalcurent = 0;
+                int overcurent = 0;
+                int warncurent = 0;
+                int normalcurent = 0;
+                // The .1.2.5.0 value is a comma list whose first item is the phase count. It is
+                // clamped to 0 or more and to no more than the number of items in the .1.2.6.0
+                // list, so the loop below never indexes past that list.
+                if (curent != "N/A" & curent != "iperror")
+                {
+                    string[] iacphase = curent.Split(',');
+                    int ivalue = int.Parse(iacphase[0]);
+                    int[] ivalue2;
+                    string[] acphase = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", ppdu).Split(',');
+                    ivalue = Math.Max(0, Math.Min(ivalue, acphase.Length));
+                    ivalue2 = new int[ivalue];
+                    // y runs from 5 to count + 4, so y - 5 covers indices 0 through count - 1.
+                    // Phase readings are in tenths. For example, "123,45" adds 12.3 + 4.5, giving
+                    // a totalcurent of 16.8.
+                    for (int y = 5; y <= ivalue + 4; y++)
+                    {
+                        // ivalue2 is an int array, so a skipped phase keeps its default 0. The
+                        // "N/A" and "iperror" tests on ivalue2[i] further down can never match.
+                        if (acphase[y - 5].ToString() != "N/A" & acphase[y - 5].ToString() != "iperror")
+                        {
+                            ivalue2[y - 5] = int.Parse(acphase[y - 5].ToString());
+                            totalcurent = totalcurent + float.Parse(acphase[y - 5].ToString()) / 10;
+                        }
+                    }
+                    overcurent = 0;
+                    warncurent = 0;
+                    normalcurent = 0;
+                    for (int i = 0; i < ivalue; i++)
+                    {
+                        // Per-phase threshold OIDs insert the 1-based phase number, for example
+                        // .1.2.9.2.15.0 and .1.2.9.2.16.0 for the second phase.
+                        string i_overload = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1) + ".15.0", ppdu);
+                        string i_warning = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1) + ".16.0", ppdu);
+
+                        if (ivalue2[i].ToString() != "N/A" & ivalue2[i].ToString() != "iperror" & i_overload != "N/A" & i_warning != "N/A" & i_overload != "iperror" & i_warning != "iperror")
+                        {
+
+                            // The .16 value is tested first. A phase above it counts toward
+                            // overload, and a phase above only the .15 value counts toward
+                            // warning.
+                            if (ivalue2[i] > int.Parse(i_warning))
+                            {
+                                overcurent = overcurent + 1;
+                            }
+                            else if (ivalue2[i] > int.Parse(i_overload))
+                            {
+                                warncurent = warncurent + 1;
+                            }
+                            else
+                            {
+                                // A phase in range is counted only while the stored state is not
+                                // "normal". So normalcurent equals ivalue only during recovery,
+                                // and also when ivalue is 0.
+                                if (eventpercurrent[ppdu] != "normal")
+                                {
+                                    normalcurent = normalcurent + 1;
+                                }
+                            }
+                        }
+
+                    }
+
+                    // Overload takes priority over warning. Recovery needs every phase in range,
+                    // so a phase skipped for missing thresholds blocks the return to normal.
+                    if (overcurent != 0)
+                    {
+
+                        if (eventpercurrent[ppdu] != "overload")
+                        {
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
+                            evendatabase(ppdu, "The current value is higher than the overload threshold");
+                            eventpercurrent.Remove(ppdu);
+                            eventpercurrent.Add(ppdu, "overload");
+                        }
+
+                    }
+                    else if (warncurent != 0)
+                    {
+                        if (eventpercurrent[ppdu] != "warning")
+                        {
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
+                            evendatabase(ppdu, "The current value is higher than the warning threshold");
+                            eventpercurrent.Remove(ppdu);
+                            eventpercurrent.Add(ppdu, "warning");
+                        }
+                    }
+                    else if (normalcurent == ivalue)
+                    {
+                        if (eventpercurrent[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "The current is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
+                            eventpercurrent.Remove(ppdu);
+                            eventpercurrent.Add(ppdu, "normal");
+                        }
+                    }
+
+                }
+
+                // Slots 0–7 are divided by 10 with integer division, which drops the fraction. For
+                // example, 157 becomes 15 and 9 becomes 0. Unavailable slots stay "N/A".
+                string[] i_lowrr = new string[8];
+                for (int i = 0; i <= 7; i++)
+                {
+                    i_lowrr[i] = "N/A";
+                    if (sssss[i].ToString() != "N/A" & sssss[i].ToString() != "iperror")
+                    {
+                        i_lowrr[i] = (int.Parse(sssss[i].ToString()) / 10).ToString();
+                    }
+                }
+
+                if (sssss[8].ToString() != "N/A" & sssss[8].ToString() != "iperror")
+                {
+                    // Even slots of i_lowrr are used as warning limits and odd slots as overload
+                    // limits. The pairs are 0/1 for slot 8, 2/3 for slot 9 and 4/5 for slot 10.
+                    if (i_lowrr[0] != "N/A" & i_lowrr[0] != "iperror")
+                    {
+
+                        // Only i_lowrr[0] is checked above. If i_lowrr[1] is "N/A", int.Parse
+                        // throws here.
+                        if (float.Parse(sssss[8].ToString()) > int.Parse(i_lowrr[1]))
+                        {
+                            if (eventcurrent[ppdu] != "overload")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
+                                evendatabase(ppdu, "The current value is higher than the overload threshold");
+                                eventcurrent.Remove(ppdu);
+                                eventcurrent.Add(ppdu, "overload");
+                            }
+
+                        }
+                        else if (float.Parse(sssss[8].ToString()) > int.Parse(i_lowrr[0]))
+                        {
+                            if (eventcurrent[ppdu] != "warning")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
+                                evendatabase(ppdu, "The current value is higher than the warning threshold");
+                                eventcurrent.Remove(ppdu);
+                                eventcurrent.Add(ppdu, "warning");
+                            }
+                        }
+                        else
+                        {
+                            if (eventcurrent[ppdu] != "normal")
+                            {
+                                evendatabase(ppdu, "The current is back to normal");
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
+                                eventcurrent.Remove(ppdu);
+                                eventcurrent.Add(ppdu, "normal");
+                            }
+                        }
+                    }
+                    else
+                    {
+                        // This is the fallback when i_lowrr[0] is unavailable. The limits from
+                        // .12.x.10 are multiplied by 10 to match the tenths in slot 8, so a limit
+                        // of 16 compares against a raw value of 160.
+                        string currentoverload = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", ppdu);
+                        string currentwarning = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", ppdu);
+                        if (currentwarning != "N/A" & currentwarning != "iperror")
+                        {
+                            // The value from .12.2.10 is tested first and raises overload. The
+                            // value from .12.1.10 raises warning.
+                            if (int.Parse(sssss[8].ToString()) > int.Parse(currentwarning) * 10)
+                            {
+                                if (eventcurrent[ppdu] != "overload")
+                                {
+                                    sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
+                                    evendatabase(ppdu, "The current value is higher than the overload threshold");
+                                    eventcurrent.Remove(ppdu);
+                                    eventcurrent.Add(ppdu, "overload");
+                                }
+
+                            }
+                            else if (int.Parse(sssss[8].ToString()) > int.Parse(currentoverload) * 10)
+                            {
+                                if (eventcurrent[ppdu] != "warning")
+                                {
+                                    sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
+                                    evendatabase(ppdu, "The current value is higher than the warning threshold");
+                                    eventcurrent.Remove(ppdu);
+                                    eventcurrent.Add(ppdu, "warning");
+                                }
+                            }
+                            else
+                            {
+                                if (eventcurrent[ppdu] != "normal")
+                                {
+                                    evendatabase(ppdu, "The current is back to normal");
+                                    sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
+                                    eventcurrent.Remove(ppdu);
+                                    eventcurrent.Add(ppdu, "normal");
+                                }
+                            }
+                        }
+                        else
+                        {
+                            // This is the last fallback. totalcurent is in amps, so multiplying by
+                            // 10 returns it to tenths. For example, 16.8 A becomes 168, which is
+                            // compared against the .1.2.9.1.16.0 and .15.0 strings fetched at the
+                            // top.
+                            if (overload != "N/A" & overload != "iperror")
+                            {
+                                if (totalcurent * 10 > int.Parse(warning))
+                                {
+                                    if (eventcurrent[ppdu] != "overload")
+                                    {
+                                        sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
+                                        evendatabase(ppdu, "The current value is higher than the overload threshold");
+                                        eventcurrent.Remove(ppdu);
+                                        eventcurrent.Add(ppdu, "overload");
+                                    }
+
+                                }
+                                else if (totalcurent * 10 > int.Parse(overload))
+                                {
+                                    if (eventcurrent[ppdu] != "warning")
+                                    {
+                                        sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
+                                        evendatabase(ppdu, "The current value is higher than the warning threshold");
+                                        eventcurrent.Remove(ppdu);
+                                        eventcurrent.Add(ppdu, "warning");
+                                    }
+                                }
+                                else
+                                {
+                                    if (eventcurrent[ppdu] != "normal")
+                                    {
+                                        evendatabase(ppdu, "The current is back to normal");
+                                        sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
+                                        eventcurrent.Remove(ppdu);
+                                        eventcurrent.Add(ppdu, "normal");
+                                    }
+                                }
+                            }
+
+                        }
+
+                    }
+                }
+                else
+                {
+                    // When slot 8 is unavailable, the same total-current rule as above decides
+                    // eventcurrent.
+                    if (overload != "N/A" & overload != "iperror")
+                    {
+                        if (totalcurent * 10 > int.Parse(warning))
+                        {
+                            if (eventcurrent[ppdu] != "overload")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
+                                evendatabase(ppdu, "The current value is higher than the overload threshold");
+                                eventcurrent.Remove(ppdu);
+                                eventcurrent.Add(ppdu, "overload");
+                            }
+
+                        }
+                        else if (totalcurent * 10 > int.Parse(overload))
+                        {
+                            if (eventcurrent[ppdu] != "warning")
+                            {
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
+                                evendatabase(ppdu, "The current value is higher than the warning threshold");
+                                eventcurrent.Remove(ppdu);
+                                eventcurrent.Add(ppdu, "warning");
+                            }
+                        }
+                        else
+                        {
+                            if (eventcurrent[ppdu] != "normal")
+                            {
+                                evendatabase(ppdu, "The current is back to normal");
+                                sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
+
+                                eventcurrent.Remove(ppdu);
+                                eventcurrent.Add(ppdu, "normal");
+                            }
+                        }
+                    }
+                }
+
+
+                // Slots 8, 9 and 10 all write the single eventcurrent state in sequence. When they
+                // disagree, the last available one sets the stored state, and the others may each
+                // send a mail on the way.
+                if (sssss[9].ToString() != "N/A" & sssss[9].ToString() != "iperror")
+                {
+                    if (float.Parse(sssss[9].ToString()) > int.Parse(i_lowrr[3]))
+                    {
+                        if (eventcurrent[ppdu] != "overload")
+                        {
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
+                            evendatabase(ppdu, "The current value is higher than the overload threshold");
+                            eventcurrent.Remove(ppdu);
+                            eventcurrent.Add(ppdu, "overload");
+                        }
+
+                    }
+                    else if (float.Parse(sssss[9].ToString()) > int.Parse(i_lowrr[2]))
+                    {
+                        if (eventcurrent[ppdu] != "warning")
+                        {
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
+                            evendatabase(ppdu, "The current value is higher than the warning threshold");
+                            eventcurrent.Remove(ppdu);
+                            eventcurrent.Add(ppdu, "warning");
+                        }
+                    }
+                    else
+                    {
+                        if (eventcurrent[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "The current is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
+                            eventcurrent.Remove(ppdu);
+                            eventcurrent.Add(ppdu, "normal");
+
+                        }
+                    }
+                }
+                if (sssss[10].ToString() != "N/A" & sssss[10].ToString() != "iperror")
+                {
+                    if (float.Parse(sssss[10].ToString()) > int.Parse(i_lowrr[5]))
+                    {
+                        if (eventcurrent[ppdu] != "overload")
+                        {
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
+                            evendatabase(ppdu, "The current value is higher than the overload threshold");
+                            eventcurrent.Remove(ppdu);
+                            eventcurrent.Add(ppdu, "overload");
+                        }
+
+                    }
+                    else if (float.Parse(sssss[10].ToString()) > int.Parse(i_lowrr[4]))
+                    {
+                        if (eventcurrent[ppdu] != "warning")
+                        {
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
+                            evendatabase(ppdu, "The current value is higher than the warning threshold");
+                            eventcurrent.Remove(ppdu);
+                            eventcurrent.Add(ppdu, "warning");
+                        }
+                    }
+                    else
+                    {
+                        if (eventcurrent[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "The current is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
+                            eventcurrent.Remove(ppdu);
+                            eventcurrent.Add(ppdu, "normal");
+                        }
+                    }
+                }
+
+
+                int iiee = 0;
+                int jjff = 0;
+                int kkgg = 0;
+
+
+                // Inlet checks run only when .2.2.9.1 answers. They always probe inlets 1 to 12,
+                // whatever number the device actually has.
+                string spduinfo = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", ppdu);
+
+                if (spduinfo != "N/A" & spduinfo != "iperror")
+                {
+                    iiee = 0;
+                    jjff = 0;
+                    kkgg = 0;
+
+                    for (int i = 1; i <= 12; i++)
+                    {
+
+                        string InletsCurrent = pduadd(".1.3.6.1.4.1.17420.2.3." + i.ToString() + ".2", ppdu);
+
+                        string InletsCurrenthighalarm = pduadd(".1.3.6.1.4.1.17420.2.2.10." + i.ToString(), ppdu);
+
+                        string InletsCurrentlowalarm = pduadd(".1.3.6.1.4.1.17420.2.2.11." + i.ToString(), ppdu);
+                        if (InletsCurrent != "N/A" & InletsCurrent != "iperror" & InletsCurrenthighalarm != "N/A" & InletsCurrentlowalarm != "N/A" & InletsCurrenthighalarm != "iperror" & InletsCurrentlowalarm != "iperror")
+                        {
+
+                            // Readings are divided by 10 before comparison. The .2.2.11 value is
+                            // tested first and counts toward overload, and the .2.2.10 value
+                            // counts toward warning.
+                            if ((float.Parse(InletsCurrent) / 10) > int.Parse(InletsCurrentlowalarm))
+                            {
+                                jjff = jjff + 1;
+                            }
+                            else if ((float.Parse(InletsCurrent) / 10) > int.Parse(InletsCurrenthighalarm))
+                            {
+                                iiee = iiee + 1;
+                            }
+                            else
+                            {
+                                // As with phases, an inlet in range counts only while the state is
+                                // not "normal".
+                                if (eventpercurrent[ppdu] != "normal")
+                                {
+                                    kkgg = kkgg + 1;
+                                }
+                            }
+
+
+                        }
+
+                    }
+
+                    // These inlet results write eventpercurrent, the same state as the phase
+                    // checks above, so the two checks can overwrite each other within one call.
+                    if (jjff != 0)
+                    {
+                        if (eventpercurrent[ppdu] != "overload")
+                        {
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
+                            evendatabase(ppdu, "The current value is higher than the overload threshold");
+                            eventpercurrent.Remove(ppdu);
+                            eventpercurrent.Add(ppdu, "overload");
+                        }
+                    }
+                    else if (iiee != 0)
+                    {
+                        if (eventpercurrent[ppdu] != "warning")
+                        {
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
+                            evendatabase(ppdu, "The current value is higher than the warning threshold");
+                            eventpercurrent.Remove(ppdu);
+                            eventpercurrent.Add(ppdu, "warning");
+                        }
+                    }
+                    else if (kkgg == 12)
+                    {
+                        if (eventpercurrent[ppdu] != "normal")
+                        {
+                            evendatabase(ppdu, "The current is back to normal");
+                            sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
+                            eventpercurrent.Remove(ppdu);
+                            eventpercurrent.Add(ppdu, "normal");
+                        }
+
+                    }
+                }
+            }
+
+            else
+            {
+                // A device that was already unreachable is not reported again until it has
+                // answered once in between.
+                if (ipstatu[ppdu] != "unreachable")
+                {
+                    sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]" + ppdu + "  connection los");
+                    evendatabase(ppdu, "" + ppdu + "  connection lost");
+                    ipstatu.Remove(ppdu);
+                    ipstatu.Add(ppdu, "unreachable");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends one alert mail. Nothing is sent when the SMTP server is empty. Credentials are set
+        /// only when both the user and the password are non-empty. Recipients come from up to three
+        /// addresses, and empty ones are skipped.
+        /// </summary>
+        private void sendwaring(string pduip, string smtpserver, string smtpuser, string smtppassword, string smtpsender, string smtpmail1, string smtpmail2, string smtpmail3, string mailmessage)
+        {
+            // set email sender && receive
+            // and send email
+            if (smtpserver != "")
+            {
+                var smtp = new SmtpClient(smtpserver);
+
+                if (smtpuser != "" & smtppassword != "")
+                {
+                    smtp.Credentials = new NetworkCredential(smtpuser, smtppassword);
+                }
+                string body = "PDU IP: " + pduip;
+                // MailAddress throws on an empty or malformed sender. sendemail only supplies a
+                // server together with a non-empty sender, but a malformed sender would still
+                // throw here, outside the try.
+                var from = new MailAddress(smtpsender);
+                var message = new MailMessage();
+                message.From = from;
+                if (smtpmail1 != "")
+                {
+                    message.To.Add(smtpmail1);
+                }
+                if (smtpmail2 != "")
+                {
+                    message.To.Add(smtpmail2);
+                }
+                if (smtpmail3 != "")
+                {
+                    message.To.Add(smtpmail3);
+                }
+
+                message.Subject = mailmessage;
+                // The body goes out only as an HTML alternate view. The subject carries the alert
+                // text and the body carries the device address.
+                AlternateView alternate = AlternateView.CreateAlternateViewFromString(body, null, System.Net.Mime.MediaTypeNames.Text.Html);
+
+                message.AlternateViews.Add(alternate);
+                try
+                {
+                    // Send failures are swallowed. The caller still updates the state map, so a
+                    // failed mail is not retried for the same state.
+                    smtp.Send(message);
+                }
+                catch (Exception ez)
+                {
+                    Exception iss = ez;
+                }
+            }
+        }
+
+        /// <summary>
+        /// For each active group, starts a loadapp thread for every device that answers sysName.
+        /// Devices that fail the probe are skipped silently on this pass.
+        /// </summary>
+        private void loadallip()
+        {
+            // get pdu ip
+            System.Data.OleDb.OleDbConnection conn = new System.Data.OleDb.OleDbConnection();
+            conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            conn.Open();
+            try
+            {
+                System.Data.OleDb.OleDbCommand cmd = new System.Data.OleDb.OleDbCommand();
+                cmd.CommandType = System.Data.CommandType.Text;
+                cmd.Connection = conn;
+                cmd.CommandText = "SELECT groupname,devicename FROM userinfo where statu = '1'";
+                System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
+
+                System.Data.DataTable st = new System.Data.DataTable();
+                int m = dr.FieldCount;
+
+                for (int j = 0; j < m; j++)
+                {
+                    string fieldname = dr.GetName(j);
+                    st.Columns.Add(fieldname);
+
+                }
+
+
+
+                while (dr.Read())
+                {
+
+                    string[] s = new string[m];
+
+
+
+                    if (dr[0].ToString() != "")
+                    {
+                        // This writes the shared groupname field from a timer-driven thread.
+                        groupname = dr[0].ToString();
+                        if (dr[1].ToString() != "")
+                        {
+                            string[] arraydevicename;
+
+                            string stringdevicename = dr[1].ToString();
+
+                            arraydevicename = stringdevicename.Split(',');
+                            foreach (string strdevicename in arraydevicename)
+                            {
+
+                                string ip = strdevicename;
+
+                                if (pduadd(".1.3.6.1.2.1.1.5.0", ip) != "iperror")
+                                {
+
+
+                                    ParameterizedThreadStart start = new ParameterizedThreadStart(loadapp);
+                                    Thread thread = new Thread(start);
+                                    thread.Start(ip);
+
+
+                                }
+
+
+
+                            }
+                        }
+                    }
+                }
+
+                dr.Close();
+                cmd.Dispose();
+                conn.Close();
+            }
+            catch (Exception ez)
+            {
+                Exception ea = ez;
+            }
+        }
+
+        /// <summary>
+        /// Sums the current of every device in each active group and writes one total row per group
+        /// through savegroupdatabase.
+        /// </summary>
+        private void savegroupdata()
+        {
+            // get pdu ip
+            OleDbConnection conn = new OleDbConnection();
+            conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            conn.Open();
+            try
+            {
+                System.Data.OleDb.OleDbCommand cmd = new System.Data.OleDb.OleDbCommand();
+                cmd.CommandType = System.Data.CommandType.Text;
+                cmd.Connection = conn;
+                cmd.CommandText = "SELECT groupname,devicename FROM userinfo where statu = '1'";
+                System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
+
+                System.Data.DataTable st = new System.Data.DataTable();
+                int m = dr.FieldCount;
+
+                for (int j = 0; j < m; j++)
+                {
+                    string fieldname = dr.GetName(j);
+                    st.Columns.Add(fieldname);
+                }
+
+                while (dr.Read())
+                {
+
+                    string[] s = new string[m];
+
+
+
+                    if (dr[0].ToString() != "")
+                    {
+                        // The total is reset per group row. A group whose devices are all
+                        // unreachable still gets a row with total 0.
+                        float allcurrent = 0;
+                        if (dr[1].ToString() != "")
+                        {
+                            string[] arraydevicename;
+
+                            string stringdevicename = dr[1].ToString();
+
+                            arraydevicename = stringdevicename.Split(',');
+
+                            foreach (string strdevicename in arraydevicename)
+                            {
+                                    
+                                string ip = strdevicename;
+                                SnmpSharpNet.OctetString community = new SnmpSharpNet.OctetString("public");
+                                SnmpSharpNet.AgentParameters param = new SnmpSharpNet.AgentParameters(community);
+                                // This Ver2 setting and the target built here do not feed pduadd,
+                                // which always uses its own Ver1 request.
+                                param.Version = SnmpVersion.Ver2;
+                                SnmpSharpNet.IpAddress agent = new SnmpSharpNet.IpAddress(ip);
+                                SnmpSharpNet.UdpTarget target = new SnmpSharpNet.UdpTarget((System.Net.IPAddress)agent, 161, 2000, 1);
+                                string accurrent = "0";
+                                if (pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip) != "iperror")
+                                {
+                                    // The phase-sum path applies only when both .1.2.10.7.0 and
+                                    // .2.2.9.1 return "N/A". A value of "iperror" from either one
+                                    // sends the device to the else branch.
+                                    if (pduadd(".1.3.6.1.4.1.17420.1.2.10.7.0", ip) == "N/A" & pduadd(".1.3.6.1.4.1.17420.2.2.9.1", ip) == "N/A")
+                                    {
+
+                                        string[] acphaseqwe2 = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip).Split(',');
+
+                                        int acphasenumberqwe2 = int.Parse(acphaseqwe2[0]);
+
+
+                                        string[] acphase2 = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", ip).Split(',');
+                                        // The phase count is clamped to the length of the .1.2.6.0
+                                        // list, so the copy loop below stays in bounds.
+                                        acphasenumberqwe2 = Math.Max(0, Math.Min(acphasenumberqwe2, acphase2.Length));
+
+                                        SnmpSharpNet.Pdu pdu = new SnmpSharpNet.Pdu(SnmpSharpNet.PduType.Get);
+                                        string[] strdevicename2 = new string[acphasenumberqwe2];
+
+
+                                        for (int ii = 0; ii <= acphasenumberqwe2 - 1; ii++)
+                                        {
+                                            strdevicename2[ii] = acphase2[ii];
+                                        }
+
+                                        accurrent = "0";
+
+                                        for (int ii = 1; ii <= acphasenumberqwe2; ii++)
+                                        {
+                                            // Phase readings are in tenths. For example, "80,75"
+                                            // adds 8.0 + 7.5, giving 15.5.
+                                            allcurrent = allcurrent + float.Parse(strdevicename2[ii - 1].ToString()) / 10;
+                                        }
+                                    }
+                                    else
+                                    {
+                                        if(pduadd(".1.3.6.1.4.1.17420.2.2.9.1", ip) != "N/A")
+                                        {
+                                            string[] acphaseqwe2 = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip).Split(',');
+                                            int acphasenumberqwe2 = int.Parse(acphaseqwe2[0]);
+                                            // The inlet path caps the count at 12, matching the
+                                            // inlet range used in sendemail.
+                                            acphasenumberqwe2 = Math.Max(0, Math.Min(acphasenumberqwe2, 12));
+                                            SnmpSharpNet.Pdu pdu = new SnmpSharpNet.Pdu(SnmpSharpNet.PduType.Get);
+                                            string[] strdevicename2 = new string[acphasenumberqwe2];
+                                            
+                                            for (int ii = 1; ii <=acphasenumberqwe2 ; ii++)
+                                            {
+                                                string incrementcurrentoid = ".1.3.6.1.4.1.17420.2.3."+ii+".2";
+                                                string increCurrent = "0"; 
+                                                string incurrent = pduadd(incrementcurrentoid,ip);
+                                                // Only "N/A" is replaced by 0. An "iperror" reading
+                                                // reaches float.Parse, which throws and ends the
+                                                // whole pass through the catch below.
+                                                if(incurrent!="N/A"){
+                                                    increCurrent = incurrent;
+                                                    
+                                                }
+                                                strdevicename2[ii-1] = increCurrent;
+                                            }
+                                            accurrent = "0";
+
+                                            for (int ii = 1; ii <= acphasenumberqwe2; ii++)
+                                            {
+                                                // Inlet readings are divided by 100 here, while
+                                                // phases are divided by 10. For example, 1550 adds
+                                                // 15.5.
+                                                allcurrent = allcurrent + float.Parse(strdevicename2[ii - 1].ToString()) / 100;
+                                            }
+                                        }else{
+                                            accurrent = "0";
+                                            // The value read here is stored in accurrent, which is
+                                            // never added to allcurrent.
+                                            accurrent = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip);
+                                        }
+                                        
+                                    }
+                                }
+                                target.Dispose();
+                            }
+                        }
+
+                        // The total is converted with the current culture's float format, so the
+                        // decimal separator depends on the service account's locale.
+                        savegroupdatabase(dr[0].ToString(), allcurrent.ToString());
+                    }
+                }
+
+                dr.Close();
+                cmd.Dispose();
+                conn.Close();
+            }
+            catch (Exception e)
+            {
+                Exception ea = e;
+            }
+        }
+
+
+        /// <summary>
+        /// Writes one group total for every row in databaseinfo. The columns are 0 = type ("mysql"
+        /// or "mssql"), 1 = server, 2 = database, 3 = user, 4 = password and 5 = enable flag. A row
+        /// whose flag is not "1" writes to the local Access file instead. With no rows, nothing is
+        /// written.
+        /// </summary>
+        private void savegroupdatabase(string groupname, string current)
+        {
+            // The time is taken once, so every target written in this call receives the same
+            // timestamp.
+            DateTime dt = System.DateTime.Now;
+            OleDbConnection conn = new OleDbConnection();
+            conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            conn.Open();
+            try
+            {
+                System.Data.OleDb.OleDbCommand cmd = new System.Data.OleDb.OleDbCommand();
+                cmd.CommandType = System.Data.CommandType.Text;
+                cmd.Connection = conn;
+                cmd.CommandText = "SELECT * FROM databaseinfo ";
+                System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
+                System.Data.DataTable st = new System.Data.DataTable();
+                int m = dr.FieldCount;
+                for (int j = 0; j < m; j++)
+                {
+                    string fieldname = dr.GetName(j);
+                    st.Columns.Add(fieldname);
+
+                }
+
+                while (dr.Read())
+                {
+                    if (dr[5].ToString()=="1")
+                    {
+                        if(dr[0].ToString()=="mysql")
+                        {
+                            try
+                            {
+                                // The connection string is built by concatenation, so a value
+                                // containing ';' changes the meaning of the following keys.
+                                string strcon = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString() + "";
+                                MySqlConnection mysqlconn = new MySqlConnection(strcon);
+                                MySqlCommand command = mysqlconn.CreateCommand();
+                                
+                                                                mysqlconn.Open();
+
+                                                                command.CommandText = "insert into groupinfo(groupname,grouptime,curent) values (@groupname,@grouptime,@curent)";
+                                                                command.Parameters.AddWithValue("@groupname", groupname);
+                                                                // The time is stored as text in yyyy/MM/dd HH:mm:ss.
+                                                                // The receiving column must accept that string.
+                                                                command.Parameters.AddWithValue("@grouptime", dt.ToString("yyyy/MM/dd HH:mm:ss"));
+                                                                command.Parameters.AddWithValue("@curent", current);
+                                                                command.ExecuteNonQuery();
+
+
+
+                                                                mysqlconn.Close();
+                            }
+                            catch(Exception ez)
+                            {
+                                Exception aa=ez;
+                            }
+                        }else
+                        {
+                            // Enabled rows whose type is neither "mysql" nor "mssql" are ignored.
+                            if (dr[0].ToString() == "mssql")
+                            {
+                                try
+                                {
+                                    string strcon = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString() + "";
+                                    SqlConnection mysqlconn = new SqlConnection(strcon);
+                                    SqlCommand command = mysqlconn.CreateCommand();
+
+                                    mysqlconn.Open();
+
+                                    command.CommandText = "insert into groupinfo(groupname,grouptime,curent)  values (@groupname,@grouptime,@curent)";
+                                    command.Parameters.AddWithValue("@groupname", groupname);
+                                    command.Parameters.AddWithValue("@grouptime", dt.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    command.Parameters.AddWithValue("@curent", current);
+                                    command.ExecuteNonQuery();
+
+                                    mysqlconn.Close();
+                                }
+                                catch (Exception ez)
+                                {
+                                    Exception aa = ez;
+                                }
+                            }
+                        }
+
+                    }
+                    else
+                    {
+                        // OleDb binds ? placeholders by position. The parameter names are ignored,
+                        // so the order of the AddWithValue calls must match the column list.
+                        string mdbsql= "insert into groupinfo(groupname,grouptime,curent)  values (?,?,?)";
+                        OleDbConnection mysqlconn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb");
+
+                        try
+                        {
+
+                            mysqlconn.Open();
+
+                            OleDbCommand command = new OleDbCommand(mdbsql, mysqlconn);
+                            command.Parameters.AddWithValue("@groupname", groupname);
+                            command.Parameters.AddWithValue("@grouptime", dt.ToString("yyyy/MM/dd HH:mm:ss"));
+                            command.Parameters.AddWithValue("@curent", current);
+
+
+
+                            command.ExecuteNonQuery();
+
+
+
+
+
+                        }
+                        catch (Exception ex)
+                        {
+
+                            Exception ez = ex;
+                        }
+                        finally
+                        {
+
+                            mysqlconn.Close();
+
+                        }
+                    }
+                }
+
+                conn.Close();
+            }
+            catch (Exception e)
+            {
+                Exception ea = e;
+            }
+
+        }
+
+        protected override void OnStop()
+        {
+        }
+
+        /// <summary>
+        /// Records one event row for every row in databaseinfo, using the same selection rules as
+        /// savegroupdatabase. The hostname and current columns are fixed and only the time, address
+        /// and message vary.
+        /// </summary>
+        private void evendatabase(string pduip, string message)
+        {
+            // get pdu ip
+            System.Data.OleDb.OleDbConnection conn = new System.Data.OleDb.OleDbConnection();
+            conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            conn.Open();
+            try
+            {
+                OleDbCommand cmd = new OleDbCommand();
+                cmd.CommandType = System.Data.CommandType.Text;
+                cmd.Connection = conn;
+                cmd.CommandText = "SELECT * FROM databaseinfo ";
+                System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
+                System.Data.DataTable st = new System.Data.DataTable();
+                int m = dr.FieldCount;
+                for (int j = 0; j < m; j++)
+                {
+                    string fieldname = dr.GetName(j);
+                    st.Columns.Add(fieldname);
+
+                }
+
+                while (dr.Read())
+                {
+                    if (dr[5].ToString() == "1")
+                    {
+                        if (dr[0].ToString() == "mysql")
+                        {
+                            try
+                            {
+                                string strcon = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString() + "";
+                                MySqlConnection mysqlconn = new MySqlConnection(strcon);
+                                MySqlCommand command = mysqlconn.CreateCommand();
+
+                                mysqlconn.Open();
+                                try
+                                {
+                                    DateTime dt = System.DateTime.Now;
+                                    // The insert names the column "hostnanme". It must match the
+                                    // column name in the target events table exactly.
+                                    command.CommandText = "insert into events(hostnanme,eventtime,ip,pdu,event,curent) values ('N/A',@eventtime,@ip,'',@event,'')";
+                                    command.Parameters.AddWithValue("@eventtime", dt.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    command.Parameters.AddWithValue("@ip", pduip);
+                                    command.Parameters.AddWithValue("@event", message);
+                                    command.ExecuteNonQuery();
+                                }
+                                catch (Exception e)
+                                {
+
+                                }
+                                mysqlconn.Close();
+                            }
+                            catch (Exception ez)
+                            {
+                                Exception aa = ez;
+                            }
+                        }else
+                        {
+                            if (dr[0].ToString() == "mssql")
+                            {
+                                try
+                                {
+                                    string strcon = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString() + "";
+                                    SqlConnection mysqlconn = new SqlConnection(strcon);
+                                    SqlCommand command = mysqlconn.CreateCommand();
+
+                                    mysqlconn.Open();
+                                    try
+                                    {
+                                        DateTime dt = System.DateTime.Now;
+                                        command.CommandText = "insert into events(hostnanme,eventtime,ip,pdu,event,curent) values ('N/A',@eventtime,@ip,'',@event,'')";
+                                        command.Parameters.AddWithValue("@eventtime", dt.ToString("yyyy/MM/dd HH:mm:ss"));
+                                        command.Parameters.AddWithValue("@ip", pduip);
+                                        command.Parameters.AddWithValue("@event", message);
+                                        command.ExecuteNonQuery();
+                                    }
+                                    catch (Exception e)
+                                    {
+
+                                    }
+                                    mysqlconn.Close();
+                                }
+                                catch (Exception ez)
+                                {
+                                    Exception aa = ez;
+                                }
+                            }
+                        }
+                       
+                    }
+                    else
+                    {
+                        try
+                        {
+                            DateTime dt = System.DateTime.Now;
+                            // The three ? placeholders map to time, address and event in that
+                            // order. The literals fill the other columns.
+                            string mdbsql = "insert into events(hostnanme,eventtime,ip,pdu,event,curent) values ('N/A',?,?,'',?,'')";
+                            OleDbConnection mysqlconn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb");
+
+                            try
+                            {
+                                
+                                mysqlconn.Open();
+
+                                OleDbCommand command = new OleDbCommand(mdbsql, mysqlconn);
+                                command.Parameters.AddWithValue("@eventtime", dt.ToString("yyyy/MM/dd HH:mm:ss"));
+                                command.Parameters.AddWithValue("@ip", pduip);
+                                command.Parameters.AddWithValue("@event", message);
+
+                                command.ExecuteNonQuery();
+                            }
+                            catch (Exception ex)
+                            {
+
+                                Exception ez = ex;
+                            }
+                            finally
+                            {
+
+                                mysqlconn.Close();
+
+                            }
+                        }
+                        catch (Exception ez)
+                        {
+                            Exception aa = ez;
+                        }
+                    }
+                }
+
+                
+            }
+            catch (Exception e)
+            {
+                Exception ss = e;
+            }
+            conn.Close();
+        }
+
+        ///get temp
+
+        private static string pduadd(string addpdu, string pduip)
+        {
+            // connect
+            string temp = "";
+            SnmpSharpNet.OctetString community = new SnmpSharpNet.OctetString("public");
+
+            SnmpSharpNet.AgentParameters param = new SnmpSharpNet.AgentParameters(community);
+
+            param.Version = SnmpVersion.Ver1;
+
+            // Construct the agent address object
+            // IpAddress class is easy to use here because
+            //  it will try to resolve constructor parameter if it doesn't
+            //  parse to an IP address
+            SnmpSharpNet.IpAddress agent = new SnmpSharpNet.IpAddress(pduip);
+
+            // Construct target
+            SnmpSharpNet.UdpTarget target = new SnmpSharpNet.UdpTarget((System.Net.IPAddress)agent, 161, 2000, 1);
+
+            // Pdu class used for all requests
+            SnmpSharpNet.Pdu pdu = new SnmpSharpNet.Pdu(SnmpSharpNet.PduType.Get);
+
+
+            pdu.VbList.Add(addpdu);
+
+
+
+            // Make SNMP request
+            try
+            {
+                // The cast matches the Ver1 setting above. If the version changes, the packet type
+                // returned by Request changes with it, the cast throws, and the result is reported
+                // as "iperror".
+                SnmpSharpNet.SnmpV1Packet result = (SnmpSharpNet.SnmpV1Packet)target.Request(pdu, param);
+
+
+
+                if (result.Pdu.ErrorStatus != 0)
+                {
+
+                    temp = "N/A";
+
+                }
+                else
+                {
+                    // Only the first variable binding is read, because exactly one OID is added to
+                    // the request.
+                    temp = result.Pdu.VbList[0].Value.ToString();
+                }
+            }
+            catch (Exception ex)
+            {
+
+                temp = "iperror";
+            }
+            // The target is disposed on both paths, since the catch above never rethrows.
+            target.Dispose();
+
+            return temp;
+        }
+
+        /// <summary>
+        /// Sets the recovery actions for the named service: restart after 1 minute on the first
+        /// failure, restart after 1 minute on the second, and take no action on the third. The
+        /// failure count resets after one day. It throws when the service manager, the lock or the
+        /// service cannot be opened, and when the change is refused with access denied. Other
+        /// failures of the change are ignored.
+        /// </summary>
+        public static void SetServiceConfig(string serviceName)
+        {
+            IntPtr sc_Handle = IntPtr.Zero;
+            IntPtr svc_Handle = IntPtr.Zero;
+
+            IntPtr failureActionsPtr = IntPtr.Zero;
+            IntPtr lockServDb = IntPtr.Zero;
+
+            try
+            {
+
+                sc_Handle = OpenSCManager(null, null, SC_MANAGER_ALL_ACCESS);
+
+                // A zero handle means failure. The ToInt32 test also treats negative pointer
+                // values as failure, and it throws on a 64-bit process when the handle does not
+                // fit in 32 bits.
+                if (sc_Handle.ToInt32() <= 0)
+                    throw new Exception("Failed to Open Service Control Manager");
+
+                // The database lock is taken before the service is opened and released in the
+                // finally block. A lock already held elsewhere makes this throw.
+                lockServDb = LockServiceDatabase(sc_Handle);
+
+                if (lockServDb.ToInt32() <= 0)
+                    throw new Exception("Failed to Lock Service Database for Write");
+
+                svc_Handle = OpenService(sc_Handle, serviceName, SERVICE_ALL_ACCESS);
+
+                if (svc_Handle.ToInt32() <= 0)
+                    throw new Exception("Failed to Open Service ");
+
+
+                #region SERVICE_ACTION init
+                int arraySize = 3;
+
+
+                SC_ACTION[] svcAction = new SC_ACTION[arraySize];
+                svcAction[0].Type = (int)FailureActionType.Restart;
+                svcAction[0].Delay = 1000 * 60; // 1 minute
+
+                svcAction[1].Type = (int)FailureActionType.Restart;
+                svcAction[1].Delay = 1000 * 60; // 1 minute
+
+                svcAction[2].Type = (int)FailureActionType.None;
+                svcAction[2].Delay = 1000 * 60 ;
+                #endregion
+
+                // The array is flattened into Type/Delay int pairs so that its bytes match the
+                // SC_ACTION layout, which is two 4-byte ints. Three actions give 6 ints, or 24
+                // bytes.
+                int[] actions = new int[arraySize * 2];
+                int index = 0;
+
+                foreach (SC_ACTION action in svcAction)
+                {
+                    actions[index++] = action.Type;
+                    actions[index++] = action.Delay;
+                }
+
+
+
+
+                // Four bytes per int. The unmanaged block must stay allocated until
+                // ChangeServiceConfig2 returns, so it is freed only in the finally block.
+                failureActionsPtr = Marshal.AllocHGlobal(actions.Length * 4);
+                Marshal.Copy(actions, 0, failureActionsPtr, actions.Length);
+
+                SERVICE_FAILURE_ACTIONS actionStruct = new SERVICE_FAILURE_ACTIONS();
+                // dwResetPeriod is in seconds: 24 × 60 × 60 = 86400.
+                actionStruct.dwResetPeriod = 24 * 60 * 60; // 1 day
+                actionStruct.cActions = arraySize;
+                actionStruct.lpsaActions = failureActionsPtr;
+
+                bool result = ChangeServiceFailureActions(svc_Handle, SERVICE_CONFIG_FAILURE_ACTIONS, ref actionStruct);
+
+                if (result == false)
+                {
+                    int nError = GetLastError();
+                    if (nError == ERROR_ACCESS_DENIED)
+                        throw new Exception("Access Denied while setting Failure Actions");
+                }
+
+
+
+
+            }
+            finally
+            {
+                // The lock is released before the manager handle that produced it is closed.
+                if (sc_Handle != IntPtr.Zero)
+                {
+                    if (lockServDb != IntPtr.Zero)
+                    {
+                        UnlockServiceDatabase(lockServDb);
+                        lockServDb = IntPtr.Zero;
+                    }
+
+                    CloseServiceHandle(sc_Handle);
+                    sc_Handle = IntPtr.Zero;
+                }
+                if (svc_Handle != IntPtr.Zero)
+                {
+                    CloseServiceHandle(svc_Handle);
+                    svc_Handle = IntPtr.Zero;
+                }
+
+                if (failureActionsPtr != IntPtr.Zero)
+                {
+                    Marshal.FreeHGlobal(failureActionsPtr);
+                    failureActionsPtr = IntPtr.Zero;
+                }
+            }
+
+        }
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.ServiceName = "Service1";
+        }
+
+        #endregion
+
+        /// <summary>
+        /// These maps hold per-device state, keyed by the address string from userinfo. They are
+        /// shared by every worker thread, and entries are only ever replaced, never removed for
+        /// good.
+        /// </summary>
+        Dictionary<string, string> eventtemp = new Dictionary<string, string>();
+        Dictionary<string, string> eventtemp2 = new Dictionary<string, string>();
+        Dictionary<string, string> eventhumidity = new Dictionary<string, string>();
+
+        Dictionary<string, string> eventhumidity2 = new Dictionary<string, string>();
+        Dictionary<string, string> eventcurrent = new Dictionary<string, string>();
+        Dictionary<string, string> eventpercurrent = new Dictionary<string, string>();
+        Dictionary<string, string> ipstatu = new Dictionary<string, string>();
+        string groupname =  "";
+        string pdun = "PDU";
+        private System.ComponentModel.IContainer components = null;
+
+    }
+}

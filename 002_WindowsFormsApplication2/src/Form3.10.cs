@@ -1,0 +1,598 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using MySql.Data.MySqlClient;
+using Microsoft.Win32;
+using System.Text.RegularExpressions;
+using System.Net.Mail;
+using System.Data.OleDb;
+using System.Data.SqlClient;
+
+
+using System.Security.Cryptography;
+using SnmpSharpNet;
+using System.Windows.Forms.DataVisualization.Charting; 
+namespace WindowsFormsApplication2
+{
+    public partial class Form3 : Form
+    {
+
+        
+        private void button9_Click(object sender, EventArgs e)
+        {
+            // The wait cursor lasts only until the UI thread next processes messages; nothing here
+            // restores it explicitly.
+            Cursor.Current = Cursors.WaitCursor; 
+            // Level "0" pages through group totals in groupinfo. Levels "1" and "2" page through
+            // one unit's readings in pduinfo, keyed by ip.
+            if (level == "0")
+            {
+                // An empty group name means nothing is selected, so nothing is queried.
+                if (groupname != "")
+                {
+                    label32.Text = "Hotname:         " + groupname;
+
+
+                    OleDbConnection DBConnection = new OleDbConnection();
+                    DBConnection.ConnectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
+
+                    // This Open sits outside the try, so a missing or locked C:\pdu.mdb throws out
+                    // of the handler instead of reaching the message box below.
+                    DBConnection.Open();
+                    try
+                    {
+
+                        OleDbCommand cmd = new OleDbCommand();
+                        cmd.CommandType = System.Data.CommandType.Text;
+                        cmd.Connection = DBConnection;
+                        cmd.CommandText = "SELECT * FROM databaseinfo ";
+
+                        OleDbDataReader reader = cmd.ExecuteReader();
+                        DataTable dbSchemaTable = new DataTable();
+                        // This loop only copies column names into dbSchemaTable. The rows are read
+                        // by position through reader below.
+                        int FieldCount = reader.FieldCount;
+                        for (int i = 0; i < FieldCount; i++)
+                        {
+
+                            string g = reader.GetName(i);
+                            dbSchemaTable.Columns.Add(g);
+
+                        }
+                        while (reader.Read())
+                        {
+                            // Only databaseinfo rows whose sixth column is "1" select a remote
+                            // server. Every other row falls through to the local Jet file, and
+                            // each such row repeats that query and redraws the grid.
+                            if (reader[5].ToString() == "1")
+                            {
+                                // Column 0 names the engine. Columns 1 to 4 are server, database,
+                                // user and password, and they are concatenated into the connection
+                                // string below. A value containing ';' would change the connection
+                                // string.
+                                if (reader[0].ToString() == "mysql")
+                                {
+                                    // Moving back is only allowed above page 1, so the page never
+                                    // drops below 1 on this path.
+                                    if (int.Parse(page.Text) > int.Parse("1"))
+                                    {
+                                        try
+                                        {
+                                            string myConnectionString;
+                                            myConnectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
+
+                                            MySqlConnection cnn = new MySqlConnection(myConnectionString);
+                                            MySqlCommand cmd1 = cnn.CreateCommand();
+                                            cnn.Open();
+                                            string stringSQL = "";
+
+
+                                            // The page is decremented before the query is built,
+                                            // so the offset below is computed from the page being
+                                            // moved to.
+                                            page.Text = (int.Parse(page.Text) - 1).ToString();
+                                            if (groupname == "All Device")
+                                            {
+                                                if (page.Text == "1")
+                                                {
+                                                    // Page 1 needs no offset, so only the row count is
+                                                    // given.
+                                                    stringSQL = "Select  * from groupinfo  LIMIT " + comboBox2.SelectedItem.ToString();
+                                                }
+                                                else
+                                                {
+                                                    // MySQL LIMIT takes offset,count. Page size 20 and
+                                                    // new page 3 give offset 20*(3-1)=40, so the query
+                                                    // reads LIMIT 40,20 and returns rows 41 to 60.
+                                                    stringSQL = "Select  * from groupinfo  LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                }
+
+                                            }
+                                            else
+                                            {
+                                                if (page.Text == "1")
+                                                {
+                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname LIMIT " + comboBox2.SelectedItem.ToString() + "";
+                                                }
+                                                else
+                                                {
+                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
+                                                }
+                                            }
+
+                                            MySqlDataAdapter da1 = new MySqlDataAdapter(stringSQL, cnn);
+                                            // For All Device the SQL has no @groupname, so the
+                                            // parameter is added but not used.
+                                            da1.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
+                                            // A new table is bound on every page move, so the grid
+                                            // columns are regenerated. That is why headers and
+                                            // widths are set again each time.
+                                            DataTable t1 = new DataTable("log");
+                                            da1.Fill(t1);
+                                            dataGridView4.DataSource = t1;
+                                            dataGridView4.Columns[0].HeaderText = "Group Name";
+                                            dataGridView4.Columns[1].HeaderText = "Time";
+                                            dataGridView4.Columns[2].HeaderText = "Current";
+
+                                            // The three widths add up to 880 pixels, the same
+                                            // total as the seven device columns
+                                            // (170+120+150+140+100+100+100).
+                                            dataGridView4.Columns[0].Width = 293;
+                                            dataGridView4.Columns[1].Width = 293;
+                                            dataGridView4.Columns[2].Width = 294;
+                                        }
+
+                                        catch (Exception ex)
+                                        {
+                                            // A failure anywhere in the remote query lands here.
+                                            // That includes a non-numeric or missing page size in
+                                            // comboBox2, as well as connect or SQL errors.
+                                            DialogResult re = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+
+                                            if (re == DialogResult.Yes)
+                                            {
+
+                                                // The settings form is shown modelessly, so this
+                                                // handler ends and the grid keeps its previous
+                                                // contents.
+                                                databassetting dat = new databassetting();
+                                                dat.TopLevel = true;
+                                                dat.Show();
+
+                                            }
+                                            // Answering No closes this form, not only the dialog.
+                                            if (re == DialogResult.No)
+                                            {
+                                                MessageBox.Show("Good bye");
+                                                this.Close();
+                                            }
+                                        }
+                                    }
+                                }
+                                else if (reader[0].ToString() == "mssql")
+                                {
+
+
+                                    // On this path the move is gated by countoage instead of the
+                                    // page being above 1.
+                                    if (int.Parse(page.Text) < int.Parse(countoage.Text))
+                                    {
+                                        try
+                                        {
+                                            string myConnectionString;
+                                            myConnectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
+
+                                            SqlConnection cnn = new SqlConnection(myConnectionString);
+                                            SqlCommand cmd1 = cnn.CreateCommand();
+                                            cnn.Open();
+                                            string stringSQL = "";
+                                            if (groupname == "All Device")
+                                            {
+                                                // The inner TOP counts page size times the current
+                                                // page, read before the decrement below.
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text))).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                            }
+                                            else
+                                            {
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text))).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                            }
+                                            // The query is chosen before this decrement. If the
+                                            // new page is 1, the text built above is kept.
+                                            page.Text = (int.Parse(page.Text) - 1).ToString();
+
+                                            if (page.Text == "1")
+                                            {
+
+                                            }
+                                            else
+                                            {
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text)) - 1).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                            }
+                                            SqlDataAdapter da1 = new SqlDataAdapter(stringSQL, cnn);
+                                            // The parameter is added even when the chosen query
+                                            // has no @groupname.
+                                            da1.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
+                                            DataTable t1 = new DataTable("log");
+                                            da1.Fill(t1);
+                                            dataGridView4.DataSource = t1;
+                                            dataGridView4.Columns[0].HeaderText = "Group Name";
+                                            dataGridView4.Columns[1].HeaderText = "Time";
+                                            dataGridView4.Columns[2].HeaderText = "Current";
+
+                                            dataGridView4.Columns[0].Width = 293;
+                                            dataGridView4.Columns[1].Width = 293;
+                                            dataGridView4.Columns[2].Width = 294;
+                                        }
+
+                                        catch (Exception ex)
+                                        {
+                                            DialogResult re = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+
+                                            if (re == DialogResult.Yes)
+                                            {
+
+                                                databassetting dat = new databassetting();
+                                                dat.TopLevel = true;
+                                                dat.Show();
+
+                                            }
+                                            if (re == DialogResult.No)
+                                            {
+                                                MessageBox.Show("Good bye");
+                                                this.Close();
+                                            }
+                                        }
+
+                                    }
+
+
+
+
+                                }
+
+                            }
+                            else
+                            {
+                                // Moving back from page 1 is ignored, so the grid stays as it is.
+                                if (int.Parse(page.Text) > 1)
+                                {
+                                    string commandText = "";
+                                    string strConnection = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
+
+                                    if (groupname == "All Device")
+                                    {
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                    }
+                                    else
+                                    {
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                    }
+
+                                    // The query above is built from the page number before it is
+                                    // decremented. It is used as built only when the new page is
+                                    // 1; any other page replaces it below using the new number.
+                                    page.Text = (int.Parse(page.Text) - 1).ToString();
+                                    // An empty branch means the query built above, for the old
+                                    // page number, is kept unchanged.
+                                    if (page.Text == "1")
+                                    {
+
+                                    }
+                                    else
+                                    {
+                                        // The multiplication here uses the page number after the
+                                        // decrement.
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text)) - 1).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                    }
+                                    OleDbConnection cnn = new OleDbConnection(strConnection);
+                                    OleDbCommand cmd2 = new OleDbCommand(commandText, cnn);
+                                    // In the All Device query there is no ? placeholder, so the
+                                    // parameter is added only when one is present. OLE DB binds
+                                    // parameters by position, not by name, so the "?" name here
+                                    // carries no meaning.
+                                    if (commandText.IndexOf('?') >= 0)
+                                    {
+                                        cmd2.Parameters.AddWithValue("?", groupname);
+                                    }
+                                    cnn.Open();
+                                    cmd2.CommandType = System.Data.CommandType.Text;
+                                    OleDbDataAdapter oda = new OleDbDataAdapter(cmd2);
+                                    DataTable dtblTablses = new DataTable();
+                                    oda.Fill(dtblTablses);
+                                    dataGridView4.DataSource = dtblTablses;
+                                    dataGridView4.Columns[0].HeaderText = "Group Name";
+                                    dataGridView4.Columns[1].HeaderText = "Time";
+                                    dataGridView4.Columns[2].HeaderText = "Current";
+
+                                    dataGridView4.Columns[0].Width = 293;
+                                    dataGridView4.Columns[1].Width = 293;
+                                    dataGridView4.Columns[2].Width = 294;
+
+                                }
+
+
+
+                            }
+
+                        }
+                    }
+
+                    catch (Exception ex)
+                    {
+                        // Failures outside the inner try blocks end here with only the message.
+                        // That includes a bad databaseinfo read, a non-numeric page text on the
+                        // Jet path, or a Jet query error.
+                        MessageBox.Show(ex.Message);
+
+                    }
+
+                    
+                }
+            }
+
+
+            // A non-short-circuit OR on two string comparisons gives the same result as ||.
+            if (level == "1"|level=="2")
+            {
+                // An empty device id means no unit is selected, so the grid is left unchanged.
+                if (deviceid != "")
+                {
+                    label32.Text = "Hotname:         " + deviceid;
+
+
+                    OleDbConnection DBConnection = new OleDbConnection();
+                    DBConnection.ConnectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
+
+
+                    // Opened before the try, as in the group path, so a failure here is not caught
+                    // below.
+                    DBConnection.Open();
+                    try
+                    {
+
+                        OleDbCommand cmd = new OleDbCommand();
+                        cmd.CommandType = System.Data.CommandType.Text;
+                        cmd.Connection = DBConnection;
+                        cmd.CommandText = "SELECT * FROM databaseinfo ";
+
+                        OleDbDataReader reader = cmd.ExecuteReader();
+                        DataTable dbSchemaTable = new DataTable();
+                        int FieldCount = reader.FieldCount;
+                        for (int i = 0; i < FieldCount; i++)
+                        {
+
+                            string g = reader.GetName(i);
+                            dbSchemaTable.Columns.Add(g);
+
+                        }
+                        while (reader.Read())
+                        {
+
+
+                            if (reader[5].ToString() == "1")
+                            {
+                                if (reader[0].ToString() == "mysql")
+                                {
+                                    if (int.Parse(page.Text) > int.Parse("1"))
+                                    {
+                                        try
+                                        {
+                                            string myConnectionString;
+                                            myConnectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
+
+                                            MySqlConnection cnn = new MySqlConnection(myConnectionString);
+                                            MySqlCommand cmd1 = cnn.CreateCommand();
+                                            cnn.Open();
+                                            string stringSQL = "";
+                                            // The decrement comes first so both LIMIT forms use
+                                            // the page being moved to. Page size 20 and new page 2
+                                            // give LIMIT 20,20.
+                                            page.Text = (int.Parse(page.Text) - 1).ToString();
+                                            if (page.Text == "1")
+                                            {
+                                                stringSQL = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + comboBox2.SelectedItem.ToString() + "";
+                                            }
+                                            else
+                                            {
+                                                stringSQL = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
+                                            }
+
+
+
+                                            MySqlDataAdapter da1 = new MySqlDataAdapter(stringSQL, cnn);
+                                            da1.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            DataTable t1 = new DataTable("log");
+                                            da1.Fill(t1);
+                                            dataGridView4.DataSource = t1;
+                                            // Headers are assigned by position, so they depend on
+                                            // the column order in the SELECT.
+                                            dataGridView4.Columns[0].HeaderText = "Date";
+                                            dataGridView4.Columns[1].HeaderText = "Current";
+                                            dataGridView4.Columns[2].HeaderText = "Voltage";
+                                            dataGridView4.Columns[3].HeaderText = "Freq.";
+                                            dataGridView4.Columns[4].HeaderText = "PF";
+                                            dataGridView4.Columns[5].HeaderText = "Temp.";
+                                            dataGridView4.Columns[6].HeaderText = "Humidity";
+
+                                            // The widths add up to 880 pixels, matching the
+                                            // three-column group layout.
+                                            dataGridView4.Columns[0].Width = 170;
+                                            dataGridView4.Columns[1].Width = 120;
+                                            dataGridView4.Columns[2].Width = 150;
+                                            dataGridView4.Columns[3].Width = 140;
+                                            dataGridView4.Columns[4].Width = 100;
+                                            dataGridView4.Columns[5].Width = 100;
+                                            dataGridView4.Columns[6].Width = 100;
+                                        }
+
+                                        catch (Exception ex)
+                                        {
+                                            DialogResult re = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+
+                                            if (re == DialogResult.Yes)
+                                            {
+
+                                                databassetting dat = new databassetting();
+                                                dat.TopLevel = true;
+                                                dat.Show();
+
+                                            }
+                                            if (re == DialogResult.No)
+                                            {
+                                                MessageBox.Show("Good bye");
+                                                this.Close();
+                                            }
+                                        }
+                                    }
+                                }
+
+
+                                else if (reader[0].ToString() == "mssql")
+                                {
+
+                                    // Same lower bound as the other paths: page 1 is the first
+                                    // page, and there is no page 0.
+                                    if (int.Parse(page.Text) > 1)
+                                    {
+
+                                        try
+                                        {
+                                            string myConnectionString;
+                                            myConnectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
+
+                                            SqlConnection cnn = new SqlConnection(myConnectionString);
+                                            SqlCommand cmd1 = cnn.CreateCommand();
+                                            cnn.Open();
+                                            // This TOP query has no skip clause. It is used as is
+                                            // when the move lands on page 1.
+                                            string stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid";
+                                            page.Text = (int.Parse(page.Text) - 1).ToString();
+                                            if (page.Text == "1")
+                                            {
+
+
+                                            }
+                                            else
+                                            {
+                                                // SQL Server TOP has no offset, so earlier pages are
+                                                // skipped by excluding the first pdutime values in
+                                                // ascending order. Page size 20 and new page 3
+                                                // exclude TOP 40 and show the next 20. Repeated
+                                                // pdutime values are excluded together.
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo  ORDER BY [pdutime] )";
+                                            }
+                                            SqlDataAdapter da1 = new SqlDataAdapter(stringSQL, cnn);
+                                            da1.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            DataTable t1 = new DataTable("log");
+                                            da1.Fill(t1);
+                                            dataGridView4.DataSource = t1;
+                                            dataGridView4.Columns[0].HeaderText = "Date";
+                                            dataGridView4.Columns[1].HeaderText = "Current";
+                                            dataGridView4.Columns[2].HeaderText = "Voltage";
+                                            dataGridView4.Columns[3].HeaderText = "Freq.";
+                                            dataGridView4.Columns[4].HeaderText = "PF";
+                                            dataGridView4.Columns[5].HeaderText = "Temp.";
+                                            dataGridView4.Columns[6].HeaderText = "Humidity";
+
+                                            dataGridView4.Columns[0].Width = 170;
+                                            dataGridView4.Columns[1].Width = 120;
+                                            dataGridView4.Columns[2].Width = 150;
+                                            dataGridView4.Columns[3].Width = 140;
+                                            dataGridView4.Columns[4].Width = 100;
+                                            dataGridView4.Columns[5].Width = 100;
+                                            dataGridView4.Columns[6].Width = 100;
+
+                                        }
+
+                                        catch (Exception ex)
+                                        {
+                                            DialogResult re = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+
+                                            if (re == DialogResult.Yes)
+                                            {
+
+                                                databassetting dat = new databassetting();
+                                                dat.TopLevel = true;
+                                                dat.Show();
+
+                                            }
+                                            if (re == DialogResult.No)
+                                            {
+                                                MessageBox.Show("Good bye");
+                                                this.Close();
+                                            }
+                                        }
+
+
+                                    }
+
+                                }
+                            }
+
+                            else
+                            {
+                                // The local Jet path uses the same page-above-1 gate as the remote
+                                // paths.
+                                if (int.Parse(page.Text) > 1)
+                                {
+                                    string strConnection = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
+                                    string commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ?";
+                                    page.Text = (int.Parse(page.Text) - 1).ToString();
+                                    if (page.Text == "1")
+                                    {
+
+
+                                    }
+                                    else
+                                    {
+                                        // Jet has no offset either, so the same NOT IN skip is
+                                        // used. Page size 20 and new page 2 skip TOP 20 pdutime
+                                        // values.
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo  ORDER BY [pdutime] )";
+                                    }
+                                    OleDbConnection cnn = new OleDbConnection(strConnection);
+                                    OleDbCommand cmd2 = new OleDbCommand(commandText, cnn);
+                                    // There is exactly one ? in both device query forms, so the
+                                    // device id is always bound.
+                                    cmd2.Parameters.AddWithValue("?", deviceid);
+                                    cnn.Open();
+                                    cmd2.CommandType = System.Data.CommandType.Text;
+                                    OleDbDataAdapter oda = new OleDbDataAdapter(cmd2);
+                                    DataTable dtblTablses = new DataTable();
+                                    oda.Fill(dtblTablses);
+                                    dataGridView4.DataSource = dtblTablses;
+                                    dataGridView4.Columns[0].HeaderText = "Date";
+                                    dataGridView4.Columns[1].HeaderText = "Current";
+                                    dataGridView4.Columns[2].HeaderText = "Voltage";
+                                    dataGridView4.Columns[3].HeaderText = "Freq.";
+                                    dataGridView4.Columns[4].HeaderText = "PF";
+                                    dataGridView4.Columns[5].HeaderText = "Temp.";
+                                    dataGridView4.Columns[6].HeaderText = "Humidity";
+
+                                    dataGridView4.Columns[0].Width = 170;
+                                    dataGridView4.Columns[1].Width = 120;
+                                    dataGridView4.Columns[2].Width = 150;
+                                    dataGridView4.Columns[3].Width = 140;
+                                    dataGridView4.Columns[4].Width = 100;
+                                    dataGridView4.Columns[5].Width = 100;
+                                    dataGridView4.Columns[6].Width = 100;
+                                }
+
+
+                            }
+
+                        }
+                    }
+
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message);
+
+                    }
+                    
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,500 @@
+namespace WindowsFormsApplication2
+{
+    using MySql.Data.MySqlClient;
+    using System;
+    using System.Data;
+    using System.Data.OleDb;
+    using System.Data.SqlClient;
+    using System.Drawing.Printing;
+    using System.Management.Instrumentation;
+    using System.Windows.Forms;
+    using System.Windows.Forms.DataVisualization.Charting;
+    using System.Windows.Forms.VisualStyles;
+
+    public partial class Form3 : Form
+    {
+        /// <summary>
+        /// Handles the next-page button. It loads the next page of readings into dataGridView4 and
+        /// advances the page counter shown in page. Level "0" pages group readings by groupname.
+        /// Levels "1" and "2" page one device's readings, matched on its ip column.
+        /// </summary>
+        private void button8_Click(object sender, EventArgs e)
+        {
+            // The wait cursor is set here and never restored in this method. Each query below runs
+            // synchronously on the UI thread, so the form stays blocked until Fill returns.
+            Cursor.Current = Cursors.WaitCursor;
+            string text15;
+            // Any other level value, or an empty groupname or deviceid, leaves the grid and the
+            // page counter unchanged.
+            if (this.level == "0")
+            {
+                if (this.groupname != "")
+                {
+                    this.label32.Text = "Hotname:         " + this.groupname;
+                    // The local Access file always holds the databaseinfo table, whichever backend
+                    // actually supplies the readings. It is opened before the try, so a missing
+                    // file or missing Jet provider throws out of this handler instead of reaching
+                    // the message box below.
+                    OleDbConnection connection = new OleDbConnection {
+                        ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb"
+                    };
+                    connection.Open();
+                    try
+                    {
+                        OleDbCommand command = new OleDbCommand {
+                            CommandType = CommandType.Text,
+                            Connection = connection,
+                            CommandText = "SELECT * FROM databaseinfo "
+                        };
+                        // Each databaseinfo row is read by position. Column 0 is the backend type,
+                        // 1 the server, 2 the database name, 3 the user, 4 the password and 5 the
+                        // active flag. Reordering the table's columns changes which value lands in
+                        // each connection-string part.
+                        OleDbDataReader reader = command.ExecuteReader();
+                        DataTable table = new DataTable();
+                        int fieldCount = reader.FieldCount;
+                        // This copies the column names into a table that is never filled or read
+                        // afterwards.
+                        for (int j = 0; j < fieldCount; j++)
+                        {
+                            string name = reader.GetName(j);
+                            table.Columns.Add(name);
+                        }
+                        // Every databaseinfo row is visited. If more than one row has flag "1",
+                        // each of them runs a query in turn, and the page counter advances once
+                        // per successful query. The grid ends up showing whichever ran last.
+                        while (reader.Read())
+                        {
+                            // Only rows whose flag column is exactly "1" query a server. Every
+                            // other row falls through to the local Access query further down,
+                            // still subject to the page-limit check.
+                            if (reader[5].ToString() == "1")
+                            {
+                                // The type is compared case-sensitively. Only "mysql" and "mssql"
+                                // pick a server backend.
+                                if (reader[0].ToString() == "mysql")
+                                {
+                                    // page and countoage must both hold integers, or int.Parse
+                                    // throws. That exception is caught only by the outer handler,
+                                    // which shows just its message. When the current page is not
+                                    // below the page count, nothing is loaded and the counter
+                                    // stays put.
+                                    if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
+                                    {
+                                        try
+                                        {
+                                            // The credentials are concatenated into the connection
+                                            // string as stored. A ';' inside any stored value
+                                            // would split it into extra connection-string keys.
+                                            string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
+                                            MySqlConnection conn = new MySqlConnection(connectionString);
+                                            MySqlCommand command2 = conn.CreateCommand();
+                                            conn.Open();
+                                            string commandText = "";
+                                            // "All Device" is a reserved group name that drops the
+                                            // group filter. A real group with that exact name
+                                            // cannot be filtered on its own.
+                                            if (this.groupname == "All Device")
+                                            {
+                                                // The first page takes a bare LIMIT n. Later pages
+                                                // use MySQL's "LIMIT offset,count" form, with the
+                                                // page size from comboBox2 as count. comboBox2 must
+                                                // have a selection, or SelectedItem is null and
+                                                // ToString throws.
+                                                if (this.page.Text == "1")
+                                                {
+                                                    commandText = "Select  * from groupinfo  LIMIT " + this.comboBox2.SelectedItem.ToString();
+                                                }
+                                                else
+                                                {
+                                                    commandText = "Select  * from groupinfo    LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * (int.Parse(this.page.Text) + 1)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                }
+                                            }
+                                            else if (this.page.Text == "1")
+                                            {
+                                                commandText = "Select  * from groupinfo  where groupname= @groupname LIMIT " + this.comboBox2.SelectedItem.ToString();
+                                            }
+                                            else
+                                            {
+                                                commandText = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * (int.Parse(this.page.Text) + 1)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                            }
+                                            MySqlDataAdapter adapter = new MySqlDataAdapter(commandText, conn);
+                                            if (this.groupname != "All Device")
+                                            {
+                                                // This parameter is added only when the text
+                                                // contains @groupname. Adding it unconditionally
+                                                // would be harmless, but leaving it out when the
+                                                // filter is present would fail the query.
+                                                adapter.SelectCommand.Parameters.AddWithValue("@groupname", this.groupname);
+                                            }
+                                            DataTable table2 = new DataTable("log");
+                                            // Fill opens the connection itself if needed and
+                                            // returns an empty table when no rows match. An empty
+                                            // result still has columns, so the indexed header
+                                            // settings below hold as long as groupinfo has at
+                                            // least three columns.
+                                            adapter.Fill(table2);
+                                            this.dataGridView4.DataSource = table2;
+                                            this.dataGridView4.Columns[0].HeaderText = "Group Name";
+                                            this.dataGridView4.Columns[1].HeaderText = "Time";
+                                            this.dataGridView4.Columns[2].HeaderText = "Current";
+                                            // Hexadecimal widths: 0x125 is 293 and 0x126 is 294,
+                                            // giving about 880 pixels across the three columns.
+                                            this.dataGridView4.Columns[0].Width = 0x125;
+                                            this.dataGridView4.Columns[1].Width = 0x125;
+                                            this.dataGridView4.Columns[2].Width = 0x126;
+                                            // The counter advances only after the grid was filled
+                                            // successfully. A failure in the try leaves the page
+                                            // number unchanged, so pressing again retries the same
+                                            // page.
+                                            this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                        }
+                                        catch (Exception exception)
+                                        {
+                                            // The full exception text, stack trace included, goes
+                                            // in front of the question. Yes opens the settings
+                                            // form without blocking. No closes this form.
+                                            DialogResult result = MessageBox.Show(exception.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                            if (result == DialogResult.Yes)
+                                            {
+                                                databassetting setting = new databassetting {
+                                                    TopLevel = true
+                                                };
+                                                setting.Show();
+                                            }
+                                            // Closing the form here ends only this window. The
+                                            // surrounding loop still runs against the open reader
+                                            // until this handler returns.
+                                            if (result == DialogResult.No)
+                                            {
+                                                MessageBox.Show("Good bye");
+                                                base.Close();
+                                            }
+                                        }
+                                    }
+                                    // A "mysql" row is finished at this point, whether it loaded,
+                                    // failed or was past the last page.
+                                    continue;
+                                }
+                                // An active row of any other type is skipped entirely and does not
+                                // fall back to the Access query.
+                                if (reader[0].ToString() != "mssql")
+                                {
+                                    continue;
+                                }
+                                if (int.Parse(this.page.Text) >= int.Parse(this.countoage.Text))
+                                {
+                                    continue;
+                                }
+                                try
+                                {
+                                    string str4 = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
+                                    SqlConnection connection4 = new SqlConnection(str4);
+                                    SqlCommand command4 = connection4.CreateCommand();
+                                    connection4.Open();
+                                    string str5 = "";
+                                    if (this.groupname == "All Device")
+                                    {
+                                        // SQL Server here uses TOP with NOT IN instead of LIMIT.
+                                        // It skips the first size×page rows ordered by grouptime.
+                                        // For example, with page size 10 on page 2, it skips the
+                                        // 20 earliest grouptime values and takes the next 10. Rows
+                                        // skipped this way are matched by grouptime alone.
+                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                    }
+                                    else
+                                    {
+                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                    }
+                                    SqlDataAdapter adapter4 = new SqlDataAdapter(text15, connection4);
+                                    if (this.groupname != "All Device")
+                                    {
+                                        // SqlClient binds parameters by name, so "@groupname" must
+                                        // match the placeholder in the text exactly.
+                                        adapter4.SelectCommand.Parameters.AddWithValue("@groupname", this.groupname);
+                                    }
+                                    DataTable table4 = new DataTable("log");
+                                    adapter4.Fill(table4);
+                                    this.dataGridView4.DataSource = table4;
+                                    this.dataGridView4.Columns[0].HeaderText = "Group Name";
+                                    this.dataGridView4.Columns[1].HeaderText = "Time";
+                                    this.dataGridView4.Columns[2].HeaderText = "Current";
+                                    this.dataGridView4.Columns[0].Width = 0x125;
+                                    this.dataGridView4.Columns[1].Width = 0x125;
+                                    this.dataGridView4.Columns[2].Width = 0x126;
+                                    this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                }
+                                catch (Exception exception4)
+                                {
+                                    DialogResult result4 = MessageBox.Show(exception4.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                    if (result4 == DialogResult.Yes)
+                                    {
+                                        databassetting setting4 = new databassetting {
+                                            TopLevel = true
+                                        };
+                                        setting4.Show();
+                                    }
+                                    if (result4 == DialogResult.No)
+                                    {
+                                        MessageBox.Show("Good bye");
+                                        base.Close();
+                                    }
+                                }
+                                continue;
+                            }
+                            // This is the path for inactive rows: the readings come from the local
+                            // Access file itself. It uses the same page limit as the server
+                            // branches.
+                            if (int.Parse(this.page.Text) >= int.Parse(this.countoage.Text))
+                            {
+                                continue;
+                            }
+                            // Access (Jet SQL) has no LIMIT, so the same TOP and NOT IN paging as
+                            // the SQL Server branch is used here.
+                            text15 = "";
+                            string str3 = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+                            if (this.groupname == "All Device")
+                            {
+                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                            }
+                            else
+                            {
+                                // OleDb binds parameters by position, not by name. The single "?"
+                                // takes the first parameter added, whatever name it is given.
+                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                            }
+                            OleDbConnection connection2 = new OleDbConnection(str3);
+                            OleDbCommand selectCommand = new OleDbCommand(text15, connection2);
+                            if (this.groupname != "All Device")
+                            {
+                                // The parameter is added only for the filtered text. An extra
+                                // unmatched parameter would throw at execution.
+                                selectCommand.Parameters.AddWithValue("?", this.groupname);
+                            }
+                            // This fill has no inner try. A failure here jumps to the outer catch
+                            // and stops the loop over the remaining databaseinfo rows.
+                            connection2.Open();
+                            selectCommand.CommandType = CommandType.Text;
+                            OleDbDataAdapter adapter3 = new OleDbDataAdapter(selectCommand);
+                            DataTable table3 = new DataTable();
+                            adapter3.Fill(table3);
+                            this.dataGridView4.DataSource = table3;
+                            this.dataGridView4.Columns[0].HeaderText = "Group Name";
+                            this.dataGridView4.Columns[1].HeaderText = "Time";
+                            this.dataGridView4.Columns[2].HeaderText = "Current";
+                            this.dataGridView4.Columns[0].Width = 0x125;
+                            this.dataGridView4.Columns[1].Width = 0x125;
+                            this.dataGridView4.Columns[2].Width = 0x126;
+                            this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                        }
+                    }
+                    catch (Exception exception3)
+                    {
+                        // Only the message is shown here, with no offer to open the settings form.
+                        MessageBox.Show(exception3.Message);
+                    }
+                }
+            }
+            else if ((this.level == "1") || (this.level == "2"))
+            {
+                // The device path mirrors the group path above. Rows are matched on the ip column
+                // against deviceid, and a fixed set of seven reading columns is selected.
+                if (this.deviceid != "")
+                {
+                    this.label32.Text = "Hotname:         " + this.deviceid;
+                    OleDbConnection connection3 = new OleDbConnection {
+                        ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb"
+                    };
+                    connection3.Open();
+                    try
+                    {
+                        OleDbCommand command3 = new OleDbCommand {
+                            CommandType = CommandType.Text,
+                            Connection = connection3,
+                            CommandText = "SELECT * FROM databaseinfo "
+                        };
+                        OleDbDataReader reader3 = command3.ExecuteReader();
+                        DataTable table5 = new DataTable();
+                        int num4 = reader3.FieldCount;
+                        for (int k = 0; k < num4; k++)
+                        {
+                            string str6 = reader3.GetName(k);
+                            table5.Columns.Add(str6);
+                        }
+                        while (reader3.Read())
+                        {
+                            if (reader3[5].ToString() == "1")
+                            {
+                                if (reader3[0].ToString() == "mysql")
+                                {
+                                    if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
+                                    {
+                                        try
+                                        {
+                                            string str7 = "server=" + reader3[1].ToString() + ";uid=" + reader3[3].ToString() + ";pwd=" + reader3[4].ToString() + ";database=" + reader3[2].ToString();
+                                            MySqlConnection connection5 = new MySqlConnection(str7);
+                                            MySqlCommand command5 = connection5.CreateCommand();
+                                            connection5.Open();
+                                            string commandText = "";
+                                            // The same first-page and later-page split as the
+                                            // group query applies here.
+                                            if (this.page.Text == "1")
+                                            {
+                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + this.comboBox2.SelectedItem.ToString();
+                                            }
+                                            else
+                                            {
+                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * (int.Parse(this.page.Text) + 1)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                            }
+                                            MySqlDataAdapter adapter5 = new MySqlDataAdapter(commandText, connection5);
+                                            // This is always added, because both query texts
+                                            // contain @deviceid.
+                                            adapter5.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
+                                            DataTable table6 = new DataTable("log");
+                                            adapter5.Fill(table6);
+                                            this.dataGridView4.DataSource = table6;
+                                            // These header and width indexes follow the order of
+                                            // the select list. Changing that list means updating
+                                            // both sets of settings together.
+                                            this.dataGridView4.Columns[0].HeaderText = "Date";
+                                            this.dataGridView4.Columns[1].HeaderText = "Current";
+                                            this.dataGridView4.Columns[2].HeaderText = "Voltage";
+                                            this.dataGridView4.Columns[3].HeaderText = "Freq.";
+                                            this.dataGridView4.Columns[4].HeaderText = "PF";
+                                            this.dataGridView4.Columns[5].HeaderText = "Temp.";
+                                            this.dataGridView4.Columns[6].HeaderText = "Humidity";
+                                            // The seven widths total 880 pixels, the same overall
+                                            // width as the group layout.
+                                            this.dataGridView4.Columns[0].Width = 170;
+                                            this.dataGridView4.Columns[1].Width = 120;
+                                            this.dataGridView4.Columns[2].Width = 150;
+                                            this.dataGridView4.Columns[3].Width = 140;
+                                            this.dataGridView4.Columns[4].Width = 100;
+                                            this.dataGridView4.Columns[5].Width = 100;
+                                            this.dataGridView4.Columns[6].Width = 100;
+                                            this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                        }
+                                        catch (Exception exception5)
+                                        {
+                                            DialogResult result5 = MessageBox.Show(exception5.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                            if (result5 == DialogResult.Yes)
+                                            {
+                                                databassetting setting5 = new databassetting {
+                                                    TopLevel = true
+                                                };
+                                                setting5.Show();
+                                            }
+                                            if (result5 == DialogResult.No)
+                                            {
+                                                MessageBox.Show("Good bye");
+                                                base.Close();
+                                            }
+                                        }
+                                    }
+                                    continue;
+                                }
+                                if (reader3[0].ToString() != "mssql")
+                                {
+                                    continue;
+                                }
+                                if (int.Parse(this.page.Text) >= int.Parse(this.countoage.Text))
+                                {
+                                    continue;
+                                }
+                                try
+                                {
+                                    string str8 = "server=" + reader3[1].ToString() + ";uid=" + reader3[3].ToString() + ";pwd=" + reader3[4].ToString() + ";database=" + reader3[2].ToString();
+                                    SqlConnection connection6 = new SqlConnection(str8);
+                                    SqlCommand command6 = connection6.CreateCommand();
+                                    connection6.Open();
+                                    // Pages are skipped by pdudate. For example, with page size 25
+                                    // on page 3, the 75 earliest pdudate values are excluded and
+                                    // the next 25 are taken.
+                                    text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo  ORDER BY [pdudate] )";
+                                    SqlDataAdapter adapter6 = new SqlDataAdapter(text15, connection6);
+                                    adapter6.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
+                                    DataTable table7 = new DataTable("log");
+                                    adapter6.Fill(table7);
+                                    this.dataGridView4.DataSource = table7;
+                                    this.dataGridView4.Columns[0].HeaderText = "Date";
+                                    this.dataGridView4.Columns[1].HeaderText = "Current";
+                                    this.dataGridView4.Columns[2].HeaderText = "Voltage";
+                                    this.dataGridView4.Columns[3].HeaderText = "Freq.";
+                                    this.dataGridView4.Columns[4].HeaderText = "PF";
+                                    this.dataGridView4.Columns[5].HeaderText = "Temp.";
+                                    this.dataGridView4.Columns[6].HeaderText = "Humidity";
+                                    this.dataGridView4.Columns[0].Width = 170;
+                                    this.dataGridView4.Columns[1].Width = 120;
+                                    this.dataGridView4.Columns[2].Width = 150;
+                                    this.dataGridView4.Columns[3].Width = 140;
+                                    this.dataGridView4.Columns[4].Width = 100;
+                                    this.dataGridView4.Columns[5].Width = 100;
+                                    this.dataGridView4.Columns[6].Width = 100;
+                                    this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                }
+                                catch (Exception exception6)
+                                {
+                                    DialogResult result6 = MessageBox.Show(exception6.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                    if (result6 == DialogResult.Yes)
+                                    {
+                                        databassetting setting6 = new databassetting {
+                                            TopLevel = true
+                                        };
+                                        setting6.Show();
+                                    }
+                                    if (result6 == DialogResult.No)
+                                    {
+                                        MessageBox.Show("Good bye");
+                                        base.Close();
+                                    }
+                                }
+                                continue;
+                            }
+                            if (int.Parse(this.page.Text) >= int.Parse(this.countoage.Text))
+                            {
+                                continue;
+                            }
+                            string provider = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+                            // This is the Access variant of the device query, with a positional
+                            // "?" in place of @deviceid.
+                            text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo  ORDER BY [pdudate] )";
+                            string selectCommandText = text15;
+                            OleDbConnection connection = new OleDbConnection(provider);
+                            OleDbCommand command = new OleDbCommand(selectCommandText, connection);
+                            // Its position as the only parameter is what binds it to the "?" in
+                            // the text.
+                            command.Parameters.AddWithValue("?", this.deviceid);
+                            connection.Open();
+                            command.CommandType = CommandType.Text;
+                            OleDbDataAdapter adapter = new OleDbDataAdapter(command);
+                            DataTable table = new DataTable();
+                            adapter.Fill(table);
+                            this.dataGridView4.DataSource = table;
+                            this.dataGridView4.Columns[0].HeaderText = "Date";
+                            this.dataGridView4.Columns[1].HeaderText = "Current";
+                            this.dataGridView4.Columns[2].HeaderText = "Voltage";
+                            this.dataGridView4.Columns[3].HeaderText = "Freq.";
+                            this.dataGridView4.Columns[4].HeaderText = "PF";
+                            this.dataGridView4.Columns[5].HeaderText = "Temp.";
+                            this.dataGridView4.Columns[6].HeaderText = "Humidity";
+                            this.dataGridView4.Columns[0].Width = 170;
+                            this.dataGridView4.Columns[1].Width = 120;
+                            this.dataGridView4.Columns[2].Width = 150;
+                            this.dataGridView4.Columns[3].Width = 140;
+                            this.dataGridView4.Columns[4].Width = 100;
+                            this.dataGridView4.Columns[5].Width = 100;
+                            this.dataGridView4.Columns[6].Width = 100;
+                            // As with the server paths, the counter moves only once the grid has
+                            // been filled.
+                            this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                        }
+                    }
+                    catch (Exception exception7)
+                    {
+                        MessageBox.Show(exception7.Message);
+                    }
+                }
+            }
+        }
+    }
+}
