@@ -101,7 +101,7 @@ namespace PDUService
         {
 
 
-            SetServiceConfig("newPDUservce");
+            SetServiceConfig("newPDUservice");
             int snmprefreshperiod = 15;
             AutoLog = false;
             oTimer = new System.Timers.Timer();
@@ -1304,7 +1304,7 @@ namespace PDUService
 
                                     ParameterizedThreadStart start = new ParameterizedThreadStart(loadapp);
                                     Thread thread = new Thread(start);
-                                    thread.Start(ip);
+                                    thread.Start(ip + "," + dr[0].ToString());
 
 
                                 }

@@ -596,11 +596,11 @@ namespace WindowsFormsApplication2
 
         private System.Windows.Forms.DataGridView dataGridView4;
         private System.Windows.Forms.Label label32;
-        private string ip;
-        private string groupname;
-        private string level;
+        private string ip = "";
+        private string groupname = "";
+        private string level = "";
         private System.Windows.Forms.ComboBox comboBox2;
-        private string deviceid;
+        private string deviceid = "";
 
         private System.Windows.Forms.Label countoage;
         /// <summary>

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Windows.Forms;
 using SnmpSharpNet;
-using System.Windows.Forms.DataVisualization.Charting;
 using System.ServiceProcess;
 using System.Management;
 

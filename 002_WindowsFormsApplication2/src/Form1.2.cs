@@ -163,7 +163,7 @@ namespace WindowsFormsApplication2
         /// address can therefore block the caller for about 4 seconds per call. This matters
         /// because loops below call it several times for each device.
         /// </summary>
-        private static string pduadd(string addpdu, string pduip)
+        private string pduadd(string addpdu, string pduip)
         {
             string pdutime = "";
             OctetString community = new OctetString("public");
@@ -283,7 +283,7 @@ namespace WindowsFormsApplication2
         }
         private void loadallip()
         {
-            // Turning off the cross-thread check lets the loadapp threads started below write to
+            // Turning off the cross-thread check lets the pduinfothread threads started below write to
             // controls directly. Nothing else here marshals those writes to the UI thread.
             Control.CheckForIllegalCrossThreadCalls = false;
             OleDbConnection cn0 = new OleDbConnection();
@@ -325,7 +325,7 @@ namespace WindowsFormsApplication2
                                 if (pduadd(".1.3.6.1.2.1.1.5.0", ip) != "iperror")
                                 {
 
-                                    ParameterizedThreadStart p = new ParameterizedThreadStart(loadapp);
+                                    ParameterizedThreadStart p = new ParameterizedThreadStart(pduinfothread);
                                     Thread t = new Thread(p);
                                     t.Start(ip);
                                 }

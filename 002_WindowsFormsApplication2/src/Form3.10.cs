@@ -12,7 +12,6 @@ using System.Data.SqlClient;
 
 using System.Security.Cryptography;
 using SnmpSharpNet;
-using System.Windows.Forms.DataVisualization.Charting; 
 namespace WindowsFormsApplication2
 {
     public partial class Form3 : Form

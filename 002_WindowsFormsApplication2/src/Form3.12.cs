@@ -18,7 +18,6 @@ using MySql.Data.MySqlClient;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography.X509Certificates;
-using System.Windows.Forms.DataVisualization.Charting;
 
 namespace WindowsFormsApplication2
 {

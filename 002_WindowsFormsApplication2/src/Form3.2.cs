@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Data.OleDb;
 using System.Net;
 using SnmpSharpNet;
-using Enterprisedll;
 namespace WindowsFormsApplication2
 {
     public partial class Form3 : Form

@@ -67,7 +67,7 @@ namespace WindowsFormsApplication2
         /// with a 1000 ms timeout. loadallip and savegroupdata use it as a reachability probe, so
         /// an unreachable device blocks the caller for about 1 s per call.
         /// </summary>
-        private static string pduadd(string addpdu, string pduip)
+        private string pduadd(string addpdu, string pduip)
         {
             string str = "";
             OctetString community = new OctetString("public");
@@ -201,11 +201,11 @@ namespace WindowsFormsApplication2
 
         /// <summary>
         /// For every active group row (statu = '1') with a non-empty device list, probes each
-        /// device IP and starts a loadapp thread for each one that answers.
+        /// device IP and starts a pduinfothread thread for each one that answers.
         /// </summary>
         private void loadallip()
         {
-            // Turning off the cross-thread check lets the loadapp threads started below touch
+            // Turning off the cross-thread check lets the pduinfothread threads started below touch
             // controls directly instead of marshalling to the UI thread.
             Control.CheckForIllegalCrossThreadCalls = false;
             OleDbConnection Conn = new OleDbConnection();
@@ -250,7 +250,7 @@ namespace WindowsFormsApplication2
                                     // There is one thread per reachable device and none are
                                     // joined, so this method returns while loading may still be
                                     // running.
-                                    Thread newThread = new Thread(new ParameterizedThreadStart(this.loadapp));
+                                    Thread newThread = new Thread(new ParameterizedThreadStart(this.pduinfothread));
                                     newThread.Start(str);
                                 }
                             }

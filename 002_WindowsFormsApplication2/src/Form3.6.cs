@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Net.Mail;
 using System.Windows.Forms;
-using WindowsFormsApplication2.Class;
 using System.Management;
 using System.Timers;
 using SnmpSharpNet;

@@ -10,7 +10,6 @@ namespace WindowsFormsApplication2
         {
             public partial class Form3 : Form
             {
-                private string ip;
                 /// <summary>
                 /// Emails a warning naming the unit's address. Nothing is sent when smtpserver is
                 /// empty; blank recipient slots are skipped, so one to three addresses receive it.

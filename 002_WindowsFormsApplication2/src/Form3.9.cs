@@ -8,7 +8,6 @@ namespace WindowsFormsApplication2
     using System.Drawing.Printing;
     using System.Management.Instrumentation;
     using System.Windows.Forms;
-    using System.Windows.Forms.DataVisualization.Charting;
     using System.Windows.Forms.VisualStyles;
 
     public partial class Form3 : Form

@@ -7,7 +7,6 @@ namespace WindowsFormsApplication2
     using System.ServiceProcess;
     using SnmpSharpNet;
     using System.Windows.Forms;
-    using System.Windows.Forms.DataVisualization.Charting;
     using System.Linq;
 
     using MySql.Data.Common;

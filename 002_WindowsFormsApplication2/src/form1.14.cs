@@ -8,7 +8,6 @@ using System.Net;
 using SnmpSharpNet;
 using System.Data.OleDb;
 using System.Windows.Forms.DataVisualization;
-using System.Windows.Forms.DataVisualization.Charting; 
 using System.Data.SqlClient;
 using System.Media;
 using MySql.Data.MySqlClient;

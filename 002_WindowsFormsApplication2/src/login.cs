@@ -151,6 +151,7 @@ namespace WindowsFormsApplication2
 
             tblpduinfo.Columns.Append("allcurrent", ADOX.DataTypeEnum.adVarWChar, 50);
             tblpduinfo.Columns.Append("pdudate", ADOX.DataTypeEnum.adVarWChar, 50);
+            tblpduinfo.Columns.Append("pdutime", ADOX.DataTypeEnum.adVarWChar, 50);
             tblpduinfo.Columns.Append("pducurrent", ADOX.DataTypeEnum.adVarWChar, 50);
             tblpduinfo.Columns.Append("pdukwh", ADOX.DataTypeEnum.adVarWChar, 50);
             tblpduinfo.Columns.Append("pduv", ADOX.DataTypeEnum.adVarWChar, 50);
@@ -342,7 +343,7 @@ namespace WindowsFormsApplication2
                 {
                     if (dr[5].ToString() == "1")
                     {
-                        if (dr[5].ToString() == "mysql")
+                        if (dr[0].ToString() == "mysql")
                         {
                             try
                             {
@@ -370,7 +371,7 @@ namespace WindowsFormsApplication2
 
                             }
                         }
-                        if (dr[5].ToString() == "mssql")
+                        if (dr[0].ToString() == "mssql")
                         {
                             try
                             {
@@ -546,7 +547,7 @@ namespace WindowsFormsApplication2
 
         private void textBox2_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode.ToString() == "Return")
+            if (e.KeyCode == Keys.Return)
             {
                 button1_Click(sender, e);
             }

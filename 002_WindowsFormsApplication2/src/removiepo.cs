@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Windows.Forms;
+
+namespace WindowsFormsApplication2
+{
+    /// <summary>
+    /// Remove Per Outlet Data Log: deletes the chosen device's and outlet's pduinfo2 rows of a range of
+    /// days from the store that databaseinfo selects, after a confirmation.
+    /// </summary>
+    public class removiepo : System.Windows.Forms.Form
+    {
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.ComboBox comboBox1;
+        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.ComboBox comboBox2;
+        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.DateTimePicker dateTimePicker1;
+        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.DateTimePicker dateTimePicker2;
+        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button button2;
+        private System.ComponentModel.IContainer components = null;
+
+        public removiepo()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Lists the IPs of the active groups' devices.
+        /// </summary>
+        private void removiepo_Load(object sender, EventArgs e)
+        {
+            foreach (DataRow r in logstore.Local("SELECT groupname,devicename FROM userinfo where statu='1'").Rows)
+            {
+                foreach (string ip in r[1].ToString().Split(','))
+                {
+                    if (ip != "" && !comboBox1.Items.Contains(ip))
+                    {
+                        comboBox1.Items.Add(ip);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Lists the outlet names that the chosen device's rows hold in pduinfo2.
+        /// </summary>
+        private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            comboBox2.Items.Clear();
+            DataTable names = logstore.Select("SELECT DISTINCT pduname FROM pduinfo2 WHERE ip = ?", Convert.ToString(comboBox1.SelectedItem));
+            if (names != null)
+            {
+                foreach (DataRow r in names.Rows)
+                {
+                    if (!comboBox2.Items.Contains(r[0].ToString()))
+                    {
+                        comboBox2.Items.Add(r[0].ToString());
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Counts the rows from the start day 00:00:00 to the end day 23:59:59, asks, then deletes them.
+        /// </summary>
+        private void button1_Click(object sender, EventArgs e)
+        {
+            string sql = " FROM pduinfo2 WHERE ip = ? AND pduname = ? AND pdutime BETWEEN ? AND ?";
+            List<object> values = new List<object> { comboBox1.Text, comboBox2.Text, dateTimePicker1.Value.ToString("yyyy/MM/dd") + " 00:00:00", dateTimePicker2.Value.ToString("yyyy/MM/dd") + " 23:59:59" };
+            DataTable counts = logstore.Select("SELECT COUNT(*)" + sql, values.ToArray());
+            if (counts == null)
+            {
+                return;
+            }
+            int n = 0;
+            foreach (DataRow r in counts.Rows)
+            {
+                n += Convert.ToInt32(r[0]);
+            }
+            if (n == 0)
+            {
+                MessageBox.Show("No records in this range");
+                return;
+            }
+            if (MessageBox.Show("Remove " + n + " records?", "Remove Per Outlet Data Log", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return;
+            }
+            n = logstore.Execute("DELETE" + sql, values.ToArray());
+            if (n >= 0)
+            {
+                MessageBox.Show(n + " records removed");
+            }
+        }
+
+        private void button2_Click(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.label1 = new System.Windows.Forms.Label();
+            this.comboBox1 = new System.Windows.Forms.ComboBox();
+            this.label2 = new System.Windows.Forms.Label();
+            this.comboBox2 = new System.Windows.Forms.ComboBox();
+            this.label3 = new System.Windows.Forms.Label();
+            this.dateTimePicker1 = new System.Windows.Forms.DateTimePicker();
+            this.label4 = new System.Windows.Forms.Label();
+            this.dateTimePicker2 = new System.Windows.Forms.DateTimePicker();
+            this.button1 = new System.Windows.Forms.Button();
+            this.button2 = new System.Windows.Forms.Button();
+            this.SuspendLayout();
+            // 
+            // label1
+            // 
+            this.label1.AutoSize = true;
+            this.label1.Location = new System.Drawing.Point(14, 18);
+            this.label1.Name = "label1";
+            this.label1.Size = new System.Drawing.Size(60, 15);
+            this.label1.TabIndex = 0;
+            this.label1.Text = "Device:";
+            // 
+            // comboBox1
+            // 
+            this.comboBox1.FormattingEnabled = true;
+            this.comboBox1.Location = new System.Drawing.Point(105, 15);
+            this.comboBox1.Name = "comboBox1";
+            this.comboBox1.Size = new System.Drawing.Size(228, 23);
+            this.comboBox1.TabIndex = 1;
+            this.comboBox1.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+            // 
+            // label2
+            // 
+            this.label2.AutoSize = true;
+            this.label2.Location = new System.Drawing.Point(14, 50);
+            this.label2.Name = "label2";
+            this.label2.Size = new System.Drawing.Size(50, 15);
+            this.label2.TabIndex = 2;
+            this.label2.Text = "Outlet:";
+            // 
+            // comboBox2
+            // 
+            this.comboBox2.FormattingEnabled = true;
+            this.comboBox2.Location = new System.Drawing.Point(105, 47);
+            this.comboBox2.Name = "comboBox2";
+            this.comboBox2.Size = new System.Drawing.Size(228, 23);
+            this.comboBox2.TabIndex = 3;
+            // 
+            // label3
+            // 
+            this.label3.AutoSize = true;
+            this.label3.Location = new System.Drawing.Point(14, 82);
+            this.label3.Name = "label3";
+            this.label3.Size = new System.Drawing.Size(40, 15);
+            this.label3.TabIndex = 4;
+            this.label3.Text = "From:";
+            // 
+            // dateTimePicker1
+            // 
+            this.dateTimePicker1.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
+            this.dateTimePicker1.CustomFormat = "yyyy/MM/dd";
+            this.dateTimePicker1.Location = new System.Drawing.Point(105, 79);
+            this.dateTimePicker1.Name = "dateTimePicker1";
+            this.dateTimePicker1.Size = new System.Drawing.Size(100, 23);
+            this.dateTimePicker1.TabIndex = 5;
+            // 
+            // label4
+            // 
+            this.label4.AutoSize = true;
+            this.label4.Location = new System.Drawing.Point(211, 82);
+            this.label4.Name = "label4";
+            this.label4.Size = new System.Drawing.Size(22, 15);
+            this.label4.TabIndex = 6;
+            this.label4.Text = "To:";
+            // 
+            // dateTimePicker2
+            // 
+            this.dateTimePicker2.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
+            this.dateTimePicker2.CustomFormat = "yyyy/MM/dd";
+            this.dateTimePicker2.Location = new System.Drawing.Point(233, 79);
+            this.dateTimePicker2.Name = "dateTimePicker2";
+            this.dateTimePicker2.Size = new System.Drawing.Size(100, 23);
+            this.dateTimePicker2.TabIndex = 7;
+            // 
+            // button1
+            // 
+            this.button1.Location = new System.Drawing.Point(141, 121);
+            this.button1.Name = "button1";
+            this.button1.Size = new System.Drawing.Size(87, 29);
+            this.button1.TabIndex = 8;
+            this.button1.Text = "remove";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new System.EventHandler(this.button1_Click);
+            // 
+            // button2
+            // 
+            this.button2.Location = new System.Drawing.Point(246, 121);
+            this.button2.Name = "button2";
+            this.button2.Size = new System.Drawing.Size(87, 29);
+            this.button2.TabIndex = 9;
+            this.button2.Text = "cancel";
+            this.button2.UseVisualStyleBackColor = true;
+            this.button2.Click += new System.EventHandler(this.button2_Click);
+            // 
+            // removiepo
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(350, 165);
+            this.Controls.Add(this.button2);
+            this.Controls.Add(this.button1);
+            this.Controls.Add(this.dateTimePicker2);
+            this.Controls.Add(this.label4);
+            this.Controls.Add(this.dateTimePicker1);
+            this.Controls.Add(this.label3);
+            this.Controls.Add(this.comboBox2);
+            this.Controls.Add(this.label2);
+            this.Controls.Add(this.comboBox1);
+            this.Controls.Add(this.label1);
+            this.Font = new System.Drawing.Font("Calibri", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "removiepo";
+            this.Text = "Remove Per Outlet Data Log";
+            this.Load += new System.EventHandler(this.removiepo_Load);
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+}
