@@ -824,9 +824,9 @@ namespace WindowsFormsApplication2
                     // parent. This needs a selected node that has a parent, which level "1" is
                     // expected to guarantee.
                     form2.TextBoxMsg = treeView1.SelectedNode.Text.ToString() + "," + treeView1.SelectedNode.Parent.Text.ToString();
+                    form2.FormClosed += new FormClosedEventHandler(Form2_Load);
                     if (form2.ShowDialog() == DialogResult.OK)
                     {
-                        form2.FormClosed += new FormClosedEventHandler(Form2_Load);
                     }
                 }
                 else

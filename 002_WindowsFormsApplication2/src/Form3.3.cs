@@ -727,11 +727,9 @@ namespace WindowsFormsApplication2
                     deviceeditpdu db = new deviceeditpdu();
                     db.TextBoxMsg = this.treeView1.SelectedNode.Parent.Text.ToString();
                     db.TextBoxMsg2 = (this.treeView1.SelectedNode.Index + 1).ToString();
-                    // ShowDialog blocks until the dialog closes, so the FormClosed handler
-                    // attached afterwards never fires.
+                    db.FormClosed += new FormClosedEventHandler(this.form1_Load);
                     if (db.ShowDialog() == DialogResult.OK)
                     {
-                        db.FormClosed += new FormClosedEventHandler(this.form1_Load);
                     }
                 }
                 else
@@ -886,12 +884,18 @@ namespace WindowsFormsApplication2
                 {
                     str = "0";
                     DataGridViewRowCollection rows5 = this.dataGridView3.Rows;
-                    // The raw reply is shown without scaling and is not added to label19.
-                    str = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip);
+                    // The unit reports one total in hundredths, so 345 shows as 3.45.
+                    str = (float.Parse(pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip)) / 100f).ToString();
+                    this.label19.Text = (float.Parse(this.label19.Text) + float.Parse(str)).ToString();
                     DataGridViewRowCollection rows6 = rows5;
                     object[] objArray3 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", str };
                     rows6.Add(objArray3);
                 }
+            }
+            else
+            {
+                // An unreachable unit still gets a row; it adds nothing to label19.
+                this.dataGridView3.Rows.Add(WindowsFormsApplication2.Properties.Resources.unreachable, "Null", ip, " Unreachable", "Null");
             }
         }
         /// <summary>

@@ -380,9 +380,7 @@ namespace WindowsFormsApplication2
                                                         // values.
                                                         cmd.CommandText = "insert into events(hostnanme,eventtime,ip,pdu,event,curent) values ('N/A',@eventtime,@ip,@pdu,'PDUService-add a new PDU','0')";
                                                         cmd.Parameters.Clear();
-                                                        // "hh" is the 12-hour clock with no AM/PM, so
-                                                        // 14:05:09 is stored as "02:05:09".
-                                                        cmd.Parameters.AddWithValue("@eventtime", date1.ToString("yyyy/MM/dd hh:mm:ss"));
+                                                        cmd.Parameters.AddWithValue("@eventtime", date1.ToString("yyyy/MM/dd HH:mm:ss"));
                                                         cmd.Parameters.AddWithValue("@ip", txtIp.Text);
                                                         cmd.Parameters.AddWithValue("@pdu", count.ToString());
                                                         cmd.ExecuteNonQuery();
@@ -446,7 +444,7 @@ namespace WindowsFormsApplication2
                                                         // branch.
                                                         cmd.CommandText = "insert into events(hostnanme,eventtime,ip,pdu,event,curent) values ('N/A',@eventtime,@ip,@pdu,'PDUService-add a new PDU','0')";
                                                         cmd.Parameters.Clear();
-                                                        cmd.Parameters.AddWithValue("@eventtime", date1.ToString("yyyy/MM/dd hh:mm:ss"));
+                                                        cmd.Parameters.AddWithValue("@eventtime", date1.ToString("yyyy/MM/dd HH:mm:ss"));
                                                         cmd.Parameters.AddWithValue("@ip", txtIp.Text);
                                                         cmd.Parameters.AddWithValue("@pdu", count.ToString());
                                                         cmd.ExecuteNonQuery();
@@ -501,7 +499,7 @@ namespace WindowsFormsApplication2
                                                     OleDbCommand myCommandAdd = new OleDbCommand(sqlEVENT, ConnectionEVENT);
                                                     // Positional "?" parameters: time, ip, outlet
                                                     // number, in the order of the placeholders.
-                                                    myCommandAdd.Parameters.AddWithValue("?", date1.ToString("yyyy/MM/dd hh:mm:ss"));
+                                                    myCommandAdd.Parameters.AddWithValue("?", date1.ToString("yyyy/MM/dd HH:mm:ss"));
                                                     myCommandAdd.Parameters.AddWithValue("?", txtIp.Text);
                                                     myCommandAdd.Parameters.AddWithValue("?", count.ToString());
                                                     //Execute the command

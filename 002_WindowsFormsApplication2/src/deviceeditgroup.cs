@@ -41,8 +41,8 @@ namespace WindowsFormsApplication2
         }
 
         /// <summary>
-        /// Refuses an empty name, the reserved "All Device" and a name already used by an active
-        /// group (the dialog stays open); otherwise renames the group and closes.
+        /// Refuses a name already used by an active group, as deviceadddevicegroup does (the
+        /// dialog stays open); otherwise renames the group and closes.
         /// </summary>
         private void button1_Click(object sender, EventArgs e)
         {
@@ -51,16 +51,6 @@ namespace WindowsFormsApplication2
             if (newName == oldName)
             {
                 this.Close();
-                return;
-            }
-            if (newName == "")
-            {
-                MessageBox.Show("Group name can not be empty!");
-                return;
-            }
-            if (newName == "All Device")
-            {
-                MessageBox.Show(newName + " can not be used as a group name!");
                 return;
             }
             OleDbConnection myConnection = new OleDbConnection();
