@@ -30,6 +30,12 @@ namespace Tests
             {
                 try
                 {
+                    // Mono posts BackgroundWorker's callbacks to one control, made by the first
+                    // thread that needed it; each test's thread gets its own, as the program's one
+                    // window thread has.
+                    var control = new Control();
+                    control.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", All).SetValue(null, control);
                     NewDrive();
                     test();
                 }

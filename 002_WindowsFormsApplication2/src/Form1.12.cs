@@ -257,12 +257,12 @@ namespace WindowsFormsApplication2
                                     String oleDBConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                                     if (groupname == "All Device")
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
 
                                     }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? ORDER BY grouptime ";
 
                                     }
                                     // As in the SQL Server branch, the query built above is kept
@@ -274,9 +274,13 @@ namespace WindowsFormsApplication2
 
 
                                     }
+                                    else if (groupname == "All Device")
+                                    {
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                    }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
 
                                     }
 
@@ -288,9 +292,9 @@ namespace WindowsFormsApplication2
 
                                     conn = new OleDbConnection(oleDBConnString);
                                     cmd = new OleDbCommand(a, conn);
-                                    // The "All Device" query built for page 1 has no placeholder,
-                                    // so the parameter is added only when a "?" is present.
-                                    if (a.Contains("?"))
+                                    // The "All Device" queries have no placeholder, so the group
+                                    // name is added once for every "?" present.
+                                    for (int q = a.IndexOf('?'); q >= 0; q = a.IndexOf('?', q + 1))
                                     {
                                         // OleDb binds parameters by position, not by name, so the
                                         // "?" name has no effect. Only the order of parameters
@@ -527,7 +531,7 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(page.Text) > 1)
                                 {
                                     String oleDBConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                                    string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ?";
+                                    string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ?";
                                     page.Text = (int.Parse(page.Text) - 1).ToString();
                                     if (page.Text == "1")
                                     {
@@ -536,7 +540,7 @@ namespace WindowsFormsApplication2
                                     }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo  ORDER BY [pdutime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo where ip= ? ORDER BY [pdutime] )";
 
                                     }
                                     OleDbConnection conn;
@@ -546,9 +550,11 @@ namespace WindowsFormsApplication2
 
                                     conn = new OleDbConnection(oleDBConnString);
                                     cmd = new OleDbCommand(a, conn);
-                                    // Both device queries contain exactly one "?", so the ip
-                                    // parameter is always added here.
-                                    cmd.Parameters.AddWithValue("?", deviceid);
+                                    // The ip is added once for every "?" present.
+                                    for (int q = a.IndexOf('?'); q >= 0; q = a.IndexOf('?', q + 1))
+                                    {
+                                        cmd.Parameters.AddWithValue("?", deviceid);
+                                    }
                                     conn.Open();
                                     cmd.CommandType = CommandType.Text;
                                     da = new OleDbDataAdapter(cmd);

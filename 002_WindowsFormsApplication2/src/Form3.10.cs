@@ -261,36 +261,40 @@ namespace WindowsFormsApplication2
 
                                     if (groupname == "All Device")
                                     {
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
                                     }
                                     else
                                     {
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? ORDER BY grouptime ";
                                     }
 
-                                    // The query above is built from the page number before it is
-                                    // decremented. It is used as built only when the new page is
-                                    // 1; any other page replaces it below using the new number.
+                                    // The query above is the first page. It is used as built only
+                                    // when the new page is 1; any other page replaces it below
+                                    // using the new number.
                                     page.Text = (int.Parse(page.Text) - 1).ToString();
-                                    // An empty branch means the query built above, for the old
-                                    // page number, is kept unchanged.
+                                    // An empty branch means the first-page query built above is
+                                    // kept unchanged.
                                     if (page.Text == "1")
                                     {
 
+                                    }
+                                    else if (groupname == "All Device")
+                                    {
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
                                     }
                                     else
                                     {
                                         // The multiplication here uses the page number after the
                                         // decrement.
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text)) - 1).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
                                     }
                                     OleDbConnection cnn = new OleDbConnection(strConnection);
                                     OleDbCommand cmd2 = new OleDbCommand(commandText, cnn);
-                                    // In the All Device query there is no ? placeholder, so the
-                                    // parameter is added only when one is present. OLE DB binds
+                                    // In the All Device queries there is no ? placeholder, so the
+                                    // group name is added once for every one present. OLE DB binds
                                     // parameters by position, not by name, so the "?" name here
                                     // carries no meaning.
-                                    if (commandText.IndexOf('?') >= 0)
+                                    for (int q = commandText.IndexOf('?'); q >= 0; q = commandText.IndexOf('?', q + 1))
                                     {
                                         cmd2.Parameters.AddWithValue("?", groupname);
                                     }
@@ -536,7 +540,7 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(page.Text) > 1)
                                 {
                                     string strConnection = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
-                                    string commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ?";
+                                    string commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ?";
                                     page.Text = (int.Parse(page.Text) - 1).ToString();
                                     if (page.Text == "1")
                                     {
@@ -548,13 +552,15 @@ namespace WindowsFormsApplication2
                                         // Jet has no offset either, so the same NOT IN skip is
                                         // used. Page size 20 and new page 2 skip TOP 20 pdutime
                                         // values.
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo  ORDER BY [pdutime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo where ip= ? ORDER BY [pdutime] )";
                                     }
                                     OleDbConnection cnn = new OleDbConnection(strConnection);
                                     OleDbCommand cmd2 = new OleDbCommand(commandText, cnn);
-                                    // There is exactly one ? in both device query forms, so the
-                                    // device id is always bound.
-                                    cmd2.Parameters.AddWithValue("?", deviceid);
+                                    // The device id is bound once for every ? present.
+                                    for (int q = commandText.IndexOf('?'); q >= 0; q = commandText.IndexOf('?', q + 1))
+                                    {
+                                        cmd2.Parameters.AddWithValue("?", deviceid);
+                                    }
                                     cnn.Open();
                                     cmd2.CommandType = System.Data.CommandType.Text;
                                     OleDbDataAdapter oda = new OleDbDataAdapter(cmd2);

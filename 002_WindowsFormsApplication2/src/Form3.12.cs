@@ -186,7 +186,7 @@ namespace WindowsFormsApplication2
 							{
 								// Same TOP / NOT IN paging as the SQL Server branch, using Jet
 								// syntax.
-								text3 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * int.Parse(page2.Text) - 1).ToString() + " [eventtime] from events  ORDER BY [eventtime] )";
+								text3 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] )";
 							}
 							OleDbConnection selectConnection = new OleDbConnection(connectionString);
 							OleDbCommand oleDbCommand2 = new OleDbCommand(text3, selectConnection);

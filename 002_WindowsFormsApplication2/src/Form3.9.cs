@@ -258,16 +258,17 @@ namespace WindowsFormsApplication2
                             }
                             else
                             {
-                                // OleDb binds parameters by position, not by name. The single "?"
-                                // takes the first parameter added, whatever name it is given.
-                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                // OleDb binds parameters by position, not by name. The two "?"
+                                // take the parameters added below, whatever name they are given.
+                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
                             }
                             OleDbConnection connection2 = new OleDbConnection(str3);
                             OleDbCommand selectCommand = new OleDbCommand(text15, connection2);
                             if (this.groupname != "All Device")
                             {
-                                // The parameter is added only for the filtered text. An extra
+                                // The parameters are added only for the filtered text. An extra
                                 // unmatched parameter would throw at execution.
+                                selectCommand.Parameters.AddWithValue("?", this.groupname);
                                 selectCommand.Parameters.AddWithValue("?", this.groupname);
                             }
                             // This fill has no inner try. A failure here jumps to the outer catch
@@ -456,12 +457,12 @@ namespace WindowsFormsApplication2
                             string provider = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                             // This is the Access variant of the device query, with a positional
                             // "?" in place of @deviceid.
-                            text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo  ORDER BY [pdudate] )";
+                            text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] )";
                             string selectCommandText = text15;
                             OleDbConnection connection = new OleDbConnection(provider);
                             OleDbCommand command = new OleDbCommand(selectCommandText, connection);
-                            // Its position as the only parameter is what binds it to the "?" in
-                            // the text.
+                            // Its position is what binds it to each "?" in the text.
+                            command.Parameters.AddWithValue("?", this.deviceid);
                             command.Parameters.AddWithValue("?", this.deviceid);
                             connection.Open();
                             command.CommandType = CommandType.Text;

@@ -663,7 +663,7 @@ namespace WindowsFormsApplication2
         /// <summary>
         /// Each tick first checks the selected device (deviceid) through pduadd2. A new worker
         /// thread is started only when a device is selected and pduadd2 returned neither "N/A" nor
-        /// "ipperror".
+        /// "iperror".
         /// </summary>
         private void timer1_Tick(object sender, EventArgs e)
         {
@@ -671,7 +671,7 @@ namespace WindowsFormsApplication2
             // The single & is a non-short-circuit bool AND, so all three comparisons are always
             // evaluated. Because they are plain string comparisons, the result is the same as with
             // &&.
-            if (deviceid != ""&label!="N/A"&label!="ipperror")
+            if (deviceid != ""&label!="N/A"&label!="iperror")
             {
                 ParameterizedThreadStart paraStart = new ParameterizedThreadStart(pduinfothread);
                 // Each qualifying tick overwrites threadpduinfo with a new thread. An earlier

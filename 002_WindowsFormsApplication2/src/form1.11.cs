@@ -285,11 +285,11 @@ namespace WindowsFormsApplication2
                                     else
                                     {
                                         // OleDb binds parameters by position, not by name. The
-                                        // single "?" placeholder is filled by the one parameter
-                                        // added below, so adding another placeholder means adding
-                                        // parameters in the same order.
+                                        // two "?" placeholders (the group's rows and the group's
+                                        // earlier pages) are filled by the parameters added below,
+                                        // in the same order.
                                         sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP "
-                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
                                     }
 
                                     OleDbConnection conn = new OleDbConnection(MyConString);
@@ -298,6 +298,7 @@ namespace WindowsFormsApplication2
                                     {
                                         // The name given for an OleDb parameter is ignored. Only
                                         // its position counts.
+                                        icmd.Parameters.AddWithValue("?", this.groupname);
                                         icmd.Parameters.AddWithValue("?", this.groupname);
                                     }
                                     // The adapter opens and closes the connection itself when it
@@ -532,11 +533,12 @@ namespace WindowsFormsApplication2
 
                                     string MyConString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\pdu.mdb";
 
-                                    // The "?" is bound by position to the device id added below.
+                                    // Both "?" are bound by position to the device id added below.
                                     string sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP "
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo  ORDER BY [pdudate] )";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] )";
                                     OleDbConnection conn = new OleDbConnection(MyConString);
                                     OleDbCommand icmd = new OleDbCommand(sConnection, conn);
+                                    icmd.Parameters.AddWithValue("?", this.deviceid);
                                     icmd.Parameters.AddWithValue("?", this.deviceid);
                                     conn.Open();
                                     icmd.CommandType = CommandType.Text;

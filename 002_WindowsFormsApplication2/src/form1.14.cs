@@ -185,9 +185,8 @@ namespace WindowsFormsApplication2
                         else
                         {
 
-                            // This is the Access fallback. It uses the same page arithmetic and
-                            // the same TOP and NOT IN form as the SQL Server branch, against
-                            // C:\pdu.mdb.
+                            // This is the Access fallback. It uses the same TOP and NOT IN form
+                            // as the SQL Server branch, against C:\pdu.mdb.
                             if (int.Parse(page2.Text) > 1)
                             {
 
@@ -199,7 +198,7 @@ namespace WindowsFormsApplication2
                                 {
                                     temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event"
                                         + " from events where [eventtime]NOT IN (Select TOP "
-                                        + (int.Parse(comboBox3.SelectedItem.ToString()) * int.Parse(page2.Text) - 1).ToString()
+                                        + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString()
                                         + " [eventtime] from events "
                                         + " ORDER BY [eventtime] )";
                                 }

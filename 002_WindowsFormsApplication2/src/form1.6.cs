@@ -168,8 +168,8 @@ namespace WindowsFormsApplication2
         /// <summary>
         /// Loads the event log from the database kind marked active (column 5 equal to "1") in
         /// databaseinfo. Column 0 selects mysql or mssql, and columns 1 to 4 give server, database,
-        /// user and password. Any other row uses the local Access file and fills dataGridView5
-        /// instead of dataGridView4.
+        /// user and password. Any other row uses the local Access file. The events go to
+        /// dataGridView5.
         /// </summary>
         private void button11_Click(object sender, EventArgs e)
         {
@@ -232,7 +232,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                dataGridView4.DataSource = dtevent;
+                                dataGridView5.DataSource = dtevent;
 
                             }
                             catch (Exception ex)
@@ -287,7 +287,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                dataGridView4.DataSource = dtevent;
+                                dataGridView5.DataSource = dtevent;
 
                             }
                             catch (Exception ex)

@@ -1,0 +1,380 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Runtime.ExceptionServices;
+using System.Windows.Forms;
+using WindowsFormsApplication2;
+using Xunit;
+
+namespace Tests
+{
+    public class HistoryTests
+    {
+        // 25 stamps 3 days and 1 hour apart, as the service writes them: 2023/01/20 08:00:00,
+        // 2023/01/23 09:00:00, ... 2023/02/01 12:00:00 (4) ... 2023/02/28 21:00:00 (13) ... 2023/04/03.
+        static readonly string[] Times = Enumerable.Range(0, 25)
+            .Select(i => new DateTime(2023, 1, 20, 8, 0, 0).AddHours(73 * i).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture)).ToArray();
+
+        static string Group(string name, string devices)
+        {
+            return "INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','admin','','" + name + "','" + devices + "','1','1')";
+        }
+
+        static string Total(string group, int i)
+        {
+            return "INSERT INTO groupinfo(groupname,grouptime,curent) VALUES ('" + group + "','" + Times[i] + "','" + i + ".5')";
+        }
+
+        static string Reading(string ip, int i)
+        {
+            return "INSERT INTO pduinfo(ip,pdudate,pdutime,pducurrent,pduv,pdufreq,pdupf,pdutemp,pduhumidity) VALUES ('"
+                + ip + "','" + Times[i] + "','" + Times[i] + "','" + i + ".5','230','50','0.9','25','40')";
+        }
+
+        static string Load(string ip, string name, int i)
+        {
+            return "INSERT INTO pduinfo2(ip,pduname,pdutime,curent,pdukw,pdukwh,pduv,pdua,pdupf) VALUES ('"
+                + ip + "','" + name + "','" + Times[i] + "','" + i + ".5','0.2','12','230','" + i + ".5','0.9')";
+        }
+
+        static string Event(int i)
+        {
+            return "INSERT INTO events(hostnanme,eventtime,ip,pdu,event,curent) VALUES ('N/A','" + Times[i] + "','127.0.0.4" + (i % 2) + "','','event " + i + "','')";
+        }
+
+        // Groups A and B with a total at every stamp, written in time order as the service does.
+        static IEnumerable<string> Totals()
+        {
+            return Enumerable.Range(0, 25).SelectMany(i => new[] { Total("A", i), Total("B", i) });
+        }
+
+        // The login window creates the database; rows are written, then user logs in and body runs
+        // on the window the login opens. timer2's poll is stopped: it rewrites the groupname field.
+        static void Open<T>(string user, IEnumerable<string> rows, Action<T> body) where T : Form
+        {
+            var window = new login();
+            window.Show();
+            if (user != "admin")
+                Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('3','" + user + "','pw','','','0','1')");
+            foreach (string sql in rows)
+                Support.Sql(sql);
+            Support.Get<TextBox>(window, "textBox1").Text = user;
+            Support.Get<TextBox>(window, "textBox2").Text = user == "admin" ? "1234" : "pw";
+            Exception error = null;
+            bool ran = false;
+            Support.Watch(() => Support.Call(window, "button1_Click", window, EventArgs.Empty), DialogResult.OK, w =>
+            {
+                if (ran || !(w is T))
+                    return false;
+                ran = true;
+                try
+                {
+                    Support.Get<Timer>(w, "timer2").Enabled = false;
+                    body((T)w);
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                return true;
+            });
+            window.Close();
+            Assert.True(ran, "the login opened no " + typeof(T).Name);
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        // A user's action on the window, which must not raise a message box.
+        static void Do(Action action)
+        {
+            Assert.Empty(Support.Watch(action));
+        }
+
+        static void Select(Form f, params string[] path)
+        {
+            TreeNodeCollection nodes = Support.Get<TreeView>(f, "treeView1").Nodes;
+            TreeNode node = null;
+            foreach (string text in path)
+            {
+                node = nodes.Cast<TreeNode>().First(n => n.Text == text);
+                nodes = node.Nodes;
+            }
+            Do(() => Support.Get<TreeView>(f, "treeView1").SelectedNode = node);
+        }
+
+        static void Tab(Form f, int index)
+        {
+            Do(() => Support.Get<TabControl>(f, "tabControl1").SelectedIndex = index);
+        }
+
+        static void Click(Form f, string button)
+        {
+            Do(() => Support.Call(f, button + "_Click", f, EventArgs.Empty));
+        }
+
+        static void Choose(Form f, string combo, string item)
+        {
+            Do(() => Support.Get<ComboBox>(f, combo).SelectedItem = item);
+        }
+
+        static string[] Cells(Form f, string grid, int column)
+        {
+            return Support.Get<DataGridView>(f, grid).Rows.Cast<DataGridViewRow>().Select(r => r.Cells[column].Value.ToString()).ToArray();
+        }
+
+        static string[] Headers(Form f, string grid)
+        {
+            return Support.Get<DataGridView>(f, grid).Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText + " " + c.Width).ToArray();
+        }
+
+        // Stamps i..j in time order, or newest first.
+        static string[] Span(int i, int j, bool newest = false)
+        {
+            var span = Times.Skip(i).Take(j - i + 1);
+            return (newest ? span.Reverse() : span).ToArray();
+        }
+
+        static string[] Twice(string[] times)
+        {
+            return times.SelectMany(t => new[] { t, t }).ToArray();
+        }
+
+        // The page and page count labels and the Time column of the grid.
+        static void AssertPage(Form f, string page, string count, string grid, int column, string[] times)
+        {
+            bool events = grid == "dataGridView5";
+            Assert.Equal(page + "/" + count, Support.Get<Label>(f, events ? "page2" : "page").Text + "/" + Support.Get<Label>(f, events ? "countoage2" : "countoage").Text);
+            Assert.Equal(times, Cells(f, grid, column));
+        }
+
+        static void Range(Form f, string from, string to, string start, string end)
+        {
+            Support.Get<RadioButton>(f, from == "dateTimePicker5" ? "radioButton4" : "radioButton6").Checked = true;
+            Support.Get<DateTimePicker>(f, from).Value = DateTime.ParseExact(start, "yyyy/MM/dd", CultureInfo.InvariantCulture);
+            Support.Get<DateTimePicker>(f, to).Value = DateTime.ParseExact(end, "yyyy/MM/dd", CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void HistoryTabShowsTheSelectedGroupDeviceOrLoad()
+        {
+            Support.Run(() =>
+            {
+                var rows = new List<string> { Group("A", "127.0.0.40"), Group("B", "127.0.0.41") };
+                rows.AddRange(new[] { Total("A", 0), Total("B", 0), Total("A", 1), Total("B", 1), Total("A", 2) });
+                rows.AddRange(new[] { Reading("127.0.0.40", 3), Reading("127.0.0.41", 3), Reading("127.0.0.40", 4) });
+                rows.AddRange(new[] { Load("127.0.0.40", "Load 1", 5), Load("127.0.0.40", "Load 2", 5), Load("127.0.0.40", "Load 2", 6), Load("127.0.0.41", "Outlet 2", 7) });
+                using (new Agent("127.0.0.40", "metering"))
+                using (new Agent("127.0.0.41", "outlet"))
+                {
+                    Open<form1>("admin", rows, f =>
+                    {
+                        Select(f, "A");
+                        Tab(f, 2);
+                        Assert.Equal("Hotname:         A", Support.Get<Label>(f, "label32").Text);
+                        Assert.Equal(new[] { "Group Name 293", "Time 293", "Current 294" }, Headers(f, "dataGridView4"));
+                        Assert.Equal(Span(0, 2, true), Cells(f, "dataGridView4", 1));
+                        Assert.Equal(new[] { "A", "A", "A" }, Cells(f, "dataGridView4", 0));
+
+                        Select(f, "All Device");
+                        Assert.Equal(new[] { "A", "B", "A", "B", "A" }, Cells(f, "dataGridView4", 0));
+
+                        Select(f, "All Device", "127.0.0.40");
+                        Assert.Equal("Hotname:         127.0.0.40", Support.Get<Label>(f, "label32").Text);
+                        Assert.Equal(new[] { "Date 170", "Current 120", "Voltage 150", "Freq. 140", "PF 100", "Temp. 100", "Humidity 100" }, Headers(f, "dataGridView4"));
+                        Assert.Equal(new[] { Times[4], Times[3] }, Cells(f, "dataGridView4", 0));
+
+                        Select(f, "A", "127.0.0.40", "Load 2");
+                        Assert.Equal(new[] { "Name 120", "Time 170", "Kw 150", "Kwh 140", "V 100", "A 100", "PF 100" }, Headers(f, "dataGridView4"));
+                        Assert.Equal(new[] { Times[6], Times[5] }, Cells(f, "dataGridView4", 1));
+                        Assert.Equal(new[] { "Load 2", "Load 2" }, Cells(f, "dataGridView4", 0));
+
+                        Select(f, "All Device", "127.0.0.41", "Outlet 2");
+                        Assert.Equal(new[] { "Name 293", "Time 293", "Current 294" }, Headers(f, "dataGridView4"));
+                        Assert.Equal(new[] { "Outlet 2|" + Times[7] + "|7.5" }, Support.Get<DataGridView>(f, "dataGridView4").Rows.Cast<DataGridViewRow>()
+                            .Select(r => string.Join("|", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value.ToString()))));
+                    });
+                }
+            });
+        }
+
+        [Fact]
+        public void GroupHistoryPagesForwardAndBackAndStopsAtTheEnds()
+        {
+            Support.Run(() =>
+            {
+                Open<form1>("admin", new[] { Group("A", ""), Group("B", "") }.Concat(Totals()), f =>
+                {
+                    Select(f, "A");
+                    Tab(f, 2);
+                    // The page count comes from what the search (button12) finds.
+                    Range(f, "dateTimePicker5", "dateTimePicker6", "2023/01/01", "2023/12/31");
+                    Choose(f, "comboBox2", "10");
+                    AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
+                    Click(f, "button8");
+                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
+                    Assert.Equal(Enumerable.Repeat("A", 10), Cells(f, "dataGridView4", 0));
+                    Click(f, "button8");
+                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(20, 24));
+                    Click(f, "button8");
+                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(20, 24));
+                    Click(f, "button9");
+                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
+                    Click(f, "button9");
+                    AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
+                    Click(f, "button9");
+                    AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
+                    Choose(f, "comboBox2", "ALL");
+                    AssertPage(f, "1", "1", "dataGridView4", 1, Span(0, 24, true));
+
+                    Select(f, "All Device");
+                    Choose(f, "comboBox2", "20");
+                    AssertPage(f, "1", "3", "dataGridView4", 1, Twice(Span(0, 9)));
+                    Click(f, "button8");
+                    Click(f, "button8");
+                    AssertPage(f, "3", "3", "dataGridView4", 1, Twice(Span(20, 24)));
+                    Click(f, "button9");
+                    AssertPage(f, "2", "3", "dataGridView4", 1, Twice(Span(10, 19)));
+                    Click(f, "button9");
+                    AssertPage(f, "1", "3", "dataGridView4", 1, Twice(Span(0, 9)));
+                });
+            });
+        }
+
+        [Fact]
+        public void DevicePagesHoldOnlyThatDeviceInTheHistoryColumns()
+        {
+            Support.Run(() =>
+            {
+                var rows = new List<string> { Group("A", "127.0.0.40") };
+                rows.AddRange(Enumerable.Range(0, 25).SelectMany(i => new[] { Reading("127.0.0.40", i), Reading("127.0.0.49", i) }));
+                using (new Agent("127.0.0.40", "metering"))
+                {
+                    Open<form1>("admin", rows, f =>
+                    {
+                        Select(f, "A", "127.0.0.40");
+                        Tab(f, 2);
+                        Range(f, "dateTimePicker5", "dateTimePicker6", "2023/01/01", "2023/12/31");
+                        Choose(f, "comboBox2", "10");
+                        AssertPage(f, "1", "3", "dataGridView4", 0, Span(0, 9));
+                        Click(f, "button8");
+                        AssertPage(f, "2", "3", "dataGridView4", 0, Span(10, 19));
+                        Click(f, "button8");
+                        Click(f, "button9");
+                        AssertPage(f, "2", "3", "dataGridView4", 0, Span(10, 19));
+                        Click(f, "button9");
+                        AssertPage(f, "1", "3", "dataGridView4", 0, Span(0, 9));
+                        Assert.Equal("Date Current Voltage Freq. PF Temp. Humidity",
+                            string.Join(" ", Support.Get<DataGridView>(f, "dataGridView4").Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText)));
+                        Assert.Equal(Enumerable.Repeat("230", 10), Cells(f, "dataGridView4", 2));
+                    });
+                }
+            });
+        }
+
+        [Fact]
+        public void SearchFindsTheRowsOfAMonthOrOfADateRange()
+        {
+            Support.Run(() =>
+            {
+                Open<form1>("admin", new[] { Group("A", ""), Group("B", "") }.Concat(Totals()), f =>
+                {
+                    Select(f, "A");
+                    Tab(f, 2);
+                    Support.Get<RadioButton>(f, "radioButton5").Checked = true;
+                    Support.Get<DateTimePicker>(f, "dateTimePicker7").Value = new DateTime(2023, 2, 15);
+                    Click(f, "button12");
+                    Assert.Equal(Span(4, 13, true), Cells(f, "dataGridView4", 1));
+                    Assert.Equal(Enumerable.Repeat("A", 10), Cells(f, "dataGridView4", 0));
+                    // The code widens the range by a day on each side: 2023/02/04 13:00 (5) lies the day before it.
+                    Range(f, "dateTimePicker5", "dateTimePicker6", "2023/02/05", "2023/02/10");
+                    Click(f, "button12");
+                    Assert.Equal(Span(5, 7, true), Cells(f, "dataGridView4", 1));
+
+                    Select(f, "All Device");
+                    Click(f, "button12");
+                    Assert.Equal(Twice(Span(5, 7, true)), Cells(f, "dataGridView4", 1));
+                });
+            });
+        }
+
+        [Fact]
+        public void EventsTabListsNewestFirstPagesAndSearches()
+        {
+            Support.Run(() =>
+            {
+                // The previous-page button needs a device in the last group the window loaded.
+                Open<form1>("admin", new[] { Group("A", "127.0.0.49") }.Concat(Enumerable.Range(0, 25).Select(Event)), f =>
+                {
+                    Tab(f, 3);
+                    Assert.Equal(new[] { "Time 220", "IP 160", "PDU 100", "Evevt 430" }, Headers(f, "dataGridView5"));
+                    Assert.Equal(Span(0, 24, true), Cells(f, "dataGridView5", 0));
+                    Assert.Equal("event 24", Cells(f, "dataGridView5", 3)[0]);
+
+                    Range(f, "dateTimePicker8", "dateTimePicker9", "2023/01/01", "2023/12/31");
+                    Choose(f, "comboBox3", "10");
+                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(0, 9));
+                    Click(f, "button14");
+                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(10, 19));
+                    Click(f, "button14");
+                    Click(f, "button14");
+                    AssertPage(f, "3", "3", "dataGridView5", 0, Span(20, 24));
+                    Click(f, "button15");
+                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(10, 19));
+                    Click(f, "button15");
+                    Click(f, "button15");
+                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(0, 9));
+
+                    // The search lists whole events rows (eventtime is their second column).
+                    Support.Get<RadioButton>(f, "radioButton7").Checked = true;
+                    Support.Get<DateTimePicker>(f, "dateTimePicker10").Value = new DateTime(2023, 2, 15);
+                    Click(f, "button11");
+                    Assert.Equal(Span(4, 13, true), Cells(f, "dataGridView5", 1));
+                    Range(f, "dateTimePicker8", "dateTimePicker9", "2023/02/05", "2023/02/10");
+                    Click(f, "button11");
+                    Assert.Equal(Span(5, 7, true), Cells(f, "dataGridView5", 1));
+                });
+            });
+        }
+
+        [Fact]
+        public void UserWindowPagesGroupTotalsAndEvents()
+        {
+            Support.Run(() =>
+            {
+                var rows = new List<string> { Group("A", ""), Group("B", "127.0.0.49") };
+                rows.AddRange(Totals());
+                rows.AddRange(Enumerable.Range(0, 25).Select(Event));
+                Open<Form3>("bob", rows, f =>
+                {
+                    Select(f, "A");
+                    Tab(f, 2);
+                    // Its search is empty: the page count comes from the rows the grid holds.
+                    Choose(f, "comboBox2", "ALL");
+                    AssertPage(f, "1", "1", "dataGridView4", 1, Span(0, 24, true));
+                    Choose(f, "comboBox2", "10");
+                    AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
+                    Click(f, "button8");
+                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
+                    Click(f, "button8");
+                    Click(f, "button9");
+                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
+                    Click(f, "button9");
+                    AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
+
+                    Tab(f, 3);
+                    Choose(f, "comboBox3", "ALL");
+                    AssertPage(f, "1", "1", "dataGridView5", 0, Span(0, 24, true));
+                    Choose(f, "comboBox3", "10");
+                    Click(f, "button14");
+                    Click(f, "button14");
+                    AssertPage(f, "3", "3", "dataGridView5", 0, Span(20, 24));
+                    Click(f, "button15");
+                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(10, 19));
+                    Click(f, "button15");
+                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(0, 9));
+                });
+            });
+        }
+    }
+}
