@@ -232,7 +232,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                dataGridView4.DataSource = dtevent;
+                                dataGridView5.DataSource = dtevent;
 
                             }
                             catch (Exception ex)
@@ -287,7 +287,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                dataGridView4.DataSource = dtevent;
+                                dataGridView5.DataSource = dtevent;
 
                             }
                             catch (Exception ex)

@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using MySql.Data.MySqlClient;
+using SnmpSharpNet;
+using WindowsFormsApplication2;
+using Xunit;
+
+namespace Tests
+{
+    // Issue 11: events, groupinfo, pduinfo and pduinfo2 in MySQL (MariaDB as .ci/run sets it up: database pdu,
+    // user pdu/pdupass) and in MSSQL (stubs/MssqlServer, started here on a fresh file), with Database Setting
+    // pointing at them; PduAgent devices on 127.0.0.100 - 127.0.0.119.
+    public class ExternalDbTests
+    {
+        static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        static readonly string[] Tables = { "events", "groupinfo", "pduinfo", "pduinfo2" };
+
+        // The engine's server with empty tables; Dispose stops the MSSQL stand-in.
+        sealed class Server : IDisposable
+        {
+            public readonly string Engine;
+            Process mssql;
+
+            public Server(string engine)
+            {
+                Engine = engine;
+                if (engine == "mssql")
+                    Start();
+                foreach (string table in Tables)
+                    Sql("DELETE FROM " + table);
+            }
+
+            void Start()
+            {
+                string exe = Path.GetFullPath(Path.Combine(Bin, "../../../../stubs/MssqlServer/bin/Debug/net48/MssqlServer.exe"));
+                string file = Path.Combine(Support.Drive, "mssql.sqlite");
+                Process.Start("mono", exe + " " + file + " -e " + Path.GetFullPath(Path.Combine(Bin, "../../../../sql/mssql.sql"))).WaitForExit();
+                var start = new ProcessStartInfo("mono", exe + " " + file + " pdupass") { UseShellExecute = false, RedirectStandardOutput = true };
+                mssql = Process.Start(start);
+                for (int i = 0; ; i++)
+                {
+                    try
+                    {
+                        new TcpClient("127.0.0.1", 1433).Close();
+                        return;
+                    }
+                    catch (SocketException)
+                    {
+                        if (i == 50)
+                            throw;
+                        Thread.Sleep(200);
+                    }
+                }
+            }
+
+            DbConnection Open()
+            {
+                const string cs = "server=127.0.0.1;uid=pdu;pwd=pdupass;database=pdu";
+                DbConnection conn = Engine == "mysql" ? (DbConnection)new MySqlConnection(cs) : new SqlConnection(cs);
+                conn.Open();
+                return conn;
+            }
+
+            public List<string> Rows(string sql)
+            {
+                var rows = new List<string>();
+                using (var conn = Open())
+                using (var cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = sql;
+                    using (var r = cmd.ExecuteReader())
+                        while (r.Read())
+                            rows.Add(string.Join(" ", Enumerable.Range(0, r.FieldCount).Select(i => r[i].ToString())));
+                }
+                return rows;
+            }
+
+            public void Sql(string sql)
+            {
+                using (var conn = Open())
+                using (var cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = sql;
+                    cmd.ExecuteNonQuery();
+                }
+            }
+
+            public void Dispose()
+            {
+                if (mssql != null && !mssql.HasExited)
+                    mssql.Kill();
+            }
+        }
+
+        // C:\pdu.mdb as login creates it, admin's rows active, and Database Setting saved for the engine.
+        static void Setting(string engine, string password = "pdupass", string server = "127.0.0.1")
+        {
+            Support.Watch(() => { var w = new login(); w.Show(); w.Close(); });
+            Support.Sql("UPDATE userinfo SET statu='1' WHERE userid='admin'");
+            var dialog = new databassetting();
+            Support.Watch(() => dialog.Show());
+            Support.Get<ComboBox>(dialog, "comboBox1").SelectedItem = engine;
+            Support.Get<TextBox>(dialog, "txtServer").Text = server;
+            Support.Get<TextBox>(dialog, "txtDatabase").Text = "pdu";
+            Support.Get<TextBox>(dialog, "txtUser").Text = "pdu";
+            Support.Get<TextBox>(dialog, "txtPsw").Text = password;
+            Support.Get<CheckBox>(dialog, "checkBox1").Checked = true;
+            Support.Call(dialog, "button1_Click", dialog, EventArgs.Empty);
+        }
+
+        static void NoLocalRows()
+        {
+            foreach (string table in Tables)
+                Assert.Empty(Support.Rows("SELECT * FROM " + table));
+        }
+
+        static form1 Admin()
+        {
+            var main = new form1();
+            main.TextBoxMsg = "admin";
+            Support.Watch(() => main.Show(), DialogResult.OK, w => false);
+            return main;
+        }
+
+        // The grid's rows, or one column of them.
+        static List<string> Grid(Form main, string grid, string column = null)
+        {
+            return Support.Get<DataGridView>(main, grid).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+                .Select(r => column != null ? r.Cells[column].Value.ToString() : string.Join(" ", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value))).ToList();
+        }
+
+        static List<string> Handler(Form main, string handler, DialogResult answer = DialogResult.OK)
+        {
+            return Support.Watch(() => Support.Call(main, handler, main, EventArgs.Empty), answer);
+        }
+
+        static T WaitFor<T>(Func<T> read, Func<T, bool> done, int seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            T value = read();
+            while (!done(value) && DateTime.Now < end)
+            {
+                Thread.Sleep(1000);
+                value = read();
+            }
+            return value;
+        }
+
+        [Theory]
+        [InlineData("mysql")]
+        [InlineData("mssql")]
+        public void TheServiceLogsReadingsGroupTotalsAndAlertsOnTheServer(string engine)
+        {
+            Support.Run(() =>
+            {
+                using (var server = new Server(engine))
+                using (var agent = new Agent("127.0.0.100", "outlet"))
+                {
+                    Setting(engine);
+                    Support.Sql("UPDATE stmp SET period='1'");
+                    Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','ann','pw','rack1','127.0.0.100','1','1')");
+                    agent.Set("1.3.6.1.4.1.17420.1.2.7.0", new Integer32(50));
+                    string exe = Path.GetFullPath(Path.Combine(Bin, "../../../../001_PDUService/bin/Debug/net48/PDUService.exe"));
+                    string lockfile = Environment.GetEnvironmentVariable("PDU_SERVICE_LOCK");
+                    Process.Start("mono-service", "-l:" + lockfile + " -d:" + Path.GetDirectoryName(exe) + " " + exe).WaitForExit();
+                    try
+                    {
+                        Assert.Equal(new[] { "127.0.0.100 Temperature is higher than the upper threshold" },
+                            WaitFor(() => server.Rows("SELECT ip,event FROM events"), r => r.Count > 0, 40));
+                        Assert.Equal(new[] { "rack1 6.5" }, WaitFor(() => server.Rows("SELECT groupname,curent FROM groupinfo"), r => r.Count > 0, 100));
+                        Assert.Equal(new[] { "127.0.0.100 rack1 6.5" }, WaitFor(() => server.Rows("SELECT ip,groupname,allcurrent FROM pduinfo"), r => r.Count > 0, 20));
+                        Assert.Equal(8, WaitFor(() => server.Rows("SELECT pduname FROM pduinfo2 WHERE ip='127.0.0.100'"), r => r.Count >= 8, 20).Count);
+                        NoLocalRows();
+                    }
+                    finally
+                    {
+                        Process.Start("kill", "-9 " + File.ReadAllText(lockfile).Trim()).WaitForExit();
+                    }
+                }
+            });
+        }
+
+        [Theory]
+        [InlineData("mysql")]
+        [InlineData("mssql")]
+        public void TheHistoryAndEventsTabsPageAndSearchTheServersRows(string engine)
+        {
+            Support.Run(() =>
+            {
+                using (var server = new Server(engine))
+                {
+                    Setting(engine);
+                    Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','admin','','rack1','127.0.0.101','1','1')");
+                    for (int i = 1; i <= 12; i++)
+                        server.Sql("INSERT INTO events VALUES ('N/A','2024/03/" + i.ToString("00") + " 10:00:00','127.0.0.100','','event " + i + "','')");
+                    server.Sql("INSERT INTO groupinfo VALUES ('rack1','2024/03/01 10:00:00','1.5')");
+                    server.Sql("INSERT INTO groupinfo VALUES ('rack1','2024/04/01 10:00:00','2.5')");
+                    var main = Admin();
+                    var tree = Support.Get<TreeView>(main, "treeView1");
+                    Support.Watch(() => tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1"));
+                    var tabs = Support.Get<TabControl>(main, "tabControl1");
+                    Support.Watch(() => tabs.SelectedIndex = 2);
+                    Assert.Equal(new[] { "rack1 2024/04/01 10:00:00 2.5", "rack1 2024/03/01 10:00:00 1.5" }, Grid(main, "dataGridView4"));
+                    Support.Get<RadioButton>(main, "radioButton5").Checked = true;
+                    Support.Get<DateTimePicker>(main, "dateTimePicker7").Value = new DateTime(2024, 4, 15);
+                    Assert.Empty(Handler(main, "button12_Click"));
+                    Assert.Equal(new[] { "rack1 2024/04/01 10:00:00 2.5" }, Grid(main, "dataGridView4"));
+
+                    Support.Watch(() => tabs.SelectedIndex = 3);
+                    Assert.Equal(Enumerable.Range(1, 12).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    Support.Get<RadioButton>(main, "radioButton6").Checked = true;
+                    Support.Get<DateTimePicker>(main, "dateTimePicker8").Value = new DateTime(2024, 3, 5);
+                    Support.Get<DateTimePicker>(main, "dateTimePicker9").Value = new DateTime(2024, 3, 6);
+                    Assert.Empty(Handler(main, "button11_Click"));
+                    Assert.Equal(new[] { "event 6", "event 5", "event 4" }, Grid(main, "dataGridView5", "event"));
+                    // A new page size runs the search first and pages what it finds.
+                    Support.Get<RadioButton>(main, "radioButton7").Checked = true;
+                    Support.Get<DateTimePicker>(main, "dateTimePicker10").Value = new DateTime(2024, 3, 20);
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox3").SelectedItem = "10");
+                    Assert.Equal("2", Support.Get<Label>(main, "countoage2").Text);
+                    Assert.Equal(Enumerable.Range(1, 10).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    Assert.Empty(Handler(main, "button14_Click"));
+                    Assert.Equal(new[] { "event 11", "event 12" }, Grid(main, "dataGridView5", "event"));
+                    Assert.Empty(Handler(main, "button15_Click"));
+                    Assert.Equal(10, Grid(main, "dataGridView5").Count);
+
+                    NoLocalRows();
+                    main.Close();
+                }
+            });
+        }
+    }
+}
