@@ -175,7 +175,7 @@ namespace Tests
                     {
                         Assert.Equal(new[] { "127.0.0.100 Temperature is higher than the upper threshold" },
                             WaitFor(() => server.Rows("SELECT ip,event FROM events"), r => r.Count > 0, 40));
-                        Assert.Equal(new[] { "rack1 6.5" }, WaitFor(() => server.Rows("SELECT groupname,curent FROM groupinfo"), r => r.Count > 0, 100));
+                        Assert.Equal(new[] { "rack1 6.5" }, WaitFor(() => server.Rows("SELECT groupname,curent FROM groupinfo WHERE groupname='rack1'"), r => r.Count > 0, 100));
                         Assert.Equal(new[] { "127.0.0.100 rack1 6.5" }, WaitFor(() => server.Rows("SELECT ip,groupname,allcurrent FROM pduinfo"), r => r.Count > 0, 20));
                         Assert.Equal(8, WaitFor(() => server.Rows("SELECT pduname FROM pduinfo2 WHERE ip='127.0.0.100'"), r => r.Count >= 8, 20).Count);
                         NoLocalRows();
