@@ -97,6 +97,7 @@ namespace Tests
             {
                 if (mssql != null && !mssql.HasExited)
                     mssql.Kill();
+                SqlConnection.ClearAllPools();
             }
         }
 
@@ -140,6 +141,14 @@ namespace Tests
         static List<string> Handler(Form main, string handler, DialogResult answer = DialogResult.OK)
         {
             return Support.Watch(() => Support.Call(main, handler, main, EventArgs.Empty), answer);
+        }
+
+        // The Data menu dialog the handler opens (its days: today).
+        static Form Dialog(Form main, string handler)
+        {
+            var before = Application.OpenForms.Cast<Form>().ToList();
+            Support.Call(main, handler, main, EventArgs.Empty);
+            return Application.OpenForms.Cast<Form>().Except(before).Single();
         }
 
         static T WaitFor<T>(Func<T> read, Func<T, bool> done, int seconds)
@@ -234,6 +243,67 @@ namespace Tests
 
                     NoLocalRows();
                     main.Close();
+                }
+            });
+        }
+
+        [Theory]
+        [InlineData("mysql")]
+        [InlineData("mssql")]
+        public void AddingADeviceWritesItsEventsThereAndTheDataMenuExportsAndRemovesThem(string engine)
+        {
+            Support.Run(() =>
+            {
+                using (var server = new Server(engine))
+                using (new Agent("127.0.0.101", "outlet"))
+                {
+                    Setting(engine);
+                    Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','admin','','rack1','','1','1')");
+                    var main = Admin();
+                    Support.Watch(() => Support.Get<ToolStripMenuItem>(main, "addDeviceToolStripMenuItem").PerformClick(), DialogResult.OK, w => false);
+                    var add = Application.OpenForms.OfType<deviceadddevice>().Single();
+                    var groups = Support.Get<ListBox>(add, "listbox1");
+                    groups.SelectedIndex = groups.Items.IndexOf("rack1");
+                    Support.Get<TextBox>(add, "txtIp").Text = "127.0.0.101";
+                    Support.Get<TextBox>(add, "txtCommunity").Text = "private";
+                    Assert.Empty(Support.Watch(() => Support.Get<Button>(add, "button1").PerformClick(), DialogResult.OK, w => false));
+                    Assert.Equal(Enumerable.Range(1, 8).Select(i => "127.0.0.101 " + i + " PDUService-add a new PDU"),
+                        server.Rows("SELECT ip,pdu,event FROM events ORDER BY pdu"));
+                    NoLocalRows();
+
+                    string csv = Path.Combine(Support.Drive, "events.csv");
+                    var export = Dialog(main, "exportEventsToCSVToolStripMenuItem_Click");
+                    Support.Get<ComboBox>(export, "comboBox1").Text = "127.0.0.101";
+                    Support.Get<TextBox>(export, "textBox1").Text = csv;
+                    Assert.Equal(new[] { "8 records exported to " + csv }, Handler(export, "button1_Click"));
+                    Assert.Equal(9, File.ReadAllLines(csv).Length);
+                    var remove = Dialog(main, "removeEventRecordsToolStripMenuItem_Click");
+                    Support.Get<ComboBox>(remove, "comboBox1").Text = "All Device";
+                    Assert.Equal(new[] { "Remove 8 records?", "8 records removed" }, Handler(remove, "button1_Click", DialogResult.Yes));
+                    Assert.Empty(server.Rows("SELECT * FROM events"));
+                    main.Close();
+                }
+            });
+        }
+
+        [Theory]
+        [InlineData("mysql", "127.0.0.1;port=3307")]
+        [InlineData("mssql", "127.0.0.1,1434")]
+        public void AWrongPasswordOrAStoppedServerPromptsForDatabaseSetting(string engine, string stopped)
+        {
+            Support.Run(() =>
+            {
+                using (new Server(engine))
+                {
+                    foreach (string[] setting in new[] { new[] { "wrong", "127.0.0.1" }, new[] { "pdupass", stopped } })
+                    {
+                        Setting(engine, setting[0], setting[1]);
+                        var main = Admin();
+                        var texts = Support.Watch(() => Support.Get<TabControl>(main, "tabControl1").SelectedIndex = 3, DialogResult.Yes, w => false);
+                        Assert.EndsWith("Do you want to modify database settings?", texts.Single());
+                        Application.OpenForms.OfType<databassetting>().Single().Close();
+                        main.Close();
+                    }
                 }
             });
         }
