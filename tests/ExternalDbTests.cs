@@ -97,6 +97,7 @@ namespace Tests
             {
                 if (mssql != null && !mssql.HasExited)
                     mssql.Kill();
+                mssql?.WaitForExit();
                 SqlConnection.ClearAllPools();
             }
         }
