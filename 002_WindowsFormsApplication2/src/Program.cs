@@ -13,6 +13,9 @@ namespace WindowsFormsApplication2
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // The main windows end the program with Application.Exit from within the login's
+            // ShowDialog; Mono ends only that dialog's loop, so the program ends once no window is left.
+            Application.Idle += delegate { if (Application.OpenForms.Count == 0) Environment.Exit(0); };
             Application.Run(new login());
             
             
