@@ -36,16 +36,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private void importevent_Load(object sender, EventArgs e)
         {
-            foreach (DataRow r in logstore.Local("SELECT groupname,devicename FROM userinfo where statu='1'").Rows)
-            {
-                foreach (string ip in r[1].ToString().Split(','))
-                {
-                    if (ip != "" && !comboBox1.Items.Contains(ip))
-                    {
-                        comboBox1.Items.Add(ip);
-                    }
-                }
-            }
+            logstore.Devices(comboBox1);
         }
 
         /// <summary>
@@ -83,13 +74,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private void button3_Click(object sender, EventArgs e)
         {
-            SaveFileDialog dialog = new SaveFileDialog();
-            dialog.Filter = "CSV files (*.csv)|*.csv";
-            dialog.FileName = textBox1.Text;
-            if (dialog.ShowDialog() == DialogResult.OK)
-            {
-                textBox1.Text = dialog.FileName;
-            }
+            logstore.ChooseFile(textBox1);
         }
 
         private void button2_Click(object sender, EventArgs e)

@@ -81,13 +81,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private void button3_Click(object sender, EventArgs e)
         {
-            SaveFileDialog dialog = new SaveFileDialog();
-            dialog.Filter = "CSV files (*.csv)|*.csv";
-            dialog.FileName = textBox1.Text;
-            if (dialog.ShowDialog() == DialogResult.OK)
-            {
-                textBox1.Text = dialog.FileName;
-            }
+            logstore.ChooseFile(textBox1);
         }
 
         private void button2_Click(object sender, EventArgs e)

@@ -72,6 +72,69 @@ namespace WindowsFormsApplication2
         }
 
         /// <summary>
+        /// Lists in box the addresses of the active groups' devices, once each.
+        /// </summary>
+        public static void Devices(ComboBox box)
+        {
+            foreach (DataRow r in Local("SELECT groupname,devicename FROM userinfo where statu='1'").Rows)
+            {
+                foreach (string ip in r[1].ToString().Split(','))
+                {
+                    if (ip != "" && !box.Items.Contains(ip))
+                    {
+                        box.Items.Add(ip);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Picks the CSV file; the path stays editable in box.
+        /// </summary>
+        public static void ChooseFile(TextBox box)
+        {
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.Filter = "CSV files (*.csv)|*.csv";
+            dialog.FileName = box.Text;
+            if (dialog.ShowDialog() == DialogResult.OK)
+            {
+                box.Text = dialog.FileName;
+            }
+        }
+
+        /// <summary>
+        /// The removal dialogs' job: counts the rows of sql (" FROM ... WHERE ...") in every selected
+        /// store, asks under title, deletes them and says how many went.
+        /// </summary>
+        public static void Remove(string sql, object[] values, string title)
+        {
+            DataTable counts = Select("SELECT COUNT(*)" + sql, values);
+            if (counts == null)
+            {
+                return;
+            }
+            int n = 0;
+            foreach (DataRow r in counts.Rows)
+            {
+                n += Convert.ToInt32(r[0]);
+            }
+            if (n == 0)
+            {
+                MessageBox.Show("No records in this range");
+                return;
+            }
+            if (MessageBox.Show("Remove " + n + " records?", title, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return;
+            }
+            n = Execute("DELETE" + sql, values);
+            if (n >= 0)
+            {
+                MessageBox.Show(n + " records removed");
+            }
+        }
+
+        /// <summary>
         /// Writes the table as CSV with a header row; a field holding a comma, quote or line break
         /// is quoted, its quotes doubled. A file that cannot be written is reported and gives false.
         /// </summary>

@@ -52,30 +52,7 @@ namespace WindowsFormsApplication2
                 sql += " AND groupname = ?";
                 values.Add(comboBox1.Text);
             }
-            DataTable counts = logstore.Select("SELECT COUNT(*)" + sql, values.ToArray());
-            if (counts == null)
-            {
-                return;
-            }
-            int n = 0;
-            foreach (DataRow r in counts.Rows)
-            {
-                n += Convert.ToInt32(r[0]);
-            }
-            if (n == 0)
-            {
-                MessageBox.Show("No records in this range");
-                return;
-            }
-            if (MessageBox.Show("Remove " + n + " records?", "Remove Group Current Summary", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
-            {
-                return;
-            }
-            n = logstore.Execute("DELETE" + sql, values.ToArray());
-            if (n >= 0)
-            {
-                MessageBox.Show(n + " records removed");
-            }
+            logstore.Remove(sql, values.ToArray(), "Remove Group Current Summary");
         }
 
         private void button2_Click(object sender, EventArgs e)

@@ -33,16 +33,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private void removiepo_Load(object sender, EventArgs e)
         {
-            foreach (DataRow r in logstore.Local("SELECT groupname,devicename FROM userinfo where statu='1'").Rows)
-            {
-                foreach (string ip in r[1].ToString().Split(','))
-                {
-                    if (ip != "" && !comboBox1.Items.Contains(ip))
-                    {
-                        comboBox1.Items.Add(ip);
-                    }
-                }
-            }
+            logstore.Devices(comboBox1);
         }
 
         /// <summary>
@@ -71,30 +62,7 @@ namespace WindowsFormsApplication2
         {
             string sql = " FROM pduinfo2 WHERE ip = ? AND pduname = ? AND pdutime BETWEEN ? AND ?";
             List<object> values = new List<object> { comboBox1.Text, comboBox2.Text, dateTimePicker1.Value.ToString("yyyy/MM/dd") + " 00:00:00", dateTimePicker2.Value.ToString("yyyy/MM/dd") + " 23:59:59" };
-            DataTable counts = logstore.Select("SELECT COUNT(*)" + sql, values.ToArray());
-            if (counts == null)
-            {
-                return;
-            }
-            int n = 0;
-            foreach (DataRow r in counts.Rows)
-            {
-                n += Convert.ToInt32(r[0]);
-            }
-            if (n == 0)
-            {
-                MessageBox.Show("No records in this range");
-                return;
-            }
-            if (MessageBox.Show("Remove " + n + " records?", "Remove Per Outlet Data Log", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
-            {
-                return;
-            }
-            n = logstore.Execute("DELETE" + sql, values.ToArray());
-            if (n >= 0)
-            {
-                MessageBox.Show(n + " records removed");
-            }
+            logstore.Remove(sql, values.ToArray(), "Remove Per Outlet Data Log");
         }
 
         private void button2_Click(object sender, EventArgs e)
