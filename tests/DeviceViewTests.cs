@@ -308,6 +308,10 @@ namespace Tests
                         using (new Agent("127.0.0.10", "outlet"))
                         {
                             w.Show();
+                            // With nothing selected the tick asks an empty address, and 127.0.0.11
+                            // did not answer at load: both fail quietly.
+                            Assert.Empty(Support.Watch(() => Support.Call(w, "timer1_Tick", w, EventArgs.Empty)));
+                            Assert.Empty(Support.Watch(() => Tree(w).SelectedNode = Tree(w).Nodes[1].Nodes[1]));
                             Tree(w).SelectedNode = Tree(w).Nodes[1].Nodes[0];
                         }
                         Support.Call(w, "timer1_Tick", w, EventArgs.Empty);

@@ -209,7 +209,7 @@ namespace Tests
                 {
                     Setting(engine);
                     Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','admin','','rack1','127.0.0.101','1','1')");
-                    for (int i = 1; i <= 12; i++)
+                    for (int i = 1; i <= 25; i++)
                         server.Sql("INSERT INTO events VALUES ('N/A','2024/03/" + i.ToString("00") + " 10:00:00','127.0.0.100','','event " + i + "','')");
                     server.Sql("INSERT INTO groupinfo VALUES ('rack1','2024/03/01 10:00:00','1.5')");
                     server.Sql("INSERT INTO groupinfo VALUES ('rack1','2024/04/01 10:00:00','2.5')");
@@ -225,22 +225,27 @@ namespace Tests
                     Assert.Equal(new[] { "rack1 2024/04/01 10:00:00 2.5" }, Grid(main, "dataGridView4"));
 
                     Support.Watch(() => tabs.SelectedIndex = 3);
-                    Assert.Equal(Enumerable.Range(1, 12).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    Assert.Equal(Enumerable.Range(1, 25).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
                     Support.Get<RadioButton>(main, "radioButton6").Checked = true;
                     Support.Get<DateTimePicker>(main, "dateTimePicker8").Value = new DateTime(2024, 3, 5);
                     Support.Get<DateTimePicker>(main, "dateTimePicker9").Value = new DateTime(2024, 3, 6);
                     Assert.Empty(Handler(main, "button11_Click"));
-                    Assert.Equal(new[] { "event 6", "event 5", "event 4" }, Grid(main, "dataGridView5", "event"));
+                    Assert.Equal(new[] { "event 6", "event 5" }, Grid(main, "dataGridView5", "event"));
                     // A new page size runs the search first and pages what it finds.
                     Support.Get<RadioButton>(main, "radioButton7").Checked = true;
                     Support.Get<DateTimePicker>(main, "dateTimePicker10").Value = new DateTime(2024, 3, 20);
                     Support.Watch(() => Support.Get<ComboBox>(main, "comboBox3").SelectedItem = "10");
-                    Assert.Equal("2", Support.Get<Label>(main, "countoage2").Text);
+                    Assert.Equal("3", Support.Get<Label>(main, "countoage2").Text);
                     Assert.Equal(Enumerable.Range(1, 10).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
                     Assert.Empty(Handler(main, "button14_Click"));
-                    Assert.Equal(new[] { "event 11", "event 12" }, Grid(main, "dataGridView5", "event"));
-                    Assert.Empty(Handler(main, "button15_Click"));
-                    Assert.Equal(10, Grid(main, "dataGridView5").Count);
+                    Assert.Empty(Handler(main, "button14_Click"));
+                    Assert.Equal(Enumerable.Range(21, 5).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    foreach (int page in new[] { 2, 1 })
+                    {
+                        Assert.Empty(Handler(main, "button15_Click"));
+                        Assert.Equal(page.ToString(), Support.Get<Label>(main, "page2").Text);
+                        Assert.Equal(Enumerable.Range(page * 10 - 9, 10).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    }
 
                     NoLocalRows();
                     main.Close();

@@ -50,7 +50,7 @@ namespace Tests
         }
 
         // The login window creates the database; rows are written, then user logs in and body runs
-        // on the window the login opens. timer2's poll is stopped: it rewrites the groupname field.
+        // on the window the login opens. timer2 is stopped; the tests tick it themselves.
         static void Open<T>(string user, IEnumerable<string> rows, Action<T> body) where T : Form
         {
             var window = new login();
@@ -146,6 +146,15 @@ namespace Tests
             bool events = grid == "dataGridView5";
             Assert.Equal(page + "/" + count, Support.Get<Label>(f, events ? "page2" : "page").Text + "/" + Support.Get<Label>(f, events ? "countoage2" : "countoage").Text);
             Assert.Equal(times, Cells(f, grid, column));
+        }
+
+        // bob has logged in once: his own row is active, with no group and no devices.
+        const string Bob = "INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('4','bob','pw','','','1','1')";
+
+        // The status poll of timer2, which must leave the selection as it is.
+        static void Tick(Form f)
+        {
+            Do(() => Support.Call(f, "timer2_Tick", f, EventArgs.Empty));
         }
 
         static void Range(Form f, string from, string to, string start, string end)
@@ -277,23 +286,26 @@ namespace Tests
         {
             Support.Run(() =>
             {
-                Open<form1>("admin", new[] { Group("A", ""), Group("B", "") }.Concat(Totals()), f =>
+                Open<form1>("admin", new[] { Group("A", ""), Group("B", ""), Bob }.Concat(Totals()), f =>
                 {
                     Select(f, "A");
                     Tab(f, 2);
+                    Tick(f);
                     Support.Get<RadioButton>(f, "radioButton5").Checked = true;
                     Support.Get<DateTimePicker>(f, "dateTimePicker7").Value = new DateTime(2023, 2, 15);
+                    // The query matches the month alone, and the picker shows no more.
+                    Assert.Equal("02", Support.Get<DateTimePicker>(f, "dateTimePicker7").Text);
                     Click(f, "button12");
                     Assert.Equal(Span(4, 13, true), Cells(f, "dataGridView4", 1));
                     Assert.Equal(Enumerable.Repeat("A", 10), Cells(f, "dataGridView4", 0));
-                    // The code widens the range by a day on each side: 2023/02/04 13:00 (5) lies the day before it.
+                    // From the first picked day to the end of the last: 2023/02/04 13:00 (5) lies the day before.
                     Range(f, "dateTimePicker5", "dateTimePicker6", "2023/02/05", "2023/02/10");
                     Click(f, "button12");
-                    Assert.Equal(Span(5, 7, true), Cells(f, "dataGridView4", 1));
+                    Assert.Equal(Span(6, 7, true), Cells(f, "dataGridView4", 1));
 
                     Select(f, "All Device");
                     Click(f, "button12");
-                    Assert.Equal(Twice(Span(5, 7, true)), Cells(f, "dataGridView4", 1));
+                    Assert.Equal(Twice(Span(6, 7, true)), Cells(f, "dataGridView4", 1));
                 });
             });
         }
@@ -303,10 +315,11 @@ namespace Tests
         {
             Support.Run(() =>
             {
-                // The previous-page button needs a device in the last group the window loaded.
-                Open<form1>("admin", new[] { Group("A", "127.0.0.49") }.Concat(Enumerable.Range(0, 25).Select(Event)), f =>
+                // The previous-page button needs a device in the groups the window loaded.
+                Open<form1>("admin", new[] { Group("A", "127.0.0.49"), Bob }.Concat(Enumerable.Range(0, 25).Select(Event)), f =>
                 {
                     Tab(f, 3);
+                    Tick(f);
                     Assert.Equal(new[] { "Time 220", "IP 160", "PDU 100", "Evevt 430" }, Headers(f, "dataGridView5"));
                     Assert.Equal(Span(0, 24, true), Cells(f, "dataGridView5", 0));
                     Assert.Equal("event 24", Cells(f, "dataGridView5", 3)[0]);
@@ -328,11 +341,12 @@ namespace Tests
                     // The search lists whole events rows (eventtime is their second column).
                     Support.Get<RadioButton>(f, "radioButton7").Checked = true;
                     Support.Get<DateTimePicker>(f, "dateTimePicker10").Value = new DateTime(2023, 2, 15);
+                    Assert.Equal("02", Support.Get<DateTimePicker>(f, "dateTimePicker10").Text);
                     Click(f, "button11");
                     Assert.Equal(Span(4, 13, true), Cells(f, "dataGridView5", 1));
                     Range(f, "dateTimePicker8", "dateTimePicker9", "2023/02/05", "2023/02/10");
                     Click(f, "button11");
-                    Assert.Equal(Span(5, 7, true), Cells(f, "dataGridView5", 1));
+                    Assert.Equal(Span(6, 7, true), Cells(f, "dataGridView5", 1));
                 });
             });
         }
@@ -349,7 +363,12 @@ namespace Tests
                 {
                     Select(f, "A");
                     Tab(f, 2);
-                    // Its search is empty: the page count comes from the rows the grid holds.
+                    Assert.Equal(Span(0, 24, true), Cells(f, "dataGridView4", 1));
+                    Range(f, "dateTimePicker5", "dateTimePicker6", "2023/02/05", "2023/02/10");
+                    Click(f, "button12");
+                    Assert.Equal(Span(6, 7, true), Cells(f, "dataGridView4", 1));
+                    // A new page size runs the search first and pages what it finds.
+                    Range(f, "dateTimePicker5", "dateTimePicker6", "2023/01/01", "2023/12/31");
                     Choose(f, "comboBox2", "ALL");
                     AssertPage(f, "1", "1", "dataGridView4", 1, Span(0, 24, true));
                     Choose(f, "comboBox2", "10");
@@ -363,6 +382,11 @@ namespace Tests
                     AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
 
                     Tab(f, 3);
+                    Assert.Equal(Span(0, 24, true), Cells(f, "dataGridView5", 0));
+                    Range(f, "dateTimePicker8", "dateTimePicker9", "2023/02/05", "2023/02/10");
+                    Click(f, "button11");
+                    Assert.Equal(Span(6, 7, true), Cells(f, "dataGridView5", 1));
+                    Range(f, "dateTimePicker8", "dateTimePicker9", "2023/01/01", "2023/12/31");
                     Choose(f, "comboBox3", "ALL");
                     AssertPage(f, "1", "1", "dataGridView5", 0, Span(0, 24, true));
                     Choose(f, "comboBox3", "10");

@@ -28,19 +28,20 @@ namespace Tests
             Support.Run(() =>
             {
                 Database("1");
-                // 127.0.0.32 does not answer and comes first in its group.
-                Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','ann','pw','rack1','127.0.0.32,127.0.0.30','1','1')");
+                // 127.0.0.32 does not answer and comes first in its group; 127.0.0.34 is an ATS.
+                Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','ann','pw','rack1','127.0.0.32,127.0.0.30,127.0.0.34','1','1')");
                 Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('3','bob','pw','rack2','127.0.0.31','1','1')");
                 using (new Agent("127.0.0.30", "outlet"))
+                using (new Agent("127.0.0.34", "ats"))
                 using (var metering = new Agent("127.0.0.31", "metering"))
                 using (new Service())
                 {
                     metering.Set("1.3.6.1.4.1.17420.2.3.1.2", new Integer32(450));
                     var groups = WaitFor(() => Support.Rows("SELECT groupname,curent,grouptime FROM groupinfo ORDER BY groupname"), r => r.Count >= 2, 100);
                     var loads = WaitFor(() => Support.Rows("SELECT ip,pduname,curent,pdutime FROM pduinfo2 ORDER BY ip,pduname"), r => r.Count >= 12, 20);
-                    var devices = Support.Rows("SELECT ip,pduname,mac,groupname,allcurrent,pducurrent,pduv,pdudate,pdutime FROM pduinfo ORDER BY ip");
+                    var devices = Support.Rows("SELECT ip,pduname,mac,groupname,allcurrent,pducurrent,pduv,pdudate,pdutime FROM pduinfo WHERE ip <> '127.0.0.34' ORDER BY ip");
 
-                    Assert.Equal(new[] { "rack1 6.5", "rack2 8.5" }, groups.Select(r => r[0] + " " + r[1]));
+                    Assert.Equal(new[] { "rack1 13", "rack2 8.5" }, groups.Select(r => r[0] + " " + r[1]));
                     Assert.Equal(new[] { "127.0.0.30 127.0.0.30 00:11:22:33:44:02 rack1 6.5 6.5 230", "127.0.0.31 127.0.0.31 00:11:22:33:44:03 rack2 8.5 6.5 230" },
                         devices.Select(r => string.Join(" ", r.Take(7))));
                     Assert.Equal(new[] { "Outlet 1 1", "Outlet 2 1.5", "Outlet 3 0", "Outlet 4 0.5", "Outlet 5 2", "Outlet 6 0.5", "Outlet 7 0", "Outlet 8 1" },
@@ -77,8 +78,11 @@ namespace Tests
                     Assert.Equal("127.0.0.33 Temperature is is back to normal", Events().Last());
 
                     agent.Dispose();
-                    Assert.Equal("127.0.0.33 127.0.0.33  connection lost", WaitFor(Events, e => e.Count > 2, 30).Last());
-                    Assert.Equal(2, Subjects(box).Count);
+                    Assert.Equal("[PDU Server]127.0.0.33  connection los", WaitFor(() => Subjects(box), s => s.Count > 2, 30).Last());
+                    Assert.Equal("127.0.0.33 127.0.0.33  connection lost", Events().Last());
+                    using (new Agent("127.0.0.33", "outlet"))
+                        Assert.Equal("[PDU Server] 127.0.0.33  connected", WaitFor(() => Subjects(box), s => s.Count > 3, 30).Last());
+                    Assert.Equal("127.0.0.33 127.0.0.33  connected", Events().Last());
                 }
             });
         }

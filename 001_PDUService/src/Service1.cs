@@ -365,8 +365,8 @@ namespace PDUService
 
 
         /// <summary>
-        /// Runs the alert checks for one device. It first confirms the device answers sysName
-        /// (MIB-II 1.3.6.1.2.1.1.5.0), then loads SMTP settings and compares readings with the
+        /// Runs the alert checks for one device. It first loads SMTP settings, then confirms the
+        /// device answers sysName (MIB-II 1.3.6.1.2.1.1.5.0) and compares readings with the
         /// device's own thresholds. Each check moves the matching state map between "normal",
         /// "lower" and "upper", or between "normal", "warning" and "overload". E-mail and event
         /// rows are written only when the state changes, so a condition that persists is reported
@@ -385,59 +385,60 @@ namespace PDUService
             string[] tempover1 = tempover.Split(',');
             string ppdu = tempover1[0];
 
+            // GET STMP SETTUP AND EMAIL 
+            OleDbConnection conn = new OleDbConnection();
+            conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            conn.Open();
+
+            try
+            {
+                System.Data.OleDb.OleDbCommand cmd = new System.Data.OleDb.OleDbCommand();
+                cmd.CommandType = System.Data.CommandType.Text;
+                cmd.Connection = conn;
+                cmd.CommandText = "SELECT server,userid,psw,sender,email1,email2,email3 FROM stmp";
+
+                System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
+
+
+
+
+                System.Data.DataTable st = new System.Data.DataTable();
+                int m = dr.FieldCount;
+
+                for (int j = 0; j < m; j++)
+                {
+                    string fieldname = dr.GetName(j);
+                    st.Columns.Add(fieldname);
+
+                }
+
+                // If several stmp rows have both a server and a sender, the last of them wins.
+                // Rows missing either value are ignored, and the settings stay empty, which
+                // makes sendwaring send nothing.
+                while (dr.Read())
+                {
+                    if (dr[0].ToString() != "" & dr[3].ToString() != "")
+                    {
+                        smtpserver = dr[0].ToString();
+                        smtpuser = dr[1].ToString();
+                        smtppassword = dr[2].ToString();
+                        smtpsender = dr[3].ToString();
+                        smtpmail1 = dr[4].ToString();
+                        smtpmail2 = dr[5].ToString();
+                        smtpmail3 = dr[6].ToString();
+                    }
+                }
+            }
+            catch (Exception ez)
+            {
+                Exception iss = ez;
+            }
+            conn.Close();
+
             // A failed reachability probe skips every threshold check and only updates ipstatu, in
             // the else branch at the end.
             if (pduadd(".1.3.6.1.2.1.1.5.0", ppdu) != "iperror")
             {
-                // GET STMP SETTUP AND EMAIL 
-                OleDbConnection conn = new OleDbConnection();
-                conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                conn.Open();
-
-                try
-                {
-                    System.Data.OleDb.OleDbCommand cmd = new System.Data.OleDb.OleDbCommand();
-                    cmd.CommandType = System.Data.CommandType.Text;
-                    cmd.Connection = conn;
-                    cmd.CommandText = "SELECT server,userid,psw,sender,email1,email2,email3 FROM stmp";
-
-                    System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
-
-
-
-
-                    System.Data.DataTable st = new System.Data.DataTable();
-                    int m = dr.FieldCount;
-
-                    for (int j = 0; j < m; j++)
-                    {
-                        string fieldname = dr.GetName(j);
-                        st.Columns.Add(fieldname);
-
-                    }
-
-                    // If several stmp rows have both a server and a sender, the last of them wins.
-                    // Rows missing either value are ignored, and the settings stay empty, which
-                    // makes sendwaring send nothing.
-                    while (dr.Read())
-                    {
-                        if (dr[0].ToString() != "" & dr[3].ToString() != "")
-                        {
-                            smtpserver = dr[0].ToString();
-                            smtpuser = dr[1].ToString();
-                            smtppassword = dr[2].ToString();
-                            smtpsender = dr[3].ToString();
-                            smtpmail1 = dr[4].ToString();
-                            smtpmail2 = dr[5].ToString();
-                            smtpmail3 = dr[6].ToString();
-                        }
-                    }
-                }
-                catch (Exception ez)
-                {
-                    Exception iss = ez;
-                }
-                conn.Close();
 
 
                 // Reports recovery only after an earlier "unreachable" state. On the first
@@ -1458,9 +1459,10 @@ namespace PDUService
                                             }
                                         }else{
                                             accurrent = "0";
-                                            // The value read here is stored in accurrent, which is
-                                            // never added to allcurrent.
+                                            // The device total is in hundredths, as in the window's
+                                            // group overview: 650 adds 6.5.
                                             accurrent = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip);
+                                            allcurrent = allcurrent + float.Parse(accurrent) / 100;
                                         }
                                         
                                     }

@@ -25,7 +25,7 @@ namespace WindowsFormsApplication2
         private void button12_Click(object sender, EventArgs e)
         {
             
-            // StartDateTime holds either a two-digit month ("MM") or a widened day ("yyyy/MM/dd"),
+            // StartDateTime holds either a two-digit month ("MM") or a day ("yyyy/MM/dd"),
             // depending on radioButton5. It is formatted again in every branch, so a value from
             // one branch never carries into another.
             string StartDateTime = "";
@@ -111,13 +111,13 @@ namespace WindowsFormsApplication2
                                             }
                                             else
                                             {
-                                                // The range is widened by one day on each side. For
-                                                // a pick of the 5th to the 10th, the query becomes
-                                                // BETWEEN the 4th and the 11th. A bare date means
+                                                // The end is widened by one day. For a pick of the
+                                                // 5th to the 10th, the query becomes BETWEEN the
+                                                // 5th and the 11th. A bare date means
                                                 // midnight, so without the extra day the readings
                                                 // taken during the last picked day would fall
                                                 // outside the range.
-                                                StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                                StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                                 EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                                 SelectCmd = "Select * from groupinfo where  grouptime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY grouptime DESC";
                                             }
@@ -134,7 +134,7 @@ namespace WindowsFormsApplication2
                                             }
                                             else
                                             {
-                                                 StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                                 StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                                  EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                                 SelectCmd = "Select * from groupinfo where groupname= @groupname AND grouptime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY grouptime DESC";
                                             }
@@ -193,7 +193,7 @@ namespace WindowsFormsApplication2
                                              }
                                              else
                                              {
-                                                 StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                                 StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                                  EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                                  SelectCmd = "Select * from groupinfo where grouptime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY grouptime DESC";
                                              }
@@ -209,7 +209,7 @@ namespace WindowsFormsApplication2
                                             }
                                             else
                                             {
-                                                 StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                                 StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                                  EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                                 SelectCmd = "Select * from groupinfo where groupname= @groupname AND grouptime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY grouptime DESC";
                                             }
@@ -263,7 +263,7 @@ namespace WindowsFormsApplication2
                                      }
                                      else
                                      {
-                                         StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                         StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                          EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                          SelectCmd = "Select * from groupinfo where  grouptime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY grouptime DESC";
                                      }
@@ -279,7 +279,7 @@ namespace WindowsFormsApplication2
                                      }
                                      else
                                      {
-                                         StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                         StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                          EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                          SelectCmd = "Select * from groupinfo where groupname= ? AND grouptime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY grouptime DESC";
                                      }
@@ -372,7 +372,7 @@ namespace WindowsFormsApplication2
                                         }
                                         else
                                         {
-                                            StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                            StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                             EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                             SelectCmd = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip AND pdudate BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY pdudate DESC";
                                         }
@@ -419,7 +419,7 @@ namespace WindowsFormsApplication2
                                         }
                                         else
                                         {
-                                            StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                            StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                             EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                             SelectCmd = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip AND pdudate BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY pdudate DESC";
                                         }
@@ -463,7 +463,7 @@ namespace WindowsFormsApplication2
                                 }
                                 else
                                 {
-                                    StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                    StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                     EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     SelectCmd = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND pdudate BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY pdudate DESC";
                                 }
@@ -553,7 +553,7 @@ namespace WindowsFormsApplication2
                                      }
                                      else
                                      {
-                                         StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                         StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                          EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                          SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND pdutime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY pdutime DESC";
                                      }
@@ -666,7 +666,7 @@ namespace WindowsFormsApplication2
                                                 }
                                                 else
                                                 {
-                                                    StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                                    StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                                     EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                                     SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND pdutime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY pdutime DESC";
                                                 }
@@ -702,7 +702,7 @@ namespace WindowsFormsApplication2
                                                 }
                                                 else
                                                 {
-                                                    StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                                    StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                                     EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                                     SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND pdutime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY pdutime DESC";
                                                 }
@@ -760,7 +760,7 @@ namespace WindowsFormsApplication2
                                     }
                                     else
                                     {
-                                        StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                        StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                         EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                         SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= ? AND pduname=? AND pdutime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY pdutime DESC";
                                     }
@@ -806,7 +806,7 @@ namespace WindowsFormsApplication2
                                     }
                                     else
                                     {
-                                        StartDateTime = dateTimePicker5.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                        StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
                                         EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                         SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= ? AND pduname=? AND pdutime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY pdutime DESC";
                                     }

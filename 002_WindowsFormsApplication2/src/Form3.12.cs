@@ -73,9 +73,9 @@ namespace WindowsFormsApplication2
 									}
 									else
 									{
-										// Offset is page size times the new page minus one. With
-										// 10 per page and page2 now 3 this gives "LIMIT 29,10".
-										text = "Select  eventtime,ip,pdu,event from events LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * int.Parse(page2.Text) - 1).ToString() + "," + comboBox3.SelectedItem.ToString();
+										// Offset is page size times (the new page minus one). With
+										// 10 per page and page2 now 3 this gives "LIMIT 20,10".
+										text = "Select  eventtime,ip,pdu,event from events LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
 									}
 									try
 									{
@@ -95,9 +95,6 @@ namespace WindowsFormsApplication2
 										dataGridView5.Columns[1].Width = 160;
 										dataGridView5.Columns[2].Width = 100;
 										dataGridView5.Columns[3].Width = 430;
-										// page2 is raised again by one after a successful MySQL
-										// load. The SQL Server and Jet branches do not do this.
-										page2.Text = (int.Parse(page2.Text) + 1).ToString();
 										continue;
 									}
 									catch (Exception ex)
@@ -131,8 +128,8 @@ namespace WindowsFormsApplication2
 									{
 										// SQL Server here pages with TOP and NOT IN, skipping the
 										// first rows taken in eventtime order. With 10 per page
-										// and page2 now 3, the subquery takes TOP 29.
-										text4 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events  where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * int.Parse(page2.Text) - 1).ToString() + " [eventtime] from events  ORDER BY [eventtime] )";
+										// and page2 now 3, the subquery takes TOP 20.
+										text4 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events  where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] )";
 									}
 									try
 									{
@@ -268,8 +265,8 @@ namespace WindowsFormsApplication2
 				while (oleDbDataReader.Read())
 				{
 					string[] array = new string[fieldCount];
-					groupname = oleDbDataReader[0].ToString();
-					devicename = oleDbDataReader[1].ToString();
+					string groupname = oleDbDataReader[0].ToString();
+					string devicename = oleDbDataReader[1].ToString();
 					// A row with an empty group name is skipped without advancing indexnum, so it
 					// takes no tree node.
 					if (groupname != "")
@@ -283,7 +280,7 @@ namespace WindowsFormsApplication2
 							{
 								num3 = 0;
 								num4 = 0;
-								ip = text;
+								string ip = text;
 								try
 								{
 									// Dictionary.Add throws on a key already present. Swallowing

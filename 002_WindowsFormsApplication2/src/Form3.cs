@@ -444,7 +444,7 @@ namespace WindowsFormsApplication2
                     while (reader1.Read())
                     {
                         groupname = reader1[0].ToString();
-                        devicename = reader1[1].ToString();
+                        devicename = groupname != "" ? reader1[1].ToString() : devicename;
                         // Rows with an empty group name add no node and do not advance indexnum,
                         // so the tree indexes stay lined up with the nodes actually added.
                         if (groupname != "")

@@ -354,7 +354,7 @@ namespace WindowsFormsApplication2
                     while (reader1.Read())
                     {
                         groupname = reader1[0].ToString();
-                        devicename = reader1[1].ToString();
+                        devicename = groupname != "" ? reader1[1].ToString() : devicename;
                         if (groupname != "")
                         {
                             this.treeView1.Nodes.Add(groupname);

@@ -67,10 +67,10 @@ namespace WindowsFormsApplication2
                                     if (page2.Text == "1") { }
                                     else
                                     {
-                                        // The MySQL offset is page size times new page minus one.
+                                        // The MySQL offset is page size times (new page minus one).
                                         // With a page size of 20 going from page 3 to page 2, the
-                                        // query is LIMIT 39,20.
-                                        temp = "Select  eventtime,ip,pdu,event from events LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * int.Parse(page2.Text) - 1).ToString() + "," + comboBox3.SelectedItem.ToString();
+                                        // query is LIMIT 20,20.
+                                        temp = "Select  eventtime,ip,pdu,event from events LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
                                     }
                                     try
                                     {
@@ -96,10 +96,6 @@ namespace WindowsFormsApplication2
                                         dataGridView5.Columns[1].Width = 160;
                                         dataGridView5.Columns[2].Width = 100;
                                         dataGridView5.Columns[3].Width = 430;
-
-                                        // After a successful MySQL load the counter goes up by one
-                                        // again, so it ends where it was before the click.
-                                        page2.Text = (int.Parse(page2.Text) + 1).ToString();
                                     }
                                     catch (Exception p)
                                     {
@@ -135,12 +131,12 @@ namespace WindowsFormsApplication2
                                     else
                                     {
                                         // Later pages skip rows whose eventtime is among the first
-                                        // (page size times new page minus one) event times in time
+                                        // (page size times (new page minus one)) event times in time
                                         // order. With a page size of 20 and a new page of 2, the
-                                        // first 39 times are excluded.
+                                        // first 20 times are excluded.
                                         temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events "
                                        + " where [eventtime]NOT IN (Select TOP "
-                                       + (int.Parse(comboBox3.SelectedItem.ToString()) * int.Parse(page2.Text) - 1).ToString()
+                                       + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString()
                                        + " [eventtime] from events "
                                        + " ORDER BY [eventtime] )";
                                     }
@@ -294,8 +290,8 @@ namespace WindowsFormsApplication2
                 while (rd2.Read())
                 {
                     string[] results = new string[col2];
-                    groupname = rd2[0].ToString();
-                    devicename = rd2[1].ToString();
+                    string groupname = rd2[0].ToString();
+                    string devicename = rd2[1].ToString();
                     if (groupname != "")
                     {
                         if (devicename != "")
@@ -309,7 +305,7 @@ namespace WindowsFormsApplication2
                             {
                                 num3 = 0;
                                 num4 = 0;
-                                ip = per;
+                                string ip = per;
                                 try
                                 {
                                     // Each state starts as "normal" the first time an IP is seen.

@@ -59,7 +59,7 @@ namespace WindowsFormsApplication2
                 while (dr.Read())
                 {
                     groupname = dr[0].ToString();
-                    devicename = dr[1].ToString();
+                    devicename = groupname != "" ? dr[1].ToString() : devicename;
                     // Rows with an empty group name add no node and do not advance rows, keeping
                     // rows aligned with the tree's group nodes.
                     if (groupname != "")
@@ -212,11 +212,11 @@ namespace WindowsFormsApplication2
                                 }
                                 else
                                 {
-                                    // The range is widened by one day on each side before BETWEEN.
-                                    // For 2024/05/10 to 2024/05/12 the query uses 2024/05/09 to
+                                    // The end is widened by one day before BETWEEN. For
+                                    // 2024/05/10 to 2024/05/12 the query uses 2024/05/10 to
                                     // 2024/05/13, so events on both picked days are included even
                                     // though a bare date compares as midnight.
-                                    month = dateTimePicker8.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                    month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
                                     date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
@@ -271,7 +271,7 @@ namespace WindowsFormsApplication2
                                 }
                                 else
                                 {
-                                    month = dateTimePicker8.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                                    month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
                                     date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
@@ -318,7 +318,7 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            month = dateTimePicker8.Value.AddDays(-1).ToString("yyyy/MM/dd");
+                            month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
                             date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                             com1 = "Select * from events where eventtime BETWEEN ? AND ? ORDER BY eventtime DESC";
                         }

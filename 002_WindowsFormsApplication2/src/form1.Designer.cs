@@ -676,7 +676,7 @@ namespace WindowsFormsApplication2
             this.radioButton5.Size = new Size(60, 20);
             this.radioButton5.Text = "Month";
             this.radioButton5.CheckedChanged += new System.EventHandler(this.radioButton5_CheckedChanged);
-            this.dateTimePicker7.CustomFormat = "yyyy/MM";
+            this.dateTimePicker7.CustomFormat = "MM";
             this.dateTimePicker7.Enabled = false;
             this.dateTimePicker7.Format = DateTimePickerFormat.Custom;
             this.dateTimePicker7.Location = new Point(430, 22);
@@ -774,7 +774,7 @@ namespace WindowsFormsApplication2
             this.radioButton7.Size = new Size(60, 20);
             this.radioButton7.Text = "Month";
             this.radioButton7.CheckedChanged += new System.EventHandler(this.radioButton7_CheckedChanged);
-            this.dateTimePicker10.CustomFormat = "yyyy/MM";
+            this.dateTimePicker10.CustomFormat = "MM";
             this.dateTimePicker10.Enabled = false;
             this.dateTimePicker10.Format = DateTimePickerFormat.Custom;
             this.dateTimePicker10.Location = new Point(430, 22);
