@@ -211,18 +211,31 @@ namespace Tests
                     Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','admin','','rack1','127.0.0.101','1','1')");
                     for (int i = 1; i <= 25; i++)
                         server.Sql("INSERT INTO events VALUES ('N/A','2024/03/" + i.ToString("00") + " 10:00:00','127.0.0.100','','event " + i + "','')");
-                    server.Sql("INSERT INTO groupinfo VALUES ('rack1','2024/03/01 10:00:00','1.5')");
-                    server.Sql("INSERT INTO groupinfo VALUES ('rack1','2024/04/01 10:00:00','2.5')");
+                    // rack1's totals: 2024/03/01 and 2024/04/01 .. 2024/04/24, the current being the day.
+                    var days = new[] { "03/01" }.Concat(Enumerable.Range(1, 24).Select(i => "04/" + i.ToString("00"))).ToArray();
+                    foreach (string day in days)
+                        server.Sql("INSERT INTO groupinfo VALUES ('rack1','2024/" + day + " 10:00:00','" + int.Parse(day.Substring(3)) + ".5')");
+                    Func<int, int, string[]> totals = (i, n) => days.Skip(i).Take(n).Select(d => "rack1 2024/" + d + " 10:00:00 " + int.Parse(d.Substring(3)) + ".5").ToArray();
                     var main = Admin();
                     var tree = Support.Get<TreeView>(main, "treeView1");
                     Support.Watch(() => tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1"));
                     var tabs = Support.Get<TabControl>(main, "tabControl1");
                     Support.Watch(() => tabs.SelectedIndex = 2);
-                    Assert.Equal(new[] { "rack1 2024/04/01 10:00:00 2.5", "rack1 2024/03/01 10:00:00 1.5" }, Grid(main, "dataGridView4"));
+                    Assert.Equal(totals(0, 25).Reverse(), Grid(main, "dataGridView4"));
                     Support.Get<RadioButton>(main, "radioButton5").Checked = true;
                     Support.Get<DateTimePicker>(main, "dateTimePicker7").Value = new DateTime(2024, 4, 15);
                     Assert.Empty(Handler(main, "button12_Click"));
-                    Assert.Equal(new[] { "rack1 2024/04/01 10:00:00 2.5" }, Grid(main, "dataGridView4"));
+                    Assert.Equal(totals(1, 24).Reverse(), Grid(main, "dataGridView4"));
+                    // The 24 rows found make 3 pages of 10; the pages hold the group's rows in time order.
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
+                    Assert.Equal("3", Support.Get<Label>(main, "countoage").Text);
+                    Assert.Equal(totals(0, 10), Grid(main, "dataGridView4"));
+                    foreach (int page in new[] { 2, 3, 2 })
+                    {
+                        Assert.Empty(Handler(main, page == 2 && Support.Get<Label>(main, "page").Text == "3" ? "button9_Click" : "button8_Click"));
+                        Assert.Equal(page.ToString(), Support.Get<Label>(main, "page").Text);
+                        Assert.Equal(totals(page * 10 - 10, 10), Grid(main, "dataGridView4"));
+                    }
 
                     Support.Watch(() => tabs.SelectedIndex = 3);
                     Assert.Equal(Enumerable.Range(1, 25).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));

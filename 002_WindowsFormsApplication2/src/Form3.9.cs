@@ -95,27 +95,27 @@ namespace WindowsFormsApplication2
                                             // cannot be filtered on its own.
                                             if (this.groupname == "All Device")
                                             {
-                                                // The first page takes a bare LIMIT n. Later pages
-                                                // use MySQL's "LIMIT offset,count" form, with the
+                                                // The next page starts after page size times page
+                                                // rows: MySQL's "LIMIT offset,count" form, with the
                                                 // page size from comboBox2 as count. comboBox2 must
                                                 // have a selection, or SelectedItem is null and
                                                 // ToString throws.
                                                 if (this.page.Text == "1")
                                                 {
-                                                    commandText = "Select  * from groupinfo  LIMIT " + this.comboBox2.SelectedItem.ToString();
+                                                    commandText = "Select  * from groupinfo  LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                                 }
                                                 else
                                                 {
-                                                    commandText = "Select  * from groupinfo    LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * (int.Parse(this.page.Text) + 1)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                    commandText = "Select  * from groupinfo    LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                                 }
                                             }
                                             else if (this.page.Text == "1")
                                             {
-                                                commandText = "Select  * from groupinfo  where groupname= @groupname LIMIT " + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select  * from groupinfo  where groupname= @groupname LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             else
                                             {
-                                                commandText = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * (int.Parse(this.page.Text) + 1)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             MySqlDataAdapter adapter = new MySqlDataAdapter(commandText, conn);
                                             if (this.groupname != "All Device")
@@ -340,11 +340,11 @@ namespace WindowsFormsApplication2
                                             // group query applies here.
                                             if (this.page.Text == "1")
                                             {
-                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             else
                                             {
-                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * (int.Parse(this.page.Text) + 1)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             MySqlDataAdapter adapter5 = new MySqlDataAdapter(commandText, connection5);
                                             // This is always added, because both query texts

@@ -96,18 +96,18 @@ namespace WindowsFormsApplication2
                                             {
                                                 if (page.Text == "1")
                                                 {
-                                                    // On the first page MySQL gets a bare "LIMIT n",
-                                                    // which returns the first n rows.
-                                                    sConnection = "Select  * from groupinfo  LIMIT " + this.comboBox2.SelectedItem;
+                                                    // From the first page the next one starts after
+                                                    // its n rows: "LIMIT n,n".
+                                                    sConnection = "Select  * from groupinfo  LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
                                                     // For a page after the first, the offset is the page
-                                                    // size times (page + 1). With 20 rows per page and
-                                                    // page at "3" this gives "LIMIT 80,20": skip 80
+                                                    // size times page. With 20 rows per page and
+                                                    // page at "3" this gives "LIMIT 60,20": skip 60
                                                     // rows, then take 20. MySQL reads "LIMIT a,b" as
                                                     // offset a, count b.
-                                                    sConnection = "Select  * from groupinfo    LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) + 1)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo    LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
@@ -118,11 +118,11 @@ namespace WindowsFormsApplication2
                                                     // @groupname is bound below only when a group other
                                                     // than "All Device" is selected. That keeps the
                                                     // placeholder and its parameter in step.
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname LIMIT " + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) + 1)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
@@ -397,13 +397,13 @@ namespace WindowsFormsApplication2
                                                 // below.
                                                 if (page.Text == "1")
                                                 {
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
                                                     // Same offset rule as the group query: with 20 rows
-                                                    // and page "2" this gives "LIMIT 60,20".
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) + 1)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    // and page "2" this gives "LIMIT 40,20".
+                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                             
 
