@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using SnmpSharpNet;
 using WindowsFormsApplication2;
 using Xunit;
 
@@ -228,10 +229,16 @@ namespace Tests
                 Community("127.0.0.20", "private");
                 using (var agent = new Agent("127.0.0.20", "outlet"))
                 {
+                    // The tree shows the device by its name, which no resolver knows.
+                    agent.Set("1.3.6.1.2.1.1.5.0", new OctetString("pdu-20"));
                     var main = Admin();
                     Select(main, "rack1", 0);
+                    Assert.Equal("pdu-20", Tree(main).SelectedNode.Text);
                     Click(main, "editToolStripMenuItem");
                     var dialog = Opened<deviceeditdevice>();
+                    Assert.Equal("private", Support.Get<TextBox>(dialog, "txtCommunity").Text);
+                    // Named by its address again, as the removal below finds it.
+                    agent.Set("1.3.6.1.2.1.1.5.0", new OctetString("127.0.0.20"));
                     var groups = Support.Get<ListBox>(dialog, "listbox1");
                     groups.SelectedIndex = groups.Items.IndexOf("rack2");
                     Assert.Equal("16", Support.Get<TextBox>(dialog, "warringcurrent").Text);

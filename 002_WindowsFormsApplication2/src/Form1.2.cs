@@ -110,9 +110,9 @@ namespace WindowsFormsApplication2
             timer2.Enabled = false;
             deviceeditdevice deviceeditdevicexx = new deviceeditdevice();
             deviceeditdevicexx.TopLevel = true;
-            // The dialog receives "node text,parent text" as one comma-joined string, so a name
-            // containing a comma would split wrongly on the other side.
-            deviceeditdevicexx.TextBoxMsg = treeView1.SelectedNode.Text.ToString()+ "," + treeView1.SelectedNode.Parent.Text.ToString(); 
+            // The dialog receives "device address,parent text" as one comma-joined string; the
+            // address is the node's tooltip, as its label may be the device's name.
+            deviceeditdevicexx.TextBoxMsg = treeView1.SelectedNode.ToolTipText.ToString()+ "," + treeView1.SelectedNode.Parent.Text.ToString(); 
             deviceeditdevicexx.Show();
             deviceeditdevicexx.FormClosed += new FormClosedEventHandler(form1_Load);
         }
