@@ -43,7 +43,8 @@ namespace Tests
         {
             var main = new form1();
             main.TextBoxMsg = "admin";
-            Support.Watch(() => main.Show());
+            // A load that waits on a device that does not answer outlasts Watch's first look: the window stays.
+            Support.Watch(() => main.Show(), DialogResult.OK, w => w != main);
             return main;
         }
 
@@ -52,7 +53,7 @@ namespace Tests
         {
             var main = new Form3();
             main.TextBoxMsg = permission;
-            Support.Watch(() => main.Show());
+            Support.Watch(() => main.Show(), DialogResult.OK, w => w != main);
             return main;
         }
 
@@ -225,7 +226,8 @@ namespace Tests
             {
                 Database();
                 Group("rack1", "127.0.0.20");
-                Group("rack2", "");
+                // 127.0.0.29 does not answer: the tree shows its address.
+                Group("rack2", "127.0.0.29");
                 Community("127.0.0.20", "private");
                 using (var agent = new Agent("127.0.0.20", "outlet"))
                 {
@@ -237,22 +239,25 @@ namespace Tests
                     Click(main, "editToolStripMenuItem");
                     var dialog = Opened<deviceeditdevice>();
                     Assert.Equal("private", Support.Get<TextBox>(dialog, "txtCommunity").Text);
-                    // Named by its address again, as the removal below finds it.
-                    agent.Set("1.3.6.1.2.1.1.5.0", new OctetString("127.0.0.20"));
                     var groups = Support.Get<ListBox>(dialog, "listbox1");
                     groups.SelectedIndex = groups.Items.IndexOf("rack2");
                     Assert.Equal("16", Support.Get<TextBox>(dialog, "warringcurrent").Text);
                     Support.Get<TextBox>(dialog, "warringcurrent").Text = "12";
                     Support.Get<TextBox>(dialog, "criticalcurrent").Text = "18";
                     Assert.Empty(Ok(dialog));
-                    Assert.Equal(new[] { "", "127.0.0.20" }, Support.Rows("SELECT devicename FROM userinfo WHERE groupname IN ('rack1','rack2') ORDER BY groupname").Select(r => r[0]));
+                    Assert.Equal(new[] { "", "127.0.0.29,127.0.0.20" }, Support.Rows("SELECT devicename FROM userinfo WHERE groupname IN ('rack1','rack2') ORDER BY groupname").Select(r => r[0]));
                     Assert.Equal("120", agent.Get("1.3.6.1.4.1.17420.1.2.12.1.10.0"));
                     Assert.Equal("180", agent.Get("1.3.6.1.4.1.17420.1.2.12.2.10.0"));
                     Assert.Empty(Children(main, "rack1"));
-                    Assert.Equal(new[] { "127.0.0.20" }, Children(main, "rack2"));
+                    Assert.Equal(new[] { "127.0.0.29", "pdu-20" }, Children(main, "rack2"));
 
+                    // Removal takes the address of the device shown by its name, and the label of the one that does not answer.
+                    Select(main, "rack2", 1);
+                    Assert.Equal(new[] { "Do you really wnat to delete :pdu-20" }, Click(main, "removeSelectDeviceToolStripMenuItem", DialogResult.Yes));
+                    Assert.Equal("127.0.0.29", Support.Rows("SELECT devicename FROM userinfo WHERE groupname='rack2'").Single()[0]);
+                    Assert.Equal(new[] { "127.0.0.29" }, Children(main, "rack2"));
                     Select(main, "rack2", 0);
-                    Assert.Equal(new[] { "Do you really wnat to delete :127.0.0.20" }, Click(main, "removeSelectDeviceToolStripMenuItem", DialogResult.Yes));
+                    Assert.Equal(new[] { "Do you really wnat to delete :127.0.0.29" }, Click(main, "removeSelectDeviceToolStripMenuItem", DialogResult.Yes));
                     Assert.Equal("", Support.Rows("SELECT devicename FROM userinfo WHERE groupname='rack2'").Single()[0]);
                     Assert.Empty(Children(main, "rack2"));
                     Assert.True(Timers(main));
@@ -270,10 +275,13 @@ namespace Tests
                 Community("127.0.0.20", "private");
                 using (var agent = new Agent("127.0.0.20", "outlet"))
                 {
+                    agent.Set("1.3.6.1.2.1.1.5.0", new OctetString("pdu-20"));
                     var main = Admin();
                     Select(main, "rack1", 0, 2);
-                    Click(main, "editPDUConfigToolStripMenuItem");
+                    Assert.Equal("pdu-20", Node(main, "rack1").Nodes[0].Text);
+                    Assert.Empty(Click(main, "editPDUConfigToolStripMenuItem"));
                     var dialog = Opened<deviceeditpdu>();
+                    Assert.Equal("127.0.0.20", Support.Get<Label>(dialog, "hostname").Text);
                     Assert.Equal(new[] { "Outlet 3", "8", "10" }, new[] { "textBox2", "textBox3", "textBox4" }.Select(b => Support.Get<TextBox>(dialog, b).Text));
                     Support.Get<TextBox>(dialog, "textBox2").Text = "Printer";
                     Support.Get<TextBox>(dialog, "textBox3").Text = "9";
@@ -374,8 +382,9 @@ namespace Tests
         }
 
         // Form3 shows deviceeditpdu modally: the tree reloads and the timers come back when it closes.
+        // The device is shown by its name; both jobs take its address.
         [Fact]
-        public void UserWithPermissionEditsAPduAndTheTreeReloadsAfterwards()
+        public void UserWithPermissionEditsAPduAndRemovesItsDeviceAndTheTreeReloadsAfterwards()
         {
             Support.Run(() =>
             {
@@ -384,6 +393,7 @@ namespace Tests
                 Community("127.0.0.24", "private");
                 using (var agent = new Agent("127.0.0.24", "outlet"))
                 {
+                    agent.Set("1.3.6.1.2.1.1.5.0", new OctetString("pdu-24"));
                     var user = User("1");
                     Select(user, "rack1", 0, 0);
                     var texts = Support.Watch(() => Support.Get<ToolStripMenuItem>(user, "editPDUConfigToolStripMenuItem").PerformClick(), DialogResult.OK, w =>
@@ -396,6 +406,11 @@ namespace Tests
                     Assert.Equal("Router", agent.Get("1.3.6.1.4.1.17420.1.2.9.1.20.0"));
                     Assert.Equal("Router", Node(user, "rack1").Nodes[0].Nodes[0].Text);
                     Assert.True(Timers(user));
+
+                    Select(user, "rack1", 0);
+                    Assert.Equal(new[] { "Do you really wnat to delete :pdu-24" }, Click(user, "removeSelectDeviceToolStripMenuItem", DialogResult.Yes));
+                    Assert.Equal("", Support.Rows("SELECT devicename FROM userinfo WHERE groupname='rack1'").Single()[0]);
+                    Assert.Empty(Children(user, "rack1"));
                 }
             });
         }

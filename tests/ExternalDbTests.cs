@@ -206,6 +206,7 @@ namespace Tests
             Support.Run(() =>
             {
                 using (var server = new Server(engine))
+                using (new Agent("127.0.0.101", "outlet"))
                 {
                     Setting(engine);
                     Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','admin','','rack1','127.0.0.101','1','1')");
@@ -259,6 +260,23 @@ namespace Tests
                         Assert.Equal(page.ToString(), Support.Get<Label>(main, "page2").Text);
                         Assert.Equal(Enumerable.Range(page * 10 - 9, 10).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
                     }
+
+                    // An outlet's loads, in this window and a user's: From/To lists the picked days, the last one included.
+                    foreach (string stamp in new[] { "03/05 23:59:00", "03/06 00:00:30", "03/08 10:00:00", "03/10 23:59:00", "03/11 00:00:10" })
+                        server.Sql("INSERT INTO pduinfo2(ip,pduname,pdutime,curent) VALUES ('127.0.0.101','Outlet 1','2024/" + stamp + "','1.5')");
+                    var user = new Form3 { TextBoxMsg = "1" };
+                    Support.Watch(() => user.Show(), DialogResult.OK, w => false);
+                    foreach (Form window in new Form[] { main, user })
+                    {
+                        var outlets = Support.Get<TreeView>(window, "treeView1");
+                        Support.Watch(() => outlets.SelectedNode = outlets.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1").Nodes[0].Nodes[0]);
+                        Support.Get<RadioButton>(window, "radioButton4").Checked = true;
+                        Support.Get<DateTimePicker>(window, "dateTimePicker5").Value = new DateTime(2024, 3, 6);
+                        Support.Get<DateTimePicker>(window, "dateTimePicker6").Value = new DateTime(2024, 3, 10);
+                        Assert.Empty(Handler(window, "button12_Click"));
+                        Assert.Equal(new[] { "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30" }, Grid(window, "dataGridView4", "pdutime"));
+                    }
+                    user.Close();
 
                     NoLocalRows();
                     main.Close();

@@ -648,8 +648,8 @@ namespace WindowsFormsApplication2
                                     foreach (string str2 in strArray)
                                     {
                                         // The match is exact text, so duplicates of the selected
-                                        // IP are all removed.
-                                        if (str2 != this.treeView1.SelectedNode.Text.ToString())
+                                        // IP (the node's tooltip, or its label when it has none) are all removed.
+                                        if (str2 != (this.treeView1.SelectedNode.ToolTipText != "" ? this.treeView1.SelectedNode.ToolTipText : this.treeView1.SelectedNode.Text))
                                         {
                                             if (str == "")
                                             {
@@ -725,7 +725,7 @@ namespace WindowsFormsApplication2
                     this.timer1.Enabled = false;
                     this.timer2.Enabled = false;
                     deviceeditpdu db = new deviceeditpdu();
-                    db.TextBoxMsg = this.treeView1.SelectedNode.Parent.Text.ToString();
+                    db.TextBoxMsg = this.treeView1.SelectedNode.Parent.ToolTipText.ToString();
                     db.TextBoxMsg2 = (this.treeView1.SelectedNode.Index + 1).ToString();
                     db.FormClosed += new FormClosedEventHandler(this.form1_Load);
                     if (db.ShowDialog() == DialogResult.OK)

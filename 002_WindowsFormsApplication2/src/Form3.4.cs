@@ -1465,11 +1465,10 @@ namespace WindowsFormsApplication2
                                              }
                                              else
                                              {
-                                                 // In this MySQL current-only branch, the picked
-                                                 // dates go into the query without the one-day
-                                                 // widening used in the other branches.
+                                                 // The end is widened by one day, as in the other
+                                                 // branches, so that the last day's stamps fall inside.
                                                  StartDateTime = dateTimePicker5.Value.ToString("yyyy/MM/dd");
-                                                 EndDateTime = dateTimePicker6.Value.ToString("yyyy/MM/dd");
+                                                 EndDateTime = dateTimePicker6.Value.AddDays(1).ToString("yyyy/MM/dd");
                                                  SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND pdutime BETWEEN '" + StartDateTime + "' AND '" + EndDateTime + "' ORDER BY pdutime DESC";
                                              }
 

@@ -80,10 +80,11 @@ namespace WindowsFormsApplication2
                                 foreach (string devicename in newdevicetable)
                                 {
 
-                                    // Every entry whose text equals the node text is dropped, so
-                                    // duplicate names all go at once. Removing the last device
-                                    // leaves an empty string, not a deleted row.
-                                    if (devicename != treeView1.SelectedNode.Text.ToString())
+                                    // Every entry equal to the device's address is dropped, so
+                                    // duplicates all go at once. The address is the node's tooltip;
+                                    // a device that did not answer has none and shows its address.
+                                    // Removing the last device leaves an empty string, not a deleted row.
+                                    if (devicename != (treeView1.SelectedNode.ToolTipText != "" ? treeView1.SelectedNode.ToolTipText : treeView1.SelectedNode.Text))
                                     {
                                         if (devicegroup == "")
                                         {
@@ -171,7 +172,7 @@ namespace WindowsFormsApplication2
                 
 
                     deviceeditpdu form = new deviceeditpdu();
-                    form.TextBoxMsg = treeView1.SelectedNode.Parent.Text.ToString();
+                    form.TextBoxMsg = treeView1.SelectedNode.Parent.ToolTipText.ToString();
                     form.TextBoxMsg2 = (treeView1.SelectedNode.Index+1).ToString();
                 form.TopLevel = true;
 
