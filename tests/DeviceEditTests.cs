@@ -257,7 +257,12 @@ namespace Tests
                     Assert.Equal("127.0.0.29", Support.Rows("SELECT devicename FROM userinfo WHERE groupname='rack2'").Single()[0]);
                     Assert.Equal(new[] { "127.0.0.29" }, Children(main, "rack2"));
                     Select(main, "rack2", 0);
+                    // A status round's mail thread still waits on 127.0.0.29 when the removal rebuilds the
+                    // tree: the rebuild stops it before it marks a node that is gone (which ends the program).
+                    Support.Call(main, "timer2_Tick", main, EventArgs.Empty);
+                    var mail = Support.Get<System.Threading.Thread>(main, "starsendemail");
                     Assert.Equal(new[] { "Do you really wnat to delete :127.0.0.29" }, Click(main, "removeSelectDeviceToolStripMenuItem", DialogResult.Yes));
+                    Assert.True(mail.Join(1000));
                     Assert.Equal("", Support.Rows("SELECT devicename FROM userinfo WHERE groupname='rack2'").Single()[0]);
                     Assert.Empty(Children(main, "rack2"));
                     Assert.True(Timers(main));

@@ -316,6 +316,12 @@ namespace WindowsFormsApplication2
         {
             try
             {
+                // As at each status round, an email thread still running is aborted: it marks the
+                // tree nodes by their positions, which the rebuild below changes.
+                if (starsendemail != null && starsendemail.IsAlive)
+                {
+                    starsendemail.Abort();
+                }
                 
 
                 timer1.Enabled = true;
