@@ -415,11 +415,11 @@ namespace WindowsFormsApplication2
                                       aaa = 1;
                                       while (aaa <= count1)
                                       {
-                                          // float.Parse throws on "N/A" or "iperror". The catch at
-                                          // the bottom of the method then silently ends the whole
-                                          // save, so groups after this one are not written for
-                                          // this pass.
-                                          nosrate = nosrate + float.Parse(rsinfo[aaa - 1].ToString()) / 10;
+                                          // An outlet that answers "N/A" or "iperror" adds nothing.
+                                          if (rsinfo[aaa - 1] != "N/A" && rsinfo[aaa - 1] != "iperror")
+                                          {
+                                              nosrate = nosrate + float.Parse(rsinfo[aaa - 1].ToString()) / 10;
+                                          }
                                           aaa++;
                                       }
                                   }
@@ -436,7 +436,7 @@ namespace WindowsFormsApplication2
                                       {
                                           string sss = "0";
                                           string squit = pduadd(".1.3.6.1.4.1.17420.2.3." + aaa + ".2", ip);
-                                          if (squit != "N/A")
+                                          if (squit != "N/A" && squit != "iperror")
                                           {
                                               sss = squit;
                                           }
@@ -473,6 +473,7 @@ namespace WindowsFormsApplication2
             }
             catch (Exception er)
             {
+                MessageBox.Show("savegroup" + er.Message);
             }
         }
         /// <summary>
@@ -504,7 +505,7 @@ namespace WindowsFormsApplication2
                 while (sdr.Read())
                 {
 
-                    if (sdr[5].ToString() == "1")
+                    if (sdr[5].ToString() == "1" && (sdr[0].ToString() == "mysql" || sdr[0].ToString() == "mssql"))
                     {
                         if (sdr[0].ToString() == "mysql")
                         {
@@ -512,22 +513,27 @@ namespace WindowsFormsApplication2
                             {
                                 string connstr = "server=" + sdr[1].ToString() + ";uid=" + sdr[3].ToString() + ";pwd=" +
                                     sdr[4].ToString() + ";database=" + sdr[2].ToString() + "";
-                                // The MySQL and SQL Server connections are opened but never closed
-                                // in this method.
                                 MySqlConnection mySqlConnection = new MySqlConnection(connstr);
                                 MySqlCommand mySqlCommand = mySqlConnection.CreateCommand();
                                 mySqlConnection.Open();
-                                // The column name is spelled curent in every target schema, and
-                                // the tables must match it exactly.
-                                mySqlCommand.CommandText = "insert into groupinfo(groupname,grouptime,curent)" +
-                                    " values (@groupname,@grouptime,@current)";
-                                mySqlCommand.Parameters.AddWithValue("@groupname", groupname);
-                                // The timestamp is sent as text in yyyy/MM/dd HH:mm:ss form, for
-                                // example 2000/01/31 13:05:09. The target column must accept that
-                                // string.
-                                mySqlCommand.Parameters.AddWithValue("@grouptime", s.ToString("yyyy/MM/dd HH:mm:ss"));
-                                mySqlCommand.Parameters.AddWithValue("@current", current);
-                                mySqlCommand.ExecuteNonQuery();
+                                try
+                                {
+                                    // The column name is spelled curent in every target schema, and
+                                    // the tables must match it exactly.
+                                    mySqlCommand.CommandText = "insert into groupinfo(groupname,grouptime,curent)" +
+                                        " values (@groupname,@grouptime,@current)";
+                                    mySqlCommand.Parameters.AddWithValue("@groupname", groupname);
+                                    // The timestamp is sent as text in yyyy/MM/dd HH:mm:ss form, for
+                                    // example 2000/01/31 13:05:09. The target column must accept that
+                                    // string.
+                                    mySqlCommand.Parameters.AddWithValue("@grouptime", s.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    mySqlCommand.Parameters.AddWithValue("@current", current);
+                                    mySqlCommand.ExecuteNonQuery();
+                                }
+                                finally
+                                {
+                                    mySqlConnection.Close();
+                                }
 
                             }
                             catch (Exception er)
@@ -560,12 +566,19 @@ namespace WindowsFormsApplication2
                                 SqlCommand sqlcmd2 = sqlsa.CreateCommand();
                                 
                                 sqlsa.Open();                                
-                                sqlcmd2.CommandText = "insert into groupinfo(groupname,grouptime,curent)" +
-                                   "  values (@groupname,@grouptime,@current)";
-                                sqlcmd2.Parameters.AddWithValue("@groupname", groupname);
-                                sqlcmd2.Parameters.AddWithValue("@grouptime", s.ToString("yyyy/MM/dd HH:mm:ss"));
-                                sqlcmd2.Parameters.AddWithValue("@current", current);
-                                sqlcmd2.ExecuteNonQuery();
+                                try
+                                {
+                                    sqlcmd2.CommandText = "insert into groupinfo(groupname,grouptime,curent)" +
+                                       "  values (@groupname,@grouptime,@current)";
+                                    sqlcmd2.Parameters.AddWithValue("@groupname", groupname);
+                                    sqlcmd2.Parameters.AddWithValue("@grouptime", s.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    sqlcmd2.Parameters.AddWithValue("@current", current);
+                                    sqlcmd2.ExecuteNonQuery();
+                                }
+                                finally
+                                {
+                                    sqlsa.Close();
+                                }
 
                             }
                             catch (Exception er)

@@ -86,9 +86,9 @@ namespace WindowsFormsApplication2
                 {
                     // Each row of databaseinfo is read by position: 0 is the server type, 1 the
                     // host, 2 the database name, 3 the user, 4 the password, and 5 an enabled
-                    // flag. Only a value of exactly "1" sends the event to an external server;
-                    // every other row writes the event to the local Jet file instead.
-                    if (rd[5].ToString() == "1")
+                    // flag. Only a value of exactly "1" with the type "mysql" or "mssql" sends the
+                    // event to an external server; every other row writes it to the local Jet file.
+                    if (rd[5].ToString() == "1" && (rd[0].ToString() == "mysql" || rd[0].ToString() == "mssql"))
                     {
                         if (rd[0].ToString() == "mysql")
                         {
@@ -118,7 +118,11 @@ namespace WindowsFormsApplication2
                                 }
                                 catch (Exception e)
                                 {
-
+                                    MessageBox.Show(e.Message);
+                                }
+                                finally
+                                {
+                                    conn.Close();
                                 }
 
                             }
@@ -126,7 +130,7 @@ namespace WindowsFormsApplication2
                             {
                                 // This handler catches only failures that occur while building or
                                 // opening the connection. Errors raised by the insert itself are
-                                // swallowed by the inner catch, so they never show this dialog.
+                                // shown by the inner catch, not by this dialog.
                                 DialogResult result = MessageBox.Show(t.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                 if (result == DialogResult.Yes)
                                 {
@@ -165,7 +169,11 @@ namespace WindowsFormsApplication2
                                 }
                                 catch (Exception e)
                                 {
-
+                                    MessageBox.Show(e.Message);
+                                }
+                                finally
+                                {
+                                    myConnection.Close();
                                 }
 
                             }
@@ -204,7 +212,7 @@ namespace WindowsFormsApplication2
                         }
                         catch (Exception e1)
                         {
-
+                            MessageBox.Show(e1.Message);
                         }
                         finally
                         {

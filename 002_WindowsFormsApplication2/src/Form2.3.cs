@@ -93,6 +93,7 @@ namespace WindowsFormsApplication2
 
                                             da2.Fill(st2);
                                             dataGridView4.DataSource = st2;
+                                            conn.Close();
                                         }
                                         catch (Exception ex)
                                         {
@@ -144,6 +145,7 @@ namespace WindowsFormsApplication2
 
                                             da2.Fill(st2);
                                             dataGridView4.DataSource = st2;
+                                            conn.Close();
                                         }
                                         catch (Exception ex)
                                         {
@@ -260,6 +262,7 @@ namespace WindowsFormsApplication2
 
                                             da2.Fill(st2);
                                             dataGridView4.DataSource = st2;
+                                            conn.Close();
                                             // The grid columns are addressed by index after
                                             // binding. This only works while the eight columns
                                             // come back in the order of the SELECT list.
@@ -309,6 +312,7 @@ namespace WindowsFormsApplication2
 
                                             da2.Fill(st2);
                                             dataGridView4.DataSource = st2;
+                                            conn.Close();
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Time";
                                             dataGridView4.Columns[2].HeaderText = "Current";
@@ -429,6 +433,7 @@ namespace WindowsFormsApplication2
 
                                         da2.Fill(st2);
                                         dataGridView5.DataSource = st2;
+                                        conn.Close();
                                     }
                                     catch (Exception ex)
                                     {
@@ -467,6 +472,7 @@ namespace WindowsFormsApplication2
 
                                         da2.Fill(st2);
                                         dataGridView5.DataSource = st2;
+                                        conn.Close();
                                     }
                                     catch (Exception ex)
                                     {
@@ -544,10 +550,10 @@ namespace WindowsFormsApplication2
                 char[] delimiterCharsr = { ',' };
                 string[] wordsr = lineCountr.Split(delimiterCharsr);
                 // Only the first comma-separated field is read, and it sets the outlet count. If
-                // the agent answered with an error status, pduadd returns "N/A", and int.Parse
-                // throws here with no handler in this method. A count of 0 leaves the loops empty,
-                // so the row and the insert below still happen with a current of "0".
-                int frr = int.Parse(wordsr[0]);
+                // the agent answered with an error status, pduadd returns "N/A", which counts as 0
+                // outlets. A count of 0 leaves the loops empty, so the row and the insert below
+                // still happen with a current of "0".
+                int frr = wordsr[0] != "N/A" && wordsr[0] != "iperror" ? int.Parse(wordsr[0]) : 0;
                 //Pdu
                 Pdu pdusr = new Pdu(PduType.Get);
 
@@ -558,9 +564,13 @@ namespace WindowsFormsApplication2
                     for (int jasr = 1; jasr <= frr; jasr++)
                     {
                         // Outlet indexes in the OID are 1-based, while counts is 0-based, so
-                        // outlet n lands in counts[n - 1]. Any failure is stored as the text
-                        // "iperror" or "N/A", and float.Parse later throws on it.
+                        // outlet n lands in counts[n - 1]. A failure ("iperror" or "N/A") counts
+                        // as "0".
                         counts[jasr - 1] = pduadd(".1.3.6.1.4.1.17420.1.2.9." + jasr + ".11.0", ip);
+                        if (counts[jasr - 1] == "N/A" || counts[jasr - 1] == "iperror")
+                        {
+                            counts[jasr - 1] = "0";
+                        }
                     }
                 }
 
@@ -607,14 +617,12 @@ namespace WindowsFormsApplication2
                     while (OleDbDataReader2.Read())
                     {
 
-                        // Column 5 works as an "enabled" flag. Only the literal "1" sends the
-                        // insert to MySQL or SQL Server; any other value writes to the local
-                        // Access file instead. Every row in databaseinfo is handled, so several
-                        // rows give several inserts.
-                        if (OleDbDataReader2[5].ToString() == "1")
+                        // Column 5 works as an "enabled" flag. Only the literal "1" with the kind
+                        // "mysql" or "mssql" sends the insert to MySQL or SQL Server; any other row
+                        // writes to the local Access file instead. Every row in databaseinfo is
+                        // handled, so several rows give several inserts.
+                        if (OleDbDataReader2[5].ToString() == "1" && (OleDbDataReader2[0].ToString() == "mysql" || OleDbDataReader2[0].ToString() == "mssql"))
                         {
-                            // A row flagged "1" whose kind is neither "mysql" nor "mssql" matches
-                            // no branch, so nothing is stored for it.
                             if (OleDbDataReader2[0].ToString() == "mysql")
                             {
                                 try
@@ -631,15 +639,21 @@ namespace WindowsFormsApplication2
 
                                     conn.Open();
 
-                                    cmd.CommandText = "insert into groupinfo(groupname,grouptime,curent) values (@groupname,@grouptime,@curent)";
-                                    cmd.Parameters.AddWithValue("@groupname", label40.Text);
-                                    // "hh" writes the hour on a 12-hour clock with no AM/PM
-                                    // marker. Stored times from 1 AM and 1 PM give the same text.
-                                    cmd.Parameters.AddWithValue("@grouptime", dt.ToString("yyyy/MM/dd hh:mm:ss"));
-                                    // The stored current is label19, the running total across
-                                    // calls, not gcur for this device alone.
-                                    cmd.Parameters.AddWithValue("@curent", label19.Text);
-                                    cmd.ExecuteNonQuery();
+                                    try
+                                    {
+                                        cmd.CommandText = "insert into groupinfo(groupname,grouptime,curent) values (@groupname,@grouptime,@curent)";
+                                        cmd.Parameters.AddWithValue("@groupname", label40.Text);
+                                        // "HH" writes the hour on a 24-hour clock.
+                                        cmd.Parameters.AddWithValue("@grouptime", dt.ToString("yyyy/MM/dd HH:mm:ss"));
+                                        // The stored current is label19, the running total across
+                                        // calls, not gcur for this device alone.
+                                        cmd.Parameters.AddWithValue("@curent", label19.Text);
+                                        cmd.ExecuteNonQuery();
+                                    }
+                                    finally
+                                    {
+                                        conn.Close();
+                                    }
 
 
                                 }
@@ -675,11 +689,18 @@ namespace WindowsFormsApplication2
 
                                     conn.Open();
 
-                                    cmd.CommandText = "insert into groupinfo(groupname,grouptime,curent) values (@groupname,@grouptime,@curent)";
-                                    cmd.Parameters.AddWithValue("@groupname", label40.Text);
-                                    cmd.Parameters.AddWithValue("@grouptime", dt.ToString("yyyy/MM/dd hh:mm:ss"));
-                                    cmd.Parameters.AddWithValue("@curent", label19.Text);
-                                    cmd.ExecuteNonQuery();
+                                    try
+                                    {
+                                        cmd.CommandText = "insert into groupinfo(groupname,grouptime,curent) values (@groupname,@grouptime,@curent)";
+                                        cmd.Parameters.AddWithValue("@groupname", label40.Text);
+                                        cmd.Parameters.AddWithValue("@grouptime", dt.ToString("yyyy/MM/dd HH:mm:ss"));
+                                        cmd.Parameters.AddWithValue("@curent", label19.Text);
+                                        cmd.ExecuteNonQuery();
+                                    }
+                                    finally
+                                    {
+                                        conn.Close();
+                                    }
 
 
                                 }
@@ -716,7 +737,7 @@ namespace WindowsFormsApplication2
                                 // calls must stay in the column order groupname, grouptime,
                                 // curent.
                                 cmd.Parameters.AddWithValue("?", label40.Text);
-                                cmd.Parameters.AddWithValue("?", dt.ToString("yyyy/MM/dd hh:mm:ss"));
+                                cmd.Parameters.AddWithValue("?", dt.ToString("yyyy/MM/dd HH:mm:ss"));
                                 cmd.Parameters.AddWithValue("?", label19.Text);
 
                                 cmd.ExecuteNonQuery();

@@ -74,6 +74,8 @@ namespace WindowsFormsApplication2
                         catch (Exception error)
                         {
                             MessageBox.Show(error.Message);
+                            // Without the list the update would clear the group.
+                            return;
                         }
 
 

@@ -371,9 +371,10 @@ namespace WindowsFormsApplication2
             catch (Exception er)
             {
                 MessageBox.Show(er.Message);
+                Conn.Close();
             }
-            // The first block closes the connection when it succeeds, so it has to be opened again
-            // for the settings query.
+            // The first block closes the connection (the catch too, if it failed), so it has to be
+            // opened again for the settings query.
             Conn.Open();
             try
             {

@@ -354,8 +354,11 @@ namespace WindowsFormsApplication2
                                         {
                                             // Readings in this layout are in tenths. A raw "23"
                                             // adds 2.3 to the total. A reply of "N/A" or "iperror"
-                                            // makes float.Parse throw.
-                                            groupcurent += float.Parse(strArray2[num3 - 1].ToString()) / 10f;
+                                            // adds nothing.
+                                            if (strArray2[num3 - 1] != "N/A" && strArray2[num3 - 1] != "iperror")
+                                            {
+                                                groupcurent += float.Parse(strArray2[num3 - 1].ToString()) / 10f;
+                                            }
                                             num3++;
                                         }
                                     }
@@ -374,7 +377,7 @@ namespace WindowsFormsApplication2
                                             // Outlets that return "N/A" are counted as "0", so a
                                             // missing reading does not stop the sum.
                                             string str8 = pduadd(".1.3.6.1.4.1.17420.2.3." + num5 + ".2", this.ip);
-                                            if (str8 != "N/A")
+                                            if (str8 != "N/A" && str8 != "iperror")
                                             {
                                                 str5 = str8;
                                             }
@@ -447,8 +450,8 @@ namespace WindowsFormsApplication2
                     System.Windows.Forms.DialogResult dr;
                     // Column layout as read here: 0 is the type ("mysql" or "mssql"), 1 the
                     // server, 2 the database, 3 the user, 4 the password, and 5 is the enable
-                    // flag. If column 5 is "1" but the type matches neither, nothing is written.
-                    if (myReader[5].ToString() == "1")
+                    // flag. If column 5 is "1" but the type matches neither, the local file gets it.
+                    if (myReader[5].ToString() == "1" && (myReader[0].ToString() == "mysql" || myReader[0].ToString() == "mssql"))
                     {
                         if (myReader[0].ToString() == "mysql")
                         {
@@ -460,13 +463,20 @@ namespace WindowsFormsApplication2
                                 MySqlConnection mysqlConn = new MySqlConnection(sqlserverconnstr);
                                 MySqlCommand cmd = mysqlConn.CreateCommand();
                                 mysqlConn.Open();
-                                cmd.CommandText = "insert into groupinfo(groupname,grouptime,curent) values (@groupname,@grouptime,@curent)";
-                                cmd.Parameters.AddWithValue("@groupname", groupname);
-                                // The time is stored as formatted text, "yyyy/MM/dd HH:mm:ss".
-                                // Report range queries compare against this text form.
-                                cmd.Parameters.AddWithValue("@grouptime", currentTime.ToString("yyyy/MM/dd HH:mm:ss"));
-                                cmd.Parameters.AddWithValue("@curent", current);
-                                cmd.ExecuteNonQuery();
+                                try
+                                {
+                                    cmd.CommandText = "insert into groupinfo(groupname,grouptime,curent) values (@groupname,@grouptime,@curent)";
+                                    cmd.Parameters.AddWithValue("@groupname", groupname);
+                                    // The time is stored as formatted text, "yyyy/MM/dd HH:mm:ss".
+                                    // Report range queries compare against this text form.
+                                    cmd.Parameters.AddWithValue("@grouptime", currentTime.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    cmd.Parameters.AddWithValue("@curent", current);
+                                    cmd.ExecuteNonQuery();
+                                }
+                                finally
+                                {
+                                    mysqlConn.Close();
+                                }
                             }
                             catch (Exception ex1)
                             {
@@ -494,11 +504,18 @@ namespace WindowsFormsApplication2
                                 System.Data.SqlClient.SqlConnection sqlConn = new System.Data.SqlClient.SqlConnection(sqlserverconnstr);
                                 System.Data.SqlClient.SqlCommand sqlcmd = sqlConn.CreateCommand();
                                 sqlConn.Open();
-                                sqlcmd.CommandText = "insert into groupinfo(groupname,grouptime,curent)  values (@groupname,@grouptime,@curent)";
-                                sqlcmd.Parameters.AddWithValue("@groupname", groupname);
-                                sqlcmd.Parameters.AddWithValue("@grouptime", currentTime.ToString("yyyy/MM/dd HH:mm:ss"));
-                                sqlcmd.Parameters.AddWithValue("@curent", current);
-                                sqlcmd.ExecuteNonQuery();
+                                try
+                                {
+                                    sqlcmd.CommandText = "insert into groupinfo(groupname,grouptime,curent)  values (@groupname,@grouptime,@curent)";
+                                    sqlcmd.Parameters.AddWithValue("@groupname", groupname);
+                                    sqlcmd.Parameters.AddWithValue("@grouptime", currentTime.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    sqlcmd.Parameters.AddWithValue("@curent", current);
+                                    sqlcmd.ExecuteNonQuery();
+                                }
+                                finally
+                                {
+                                    sqlConn.Close();
+                                }
                             }
                             catch (Exception ex2)
                             {
@@ -670,9 +687,10 @@ namespace WindowsFormsApplication2
                         catch (Exception exception)
                         {
                             MessageBox.Show(exception.Message);
+                            // Without the list the update would clear the group: reload instead.
+                            this.form1_Load(sender, e);
+                            return;
                         }
-                        // The update runs even if the read above failed. In that case str is still
-                        // "", so the group's device list is cleared.
                         OleDbConnection conn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb");
                         // The '?' placeholders are positional: devicename first, then groupname.
                         string selectsql = "update userinfo set devicename=?  where groupname=? AND statu='1'";

@@ -60,8 +60,8 @@ namespace WindowsFormsApplication2
                 }
                 /// <summary>
                 /// Writes one event row for pduip into every database listed in the local
-                /// databaseinfo table whose column 5 is "1". Several enabled rows produce several
-                /// inserts.
+                /// databaseinfo table whose column 5 is "1" and column 0 "mysql" or "mssql", and into
+                /// the local file for any other row. Several rows produce several inserts.
                 /// </summary>
                 void evendatabase(string pduip,string message)
                 {
@@ -96,11 +96,11 @@ namespace WindowsFormsApplication2
                         {
                             // Columns are read by position: 0 type, 1 server, 2 database name, 3
                             // user, 4 password, 5 enabled flag.
-                            if (myOleDbDataReader[5].ToString() == "1")
-                            {
-
                             // The type match is exact and case-sensitive; any value other than
                             // "mysql" or "mssql" falls through to the local Access file.
+                            if (myOleDbDataReader[5].ToString() == "1" && (myOleDbDataReader[0].ToString() == "mysql" || myOleDbDataReader[0].ToString() == "mssql"))
+                            {
+
                             if (myOleDbDataReader[0].ToString() == "mysql")
                             {
                                 try
@@ -129,7 +129,9 @@ namespace WindowsFormsApplication2
                                         cmd1.ExecuteNonQuery();
                                     }
                                     catch (Exception ex)
-                                    { }
+                                    { MessageBox.Show(ex.Message); }
+                                    finally
+                                    { conn1.Close(); }
 
                                 }
                                 catch (Exception ex)
@@ -170,7 +172,9 @@ namespace WindowsFormsApplication2
                                                 cmd1.ExecuteNonQuery();
                                             }
                                             catch (Exception ex)
-                                            { }
+                                            { MessageBox.Show(ex.Message); }
+                                            finally
+                                            { conn1.Close(); }
 
                                         }
                                         catch (Exception ex)
@@ -213,7 +217,7 @@ namespace WindowsFormsApplication2
                                             cmd.ExecuteNonQuery();
                                         }
                                         catch (Exception ex) 
-                                        { }
+                                        { MessageBox.Show(ex.Message); }
                                         finally
                                         {
                                            // Closed in finally so a failed insert does not leave

@@ -111,11 +111,11 @@ namespace WindowsFormsApplication2
                     {
 
                         MessageBox.Show(ex.Message);
-
+                        // Without the list the update would clear the group: reload instead.
+                        form1_Load(sender, e);
+                        return;
                     }
 
-                    // The update runs even when the read above failed. In that case devicegroup is
-                    // still "" and the group's device list gets cleared.
                     OleDbConnection cn = new OleDbConnection(@"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb");
 
                     string cm = "update userinfo set devicename=?  where groupname=?";
@@ -209,7 +209,7 @@ namespace WindowsFormsApplication2
                     form.FormClosed += new FormClosedEventHandler(form1_Load);
                 }
                 else { MessageBox.Show("All device can not edit");
-                    
+                    form1_Load(sender, e);
                 }
             }
             else
