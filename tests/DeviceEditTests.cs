@@ -145,6 +145,7 @@ namespace Tests
                 var main = Admin();
                 Select(main, "All Device");
                 Assert.Equal(new[] { "All device can not edit" }, Click(main, "editGroupToolStripMenuItem"));
+                Assert.True(Timers(main));
                 Select(main, "rack1");
                 Click(main, "editGroupToolStripMenuItem1");
                 var dialog = Opened<deviceeditgroup>();

@@ -344,5 +344,93 @@ namespace Tests
                 }
             });
         }
+
+        // The client connections open to the engine's port.
+        static int Connections(string engine)
+        {
+            var ss = new ProcessStartInfo("ss", "-Htn state established ( dport = :" + (engine == "mysql" ? "3306" : "1433") + " )") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var p = Process.Start(ss))
+            {
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output.Split('\n').Count(l => l.Trim() != "");
+            }
+        }
+
+        // Both windows' event and group total writes, on a PduAgent at 127.0.108.1: each closes its
+        // connection, and an insert the server refuses is shown.
+        [Theory]
+        [InlineData("mysql")]
+        [InlineData("mssql")]
+        public void EventsAndGroupTotalsCloseTheirConnectionsAndShowAFailedInsert(string engine)
+        {
+            Support.Run(() =>
+            {
+                using (var server = new Server(engine))
+                {
+                    Setting(engine);
+                    var windows = new Form[] { new form1(), new Form3() };
+                    server.Rows("SELECT * FROM events");
+                    int before = Connections(engine);
+                    foreach (Form window in windows)
+                        for (int i = 0; i < 3; i++)
+                            Assert.Empty(Support.Watch(() =>
+                            {
+                                Support.Call(window, "evendatabase", "127.0.108.1", "event");
+                                Support.Call(window, "savegroupdatabase", "rack1", "1.5");
+                            }));
+                    Assert.InRange(Connections(engine), 0, before + 1);
+                    Assert.Equal(6, server.Rows("SELECT * FROM events").Count);
+                    Assert.Equal(6, server.Rows("SELECT * FROM groupinfo").Count);
+                    // MySQL refuses an address longer than its column; the MSSQL stand-in, a missing table.
+                    string ip = engine == "mysql" ? new string('1', 101) : "127.0.108.1";
+                    if (engine == "mssql")
+                        server.Sql("DROP TABLE events");
+                    foreach (Form window in windows)
+                        Assert.Single(Support.Watch(() => Support.Call(window, "evendatabase", ip, "event")));
+                    Assert.InRange(Connections(engine), 0, before + 1);
+                }
+            });
+        }
+
+        // Database Setting saved enabled with no engine: events and group totals stay in C:\pdu.mdb, and a
+        // write that fails there is shown. A group total counts an outlet that does not answer as 0.
+        [Fact]
+        public void WithNoEngineEventsAndTotalsStayLocalAndAnUnansweredOutletCountsAsZero()
+        {
+            Support.Run(() =>
+            {
+                Support.Watch(() => { var w = new login(); w.Show(); w.Close(); });
+                Support.Sql("UPDATE userinfo SET statu='1' WHERE userid='admin'");
+                Support.Sql("UPDATE databaseinfo SET statu='1'");
+                Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','admin','','rack1','127.0.108.1','1','1')");
+                string data = Path.Combine(Support.Drive, "outlet1");
+                File.WriteAllLines(data + ".txt", File.ReadAllLines(Path.Combine(Bin, "outlet.txt")).Where(l => !l.StartsWith("1.3.6.1.4.1.17420.1.2.9.1.11.0 ")));
+                using (new Agent("127.0.108.1", data))
+                {
+                    var windows = new Form[] { new form1(), new Form3() };
+                    foreach (Form window in windows)
+                        Assert.Empty(Support.Watch(() =>
+                        {
+                            Support.Call(window, "evendatabase", "127.0.108.1", "event");
+                            Support.Call(window, "savegroupdata");
+                        }));
+                    Assert.Equal(2, Support.Rows("SELECT * FROM events WHERE ip='127.0.108.1'").Count);
+                    // Outlets 2 - 8 of the stand-in draw 5.5 A.
+                    Assert.Equal(new[] { "5.5", "5.5" }, Support.Rows("SELECT curent FROM groupinfo WHERE groupname='rack1'").Select(r => r[0]));
+                    var old = new Form2();
+                    Support.Get<Label>(old, "label19").Text = "0";
+                    Support.Get<Label>(old, "label40").Text = "rack1";
+                    Assert.Empty(Support.Watch(() => Support.Call(old, "groupload", "127.0.108.1")));
+                    Assert.Equal("5.5", Support.Get<DataGridView>(old, "dataGridView3").Rows[0].Cells[4].Value);
+                    var total = Support.Rows("SELECT grouptime,curent FROM groupinfo WHERE groupname='rack1'").Last();
+                    Assert.StartsWith(DateTime.Now.ToString("yyyy/MM/dd HH"), total[0]);
+                    Assert.Equal("5.5", total[1]);
+                    Support.Sql("DROP TABLE events");
+                    foreach (Form window in windows)
+                        Assert.Single(Support.Watch(() => Support.Call(window, "evendatabase", "127.0.108.1", "event")));
+                }
+            });
+        }
     }
 }
