@@ -53,7 +53,7 @@ namespace WindowsFormsApplication2
 
                                 // Each databaseinfo row rebinds the same grid. With more than one
                                 // row, the grid shows the result from the last row read.
-                                if (OleDbDataReader[5].ToString() == "1")
+                                if (OleDbDataReader[5].ToString() == "1" && (OleDbDataReader[0].ToString() == "mysql" || OleDbDataReader[0].ToString() == "mssql"))
                                 {
                                     if (OleDbDataReader[0].ToString() == "mysql")
                                     {
@@ -170,7 +170,7 @@ namespace WindowsFormsApplication2
 
 
                                     // This is the local Access path, used when column 5 is
-                                    // anything but "1".
+                                    // anything but "1" or column 0 names no server.
                                     string squlall = "";
                                     string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=C:\\pdu.mdb";
                                     if (groupname == "All Device")
@@ -235,7 +235,7 @@ namespace WindowsFormsApplication2
                             while (OleDbDataReader.Read())
                             {
 
-                                if (OleDbDataReader[5].ToString() == "1")
+                                if (OleDbDataReader[5].ToString() == "1" && (OleDbDataReader[0].ToString() == "mysql" || OleDbDataReader[0].ToString() == "mssql"))
                                 {
                                     if (OleDbDataReader[0].ToString() == "mysql")
                                     {
@@ -406,7 +406,7 @@ namespace WindowsFormsApplication2
                         {
 
 
-                            if (OleDbDataReader[5].ToString() == "1")
+                            if (OleDbDataReader[5].ToString() == "1" && (OleDbDataReader[0].ToString() == "mysql" || OleDbDataReader[0].ToString() == "mssql"))
                             {
                                 if (OleDbDataReader[0].ToString() == "mysql")
                                 {
