@@ -80,13 +80,14 @@ namespace WindowsFormsApplication2
                                     // stays put.
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
+                                        MySqlConnection conn = null;
                                         try
                                         {
                                             // The credentials are concatenated into the connection
                                             // string as stored. A ';' inside any stored value
                                             // would split it into extra connection-string keys.
                                             string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                            MySqlConnection conn = new MySqlConnection(connectionString);
+                                            conn = new MySqlConnection(connectionString);
                                             MySqlCommand command2 = conn.CreateCommand();
                                             conn.Open();
                                             string commandText = "";
@@ -102,20 +103,20 @@ namespace WindowsFormsApplication2
                                                 // ToString throws.
                                                 if (this.page.Text == "1")
                                                 {
-                                                    commandText = "Select  * from groupinfo  LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                    commandText = "Select  * from groupinfo  ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                                 }
                                                 else
                                                 {
-                                                    commandText = "Select  * from groupinfo    LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                    commandText = "Select  * from groupinfo    ORDER BY grouptime DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                                 }
                                             }
                                             else if (this.page.Text == "1")
                                             {
-                                                commandText = "Select  * from groupinfo  where groupname= @groupname LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             else
                                             {
-                                                commandText = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             MySqlDataAdapter adapter = new MySqlDataAdapter(commandText, conn);
                                             if (this.groupname != "All Device")
@@ -133,6 +134,7 @@ namespace WindowsFormsApplication2
                                             // settings below hold as long as groupinfo has at
                                             // least three columns.
                                             adapter.Fill(table2);
+                                            conn.Close();
                                             this.dataGridView4.DataSource = table2;
                                             this.dataGridView4.Columns[0].HeaderText = "Group Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -150,6 +152,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception exception)
                                         {
+                                            if (conn != null)
+                                            {
+                                                conn.Close();
+                                            }
                                             // The full exception text, stack trace included, goes
                                             // in front of the question. Yes opens the settings
                                             // form without blocking. No closes this form.
@@ -185,25 +191,27 @@ namespace WindowsFormsApplication2
                                 {
                                     continue;
                                 }
+                                SqlConnection connection4 = null;
                                 try
                                 {
                                     string str4 = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                    SqlConnection connection4 = new SqlConnection(str4);
+                                    connection4 = new SqlConnection(str4);
                                     SqlCommand command4 = connection4.CreateCommand();
                                     connection4.Open();
                                     string str5 = "";
                                     if (this.groupname == "All Device")
                                     {
                                         // SQL Server here uses TOP with NOT IN instead of LIMIT.
-                                        // It skips the first size×page rows ordered by grouptime.
-                                        // For example, with page size 10 on page 2, it skips the
-                                        // 20 earliest grouptime values and takes the next 10. Rows
-                                        // skipped this way are matched by grouptime alone.
-                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        // It skips the first size×page rows, newest first as on
+                                        // the first page. For example, with page size 10 on page
+                                        // 2, it skips the 20 newest grouptime values and takes the
+                                        // next 10. Rows skipped this way are matched by grouptime
+                                        // alone.
+                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                     }
                                     else
                                     {
-                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                     }
                                     SqlDataAdapter adapter4 = new SqlDataAdapter(text15, connection4);
                                     if (this.groupname != "All Device")
@@ -214,6 +222,7 @@ namespace WindowsFormsApplication2
                                     }
                                     DataTable table4 = new DataTable("log");
                                     adapter4.Fill(table4);
+                                    connection4.Close();
                                     this.dataGridView4.DataSource = table4;
                                     this.dataGridView4.Columns[0].HeaderText = "Group Name";
                                     this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -225,6 +234,10 @@ namespace WindowsFormsApplication2
                                 }
                                 catch (Exception exception4)
                                 {
+                                    if (connection4 != null)
+                                    {
+                                        connection4.Close();
+                                    }
                                     DialogResult result4 = MessageBox.Show(exception4.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                     if (result4 == DialogResult.Yes)
                                     {
@@ -254,13 +267,13 @@ namespace WindowsFormsApplication2
                             string str3 = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                             if (this.groupname == "All Device")
                             {
-                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                             }
                             else
                             {
                                 // OleDb binds parameters by position, not by name. The two "?"
                                 // take the parameters added below, whatever name they are given.
-                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
+                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                             }
                             OleDbConnection connection2 = new OleDbConnection(str3);
                             OleDbCommand selectCommand = new OleDbCommand(text15, connection2);
@@ -278,6 +291,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter adapter3 = new OleDbDataAdapter(selectCommand);
                             DataTable table3 = new DataTable();
                             adapter3.Fill(table3);
+                            connection2.Close();
                             this.dataGridView4.DataSource = table3;
                             this.dataGridView4.Columns[0].HeaderText = "Group Name";
                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -287,9 +301,12 @@ namespace WindowsFormsApplication2
                             this.dataGridView4.Columns[2].Width = 0x126;
                             this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
                         }
+                        reader.Close();
+                        connection.Close();
                     }
                     catch (Exception exception3)
                     {
+                        connection.Close();
                         // Only the message is shown here, with no offer to open the settings form.
                         MessageBox.Show(exception3.Message);
                     }
@@ -329,10 +346,11 @@ namespace WindowsFormsApplication2
                                 {
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
+                                        MySqlConnection connection5 = null;
                                         try
                                         {
                                             string str7 = "server=" + reader3[1].ToString() + ";uid=" + reader3[3].ToString() + ";pwd=" + reader3[4].ToString() + ";database=" + reader3[2].ToString();
-                                            MySqlConnection connection5 = new MySqlConnection(str7);
+                                            connection5 = new MySqlConnection(str7);
                                             MySqlCommand command5 = connection5.CreateCommand();
                                             connection5.Open();
                                             string commandText = "";
@@ -340,11 +358,11 @@ namespace WindowsFormsApplication2
                                             // group query applies here.
                                             if (this.page.Text == "1")
                                             {
-                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             else
                                             {
-                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             MySqlDataAdapter adapter5 = new MySqlDataAdapter(commandText, connection5);
                                             // This is always added, because both query texts
@@ -352,6 +370,7 @@ namespace WindowsFormsApplication2
                                             adapter5.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
                                             DataTable table6 = new DataTable("log");
                                             adapter5.Fill(table6);
+                                            connection5.Close();
                                             this.dataGridView4.DataSource = table6;
                                             // These header and width indexes follow the order of
                                             // the select list. Changing that list means updating
@@ -376,6 +395,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception exception5)
                                         {
+                                            if (connection5 != null)
+                                            {
+                                                connection5.Close();
+                                            }
                                             DialogResult result5 = MessageBox.Show(exception5.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (result5 == DialogResult.Yes)
                                             {
@@ -401,20 +424,22 @@ namespace WindowsFormsApplication2
                                 {
                                     continue;
                                 }
+                                SqlConnection connection6 = null;
                                 try
                                 {
                                     string str8 = "server=" + reader3[1].ToString() + ";uid=" + reader3[3].ToString() + ";pwd=" + reader3[4].ToString() + ";database=" + reader3[2].ToString();
-                                    SqlConnection connection6 = new SqlConnection(str8);
+                                    connection6 = new SqlConnection(str8);
                                     SqlCommand command6 = connection6.CreateCommand();
                                     connection6.Open();
                                     // Pages are skipped by pdudate. For example, with page size 25
-                                    // on page 3, the 75 earliest pdudate values are excluded and
-                                    // the next 25 are taken.
-                                    text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo  ORDER BY [pdudate] )";
+                                    // on page 3, the device's 75 newest pdudate values are
+                                    // excluded and the next 25 are taken.
+                                    text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
                                     SqlDataAdapter adapter6 = new SqlDataAdapter(text15, connection6);
                                     adapter6.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
                                     DataTable table7 = new DataTable("log");
                                     adapter6.Fill(table7);
+                                    connection6.Close();
                                     this.dataGridView4.DataSource = table7;
                                     this.dataGridView4.Columns[0].HeaderText = "Date";
                                     this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -434,6 +459,10 @@ namespace WindowsFormsApplication2
                                 }
                                 catch (Exception exception6)
                                 {
+                                    if (connection6 != null)
+                                    {
+                                        connection6.Close();
+                                    }
                                     DialogResult result6 = MessageBox.Show(exception6.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                     if (result6 == DialogResult.Yes)
                                     {
@@ -457,7 +486,7 @@ namespace WindowsFormsApplication2
                             string provider = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                             // This is the Access variant of the device query, with a positional
                             // "?" in place of @deviceid.
-                            text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] )";
+                            text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
                             string selectCommandText = text15;
                             OleDbConnection connection = new OleDbConnection(provider);
                             OleDbCommand command = new OleDbCommand(selectCommandText, connection);
@@ -469,6 +498,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter adapter = new OleDbDataAdapter(command);
                             DataTable table = new DataTable();
                             adapter.Fill(table);
+                            connection.Close();
                             this.dataGridView4.DataSource = table;
                             this.dataGridView4.Columns[0].HeaderText = "Date";
                             this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -488,9 +518,12 @@ namespace WindowsFormsApplication2
                             // been filled.
                             this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
                         }
+                        reader3.Close();
+                        connection3.Close();
                     }
                     catch (Exception exception7)
                     {
+                        connection3.Close();
                         MessageBox.Show(exception7.Message);
                     }
                 }

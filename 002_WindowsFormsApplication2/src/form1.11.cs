@@ -79,13 +79,14 @@ namespace WindowsFormsApplication2
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
 
+                                        MySqlConnection myconnection = null;
                                         try
                                         {
                                             // The connection string is built from the stored
                                             // settings row. A value that itself contains ";" or
                                             // "=" changes how the string is parsed.
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                            MySqlConnection myconnection = new MySqlConnection(MyConString);
+                                            myconnection = new MySqlConnection(MyConString);
 
                                             MySqlCommand mysqlcommand2 = myconnection.CreateCommand();
                                             myconnection.Open();
@@ -97,8 +98,8 @@ namespace WindowsFormsApplication2
                                                 if (page.Text == "1")
                                                 {
                                                     // From the first page the next one starts after
-                                                    // its n rows: "LIMIT n,n".
-                                                    sConnection = "Select  * from groupinfo  LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    // its n rows, newest first: "LIMIT n,n".
+                                                    sConnection = "Select  * from groupinfo  ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
@@ -107,7 +108,7 @@ namespace WindowsFormsApplication2
                                                     // page at "3" this gives "LIMIT 60,20": skip 60
                                                     // rows, then take 20. MySQL reads "LIMIT a,b" as
                                                     // offset a, count b.
-                                                    sConnection = "Select  * from groupinfo    LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo    ORDER BY grouptime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
@@ -118,11 +119,11 @@ namespace WindowsFormsApplication2
                                                     // @groupname is bound below only when a group other
                                                     // than "All Device" is selected. That keeps the
                                                     // placeholder and its parameter in step.
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
@@ -138,6 +139,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable dt = new DataTable("log");
                                             sda.Fill(dt);
+                                            myconnection.Close();
 
                                             // Binding replaces the grid's columns. The headers and
                                             // widths have to be set after binding, and they assume
@@ -162,6 +164,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception f)
                                         {
+                                            if (myconnection != null)
+                                            {
+                                                myconnection.Close();
+                                            }
                                             Exception err = f;
                                             // The full exception text, stack trace included, is
                                             // shown first, followed by the question.
@@ -192,10 +198,11 @@ namespace WindowsFormsApplication2
                                 {
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
+                                        SqlConnection myconnection = null;
                                         try
                                         {
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                            SqlConnection myconnection = new SqlConnection(MyConString);
+                                            myconnection = new SqlConnection(MyConString);
                                             SqlCommand mysqlcommand2 = myconnection.CreateCommand();
                                             myconnection.Open();
 
@@ -208,19 +215,18 @@ namespace WindowsFormsApplication2
                                                 // first (page size × page) grouptimes. With 20 rows
                                                 // per page and page at "3" the inner query takes 60
                                                 // grouptimes and the outer takes TOP 20 of what
-                                                // remains. Only the inner query has ORDER BY, so the
-                                                // outer rows come in whatever order the server
-                                                // returns them.
+                                                // remains. Both queries take the newest first, as
+                                                // the first page does.
                                                 sConnection= "Select TOP "+ this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP " 
-                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString()  + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString()  + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                             }
                                             else 
                                             {
-                                                // The inner TOP list is taken from all of groupinfo,
-                                                // not only this group. The skipped grouptimes
-                                                // therefore count rows of every group.
+                                                // The inner TOP list is taken from this group's rows
+                                                // only, so the skipped grouptimes are its earlier
+                                                // pages.
                                                 sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP "                                                         
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                             }
                                             SqlDataAdapter sda = new SqlDataAdapter(sConnection, myconnection);
                                             if (this.groupname != "All Device")
@@ -230,6 +236,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable dt = new DataTable("log");
                                             sda.Fill(dt);
+                                            myconnection.Close();
 
                                             this.dataGridView4.DataSource = dt;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -244,6 +251,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception f)
                                         {
+                                            if (myconnection != null)
+                                            {
+                                                myconnection.Close();
+                                            }
                                             Exception err = f;
                                             DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
@@ -280,7 +291,7 @@ namespace WindowsFormsApplication2
                                         // SQL Server path. Both use page × size for the inner TOP,
                                         // so page "1" with 20 rows skips the first 20 grouptimes.
                                         sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP "
-                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                     }
                                     else
                                     {
@@ -289,7 +300,7 @@ namespace WindowsFormsApplication2
                                         // earlier pages) are filled by the parameters added below,
                                         // in the same order.
                                         sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP "
-                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
+                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                     }
 
                                     OleDbConnection conn = new OleDbConnection(MyConString);
@@ -302,12 +313,13 @@ namespace WindowsFormsApplication2
                                         icmd.Parameters.AddWithValue("?", this.groupname);
                                     }
                                     // The adapter opens and closes the connection itself when it
-                                    // is closed. Opening it first leaves it open after the fill.
+                                    // is closed. Opened first, it is closed after the fill.
                                     conn.Open();
                                     icmd.CommandType = CommandType.Text;
                                     OleDbDataAdapter sda = new OleDbDataAdapter(icmd);
                                     DataTable dt = new DataTable();
                                     sda.Fill(dt);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = dt;
                                     dataGridView4.Columns[0].HeaderText = "Group Name";
                                     dataGridView4.Columns[1].HeaderText = "Time";
@@ -326,9 +338,12 @@ namespace WindowsFormsApplication2
                         }
 
                         
+                        reader.Close();
+                        myConnection.Close();
                     }
                     catch (Exception e2)
                     {
+                        myConnection.Close();
                         // Only the message is shown for errors outside the per-back-end handlers.
                         // This includes a bad settings file and a parse failure in the Access
                         // path.
@@ -381,10 +396,11 @@ namespace WindowsFormsApplication2
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
 
+                                        MySqlConnection myconnection = null;
                                         try
                                         {
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                            MySqlConnection myconnection = new MySqlConnection(MyConString);
+                                            myconnection = new MySqlConnection(MyConString);
 
                                             MySqlCommand mysqlcommand2 = myconnection.CreateCommand();
                                             myconnection.Open();
@@ -397,13 +413,13 @@ namespace WindowsFormsApplication2
                                                 // below.
                                                 if (page.Text == "1")
                                                 {
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
                                                     // Same offset rule as the group query: with 20 rows
                                                     // and page "2" this gives "LIMIT 40,20".
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                             
 
@@ -414,6 +430,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable dt = new DataTable("log");
                                             sda.Fill(dt);
+                                            myconnection.Close();
 
                                             this.dataGridView4.DataSource = dt;
                                             // The seven headers follow the column order of the
@@ -440,6 +457,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception f)
                                         {
+                                            if (myconnection != null)
+                                            {
+                                                myconnection.Close();
+                                            }
                                             Exception err = f;
                                             DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
@@ -462,21 +483,22 @@ namespace WindowsFormsApplication2
                                 {
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
+                                        SqlConnection myconnection = null;
                                         try
                                         {
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                            SqlConnection myconnection = new SqlConnection(MyConString);
+                                            myconnection = new SqlConnection(MyConString);
                                             SqlCommand mysqlcommand2 = myconnection.CreateCommand();
                                             myconnection.Open();
 
 
                                             string sConnection = "";
 
-                                            // The inner TOP list is filtered only by pdudate and
-                                            // covers every device in pduinfo. Rows that share a
+                                            // The inner TOP list covers this device's rows only,
+                                            // newest first like the outer one. Rows that share a
                                             // pdudate are all excluded together.
                                             sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP "
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo  ORDER BY [pdudate] )";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
                                           
 
                                             SqlDataAdapter sda = new SqlDataAdapter(sConnection, myconnection);
@@ -484,6 +506,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable dt = new DataTable("log");
                                             sda.Fill(dt);
+                                            myconnection.Close();
 
                                             this.dataGridView4.DataSource = dt;
 
@@ -506,6 +529,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception f)
                                         {
+                                            if (myconnection != null)
+                                            {
+                                                myconnection.Close();
+                                            }
                                             Exception err = f;
                                             DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
@@ -535,7 +562,7 @@ namespace WindowsFormsApplication2
 
                                     // Both "?" are bound by position to the device id added below.
                                     string sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP "
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] )";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
                                     OleDbConnection conn = new OleDbConnection(MyConString);
                                     OleDbCommand icmd = new OleDbCommand(sConnection, conn);
                                     icmd.Parameters.AddWithValue("?", this.deviceid);
@@ -545,6 +572,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter sda = new OleDbDataAdapter(icmd);
                                     DataTable dt = new DataTable();
                                     sda.Fill(dt);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = dt;
                                     dataGridView4.Columns[0].HeaderText = "Date";
                                     dataGridView4.Columns[1].HeaderText = "Current";
@@ -569,9 +597,12 @@ namespace WindowsFormsApplication2
                         }
 
                         
+                        reader.Close();
+                        myConnection.Close();
                     }
                     catch (Exception e2)
                     {
+                        myConnection.Close();
                         Exception err = e2;
                         MessageBox.Show(err.Message);
 
