@@ -217,6 +217,11 @@ namespace Tests
                     foreach (string day in days)
                         server.Sql("INSERT INTO groupinfo VALUES ('rack1','2024/" + day + " 10:00:00','" + int.Parse(day.Substring(3)) + ".5')");
                     Func<int, int, string[]> totals = (i, n) => days.Skip(i).Take(n).Select(d => "rack1 2024/" + d + " 10:00:00 " + int.Parse(d.Substring(3)) + ".5").ToArray();
+                    // Newer totals of another group, and readings of rack1's device and of a newer one.
+                    for (int i = 1; i <= 10; i++)
+                        server.Sql("INSERT INTO groupinfo VALUES ('rack2','2024/05/" + i.ToString("00") + " 10:00:00','1.5')");
+                    for (int i = 1; i <= 22; i++)
+                        server.Sql("INSERT INTO pduinfo(ip,pdudate,pducurrent,pduv,pdufreq,pdupf,pdutemp,pduhumidity) VALUES ('127.0.0." + (i <= 12 ? "101" : "102") + "','2024/04/" + i.ToString("00") + " 10:00:00','1.5','230','50','0.9','25','40')");
                     var main = Admin();
                     var tree = Support.Get<TreeView>(main, "treeView1");
                     Support.Watch(() => tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1"));
@@ -233,9 +238,11 @@ namespace Tests
                     Assert.Equal(totals(0, 10), Grid(main, "dataGridView4"));
                     foreach (int page in new[] { 2, 3, 2 })
                     {
-                        Assert.Empty(Handler(main, page == 2 && Support.Get<Label>(main, "page").Text == "3" ? "button9_Click" : "button8_Click"));
+                        bool back = page == 2 && Support.Get<Label>(main, "page").Text == "3";
+                        Assert.Empty(Handler(main, back ? "button9_Click" : "button8_Click"));
                         Assert.Equal(page.ToString(), Support.Get<Label>(main, "page").Text);
-                        Assert.Equal(totals(page * 10 - 10, 10), Grid(main, "dataGridView4"));
+                        // The next page goes on with the group's rows, newest first.
+                        Assert.Equal(back ? totals(page * 10 - 10, 10) : totals(0, 25).Reverse().Skip(page * 10 - 10).Take(10).ToArray(), Grid(main, "dataGridView4"));
                     }
 
                     Support.Watch(() => tabs.SelectedIndex = 3);
@@ -277,6 +284,15 @@ namespace Tests
                         Assert.Equal(new[] { "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30" }, Grid(window, "dataGridView4", "pdutime"));
                     }
                     user.Close();
+
+                    // The device's 12 readings of April make 2 pages; the next one holds its 2 oldest.
+                    Support.Watch(() => tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1").Nodes[0]);
+                    Support.Get<RadioButton>(main, "radioButton5").Checked = true;
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "20");
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
+                    Assert.Equal("2", Support.Get<Label>(main, "countoage").Text);
+                    Assert.Empty(Handler(main, "button8_Click"));
+                    Assert.Equal(new[] { "2024/04/02 10:00:00", "2024/04/01 10:00:00" }, Grid(main, "dataGridView4", "pdudate"));
 
                     NoLocalRows();
                     main.Close();

@@ -220,13 +220,14 @@ namespace Tests
                     Range(f, "dateTimePicker5", "dateTimePicker6", "2023/01/01", "2023/12/31");
                     Choose(f, "comboBox2", "10");
                     AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
+                    // The next page goes on newest first, with the group's rows only.
                     Click(f, "button8");
-                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
+                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(5, 14, true));
                     Assert.Equal(Enumerable.Repeat("A", 10), Cells(f, "dataGridView4", 0));
                     Click(f, "button8");
-                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(20, 24));
+                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(0, 4, true));
                     Click(f, "button8");
-                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(20, 24));
+                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(0, 4, true));
                     Click(f, "button9");
                     AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
                     Click(f, "button9");
@@ -241,7 +242,7 @@ namespace Tests
                     AssertPage(f, "1", "3", "dataGridView4", 1, Twice(Span(0, 9)));
                     Click(f, "button8");
                     Click(f, "button8");
-                    AssertPage(f, "3", "3", "dataGridView4", 1, Twice(Span(20, 24)));
+                    AssertPage(f, "3", "3", "dataGridView4", 1, Twice(Span(0, 4, true)));
                     Click(f, "button9");
                     AssertPage(f, "2", "3", "dataGridView4", 1, Twice(Span(10, 19)));
                     Click(f, "button9");
@@ -257,6 +258,7 @@ namespace Tests
             {
                 var rows = new List<string> { Group("A", "127.0.0.40") };
                 rows.AddRange(Enumerable.Range(0, 25).SelectMany(i => new[] { Reading("127.0.0.40", i), Reading("127.0.0.49", i) }));
+                rows.AddRange(Enumerable.Range(0, 25).SelectMany(i => new[] { Load("127.0.0.40", "Load 1", i), Load("127.0.0.40", "Load 2", i) }));
                 using (new Agent("127.0.0.40", "metering"))
                 {
                     Open<form1>("admin", rows, f =>
@@ -267,7 +269,7 @@ namespace Tests
                         Choose(f, "comboBox2", "10");
                         AssertPage(f, "1", "3", "dataGridView4", 0, Span(0, 9));
                         Click(f, "button8");
-                        AssertPage(f, "2", "3", "dataGridView4", 0, Span(10, 19));
+                        AssertPage(f, "2", "3", "dataGridView4", 0, Span(5, 14, true));
                         Click(f, "button8");
                         Click(f, "button9");
                         AssertPage(f, "2", "3", "dataGridView4", 0, Span(10, 19));
@@ -276,6 +278,15 @@ namespace Tests
                         Assert.Equal("Date Current Voltage Freq. PF Temp. Humidity",
                             string.Join(" ", Support.Get<DataGridView>(f, "dataGridView4").Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText)));
                         Assert.Equal(Enumerable.Repeat("230", 10), Cells(f, "dataGridView4", 2));
+
+                        // An outlet's next page holds that outlet's loads, newest first.
+                        Select(f, "A", "127.0.0.40", "Load 1");
+                        Choose(f, "comboBox2", "20");
+                        Choose(f, "comboBox2", "10");
+                        Click(f, "button8");
+                        AssertPage(f, "2", "3", "dataGridView4", 1, Span(5, 14, true));
+                        Assert.Equal(Enumerable.Repeat("Load 1", 10), Cells(f, "dataGridView4", 0));
+                        Assert.Equal(new[] { "Name 170", "Time 120", "Kw 150", "Kwh 140", "V 100", "A 100", "PF 100" }, Headers(f, "dataGridView4"));
                     });
                 }
             });
@@ -374,7 +385,7 @@ namespace Tests
                     Choose(f, "comboBox2", "10");
                     AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
                     Click(f, "button8");
-                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
+                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(5, 14, true));
                     Click(f, "button8");
                     Click(f, "button9");
                     AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));

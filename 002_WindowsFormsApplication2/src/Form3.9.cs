@@ -319,6 +319,13 @@ namespace WindowsFormsApplication2
                 if (this.deviceid != "")
                 {
                     this.label32.Text = "Hotname:         " + this.deviceid;
+                    // An outlet (level "2") pages its own pduinfo2 rows, in the columns its first page
+                    // shows.
+                    string outlet = "pduname,pdutime,curent";
+                    if ((this.level == "2") && (this.pduadd(".1.3.6.1.4.1.17420.2.2.9.1", this.deviceid) != "N/A"))
+                    {
+                        outlet = "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf";
+                    }
                     OleDbConnection connection3 = new OleDbConnection {
                         ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb"
                     };
@@ -364,14 +371,35 @@ namespace WindowsFormsApplication2
                                             {
                                                 commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
+                                            if (this.level == "2")
+                                            {
+                                                commandText = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                            }
                                             MySqlDataAdapter adapter5 = new MySqlDataAdapter(commandText, connection5);
                                             // This is always added, because both query texts
                                             // contain @deviceid.
                                             adapter5.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
+                                            if (this.level == "2")
+                                            {
+                                                adapter5.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
+                                            }
                                             DataTable table6 = new DataTable("log");
                                             adapter5.Fill(table6);
                                             connection5.Close();
                                             this.dataGridView4.DataSource = table6;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (this.level == "2")
+                                            {
+                                                string[] names = (table6.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (table6.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    this.dataGridView4.Columns[c].HeaderText = names[c];
+                                                    this.dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                                continue;
+                                            }
                                             // These header and width indexes follow the order of
                                             // the select list. Changing that list means updating
                                             // both sets of settings together.
@@ -435,12 +463,33 @@ namespace WindowsFormsApplication2
                                     // on page 3, the device's 75 newest pdudate values are
                                     // excluded and the next 25 are taken.
                                     text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                                    if (this.level == "2")
+                                    {
+                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
+                                    }
                                     SqlDataAdapter adapter6 = new SqlDataAdapter(text15, connection6);
                                     adapter6.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
+                                    if (this.level == "2")
+                                    {
+                                        adapter6.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
+                                    }
                                     DataTable table7 = new DataTable("log");
                                     adapter6.Fill(table7);
                                     connection6.Close();
                                     this.dataGridView4.DataSource = table7;
+                                    // An outlet's page has the headers and widths of its first page.
+                                    if (this.level == "2")
+                                    {
+                                        string[] names = (table7.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                        int[] widths = (table7.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                        for (int c = 0; c < names.Length; c++)
+                                        {
+                                            this.dataGridView4.Columns[c].HeaderText = names[c];
+                                            this.dataGridView4.Columns[c].Width = widths[c];
+                                        }
+                                        this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                        continue;
+                                    }
                                     this.dataGridView4.Columns[0].HeaderText = "Date";
                                     this.dataGridView4.Columns[1].HeaderText = "Current";
                                     this.dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -487,12 +536,21 @@ namespace WindowsFormsApplication2
                             // This is the Access variant of the device query, with a positional
                             // "?" in place of @deviceid.
                             text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                            if (this.level == "2")
+                            {
+                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
+                            }
                             string selectCommandText = text15;
                             OleDbConnection connection = new OleDbConnection(provider);
                             OleDbCommand command = new OleDbCommand(selectCommandText, connection);
                             // Its position is what binds it to each "?" in the text.
                             command.Parameters.AddWithValue("?", this.deviceid);
                             command.Parameters.AddWithValue("?", this.deviceid);
+                            if (this.level == "2")
+                            {
+                                command.Parameters.AddWithValue("?", this.lv3name);
+                                command.Parameters.AddWithValue("?", this.lv3name);
+                            }
                             connection.Open();
                             command.CommandType = CommandType.Text;
                             OleDbDataAdapter adapter = new OleDbDataAdapter(command);
@@ -500,6 +558,19 @@ namespace WindowsFormsApplication2
                             adapter.Fill(table);
                             connection.Close();
                             this.dataGridView4.DataSource = table;
+                            // An outlet's page has the headers and widths of its first page.
+                            if (this.level == "2")
+                            {
+                                string[] names = (table.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                int[] widths = (table.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                for (int c = 0; c < names.Length; c++)
+                                {
+                                    this.dataGridView4.Columns[c].HeaderText = names[c];
+                                    this.dataGridView4.Columns[c].Width = widths[c];
+                                }
+                                this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                continue;
+                            }
                             this.dataGridView4.Columns[0].HeaderText = "Date";
                             this.dataGridView4.Columns[1].HeaderText = "Current";
                             this.dataGridView4.Columns[2].HeaderText = "Voltage";

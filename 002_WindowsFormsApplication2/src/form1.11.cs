@@ -363,6 +363,13 @@ namespace WindowsFormsApplication2
                     // The device id is shown as the host name. For a device it is matched against
                     // the ip column.
                     label32.Text = "Hotname:         " + this.deviceid;
+                    // An outlet (level "2") pages its own pduinfo2 rows, in the columns its first page
+                    // shows.
+                    string outlet = "pduname,pdutime,curent";
+                    if ((this.level == "2") && (this.pduadd(".1.3.6.1.4.1.17420.2.2.9.1", this.deviceid) != "N/A"))
+                    {
+                        outlet = "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf";
+                    }
                     OleDbConnection myConnection = new OleDbConnection();
                     myConnection.ConnectionString = ("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\pdu.mdb");
                     myConnection.Open();
@@ -421,11 +428,19 @@ namespace WindowsFormsApplication2
                                                     // and page "2" this gives "LIMIT 40,20".
                                                     sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
+                                                if (this.level == "2")
+                                                {
+                                                    sConnection = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                }
                                             
 
                                            
                                             MySqlDataAdapter sda = new MySqlDataAdapter(sConnection, myconnection);
                                             sda.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
+                                            if (this.level == "2")
+                                            {
+                                                sda.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
+                                            }
 
 
                                             DataTable dt = new DataTable("log");
@@ -433,6 +448,19 @@ namespace WindowsFormsApplication2
                                             myconnection.Close();
 
                                             this.dataGridView4.DataSource = dt;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (this.level == "2")
+                                            {
+                                                string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (dt.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    this.dataGridView4.Columns[c].HeaderText = names[c];
+                                                    this.dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                                continue;
+                                            }
                                             // The seven headers follow the column order of the
                                             // SELECT list, so reordering that list means
                                             // reordering these headers too.
@@ -499,16 +527,37 @@ namespace WindowsFormsApplication2
                                             // pdudate are all excluded together.
                                             sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP "
                                                          + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                                                         if (this.level == "2")
+                                                         {
+                                                             sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
+                                                         }
                                           
 
                                             SqlDataAdapter sda = new SqlDataAdapter(sConnection, myconnection);
                                             sda.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
+                                            if (this.level == "2")
+                                            {
+                                                sda.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
+                                            }
 
                                             DataTable dt = new DataTable("log");
                                             sda.Fill(dt);
                                             myconnection.Close();
 
                                             this.dataGridView4.DataSource = dt;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (this.level == "2")
+                                            {
+                                                string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (dt.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    this.dataGridView4.Columns[c].HeaderText = names[c];
+                                                    this.dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                                continue;
+                                            }
 
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
@@ -563,10 +612,19 @@ namespace WindowsFormsApplication2
                                     // Both "?" are bound by position to the device id added below.
                                     string sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP "
                                                          + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                                                         if (this.level == "2")
+                                                         {
+                                                             sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
+                                                         }
                                     OleDbConnection conn = new OleDbConnection(MyConString);
                                     OleDbCommand icmd = new OleDbCommand(sConnection, conn);
                                     icmd.Parameters.AddWithValue("?", this.deviceid);
                                     icmd.Parameters.AddWithValue("?", this.deviceid);
+                                    if (this.level == "2")
+                                    {
+                                        icmd.Parameters.AddWithValue("?", this.lv3name);
+                                        icmd.Parameters.AddWithValue("?", this.lv3name);
+                                    }
                                     conn.Open();
                                     icmd.CommandType = CommandType.Text;
                                     OleDbDataAdapter sda = new OleDbDataAdapter(icmd);
@@ -574,6 +632,19 @@ namespace WindowsFormsApplication2
                                     sda.Fill(dt);
                                     conn.Close();
                                     this.dataGridView4.DataSource = dt;
+                                    // An outlet's page has the headers and widths of its first page.
+                                    if (this.level == "2")
+                                    {
+                                        string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                        int[] widths = (dt.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                        for (int c = 0; c < names.Length; c++)
+                                        {
+                                            this.dataGridView4.Columns[c].HeaderText = names[c];
+                                            this.dataGridView4.Columns[c].Width = widths[c];
+                                        }
+                                        this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                        continue;
+                                    }
                                     dataGridView4.Columns[0].HeaderText = "Date";
                                     dataGridView4.Columns[1].HeaderText = "Current";
                                     dataGridView4.Columns[2].HeaderText = "Voltage";
