@@ -244,6 +244,14 @@ namespace Tests
                         // The next page goes on with the group's rows, newest first.
                         Assert.Equal(back ? totals(page * 10 - 10, 10) : totals(0, 25).Reverse().Skip(page * 10 - 10).Take(10).ToArray(), Grid(main, "dataGridView4"));
                     }
+                    // The device's 12 readings of April make 2 pages; the next one holds its 2 oldest.
+                    Support.Watch(() => tree.SelectedNode = tree.SelectedNode.Nodes[0]);
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "20");
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
+                    Assert.Equal("2", Support.Get<Label>(main, "countoage").Text);
+                    Assert.Empty(Handler(main, "button8_Click"));
+                    Assert.Equal(new[] { "2024/04/02 10:00:00", "2024/04/01 10:00:00" }, Grid(main, "dataGridView4", "pdudate"));
+                    Support.Watch(() => tree.SelectedNode = tree.SelectedNode.Parent);
 
                     Support.Watch(() => tabs.SelectedIndex = 3);
                     Assert.Equal(Enumerable.Range(1, 25).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
@@ -284,15 +292,6 @@ namespace Tests
                         Assert.Equal(new[] { "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30" }, Grid(window, "dataGridView4", "pdutime"));
                     }
                     user.Close();
-
-                    // The device's 12 readings of April make 2 pages; the next one holds its 2 oldest.
-                    Support.Watch(() => tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1").Nodes[0]);
-                    Support.Get<RadioButton>(main, "radioButton5").Checked = true;
-                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "20");
-                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
-                    Assert.Equal("2", Support.Get<Label>(main, "countoage").Text);
-                    Assert.Empty(Handler(main, "button8_Click"));
-                    Assert.Equal(new[] { "2024/04/02 10:00:00", "2024/04/01 10:00:00" }, Grid(main, "dataGridView4", "pdudate"));
 
                     NoLocalRows();
                     main.Close();
