@@ -251,6 +251,17 @@ namespace Tests
                     Assert.Equal("2", Support.Get<Label>(main, "countoage").Text);
                     Assert.Empty(Handler(main, "button8_Click"));
                     Assert.Equal(new[] { "2024/04/02 10:00:00", "2024/04/01 10:00:00" }, Grid(main, "dataGridView4", "pdudate"));
+                    // Each load closes its connection: three more leave at most one more open on MySQL.
+                    if (engine == "mysql")
+                    {
+                        int open = server.Rows("SELECT ID FROM information_schema.PROCESSLIST WHERE USER='pdu'").Count;
+                        for (int i = 0; i < 3; i++)
+                        {
+                            Support.Get<Label>(main, "page").Text = "1";
+                            Assert.Empty(Handler(main, "button8_Click"));
+                        }
+                        Assert.InRange(server.Rows("SELECT ID FROM information_schema.PROCESSLIST WHERE USER='pdu'").Count, 0, open + 1);
+                    }
                     Support.Watch(() => tree.SelectedNode = tree.SelectedNode.Parent);
 
                     Support.Watch(() => tabs.SelectedIndex = 3);
