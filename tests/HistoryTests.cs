@@ -286,7 +286,7 @@ namespace Tests
                         Click(f, "button8");
                         AssertPage(f, "2", "3", "dataGridView4", 1, Span(5, 14, true));
                         Assert.Equal(Enumerable.Repeat("Load 1", 10), Cells(f, "dataGridView4", 0));
-                        Assert.Equal(new[] { "Name 170", "Time 120", "Kw 150", "Kwh 140", "V 100", "A 100", "PF 100" }, Headers(f, "dataGridView4"));
+                        Assert.Equal(new[] { "Name 120", "Time 170", "Kw 150", "Kwh 140", "V 100", "A 100", "PF 100" }, Headers(f, "dataGridView4"));
                     });
                 }
             });

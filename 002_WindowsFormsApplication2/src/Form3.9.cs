@@ -15,7 +15,8 @@ namespace WindowsFormsApplication2
         /// <summary>
         /// Handles the next-page button. It loads the next page of readings into dataGridView4 and
         /// advances the page counter shown in page. Level "0" pages group readings by groupname.
-        /// Levels "1" and "2" page one device's readings, matched on its ip column.
+        /// Level "1" pages one device's readings, matched on its ip column, and level "2" the
+        /// readings of its outlet lv3name.
         /// </summary>
         private void button8_Click(object sender, EventArgs e)
         {
@@ -315,7 +316,8 @@ namespace WindowsFormsApplication2
             else if ((this.level == "1") || (this.level == "2"))
             {
                 // The device path mirrors the group path above. Rows are matched on the ip column
-                // against deviceid, and a fixed set of seven reading columns is selected.
+                // against deviceid, and a fixed set of seven reading columns is selected (an
+                // outlet's pduinfo2 columns for level "2").
                 if (this.deviceid != "")
                 {
                     this.label32.Text = "Hotname:         " + this.deviceid;
@@ -562,7 +564,7 @@ namespace WindowsFormsApplication2
                             if (this.level == "2")
                             {
                                 string[] names = (table.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                int[] widths = (table.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                int[] widths = (table.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
                                 for (int c = 0; c < names.Length; c++)
                                 {
                                     this.dataGridView4.Columns[c].HeaderText = names[c];

@@ -19,8 +19,9 @@ namespace WindowsFormsApplication2
             // The wait cursor is set for the length of the query. It is not reset here, so Windows
             // Forms restores it on the next mouse move.
             Cursor.Current = Cursors.WaitCursor;
-            // level "0" pages through group history keyed by groupname. Levels "1" and "2" page
-            // through device history keyed by deviceid. Any other level does nothing.
+            // level "0" pages through group history keyed by groupname. Level "1" pages through
+            // device history keyed by deviceid, level "2" through the outlet lv3name of that device.
+            // Any other level does nothing.
             if (level == "0")
             {
                 // An empty group name means nothing is selected, and the click is ignored.
@@ -527,10 +528,10 @@ namespace WindowsFormsApplication2
                                             // pdudate are all excluded together.
                                             sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP "
                                                          + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
-                                                         if (this.level == "2")
-                                                         {
-                                                             sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
-                                                         }
+                                            if (this.level == "2")
+                                            {
+                                                sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
+                                            }
                                           
 
                                             SqlDataAdapter sda = new SqlDataAdapter(sConnection, myconnection);
@@ -609,13 +610,14 @@ namespace WindowsFormsApplication2
 
                                     string MyConString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\pdu.mdb";
 
-                                    // Both "?" are bound by position to the device id added below.
+                                    // Both "?" are bound by position to the device id added below
+                                    // (an outlet's text takes its name for the last two).
                                     string sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP "
                                                          + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
-                                                         if (this.level == "2")
-                                                         {
-                                                             sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
-                                                         }
+                                    if (this.level == "2")
+                                    {
+                                        sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
+                                    }
                                     OleDbConnection conn = new OleDbConnection(MyConString);
                                     OleDbCommand icmd = new OleDbCommand(sConnection, conn);
                                     icmd.Parameters.AddWithValue("?", this.deviceid);
@@ -636,7 +638,7 @@ namespace WindowsFormsApplication2
                                     if (this.level == "2")
                                     {
                                         string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                        int[] widths = (dt.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                        int[] widths = (dt.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
                                         for (int c = 0; c < names.Length; c++)
                                         {
                                             this.dataGridView4.Columns[c].HeaderText = names[c];
