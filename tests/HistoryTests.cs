@@ -362,6 +362,31 @@ namespace Tests
             });
         }
 
+        // An outlet PDU at 127.0.103.1: the user window's next page holds that outlet's loads, newest first.
+        [Fact]
+        public void UserWindowPagesAnOutletsLoads()
+        {
+            Support.Run(() =>
+            {
+                var rows = new List<string> { Group("A", "127.0.103.1") };
+                rows.AddRange(Enumerable.Range(0, 25).SelectMany(i => new[] { Load("127.0.103.1", "Outlet 1", i), Load("127.0.103.1", "Outlet 2", i) }));
+                using (new Agent("127.0.103.1", "outlet"))
+                {
+                    Open<Form3>("bob", rows, f =>
+                    {
+                        Select(f, "A", "127.0.103.1", "Outlet 1");
+                        Tab(f, 2);
+                        Range(f, "dateTimePicker5", "dateTimePicker6", "2023/01/01", "2023/12/31");
+                        Choose(f, "comboBox2", "10");
+                        Click(f, "button8");
+                        AssertPage(f, "2", "3", "dataGridView4", 1, Span(5, 14, true));
+                        Assert.Equal(Enumerable.Repeat("Outlet 1", 10), Cells(f, "dataGridView4", 0));
+                        Assert.Equal(new[] { "Name 293", "Time 293", "Current 294" }, Headers(f, "dataGridView4"));
+                    });
+                }
+            });
+        }
+
         [Fact]
         public void UserWindowPagesGroupTotalsAndEvents()
         {
