@@ -304,6 +304,17 @@ namespace Tests
                     }
                     user.Close();
 
+                    // The outlet's 12 loads of May make 2 pages; the next one goes on with its older loads.
+                    for (int i = 1; i <= 12; i++)
+                        server.Sql("INSERT INTO pduinfo2(ip,pduname,pdutime,curent) VALUES ('127.0.0.101','Outlet 1','2024/05/" + i.ToString("00") + " 10:00:00','1.5')");
+                    Support.Get<DateTimePicker>(main, "dateTimePicker5").Value = new DateTime(2024, 5, 1);
+                    Support.Get<DateTimePicker>(main, "dateTimePicker6").Value = new DateTime(2024, 5, 31);
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "20");
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
+                    Assert.Empty(Handler(main, "button8_Click"));
+                    Assert.Equal(new[] { "2024/05/02 10:00:00", "2024/05/01 10:00:00", "2024/03/11 00:00:10", "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30", "2024/03/05 23:59:00" },
+                        Grid(main, "dataGridView4", "pdutime"));
+
                     NoLocalRows();
                     main.Close();
                 }
