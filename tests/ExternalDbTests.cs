@@ -217,6 +217,11 @@ namespace Tests
                     foreach (string day in days)
                         server.Sql("INSERT INTO groupinfo VALUES ('rack1','2024/" + day + " 10:00:00','" + int.Parse(day.Substring(3)) + ".5')");
                     Func<int, int, string[]> totals = (i, n) => days.Skip(i).Take(n).Select(d => "rack1 2024/" + d + " 10:00:00 " + int.Parse(d.Substring(3)) + ".5").ToArray();
+                    // Newer totals of another group, and readings of rack1's device and of a newer one.
+                    for (int i = 1; i <= 10; i++)
+                        server.Sql("INSERT INTO groupinfo VALUES ('rack2','2024/05/" + i.ToString("00") + " 10:00:00','1.5')");
+                    for (int i = 1; i <= 22; i++)
+                        server.Sql("INSERT INTO pduinfo(ip,pdudate,pducurrent,pduv,pdufreq,pdupf,pdutemp,pduhumidity) VALUES ('127.0.0." + (i <= 12 ? "101" : "102") + "','2024/04/" + i.ToString("00") + " 10:00:00','1.5','230','50','0.9','25','40')");
                     var main = Admin();
                     var tree = Support.Get<TreeView>(main, "treeView1");
                     Support.Watch(() => tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1"));
@@ -233,10 +238,31 @@ namespace Tests
                     Assert.Equal(totals(0, 10), Grid(main, "dataGridView4"));
                     foreach (int page in new[] { 2, 3, 2 })
                     {
-                        Assert.Empty(Handler(main, page == 2 && Support.Get<Label>(main, "page").Text == "3" ? "button9_Click" : "button8_Click"));
+                        bool back = page == 2 && Support.Get<Label>(main, "page").Text == "3";
+                        Assert.Empty(Handler(main, back ? "button9_Click" : "button8_Click"));
                         Assert.Equal(page.ToString(), Support.Get<Label>(main, "page").Text);
-                        Assert.Equal(totals(page * 10 - 10, 10), Grid(main, "dataGridView4"));
+                        // The next page goes on with the group's rows, newest first.
+                        Assert.Equal(back ? totals(page * 10 - 10, 10) : totals(0, 25).Reverse().Skip(page * 10 - 10).Take(10).ToArray(), Grid(main, "dataGridView4"));
                     }
+                    // The device's 12 readings of April make 2 pages; the next one holds its 2 oldest.
+                    Support.Watch(() => tree.SelectedNode = tree.SelectedNode.Nodes[0]);
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "20");
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
+                    Assert.Equal("2", Support.Get<Label>(main, "countoage").Text);
+                    Assert.Empty(Handler(main, "button8_Click"));
+                    Assert.Equal(new[] { "2024/04/02 10:00:00", "2024/04/01 10:00:00" }, Grid(main, "dataGridView4", "pdudate"));
+                    // Each load closes its connection: three more leave at most one more open on MySQL.
+                    if (engine == "mysql")
+                    {
+                        int open = server.Rows("SELECT ID FROM information_schema.PROCESSLIST WHERE USER='pdu'").Count;
+                        for (int i = 0; i < 3; i++)
+                        {
+                            Support.Get<Label>(main, "page").Text = "1";
+                            Assert.Empty(Handler(main, "button8_Click"));
+                        }
+                        Assert.InRange(server.Rows("SELECT ID FROM information_schema.PROCESSLIST WHERE USER='pdu'").Count, 0, open + 1);
+                    }
+                    Support.Watch(() => tree.SelectedNode = tree.SelectedNode.Parent);
 
                     Support.Watch(() => tabs.SelectedIndex = 3);
                     Assert.Equal(Enumerable.Range(1, 25).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
@@ -277,6 +303,17 @@ namespace Tests
                         Assert.Equal(new[] { "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30" }, Grid(window, "dataGridView4", "pdutime"));
                     }
                     user.Close();
+
+                    // The outlet's 12 loads of May make 2 pages; the next one goes on with its older loads.
+                    for (int i = 1; i <= 12; i++)
+                        server.Sql("INSERT INTO pduinfo2(ip,pduname,pdutime,curent) VALUES ('127.0.0.101','Outlet 1','2024/05/" + i.ToString("00") + " 10:00:00','1.5')");
+                    Support.Get<DateTimePicker>(main, "dateTimePicker5").Value = new DateTime(2024, 5, 1);
+                    Support.Get<DateTimePicker>(main, "dateTimePicker6").Value = new DateTime(2024, 5, 31);
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "20");
+                    Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
+                    Assert.Empty(Handler(main, "button8_Click"));
+                    Assert.Equal(new[] { "2024/05/02 10:00:00", "2024/05/01 10:00:00", "2024/03/11 00:00:10", "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30", "2024/03/05 23:59:00" },
+                        Grid(main, "dataGridView4", "pdutime"));
 
                     NoLocalRows();
                     main.Close();

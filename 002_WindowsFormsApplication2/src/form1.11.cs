@@ -19,8 +19,9 @@ namespace WindowsFormsApplication2
             // The wait cursor is set for the length of the query. It is not reset here, so Windows
             // Forms restores it on the next mouse move.
             Cursor.Current = Cursors.WaitCursor;
-            // level "0" pages through group history keyed by groupname. Levels "1" and "2" page
-            // through device history keyed by deviceid. Any other level does nothing.
+            // level "0" pages through group history keyed by groupname. Level "1" pages through
+            // device history keyed by deviceid, level "2" through the outlet lv3name of that device.
+            // Any other level does nothing.
             if (level == "0")
             {
                 // An empty group name means nothing is selected, and the click is ignored.
@@ -79,13 +80,14 @@ namespace WindowsFormsApplication2
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
 
+                                        MySqlConnection myconnection = null;
                                         try
                                         {
                                             // The connection string is built from the stored
                                             // settings row. A value that itself contains ";" or
                                             // "=" changes how the string is parsed.
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                            MySqlConnection myconnection = new MySqlConnection(MyConString);
+                                            myconnection = new MySqlConnection(MyConString);
 
                                             MySqlCommand mysqlcommand2 = myconnection.CreateCommand();
                                             myconnection.Open();
@@ -97,8 +99,8 @@ namespace WindowsFormsApplication2
                                                 if (page.Text == "1")
                                                 {
                                                     // From the first page the next one starts after
-                                                    // its n rows: "LIMIT n,n".
-                                                    sConnection = "Select  * from groupinfo  LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    // its n rows, newest first: "LIMIT n,n".
+                                                    sConnection = "Select  * from groupinfo  ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
@@ -107,7 +109,7 @@ namespace WindowsFormsApplication2
                                                     // page at "3" this gives "LIMIT 60,20": skip 60
                                                     // rows, then take 20. MySQL reads "LIMIT a,b" as
                                                     // offset a, count b.
-                                                    sConnection = "Select  * from groupinfo    LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo    ORDER BY grouptime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
@@ -118,11 +120,11 @@ namespace WindowsFormsApplication2
                                                     // @groupname is bound below only when a group other
                                                     // than "All Device" is selected. That keeps the
                                                     // placeholder and its parameter in step.
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
@@ -138,6 +140,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable dt = new DataTable("log");
                                             sda.Fill(dt);
+                                            myconnection.Close();
 
                                             // Binding replaces the grid's columns. The headers and
                                             // widths have to be set after binding, and they assume
@@ -162,6 +165,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception f)
                                         {
+                                            if (myconnection != null)
+                                            {
+                                                myconnection.Close();
+                                            }
                                             Exception err = f;
                                             // The full exception text, stack trace included, is
                                             // shown first, followed by the question.
@@ -192,10 +199,11 @@ namespace WindowsFormsApplication2
                                 {
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
+                                        SqlConnection myconnection = null;
                                         try
                                         {
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                            SqlConnection myconnection = new SqlConnection(MyConString);
+                                            myconnection = new SqlConnection(MyConString);
                                             SqlCommand mysqlcommand2 = myconnection.CreateCommand();
                                             myconnection.Open();
 
@@ -208,19 +216,18 @@ namespace WindowsFormsApplication2
                                                 // first (page size × page) grouptimes. With 20 rows
                                                 // per page and page at "3" the inner query takes 60
                                                 // grouptimes and the outer takes TOP 20 of what
-                                                // remains. Only the inner query has ORDER BY, so the
-                                                // outer rows come in whatever order the server
-                                                // returns them.
+                                                // remains. Both queries take the newest first, as
+                                                // the first page does.
                                                 sConnection= "Select TOP "+ this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP " 
-                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString()  + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString()  + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                             }
                                             else 
                                             {
-                                                // The inner TOP list is taken from all of groupinfo,
-                                                // not only this group. The skipped grouptimes
-                                                // therefore count rows of every group.
+                                                // The inner TOP list is taken from this group's rows
+                                                // only, so the skipped grouptimes are its earlier
+                                                // pages.
                                                 sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP "                                                         
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                             }
                                             SqlDataAdapter sda = new SqlDataAdapter(sConnection, myconnection);
                                             if (this.groupname != "All Device")
@@ -230,6 +237,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable dt = new DataTable("log");
                                             sda.Fill(dt);
+                                            myconnection.Close();
 
                                             this.dataGridView4.DataSource = dt;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -244,6 +252,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception f)
                                         {
+                                            if (myconnection != null)
+                                            {
+                                                myconnection.Close();
+                                            }
                                             Exception err = f;
                                             DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
@@ -280,7 +292,7 @@ namespace WindowsFormsApplication2
                                         // SQL Server path. Both use page × size for the inner TOP,
                                         // so page "1" with 20 rows skips the first 20 grouptimes.
                                         sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP "
-                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                     }
                                     else
                                     {
@@ -289,7 +301,7 @@ namespace WindowsFormsApplication2
                                         // earlier pages) are filled by the parameters added below,
                                         // in the same order.
                                         sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP "
-                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
+                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
                                     }
 
                                     OleDbConnection conn = new OleDbConnection(MyConString);
@@ -302,12 +314,13 @@ namespace WindowsFormsApplication2
                                         icmd.Parameters.AddWithValue("?", this.groupname);
                                     }
                                     // The adapter opens and closes the connection itself when it
-                                    // is closed. Opening it first leaves it open after the fill.
+                                    // is closed. Opened first, it is closed after the fill.
                                     conn.Open();
                                     icmd.CommandType = CommandType.Text;
                                     OleDbDataAdapter sda = new OleDbDataAdapter(icmd);
                                     DataTable dt = new DataTable();
                                     sda.Fill(dt);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = dt;
                                     dataGridView4.Columns[0].HeaderText = "Group Name";
                                     dataGridView4.Columns[1].HeaderText = "Time";
@@ -326,9 +339,12 @@ namespace WindowsFormsApplication2
                         }
 
                         
+                        reader.Close();
+                        myConnection.Close();
                     }
                     catch (Exception e2)
                     {
+                        myConnection.Close();
                         // Only the message is shown for errors outside the per-back-end handlers.
                         // This includes a bad settings file and a parse failure in the Access
                         // path.
@@ -348,6 +364,13 @@ namespace WindowsFormsApplication2
                     // The device id is shown as the host name. For a device it is matched against
                     // the ip column.
                     label32.Text = "Hotname:         " + this.deviceid;
+                    // An outlet (level "2") pages its own pduinfo2 rows, in the columns its first page
+                    // shows.
+                    string outlet = "pduname,pdutime,curent";
+                    if ((this.level == "2") && (this.pduadd(".1.3.6.1.4.1.17420.2.2.9.1", this.deviceid) != "N/A"))
+                    {
+                        outlet = "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf";
+                    }
                     OleDbConnection myConnection = new OleDbConnection();
                     myConnection.ConnectionString = ("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\pdu.mdb");
                     myConnection.Open();
@@ -381,10 +404,11 @@ namespace WindowsFormsApplication2
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
 
+                                        MySqlConnection myconnection = null;
                                         try
                                         {
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                            MySqlConnection myconnection = new MySqlConnection(MyConString);
+                                            myconnection = new MySqlConnection(MyConString);
 
                                             MySqlCommand mysqlcommand2 = myconnection.CreateCommand();
                                             myconnection.Open();
@@ -397,25 +421,47 @@ namespace WindowsFormsApplication2
                                                 // below.
                                                 if (page.Text == "1")
                                                 {
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
                                                     // Same offset rule as the group query: with 20 rows
                                                     // and page "2" this gives "LIMIT 40,20".
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                }
+                                                if (this.level == "2")
+                                                {
+                                                    sConnection = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                                 }
                                             
 
                                            
                                             MySqlDataAdapter sda = new MySqlDataAdapter(sConnection, myconnection);
                                             sda.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
+                                            if (this.level == "2")
+                                            {
+                                                sda.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
+                                            }
 
 
                                             DataTable dt = new DataTable("log");
                                             sda.Fill(dt);
+                                            myconnection.Close();
 
                                             this.dataGridView4.DataSource = dt;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (this.level == "2")
+                                            {
+                                                string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (dt.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    this.dataGridView4.Columns[c].HeaderText = names[c];
+                                                    this.dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                                continue;
+                                            }
                                             // The seven headers follow the column order of the
                                             // SELECT list, so reordering that list means
                                             // reordering these headers too.
@@ -440,6 +486,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception f)
                                         {
+                                            if (myconnection != null)
+                                            {
+                                                myconnection.Close();
+                                            }
                                             Exception err = f;
                                             DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
@@ -462,30 +512,53 @@ namespace WindowsFormsApplication2
                                 {
                                     if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                     {
+                                        SqlConnection myconnection = null;
                                         try
                                         {
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                            SqlConnection myconnection = new SqlConnection(MyConString);
+                                            myconnection = new SqlConnection(MyConString);
                                             SqlCommand mysqlcommand2 = myconnection.CreateCommand();
                                             myconnection.Open();
 
 
                                             string sConnection = "";
 
-                                            // The inner TOP list is filtered only by pdudate and
-                                            // covers every device in pduinfo. Rows that share a
+                                            // The inner TOP list covers this device's rows only,
+                                            // newest first like the outer one. Rows that share a
                                             // pdudate are all excluded together.
                                             sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP "
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo  ORDER BY [pdudate] )";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                                            if (this.level == "2")
+                                            {
+                                                sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
+                                            }
                                           
 
                                             SqlDataAdapter sda = new SqlDataAdapter(sConnection, myconnection);
                                             sda.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
+                                            if (this.level == "2")
+                                            {
+                                                sda.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
+                                            }
 
                                             DataTable dt = new DataTable("log");
                                             sda.Fill(dt);
+                                            myconnection.Close();
 
                                             this.dataGridView4.DataSource = dt;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (this.level == "2")
+                                            {
+                                                string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (dt.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    this.dataGridView4.Columns[c].HeaderText = names[c];
+                                                    this.dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                                continue;
+                                            }
 
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
@@ -506,6 +579,10 @@ namespace WindowsFormsApplication2
                                         }
                                         catch (Exception f)
                                         {
+                                            if (myconnection != null)
+                                            {
+                                                myconnection.Close();
+                                            }
                                             Exception err = f;
                                             DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
@@ -533,19 +610,43 @@ namespace WindowsFormsApplication2
 
                                     string MyConString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\pdu.mdb";
 
-                                    // Both "?" are bound by position to the device id added below.
+                                    // Both "?" are bound by position to the device id added below
+                                    // (an outlet's text takes its name for the last two).
                                     string sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP "
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] )";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                                    if (this.level == "2")
+                                    {
+                                        sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
+                                    }
                                     OleDbConnection conn = new OleDbConnection(MyConString);
                                     OleDbCommand icmd = new OleDbCommand(sConnection, conn);
                                     icmd.Parameters.AddWithValue("?", this.deviceid);
                                     icmd.Parameters.AddWithValue("?", this.deviceid);
+                                    if (this.level == "2")
+                                    {
+                                        icmd.Parameters.AddWithValue("?", this.lv3name);
+                                        icmd.Parameters.AddWithValue("?", this.lv3name);
+                                    }
                                     conn.Open();
                                     icmd.CommandType = CommandType.Text;
                                     OleDbDataAdapter sda = new OleDbDataAdapter(icmd);
                                     DataTable dt = new DataTable();
                                     sda.Fill(dt);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = dt;
+                                    // An outlet's page has the headers and widths of its first page.
+                                    if (this.level == "2")
+                                    {
+                                        string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                        int[] widths = (dt.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
+                                        for (int c = 0; c < names.Length; c++)
+                                        {
+                                            this.dataGridView4.Columns[c].HeaderText = names[c];
+                                            this.dataGridView4.Columns[c].Width = widths[c];
+                                        }
+                                        this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
+                                        continue;
+                                    }
                                     dataGridView4.Columns[0].HeaderText = "Date";
                                     dataGridView4.Columns[1].HeaderText = "Current";
                                     dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -569,9 +670,12 @@ namespace WindowsFormsApplication2
                         }
 
                         
+                        reader.Close();
+                        myConnection.Close();
                     }
                     catch (Exception e2)
                     {
+                        myConnection.Close();
                         Exception err = e2;
                         MessageBox.Show(err.Message);
 
