@@ -88,6 +88,34 @@ namespace Tests
         }
 
         [Fact]
+        public void MissingThresholdsAndReadingsSkipTheirChecksAndInletsRecover()
+        {
+            Support.Run(() =>
+            {
+                Database("60");
+                Support.Sql("DELETE FROM stmp");
+                Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','ann','pw','rack1','127.0.107.2','1','1')");
+                // A metering device with 4 inlets, without sensor 2's temperature and a temperature
+                // limit, with a phase B reading but no phase B limits.
+                string data = Path.Combine(Support.Drive, "meter");
+                File.WriteAllLines(data + ".txt", File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "metering.txt"))
+                    .Where(l => !l.StartsWith("1.3.6.1.4.1.17420.1.2.7.1 ") && !l.StartsWith("1.3.6.1.4.1.17420.1.4.42.0 "))
+                    .Concat(new[] { "1.3.6.1.4.1.17420.1.3.17.0 i 300" }));
+                using (var agent = new Agent("127.0.107.2", data))
+                using (var service = new Service())
+                {
+                    agent.Set("1.3.6.1.4.1.17420.2.3.1.2", new Integer32(2500));
+                    Assert.Equal(new[] { "127.0.107.2 The current value is higher than the overload threshold" }, WaitFor(Events, e => e.Count > 0, 30));
+                    agent.Set("1.3.6.1.4.1.17420.2.3.1.2", new Integer32(250));
+                    Assert.Equal("127.0.107.2 The current is back to normal", WaitFor(Events, e => e.Count > 1, 30).Last());
+                    Assert.True(Alive(service.Pid()));
+                    // Without a stmp row the logging period is 15 minutes: no pass has run yet.
+                    Assert.Empty(Support.Rows("SELECT * FROM groupinfo"));
+                }
+            });
+        }
+
+        [Fact]
         public void TheLoginWindowRestartsTheServiceAndTheControllerStopsIt()
         {
             Support.Run(() =>

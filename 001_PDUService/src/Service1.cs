@@ -102,7 +102,7 @@ namespace PDUService
 
 
             SetServiceConfig("newPDUservice");
-            int snmprefreshperiod = 15;
+            int snmprefreshperiod = 15 * 60000;
             AutoLog = false;
             oTimer = new System.Timers.Timer();
             oLog = new System.Diagnostics.EventLog();
@@ -145,7 +145,7 @@ namespace PDUService
 
                     // The stmp period is in minutes and the timer takes milliseconds. For example,
                     // 5 becomes 300000. When several rows exist, the last one wins. With no row,
-                    // the initial value of 15 is used unconverted, as milliseconds.
+                    // or a period that does not parse, the initial 15 minutes are used.
                     snmprefreshperiod = int.Parse(dr[0].ToString()) * 60000;
                 }
             }
@@ -265,18 +265,18 @@ namespace PDUService
                                 try
                                 {
                                     // The state maps are seeded with "normal" only the first time
-                                    // an address is seen. For an address already present, Add
-                                    // throws ArgumentException, which is ignored, so states saved
-                                    // on earlier ticks persist across ticks. Later code indexes
-                                    // these maps with ppdu and relies on this seeding having
-                                    // happened first.
-                                    ipstatu.Add(ip, "normal");
-                                    eventtemp.Add(ip, "normal");
-                                    eventtemp2.Add(ip, "normal");
-                                    eventhumidity.Add(ip, "normal");
-                                    eventhumidity2.Add(ip, "normal");
-                                    eventcurrent.Add(ip, "normal");
-                                    eventpercurrent.Add(ip, "normal");
+                                    // an address is seen. For an address already present, TryAdd
+                                    // leaves the value alone, so states saved on earlier ticks
+                                    // persist across ticks. Later code indexes these maps with
+                                    // ppdu and relies on this seeding having happened first. The
+                                    // maps are concurrent, as many sendemail threads use them.
+                                    ipstatu.TryAdd(ip, "normal");
+                                    eventtemp.TryAdd(ip, "normal");
+                                    eventtemp2.TryAdd(ip, "normal");
+                                    eventhumidity.TryAdd(ip, "normal");
+                                    eventhumidity2.TryAdd(ip, "normal");
+                                    eventcurrent.TryAdd(ip, "normal");
+                                    eventpercurrent.TryAdd(ip, "normal");
                                 }
                                 catch (System.ArgumentException ez)
                                 {
@@ -327,8 +327,8 @@ namespace PDUService
 
 
                                     // Each device gets its own thread on every 12 s tick. A slow
-                                    // device does not hold up the others, but several threads may
-                                    // use the shared state maps at once.
+                                    // device does not hold up the others; several threads may use
+                                    // the shared (concurrent) state maps at once.
                                     ParameterizedThreadStart start = new ParameterizedThreadStart(sendemail);
                                     Thread thread = new Thread(start);
                                     // The argument packs four comma-separated values: address,
@@ -447,17 +447,15 @@ namespace PDUService
                 {
                     sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] " + ppdu + "  connected");
                     evendatabase(ppdu, "" + ppdu + "  connected");
-                    // Remove followed by Add replaces the stored value. Later comparisons against
+                    // The indexer replaces the stored value in one step. Later comparisons against
                     // these strings depend on the exact spelling "normal", "lower", "upper",
                     // "warning" and "overload".
-                    ipstatu.Remove(ppdu);
-                    ipstatu.Add(ppdu, "normal");
+                    ipstatu[ppdu] = "normal";
                 }
 
                 // The thresholds are fetched as strings and parsed with int.Parse inside the
-                // comparisons. If the first reading passes its guard but a threshold comes back as
-                // "N/A" or "iperror", int.Parse throws and ends this device's thread for this
-                // tick.
+                // comparisons. Each check runs only when its readings and thresholds are neither
+                // "N/A" nor "iperror".
                 string temperaturelow = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", ppdu);
                 string temperaturehigh = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", ppdu);
                 string Humiditylow = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", ppdu);
@@ -495,10 +493,11 @@ namespace PDUService
                 string minHumidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", ppdu);
 
 
-                // Slot 12 alone decides whether slots 11 and 12 are parsed. A value of "0" is
-                // treated like an absent sensor, so a real reading of exactly 0 skips these
-                // checks.
-                if (sssss[12].ToString() != "0" & sssss[12].ToString() != "N/A" & sssss[12].ToString() != "iperror")
+                // Slot 12 decides whether the sensor is present. A value of "0" is treated like an
+                // absent sensor, so a real reading of exactly 0 skips these checks. Slot 11 and the
+                // four thresholds must be available too, or nothing is parsed.
+                if (sssss[12].ToString() != "0" & sssss[12].ToString() != "N/A" & sssss[12].ToString() != "iperror" & sssss[11].ToString() != "N/A" & sssss[11].ToString() != "iperror"
+                    & temperaturelow != "N/A" & temperaturelow != "iperror" & temperaturehigh != "N/A" & temperaturehigh != "iperror" & Humiditylow != "N/A" & Humiditylow != "iperror" & Humiditihigh != "N/A" & Humiditihigh != "iperror")
                 {
                     // The outer test is the union of the two inner tests. A value inside the range
                     // takes the else branch and may clear a previous alert.
@@ -510,8 +509,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is below the lower threshold ");
                                 evendatabase(ppdu, "Temperature is below the lower threshold");
-                                eventtemp.Remove(ppdu);
-                                eventtemp.Add(ppdu, "lower");
+                                eventtemp[ppdu] = "lower";
                             }
                         }
                         if (float.Parse(sssss[11].ToString()) > int.Parse(temperaturehigh))
@@ -520,8 +518,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is higher than the upper threshold");
                                 evendatabase(ppdu, "Temperature is higher than the upper threshold");
-                                eventtemp.Remove(ppdu);
-                                eventtemp.Add(ppdu, "upper");
+                                eventtemp[ppdu] = "upper";
                             }
                         }
                     }
@@ -533,8 +530,7 @@ namespace PDUService
                         {
                             evendatabase(ppdu, "Temperature is is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is is back to normal");
-                            eventtemp.Remove(ppdu);
-                            eventtemp.Add(ppdu, "normal");
+                            eventtemp[ppdu] = "normal";
                         }
                     }
 
@@ -547,8 +543,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is below the lower threshold");
                                 evendatabase(ppdu, "Humidity is below the lower threshold");
-                                eventhumidity.Remove(ppdu);
-                                eventhumidity.Add(ppdu, "lower");
+                                eventhumidity[ppdu] = "lower";
                             }
                         }
                         if (float.Parse(sssss[12].ToString()) > int.Parse(Humiditihigh))
@@ -557,8 +552,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is higher than the upper threshold");
                                 evendatabase(ppdu, "Humidity is higher than the upper threshold");
-                                eventhumidity.Remove(ppdu);
-                                eventhumidity.Add(ppdu, "upper");
+                                eventhumidity[ppdu] = "upper";
                             }
                         }
                     }
@@ -568,16 +562,16 @@ namespace PDUService
                         {
                             evendatabase(ppdu, "Humidity is is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is is back to normal");
-                            eventhumidity.Remove(ppdu);
-                            eventhumidity.Add(ppdu, "normal");
+                            eventhumidity[ppdu] = "normal";
                         }
                     }
 
                 }
-                // This block is gated on minHumidity but also parses maxHumidity, and it shares
-                // eventtemp2 and eventhumidity2 with the sssss[6]/[7] block below. Whichever block
-                // runs later in the same call decides the stored state.
-                if (minHumidity != "N/A" & minHumidity != "0" & minHumidity != "iperror")
+                // This block is gated on minHumidity, and on maxHumidity and the four thresholds it
+                // parses. It shares eventtemp2 and eventhumidity2 with the sssss[6]/[7] block
+                // below. Whichever block runs later in the same call decides the stored state.
+                if (minHumidity != "N/A" & minHumidity != "0" & minHumidity != "iperror" & maxHumidity != "N/A" & maxHumidity != "iperror"
+                    & ACcurentlow != "N/A" & ACcurentlow != "iperror" & ACcurenthigh != "N/A" & ACcurenthigh != "iperror" & DCcurentlow != "N/A" & DCcurentlow != "iperror" & DCcurenthigh != "N/A" & DCcurenthigh != "iperror")
                 {
                     // This block compares against the AC and DC current threshold strings, not the
                     // temperature and humidity thresholds fetched above.
@@ -589,8 +583,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is below the lower threshold ");
                                 evendatabase(ppdu, "Temperature is below the lower threshold");
-                                eventtemp2.Remove(ppdu);
-                                eventtemp2.Add(ppdu, "lower");
+                                eventtemp2[ppdu] = "lower";
                             }
                         }
                         if (float.Parse(maxHumidity) > int.Parse(ACcurenthigh))
@@ -599,8 +592,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is higher than the upper threshold");
                                 evendatabase(ppdu, "Temperature is higher than the upper threshold");
-                                eventtemp2.Remove(ppdu);
-                                eventtemp2.Add(ppdu, "upper");
+                                eventtemp2[ppdu] = "upper";
                             }
                         }
                     }
@@ -610,8 +602,7 @@ namespace PDUService
                         {
                             evendatabase(ppdu, "Temperature is is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is is back to normal");
-                            eventtemp2.Remove(ppdu);
-                            eventtemp2.Add(ppdu, "normal");
+                            eventtemp2[ppdu] = "normal";
                         }
                     }
 
@@ -624,8 +615,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is below the lower threshold");
                                 evendatabase(ppdu, "Humidity is below the lower threshold");
-                                eventhumidity2.Remove(ppdu);
-                                eventhumidity2.Add(ppdu, "lower");
+                                eventhumidity2[ppdu] = "lower";
                             }
                         }
                         if (float.Parse(minHumidity) > int.Parse(DCcurenthigh))
@@ -634,8 +624,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is higher than the upper threshold");
                                 evendatabase(ppdu, "Humidity is higher than the upper threshold");
-                                eventhumidity2.Remove(ppdu);
-                                eventhumidity2.Add(ppdu, "upper");
+                                eventhumidity2[ppdu] = "upper";
                             }
                         }
                     }
@@ -645,16 +634,16 @@ namespace PDUService
                         {
                             evendatabase(ppdu, "Humidity is is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is is back to normal");
-                            eventhumidity2.Remove(ppdu);
-                            eventhumidity2.Add(ppdu, "normal");
+                            eventhumidity2[ppdu] = "normal";
                         }
                     }
 
                 }
 
-                // The second sensor block is gated on slot 7 only. Slot 6 is parsed without its
-                // own check.
-                if (sssss[7].ToString() != "0" & sssss[7].ToString() != "N/A" & sssss[7].ToString() != "iperror")
+                // The second sensor block is gated on slot 7, slot 6 and the four thresholds it
+                // parses.
+                if (sssss[7].ToString() != "0" & sssss[7].ToString() != "N/A" & sssss[7].ToString() != "iperror" & sssss[6].ToString() != "N/A" & sssss[6].ToString() != "iperror"
+                    & ACcurentlow != "N/A" & ACcurentlow != "iperror" & ACcurenthigh != "N/A" & ACcurenthigh != "iperror" & DCcurentlow != "N/A" & DCcurentlow != "iperror" & DCcurenthigh != "N/A" & DCcurenthigh != "iperror")
                 {
                     if (float.Parse(sssss[6].ToString()) < int.Parse(ACcurentlow) | float.Parse(sssss[6].ToString()) > int.Parse(ACcurenthigh))
                     {
@@ -664,8 +653,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is below the lower threshold ");
                                 evendatabase(ppdu, "Temperature is below the lower threshold");
-                                eventtemp2.Remove(ppdu);
-                                eventtemp2.Add(ppdu, "lower");
+                                eventtemp2[ppdu] = "lower";
                             }
                         }
                         if (float.Parse(sssss[6].ToString()) > int.Parse(ACcurenthigh))
@@ -674,8 +662,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is higher than the upper threshold");
                                 evendatabase(ppdu, "Temperature is higher than the upper threshold");
-                                eventtemp2.Remove(ppdu);
-                                eventtemp2.Add(ppdu, "upper");
+                                eventtemp2[ppdu] = "upper";
                             }
                         }
                     }
@@ -685,8 +672,7 @@ namespace PDUService
                         {
                             evendatabase(ppdu, "Temperature is is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Temperature is is back to normal");
-                            eventtemp2.Remove(ppdu);
-                            eventtemp2.Add(ppdu, "normal");
+                            eventtemp2[ppdu] = "normal";
                         }
                     }
 
@@ -699,8 +685,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is below the lower threshold");
                                 evendatabase(ppdu, "Humidity is below the lower threshold");
-                                eventhumidity2.Remove(ppdu);
-                                eventhumidity2.Add(ppdu, "lower");
+                                eventhumidity2[ppdu] = "lower";
                             }
                         }
                         if (float.Parse(sssss[7].ToString()) > int.Parse(DCcurenthigh))
@@ -709,8 +694,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is higher than the upper threshold");
                                 evendatabase(ppdu, "Humidity is higher than the upper threshold");
-                                eventhumidity2.Remove(ppdu);
-                                eventhumidity2.Add(ppdu, "upper");
+                                eventhumidity2[ppdu] = "upper";
                             }
                         }
                     }
@@ -720,8 +704,7 @@ namespace PDUService
                         {
                             evendatabase(ppdu, "Humidity is is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server] Humidity is is back to normal");
-                            eventhumidity2.Remove(ppdu);
-                            eventhumidity2.Add(ppdu, "normal");
+                            eventhumidity2[ppdu] = "normal";
                         }
                     }
                 }
@@ -803,8 +786,7 @@ namespace PDUService
                         {
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
                             evendatabase(ppdu, "The current value is higher than the overload threshold");
-                            eventpercurrent.Remove(ppdu);
-                            eventpercurrent.Add(ppdu, "overload");
+                            eventpercurrent[ppdu] = "overload";
                         }
 
                     }
@@ -814,8 +796,7 @@ namespace PDUService
                         {
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
                             evendatabase(ppdu, "The current value is higher than the warning threshold");
-                            eventpercurrent.Remove(ppdu);
-                            eventpercurrent.Add(ppdu, "warning");
+                            eventpercurrent[ppdu] = "warning";
                         }
                     }
                     else if (normalcurent == ivalue)
@@ -824,8 +805,7 @@ namespace PDUService
                         {
                             evendatabase(ppdu, "The current is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
-                            eventpercurrent.Remove(ppdu);
-                            eventpercurrent.Add(ppdu, "normal");
+                            eventpercurrent[ppdu] = "normal";
                         }
                     }
 
@@ -847,19 +827,16 @@ namespace PDUService
                 {
                     // Even slots of i_lowrr are used as warning limits and odd slots as overload
                     // limits. The pairs are 0/1 for slot 8, 2/3 for slot 9 and 4/5 for slot 10.
-                    if (i_lowrr[0] != "N/A" & i_lowrr[0] != "iperror")
+                    if (i_lowrr[0] != "N/A" & i_lowrr[0] != "iperror" & i_lowrr[1] != "N/A")
                     {
 
-                        // Only i_lowrr[0] is checked above. If i_lowrr[1] is "N/A", int.Parse
-                        // throws here.
                         if (float.Parse(sssss[8].ToString()) > int.Parse(i_lowrr[1]))
                         {
                             if (eventcurrent[ppdu] != "overload")
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
                                 evendatabase(ppdu, "The current value is higher than the overload threshold");
-                                eventcurrent.Remove(ppdu);
-                                eventcurrent.Add(ppdu, "overload");
+                                eventcurrent[ppdu] = "overload";
                             }
 
                         }
@@ -869,8 +846,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
                                 evendatabase(ppdu, "The current value is higher than the warning threshold");
-                                eventcurrent.Remove(ppdu);
-                                eventcurrent.Add(ppdu, "warning");
+                                eventcurrent[ppdu] = "warning";
                             }
                         }
                         else
@@ -879,8 +855,7 @@ namespace PDUService
                             {
                                 evendatabase(ppdu, "The current is back to normal");
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
-                                eventcurrent.Remove(ppdu);
-                                eventcurrent.Add(ppdu, "normal");
+                                eventcurrent[ppdu] = "normal";
                             }
                         }
                     }
@@ -891,7 +866,7 @@ namespace PDUService
                         // of 16 compares against a raw value of 160.
                         string currentoverload = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", ppdu);
                         string currentwarning = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", ppdu);
-                        if (currentwarning != "N/A" & currentwarning != "iperror")
+                        if (currentwarning != "N/A" & currentwarning != "iperror" & currentoverload != "N/A" & currentoverload != "iperror")
                         {
                             // The value from .12.2.10 is tested first and raises overload. The
                             // value from .12.1.10 raises warning.
@@ -901,8 +876,7 @@ namespace PDUService
                                 {
                                     sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
                                     evendatabase(ppdu, "The current value is higher than the overload threshold");
-                                    eventcurrent.Remove(ppdu);
-                                    eventcurrent.Add(ppdu, "overload");
+                                    eventcurrent[ppdu] = "overload";
                                 }
 
                             }
@@ -912,8 +886,7 @@ namespace PDUService
                                 {
                                     sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
                                     evendatabase(ppdu, "The current value is higher than the warning threshold");
-                                    eventcurrent.Remove(ppdu);
-                                    eventcurrent.Add(ppdu, "warning");
+                                    eventcurrent[ppdu] = "warning";
                                 }
                             }
                             else
@@ -922,8 +895,7 @@ namespace PDUService
                                 {
                                     evendatabase(ppdu, "The current is back to normal");
                                     sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
-                                    eventcurrent.Remove(ppdu);
-                                    eventcurrent.Add(ppdu, "normal");
+                                    eventcurrent[ppdu] = "normal";
                                 }
                             }
                         }
@@ -933,7 +905,7 @@ namespace PDUService
                             // 10 returns it to tenths. For example, 16.8 A becomes 168, which is
                             // compared against the .1.2.9.1.16.0 and .15.0 strings fetched at the
                             // top.
-                            if (overload != "N/A" & overload != "iperror")
+                            if (overload != "N/A" & overload != "iperror" & warning != "N/A" & warning != "iperror")
                             {
                                 if (totalcurent * 10 > int.Parse(warning))
                                 {
@@ -941,8 +913,7 @@ namespace PDUService
                                     {
                                         sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
                                         evendatabase(ppdu, "The current value is higher than the overload threshold");
-                                        eventcurrent.Remove(ppdu);
-                                        eventcurrent.Add(ppdu, "overload");
+                                        eventcurrent[ppdu] = "overload";
                                     }
 
                                 }
@@ -952,8 +923,7 @@ namespace PDUService
                                     {
                                         sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
                                         evendatabase(ppdu, "The current value is higher than the warning threshold");
-                                        eventcurrent.Remove(ppdu);
-                                        eventcurrent.Add(ppdu, "warning");
+                                        eventcurrent[ppdu] = "warning";
                                     }
                                 }
                                 else
@@ -962,8 +932,7 @@ namespace PDUService
                                     {
                                         evendatabase(ppdu, "The current is back to normal");
                                         sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
-                                        eventcurrent.Remove(ppdu);
-                                        eventcurrent.Add(ppdu, "normal");
+                                        eventcurrent[ppdu] = "normal";
                                     }
                                 }
                             }
@@ -976,7 +945,7 @@ namespace PDUService
                 {
                     // When slot 8 is unavailable, the same total-current rule as above decides
                     // eventcurrent.
-                    if (overload != "N/A" & overload != "iperror")
+                    if (overload != "N/A" & overload != "iperror" & warning != "N/A" & warning != "iperror")
                     {
                         if (totalcurent * 10 > int.Parse(warning))
                         {
@@ -984,8 +953,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
                                 evendatabase(ppdu, "The current value is higher than the overload threshold");
-                                eventcurrent.Remove(ppdu);
-                                eventcurrent.Add(ppdu, "overload");
+                                eventcurrent[ppdu] = "overload";
                             }
 
                         }
@@ -995,8 +963,7 @@ namespace PDUService
                             {
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
                                 evendatabase(ppdu, "The current value is higher than the warning threshold");
-                                eventcurrent.Remove(ppdu);
-                                eventcurrent.Add(ppdu, "warning");
+                                eventcurrent[ppdu] = "warning";
                             }
                         }
                         else
@@ -1006,8 +973,7 @@ namespace PDUService
                                 evendatabase(ppdu, "The current is back to normal");
                                 sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
 
-                                eventcurrent.Remove(ppdu);
-                                eventcurrent.Add(ppdu, "normal");
+                                eventcurrent[ppdu] = "normal";
                             }
                         }
                     }
@@ -1017,7 +983,7 @@ namespace PDUService
                 // Slots 8, 9 and 10 all write the single eventcurrent state in sequence. When they
                 // disagree, the last available one sets the stored state, and the others may each
                 // send a mail on the way.
-                if (sssss[9].ToString() != "N/A" & sssss[9].ToString() != "iperror")
+                if (sssss[9].ToString() != "N/A" & sssss[9].ToString() != "iperror" & i_lowrr[2] != "N/A" & i_lowrr[3] != "N/A")
                 {
                     if (float.Parse(sssss[9].ToString()) > int.Parse(i_lowrr[3]))
                     {
@@ -1025,8 +991,7 @@ namespace PDUService
                         {
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
                             evendatabase(ppdu, "The current value is higher than the overload threshold");
-                            eventcurrent.Remove(ppdu);
-                            eventcurrent.Add(ppdu, "overload");
+                            eventcurrent[ppdu] = "overload";
                         }
 
                     }
@@ -1036,8 +1001,7 @@ namespace PDUService
                         {
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
                             evendatabase(ppdu, "The current value is higher than the warning threshold");
-                            eventcurrent.Remove(ppdu);
-                            eventcurrent.Add(ppdu, "warning");
+                            eventcurrent[ppdu] = "warning";
                         }
                     }
                     else
@@ -1046,13 +1010,12 @@ namespace PDUService
                         {
                             evendatabase(ppdu, "The current is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
-                            eventcurrent.Remove(ppdu);
-                            eventcurrent.Add(ppdu, "normal");
+                            eventcurrent[ppdu] = "normal";
 
                         }
                     }
                 }
-                if (sssss[10].ToString() != "N/A" & sssss[10].ToString() != "iperror")
+                if (sssss[10].ToString() != "N/A" & sssss[10].ToString() != "iperror" & i_lowrr[4] != "N/A" & i_lowrr[5] != "N/A")
                 {
                     if (float.Parse(sssss[10].ToString()) > int.Parse(i_lowrr[5]))
                     {
@@ -1060,8 +1023,7 @@ namespace PDUService
                         {
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
                             evendatabase(ppdu, "The current value is higher than the overload threshold");
-                            eventcurrent.Remove(ppdu);
-                            eventcurrent.Add(ppdu, "overload");
+                            eventcurrent[ppdu] = "overload";
                         }
 
                     }
@@ -1071,8 +1033,7 @@ namespace PDUService
                         {
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
                             evendatabase(ppdu, "The current value is higher than the warning threshold");
-                            eventcurrent.Remove(ppdu);
-                            eventcurrent.Add(ppdu, "warning");
+                            eventcurrent[ppdu] = "warning";
                         }
                     }
                     else
@@ -1081,8 +1042,7 @@ namespace PDUService
                         {
                             evendatabase(ppdu, "The current is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
-                            eventcurrent.Remove(ppdu);
-                            eventcurrent.Add(ppdu, "normal");
+                            eventcurrent[ppdu] = "normal";
                         }
                     }
                 }
@@ -1093,8 +1053,8 @@ namespace PDUService
                 int kkgg = 0;
 
 
-                // Inlet checks run only when .2.2.9.1 answers. They always probe inlets 1 to 12,
-                // whatever number the device actually has.
+                // Inlet checks run only when .2.2.9.1 answers. They probe inlets 1 to 12; the
+                // inlets that answer are counted, and recovery needs all of them in range.
                 string spduinfo = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", ppdu);
 
                 if (spduinfo != "N/A" & spduinfo != "iperror")
@@ -1102,6 +1062,7 @@ namespace PDUService
                     iiee = 0;
                     jjff = 0;
                     kkgg = 0;
+                    int inlets = 0;
 
                     for (int i = 1; i <= 12; i++)
                     {
@@ -1113,6 +1074,7 @@ namespace PDUService
                         string InletsCurrentlowalarm = pduadd(".1.3.6.1.4.1.17420.2.2.11." + i.ToString(), ppdu);
                         if (InletsCurrent != "N/A" & InletsCurrent != "iperror" & InletsCurrenthighalarm != "N/A" & InletsCurrentlowalarm != "N/A" & InletsCurrenthighalarm != "iperror" & InletsCurrentlowalarm != "iperror")
                         {
+                            inlets = inlets + 1;
 
                             // Readings are divided by 10 before comparison. The .2.2.11 value is
                             // tested first and counts toward overload, and the .2.2.10 value
@@ -1148,8 +1110,7 @@ namespace PDUService
                         {
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Overload");
                             evendatabase(ppdu, "The current value is higher than the overload threshold");
-                            eventpercurrent.Remove(ppdu);
-                            eventpercurrent.Add(ppdu, "overload");
+                            eventpercurrent[ppdu] = "overload";
                         }
                     }
                     else if (iiee != 0)
@@ -1158,18 +1119,16 @@ namespace PDUService
                         {
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "PDU Current Warning");
                             evendatabase(ppdu, "The current value is higher than the warning threshold");
-                            eventpercurrent.Remove(ppdu);
-                            eventpercurrent.Add(ppdu, "warning");
+                            eventpercurrent[ppdu] = "warning";
                         }
                     }
-                    else if (kkgg == 12)
+                    else if (kkgg == inlets)
                     {
                         if (eventpercurrent[ppdu] != "normal")
                         {
                             evendatabase(ppdu, "The current is back to normal");
                             sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]  The current is back to normal");
-                            eventpercurrent.Remove(ppdu);
-                            eventpercurrent.Add(ppdu, "normal");
+                            eventpercurrent[ppdu] = "normal";
                         }
 
                     }
@@ -1184,8 +1143,7 @@ namespace PDUService
                 {
                     sendwaring(ppdu, smtpserver, smtpuser, smtppassword, smtpsender, smtpmail1, smtpmail2, smtpmail3, "[PDU Server]" + ppdu + "  connection los");
                     evendatabase(ppdu, "" + ppdu + "  connection lost");
-                    ipstatu.Remove(ppdu);
-                    ipstatu.Add(ppdu, "unreachable");
+                    ipstatu[ppdu] = "unreachable";
                 }
             }
         }
@@ -1439,10 +1397,8 @@ namespace PDUService
                                                 string incrementcurrentoid = ".1.3.6.1.4.1.17420.2.3."+ii+".2";
                                                 string increCurrent = "0"; 
                                                 string incurrent = pduadd(incrementcurrentoid,ip);
-                                                // Only "N/A" is replaced by 0. An "iperror" reading
-                                                // reaches float.Parse, which throws and ends the
-                                                // whole pass through the catch below.
-                                                if(incurrent!="N/A"){
+                                                // "N/A" and "iperror" are replaced by 0.
+                                                if(incurrent!="N/A" & incurrent!="iperror"){
                                                     increCurrent = incurrent;
                                                     
                                                 }
@@ -1462,7 +1418,8 @@ namespace PDUService
                                             // The device total is in hundredths, as in the window's
                                             // group overview: 650 adds 6.5.
                                             accurrent = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip);
-                                            allcurrent = allcurrent + float.Parse(accurrent) / 100;
+                                            if (accurrent != "N/A" & accurrent != "iperror")
+                                                allcurrent = allcurrent + float.Parse(accurrent) / 100;
                                         }
                                         
                                     }
@@ -1996,14 +1953,14 @@ namespace PDUService
         /// shared by every worker thread, and entries are only ever replaced, never removed for
         /// good.
         /// </summary>
-        Dictionary<string, string> eventtemp = new Dictionary<string, string>();
-        Dictionary<string, string> eventtemp2 = new Dictionary<string, string>();
-        Dictionary<string, string> eventhumidity = new Dictionary<string, string>();
+        System.Collections.Concurrent.ConcurrentDictionary<string, string> eventtemp = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+        System.Collections.Concurrent.ConcurrentDictionary<string, string> eventtemp2 = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+        System.Collections.Concurrent.ConcurrentDictionary<string, string> eventhumidity = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
 
-        Dictionary<string, string> eventhumidity2 = new Dictionary<string, string>();
-        Dictionary<string, string> eventcurrent = new Dictionary<string, string>();
-        Dictionary<string, string> eventpercurrent = new Dictionary<string, string>();
-        Dictionary<string, string> ipstatu = new Dictionary<string, string>();
+        System.Collections.Concurrent.ConcurrentDictionary<string, string> eventhumidity2 = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+        System.Collections.Concurrent.ConcurrentDictionary<string, string> eventcurrent = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+        System.Collections.Concurrent.ConcurrentDictionary<string, string> eventpercurrent = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+        System.Collections.Concurrent.ConcurrentDictionary<string, string> ipstatu = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
         string groupname =  "";
         string pdun = "PDU";
         private System.ComponentModel.IContainer components = null;
