@@ -72,6 +72,8 @@ namespace Tests
                 Func<Form, bool> opened = w => { throw new Exception("no window may open"); };
                 Assert.Equal(new[] { "username or password error" }, LogIn("admin", "4321", opened));
                 Assert.Equal(new[] { "username or password error" }, LogIn("", "1234", opened));
+                // The admin's group rows (groupname set, empty psw) are no accounts.
+                Assert.Equal(new[] { "username or password error" }, LogIn("admin", "", opened));
                 Assert.Equal(new[] { "username or password error" }, LogIn("admin", "4321", opened, enterKey: true));
             });
         }

@@ -430,7 +430,7 @@ namespace WindowsFormsApplication2
                 OleDbCommand dbcommand = new OleDbCommand();
                 dbcommand.CommandType = CommandType.Text;
                 dbcommand.Connection = db;
-                dbcommand.CommandText = "SELECT userid,psw,permission FROM userinfo where userid= ?";
+                dbcommand.CommandText = "SELECT userid,psw,permission FROM userinfo where userid= ? and groupname=''";
                 dbcommand.Parameters.AddWithValue("@userid", textBox1.Text);
                 OleDbDataReader dr = dbcommand.ExecuteReader();
                 DataTable dt = new DataTable();
