@@ -270,6 +270,34 @@ namespace Tests
             });
         }
 
+        // The device's limits in tenths show with their fraction; a Set the device refuses is reported.
+        [Fact]
+        public void EditDeviceShowsTenthsAndReportsASetTheDeviceRefuses()
+        {
+            Support.Run(() =>
+            {
+                Database();
+                Group("rack1", "127.0.107.3");
+                Community("127.0.107.3", "private");
+                deviceeditdevice dialog;
+                using (var agent = new Agent("127.0.107.3", "outlet"))
+                {
+                    agent.Set("1.3.6.1.4.1.17420.1.2.12.1.10.0", new Integer32(125));
+                    var main = Admin();
+                    Select(main, "rack1", 0);
+                    Click(main, "editToolStripMenuItem");
+                    dialog = Opened<deviceeditdevice>();
+                    Assert.Equal("12.5", Support.Get<TextBox>(dialog, "warringcurrent").Text);
+                }
+                // The device comes back without its sensor limits, so it refuses their Set.
+                string data = System.IO.Path.Combine(Support.Drive, "nolimits");
+                System.IO.File.WriteAllLines(data + ".txt", System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "outlet.txt"))
+                    .Where(l => !l.StartsWith("1.3.6.1.4.1.17420.1.4.4")));
+                using (new Agent("127.0.107.3", data))
+                    Assert.Equal(new[] { "SNMP agent returned ErrorStatus 2 on index 1" }, Ok(dialog));
+            });
+        }
+
         [Fact]
         public void EditPduWritesAnOutletsNameAndLimitsToTheDevice()
         {
@@ -357,10 +385,18 @@ namespace Tests
                     publicRow.Close();
 
                     var notNumber = open(0);
-                    Support.Get<TextBox>(notNumber, "textBox3").Text = "7.5";
-                    Assert.Throws<FormatException>(() => Support.Get<Button>(notNumber, "button1").PerformClick());
+                    Support.Get<TextBox>(notNumber, "textBox3").Text = "";
+                    Assert.Equal(new[] { "Please enter the warning and overload current as numbers." }, Ok(notNumber));
                     Assert.Equal("70", agent.Get("1.3.6.1.4.1.17420.1.2.9.1.15.0"));
                     notNumber.Close();
+
+                    // A limit in tenths that is not whole amps is shown and written back unchanged.
+                    agent.Set("1.3.6.1.4.1.17420.1.2.9.1.16.0", new Integer32(125));
+                    var tenths = open(0);
+                    Assert.Equal("12.5", Support.Get<TextBox>(tenths, "textBox4").Text);
+                    Support.Get<TextBox>(tenths, "textBox3").Text = "7.5";
+                    Assert.Empty(Ok(tenths));
+                    Assert.Equal(new[] { "75", "125" }, new[] { ".15.0", ".16.0" }.Select(c => agent.Get("1.3.6.1.4.1.17420.1.2.9.1" + c)));
                 }
             });
         }

@@ -262,10 +262,13 @@ namespace Tests
                     var texts = Support.Watch(() => Support.Call(w, "button3_Click", w, EventArgs.Empty));
                     Support.Get<TextBox>(w, "textBox2").Text = "127.0.0.19";
                     texts.AddRange(Support.Watch(() => Support.Call(w, "button3_Click", w, EventArgs.Empty)));
+                    Support.Get<TextBox>(w, "textBox1").Text = "";
+                    texts.AddRange(Support.Watch(() => Support.Call(w, "button3_Click", w, EventArgs.Empty)));
                     w.Close();
                     Assert.Equal("Rack A1OctetString", texts[0]);
                     Assert.StartsWith("System.TimeoutException: Request has reached maximum retries.", texts[1]);
-                    Assert.Equal(2, texts.Count);
+                    Assert.StartsWith("System.FormatException", texts[2]);
+                    Assert.Equal(3, texts.Count);
                 }
             });
         }

@@ -302,22 +302,22 @@ namespace WindowsFormsApplication2
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
-            // A malformed address in textBox2 fails here, outside the try, so the error is not
-            // shown by the catch below.
-            IpAddress agent = new IpAddress(textBox2.Text);
-
-            // Construct target
-            UdpTarget target = new UdpTarget((IPAddress)agent, 161, 1000, 0);
-
-            // Construct Pdu class
-
-            Pdu pdu = new Pdu(PduType.Get);
-            pdu.VbList.Add(textBox1.Text);
-
-            // Make SNMP request
-
             try
             {
+                // A malformed address in textBox2 fails here, inside the try, so the error is
+                // shown by the catch below.
+                IpAddress agent = new IpAddress(textBox2.Text);
+
+                // Construct target
+                UdpTarget target = new UdpTarget((IPAddress)agent, 161, 1000, 0);
+
+                // Construct Pdu class
+
+                Pdu pdu = new Pdu(PduType.Get);
+                pdu.VbList.Add(textBox1.Text);
+
+                // Make SNMP request
+
 
                 SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);
 
@@ -636,6 +636,9 @@ namespace WindowsFormsApplication2
                             this.service.Text = "Running";
                         }
                     }
+                    reader1.Close();
+                    Selectid.Dispose();
+                    conn.Close();
 
                 }
                 catch (Exception ex)

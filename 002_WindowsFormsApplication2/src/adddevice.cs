@@ -113,17 +113,15 @@ namespace WindowsFormsApplication2
             string aaaaa;
             string snmpCommunity;
             int status = 1;
-            // The request below is sent with this community string, built here. txtCommunity is
-            // only tested for being non-empty and is stored later.
-            SnmpSharpNet.OctetString community = new SnmpSharpNet.OctetString("public");
+            // The request below is sent with the community typed in txtCommunity, which must not
+            // be empty and is stored later.
+            SnmpSharpNet.OctetString community = new SnmpSharpNet.OctetString(txtCommunity.Text);
             SnmpSharpNet.AgentParameters param = new SnmpSharpNet.AgentParameters(community);
             // Set SNMP version to 1 
             param.Version = SnmpVersion.Ver1;
-            // Built from the raw text before the community check, so a value that does not parse
-            // as an address fails here, outside every try block.
-            IpAddress agent = new IpAddress(txtIp.Text);
-            // Agent port 161, 2000 ms timeout, 1 retry.
-            SnmpSharpNet.UdpTarget target = new SnmpSharpNet.UdpTarget((System.Net.IPAddress)agent, 161, 2000, 1);
+            // Built from the raw text inside the try below, so a value that does not parse as an
+            // address ends in its catch.
+            SnmpSharpNet.UdpTarget target = null;
             Pdu pdu = new Pdu(PduType.Get);
             // The standard system description object. Its value is not read below; only index 1 is
             // used.
@@ -135,6 +133,9 @@ namespace WindowsFormsApplication2
             {
                 try
                 {
+                    IpAddress agent = new IpAddress(txtIp.Text);
+                    // Agent port 161, 2000 ms timeout, 1 retry.
+                    target = new SnmpSharpNet.UdpTarget((System.Net.IPAddress)agent, 161, 2000, 1);
 
                     // The cast assumes a version 1 reply, which matches param.Version above.
                     SnmpSharpNet.SnmpV1Packet result = (SnmpSharpNet.SnmpV1Packet)target.Request(pdu, param);
@@ -203,6 +204,8 @@ namespace WindowsFormsApplication2
                                
                               
                             }
+                            myReader.Close();
+                            myCommand.Dispose();
                            
                         }
                         catch (System.Exception Msg)
@@ -558,7 +561,8 @@ namespace WindowsFormsApplication2
 
                 // Reached on success and on error, but only after the form has been asked to
                 // close.
-                target.Dispose();
+                if (target != null)
+                    target.Dispose();
 
             }
             else

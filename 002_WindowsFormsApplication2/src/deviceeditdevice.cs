@@ -962,8 +962,8 @@ namespace WindowsFormsApplication2
             }
             else
             {
-                // The unit stores the rate in thousandths, for example 2500 becomes 2.5. "" (no
-                // reply) would throw here, because only "N/A" is guarded.
+                // The unit stores the rate in thousandths, for example 2500 becomes 2.5. No reply
+                // also gives "N/A".
                 carbon1.Text = (float.Parse(obj[9]) / 1000).ToString();
             }
 
@@ -988,23 +988,22 @@ namespace WindowsFormsApplication2
             }
 
 
-            // Current is stored in tenths, and integer division drops the remainder: 125 becomes
-            // 12. The first OID pair is tried first. Otherwise the second family is queried again,
+            // Current is stored in tenths and shown in amps: 125 becomes 12.5. The first OID pair is tried first. Otherwise the second family is queried again,
             // and a hit sets onlyonepdu so the write targets the same OIDs.
             if (obj[12] != "N/A")
             {
-                warringcurrent.Text = (int.Parse(obj[12]) / 10).ToString();
+                warringcurrent.Text = (float.Parse(obj[12]) / 10).ToString();
 
-                criticalcurrent.Text = (int.Parse(obj[13]) / 10).ToString();
+                criticalcurrent.Text = (float.Parse(obj[13]) / 10).ToString();
             }
             else if (pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", textBox1.Text) != "N/A" & pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", textBox1.Text) != "iperror")
             {
                 // Read by button1_Click to choose which current OIDs to write.
                 onlyonepdu = "1";
 
-                warringcurrent.Text = (int.Parse(obj[14]) / 10).ToString();
+                warringcurrent.Text = (float.Parse(obj[14]) / 10).ToString();
 
-                criticalcurrent.Text = (int.Parse(obj[15]) / 10).ToString();
+                criticalcurrent.Text = (float.Parse(obj[15]) / 10).ToString();
             }
             else
             {
@@ -1039,9 +1038,9 @@ namespace WindowsFormsApplication2
         //sub function to get all kind of snmp value
         static string pduadd(string addpdu, string pduip)
         {
-            // Stays "" when the request throws (timeout or unreachable host). The agent reporting
-            // an error gives "N/A" instead, so callers see two different failure values.
-            string temp1 = "";
+            // "N/A" when the request throws (timeout or unreachable host) or the agent reports an
+            // error, so callers see one failure value.
+            string temp1 = "N/A";
 
             // Reads always use the "public" community, not the one saved for the device.
             SnmpSharpNet.OctetString community = new SnmpSharpNet.OctetString("public");
@@ -1154,6 +1153,9 @@ namespace WindowsFormsApplication2
                 catch (Exception er)
                 {
                     MessageBox.Show(er.Message);
+                    // Without the group's list the update below would write an empty one.
+                    objAccessConn.Close();
+                    return;
                 }
 
                 objAccessConn.Close();
@@ -1222,6 +1224,10 @@ namespace WindowsFormsApplication2
                 {
 
                     MessageBox.Show(er.Message);
+                    // Without the selected group's list the update below would write only this
+                    // device.
+                    objAccessConn.Close();
+                    return;
                 }
 
                 //~~~~~~~~~~~~~~~~~~~~~~~~
@@ -1303,20 +1309,19 @@ namespace WindowsFormsApplication2
 
 
 
-            // Multiplied back to tenths: 12 becomes 120, so a fraction lost on load is not
-            // restored.
+            // Multiplied back to tenths: 12.5 becomes 125.
             if (warringcurrent.Text != "" & warringcurrent.Text != "N/A")
             {
                 if (onlyonepdu == "1")
                 {
-                    pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9.1.15.0"), new Integer32(int.Parse(warringcurrent.Text) * 10));
-                    pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9.1.16.0"), new Integer32(int.Parse(criticalcurrent.Text) * 10));
+                    pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9.1.15.0"), new Integer32((int)Math.Round(float.Parse(warringcurrent.Text) * 10)));
+                    pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9.1.16.0"), new Integer32((int)Math.Round(float.Parse(criticalcurrent.Text) * 10)));
 
                 }
                 else
                 {
-                    pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.12.1.10.0"), new Integer32(int.Parse(warringcurrent.Text) * 10));
-                    pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.12.2.10.0"), new Integer32(int.Parse(criticalcurrent.Text) * 10));
+                    pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.12.1.10.0"), new Integer32((int)Math.Round(float.Parse(warringcurrent.Text) * 10)));
+                    pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.12.2.10.0"), new Integer32((int)Math.Round(float.Parse(criticalcurrent.Text) * 10)));
                 }
 
             }
@@ -1343,10 +1348,15 @@ namespace WindowsFormsApplication2
                 return;
             }
 
-            // The packet's error status is not inspected. Only a missing reply is reported.
+            // A missing reply and an error status are reported before the dialog closes.
             if (result == null)
             {
                 MessageBox.Show("Error in sending SNMP request.");
+            }
+            else if (result.Pdu.ErrorStatus != 0)
+            {
+                MessageBox.Show(string.Format("SNMP agent returned ErrorStatus {0} on index {1}",
+                result.Pdu.ErrorStatus, result.Pdu.ErrorIndex));
             }
             Close();
         }

@@ -159,11 +159,10 @@ public class deviceeditpdu : Form
                         {
 
                             textBox2.Text = result.Pdu.VbList[0].Value.ToString();
-                            // The device holds each limit at ten times the shown value. Integer
-                            // division truncates, so a stored 125 displays as 12, and saving it
-                            // writes back 120.
-                            textBox3.Text = (int.Parse(result.Pdu.VbList[1].Value.ToString()) / 10).ToString();
-                            textBox4.Text = (int.Parse(result.Pdu.VbList[2].Value.ToString()) / 10).ToString();
+                            // The device holds each limit at ten times the shown value, so a stored
+                            // 125 displays as 12.5, and saving it writes back 125.
+                            textBox3.Text = (float.Parse(result.Pdu.VbList[1].Value.ToString()) / 10).ToString();
+                            textBox4.Text = (float.Parse(result.Pdu.VbList[2].Value.ToString()) / 10).ToString();
                         }
 
                     }
@@ -208,8 +207,8 @@ public class deviceeditpdu : Form
                             // to overload. The save path writes only .20, .15 and .16.
                             textBox1.Text = result.Pdu.VbList[0].Value.ToString();
                             textBox2.Text = result.Pdu.VbList[1].Value.ToString();
-                            textBox3.Text = (int.Parse(result.Pdu.VbList[2].Value.ToString()) / 10).ToString();
-                            textBox4.Text = (int.Parse(result.Pdu.VbList[3].Value.ToString()) / 10).ToString();
+                            textBox3.Text = (float.Parse(result.Pdu.VbList[2].Value.ToString()) / 10).ToString();
+                            textBox4.Text = (float.Parse(result.Pdu.VbList[3].Value.ToString()) / 10).ToString();
                         }
 
                     }
@@ -233,7 +232,13 @@ public class deviceeditpdu : Form
 
         private void button1_Click(object sender, EventArgs e)
         {
-
+            float warning;
+            float overload;
+            if (!float.TryParse(textBox3.Text, out warning) || !float.TryParse(textBox4.Text, out overload))
+            {
+                MessageBox.Show("Please enter the warning and overload current as numbers.");
+                return;
+            }
 
             IpAddress departing = new IpAddress(hostname.Text);
 
@@ -245,11 +250,10 @@ public class deviceeditpdu : Form
             {
 
                 pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.2.2.9." + pduid.Text), new OctetString(textBox2.Text.ToString()));
-                // This multiplies by 10 to undo the division done on load. int.Parse throws on
-                // empty or non-numeric text, and nothing here catches it, so the click handler
-                // fails before any request is sent.
-                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.2.2.10." + pduid.Text), new Integer32(int.Parse(textBox3.Text) * 10));
-                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.2.2.11." + pduid.Text), new Integer32(int.Parse(textBox4.Text) * 10));
+                // This multiplies by 10 to undo the division done on load. Empty or non-numeric
+                // text was refused above, before any request.
+                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.2.2.10." + pduid.Text), new Integer32((int)Math.Round(warning * 10)));
+                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.2.2.11." + pduid.Text), new Integer32((int)Math.Round(overload * 10)));
 
             }
             else
@@ -257,8 +261,8 @@ public class deviceeditpdu : Form
                 // These are the same .20.0, .15.0 and .16.0 suffixes read on load, so the name and
                 // limits round-trip to the same variables.
                 pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9." + pduid.Text + ".20.0"), new OctetString(textBox2.Text.ToString()));
-                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9." + pduid.Text + ".15.0"), new Integer32(int.Parse(textBox3.Text) * 10));
-                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9." + pduid.Text + ".16.0"), new Integer32(int.Parse(textBox4.Text) * 10));
+                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9." + pduid.Text + ".15.0"), new Integer32((int)Math.Round(warning * 10)));
+                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9." + pduid.Text + ".16.0"), new Integer32((int)Math.Round(overload * 10)));
             }
 
             //Pass SNMP Community
