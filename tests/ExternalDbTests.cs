@@ -250,15 +250,16 @@ namespace Tests
                     Support.Get<DateTimePicker>(main, "dateTimePicker10").Value = new DateTime(2024, 3, 20);
                     Support.Watch(() => Support.Get<ComboBox>(main, "comboBox3").SelectedItem = "10");
                     Assert.Equal("3", Support.Get<Label>(main, "countoage2").Text);
-                    Assert.Equal(Enumerable.Range(1, 10).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    // The pages hold the events newest first, as the whole list.
+                    Assert.Equal(Enumerable.Range(16, 10).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
                     Assert.Empty(Handler(main, "button14_Click"));
                     Assert.Empty(Handler(main, "button14_Click"));
-                    Assert.Equal(Enumerable.Range(21, 5).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    Assert.Equal(Enumerable.Range(1, 5).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
                     foreach (int page in new[] { 2, 1 })
                     {
                         Assert.Empty(Handler(main, "button15_Click"));
                         Assert.Equal(page.ToString(), Support.Get<Label>(main, "page2").Text);
-                        Assert.Equal(Enumerable.Range(page * 10 - 9, 10).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                        Assert.Equal(Enumerable.Range(26 - page * 10, 10).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
                     }
 
                     // An outlet's loads, in this window and a user's: From/To lists the picked days, the last one included.
@@ -275,6 +276,9 @@ namespace Tests
                         Support.Get<DateTimePicker>(window, "dateTimePicker6").Value = new DateTime(2024, 3, 10);
                         Assert.Empty(Handler(window, "button12_Click"));
                         Assert.Equal(new[] { "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30" }, Grid(window, "dataGridView4", "pdutime"));
+                        // A page size pages the outlet's own rows, newest first.
+                        Support.Watch(() => Support.Get<ComboBox>(window, "comboBox2").SelectedItem = "20");
+                        Assert.Equal(new[] { "11 00:00:10", "10 23:59:00", "08 10:00:00", "06 00:00:30", "05 23:59:00" }.Select(t => "2024/03/" + t), Grid(window, "dataGridView4", "pdutime"));
                     }
                     user.Close();
 

@@ -197,6 +197,11 @@ namespace Tests
                         Assert.Equal(new[] { "Name 120", "Time 170", "Kw 150", "Kwh 140", "V 100", "A 100", "PF 100" }, Headers(f, "dataGridView4"));
                         Assert.Equal(new[] { Times[6], Times[5] }, Cells(f, "dataGridView4", 1));
                         Assert.Equal(new[] { "Load 2", "Load 2" }, Cells(f, "dataGridView4", 0));
+                        // A page size pages the outlet's own rows, not its device's.
+                        Choose(f, "comboBox2", "10");
+                        Assert.Equal(new[] { "Name 120", "Time 170", "Kw 150", "Kwh 140", "V 100", "A 100", "PF 100" }, Headers(f, "dataGridView4"));
+                        Assert.Equal(new[] { Times[6], Times[5] }, Cells(f, "dataGridView4", 1));
+                        Assert.Equal(new[] { "Load 2", "Load 2" }, Cells(f, "dataGridView4", 0));
 
                         Select(f, "All Device", "127.0.0.41", "Outlet 2");
                         Assert.Equal(new[] { "Name 293", "Time 293", "Current 294" }, Headers(f, "dataGridView4"));
@@ -315,8 +320,10 @@ namespace Tests
         {
             Support.Run(() =>
             {
-                // The previous-page button needs a device in the groups the window loaded.
-                Open<form1>("admin", new[] { Group("A", "127.0.0.49"), Bob }.Concat(Enumerable.Range(0, 25).Select(Event)), f =>
+                // The previous-page button needs a device in the groups the window loaded. A second
+                // local settings row must not load or move a page twice.
+                const string Local = "INSERT INTO databaseinfo(servername,server,databasename,userid,psw,statu) VALUES ('','','','','','0')";
+                Open<form1>("admin", new[] { Group("A", "127.0.0.49"), Bob, Local }.Concat(Enumerable.Range(0, 25).Select(Event)), f =>
                 {
                     Tab(f, 3);
                     Tick(f);
@@ -326,17 +333,17 @@ namespace Tests
 
                     Range(f, "dateTimePicker8", "dateTimePicker9", "2023/01/01", "2023/12/31");
                     Choose(f, "comboBox3", "10");
-                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(0, 9));
+                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(15, 24, true));
                     Click(f, "button14");
-                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(10, 19));
+                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(5, 14, true));
                     Click(f, "button14");
                     Click(f, "button14");
-                    AssertPage(f, "3", "3", "dataGridView5", 0, Span(20, 24));
+                    AssertPage(f, "3", "3", "dataGridView5", 0, Span(0, 4, true));
                     Click(f, "button15");
-                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(10, 19));
+                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(5, 14, true));
                     Click(f, "button15");
                     Click(f, "button15");
-                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(0, 9));
+                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(15, 24, true));
 
                     // The search lists whole events rows (eventtime is their second column).
                     Support.Get<RadioButton>(f, "radioButton7").Checked = true;
@@ -390,13 +397,14 @@ namespace Tests
                     Choose(f, "comboBox3", "ALL");
                     AssertPage(f, "1", "1", "dataGridView5", 0, Span(0, 24, true));
                     Choose(f, "comboBox3", "10");
+                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(15, 24, true));
                     Click(f, "button14");
                     Click(f, "button14");
-                    AssertPage(f, "3", "3", "dataGridView5", 0, Span(20, 24));
+                    AssertPage(f, "3", "3", "dataGridView5", 0, Span(0, 4, true));
                     Click(f, "button15");
-                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(10, 19));
+                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(5, 14, true));
                     Click(f, "button15");
-                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(0, 9));
+                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(15, 24, true));
                 });
             });
         }

@@ -60,7 +60,7 @@ namespace WindowsFormsApplication2
                     // Each databaseinfo row holds a database type in column 0, then server,
                     // database name, user id and password in columns 1 to 4. Column 5 marks
                     // whether that row is in use.
-                    objCommand.CommandText = "Select * from databaseinfo ";
+                    objCommand.CommandText = "Select * from databaseinfo ORDER BY statu DESC";
 
                     OleDbDataReader dr = objCommand.ExecuteReader();
                     // This table only receives the column names of databaseinfo. The settings
@@ -73,8 +73,8 @@ namespace WindowsFormsApplication2
                         String name = dr.GetName(i);
                         dt.Columns.Add(name);
                     }
-                    // Every databaseinfo row is visited. Each row that reaches a load refills the
-                    // grid, so the last such row decides what is shown.
+                    // The active row ("1") sorts first, and the loop ends after the first row, so
+                    // one row decides what is shown.
                     while (dr.Read())
                     {
                         // When column 5 is "1", records come from the server named in this row.
@@ -92,12 +92,13 @@ namespace WindowsFormsApplication2
                                     MySql.Data.MySqlClient.MySqlConnection dataBaseConn =new MySql.Data.MySqlClient.MySqlConnection(mysqlconn);
                                     MySql.Data.MySqlClient.MySqlCommand dataBasecmd=dataBaseConn.CreateCommand();
                                     dataBaseConn.Open();
-                                    // LIMIT n returns at most n rows for the first page. There is
-                                    // no ORDER BY here.
-                                    string SQL="Select eventtime,ip,pdu,event from events LIMIT "+comboBox3.SelectedItem.ToString();//查詢limt 資料量
+                                    // LIMIT n returns at most n rows for the first page, newest
+                                    // first as in ALL mode.
+                                    string SQL="Select eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT "+comboBox3.SelectedItem.ToString();//查詢limt 資料量
                                     MySql.Data.MySqlClient.MySqlDataAdapter mda = new MySql.Data.MySqlClient.MySqlDataAdapter(SQL,dataBaseConn);
                                     DataTable TheArea = new DataTable("log");
                                     mda.Fill(TheArea);
+                                    dataBaseConn.Close();
                                     dataGridView5.DataSource = TheArea;//再由 Data Grid View 呈現資料
 
                                     // The column indexes follow the select order eventtime, ip,
@@ -146,10 +147,11 @@ namespace WindowsFormsApplication2
                                     // instead.
                                     String SQL = "Select TOP " + comboBox3.SelectedItem.ToString() +
                                              " eventtime,ip,pdu,event from events " + //查詢limt 資料量
-                                                    "";
+                                                    "ORDER BY eventtime DESC";
                                     System.Data.SqlClient.SqlDataAdapter mda = new System.Data.SqlClient.SqlDataAdapter(SQL, dataBaseConn);
                                     DataTable TheArea = new DataTable("log");
                                     mda.Fill(TheArea);
+                                    dataBaseConn.Close();
                                     dataGridView5.DataSource = TheArea;//再由 Data Grid View 呈現資料
 
                                     dataGridView5.Columns[0].HeaderText = "Time";
@@ -187,7 +189,7 @@ namespace WindowsFormsApplication2
                             dbconn = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
 
                             // Jet SQL also uses TOP n for the first page.
-                            String SQL = "Select TOP "+comboBox3.SelectedItem.ToString()+" eventtime,ip,pdu,event from events "; //查詢limt 資料量
+                            String SQL = "Select TOP "+comboBox3.SelectedItem.ToString()+" eventtime,ip,pdu,event from events ORDER BY eventtime DESC"; //查詢limt 資料量
 
                             
                             OleDbConnection dataBaseConn =new OleDbConnection(dbconn);
@@ -199,6 +201,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter da = new OleDbDataAdapter(dataBasecmd);
                             DataTable dt1 = new DataTable();
                             da.Fill(dt1);
+                            dataBaseConn.Close();
                             dataGridView5.DataSource = dt1;
                             //再由 Data Grid View 呈現資料
 
@@ -211,7 +214,10 @@ namespace WindowsFormsApplication2
                             dataGridView5.Columns[2].Width = 100;
                             dataGridView5.Columns[3].Width = 430;
                         }
+                        break;
                     }
+                    dr.Close();
+                    conn.Close();
                 }
                 catch (Exception ee)
                 {
@@ -232,7 +238,7 @@ namespace WindowsFormsApplication2
                     OleDbCommand objCommand = new OleDbCommand();
                     objCommand.CommandType=CommandType.Text;
                     objCommand.Connection=conn;
-                    objCommand.CommandText = "Select * from databaseinfo ";
+                    objCommand.CommandText = "Select * from databaseinfo ORDER BY statu DESC";
 
                     OleDbDataReader dr = objCommand.ExecuteReader();
                     DataTable dt = new DataTable();
@@ -263,6 +269,7 @@ namespace WindowsFormsApplication2
                                     MySql.Data.MySqlClient.MySqlDataAdapter mda = new MySql.Data.MySqlClient.MySqlDataAdapter(SQL,dataBaseConn);
                                     DataTable TheArea = new DataTable("log");
                                     mda.Fill(TheArea);
+                                    dataBaseConn.Close();
                                     dataGridView5.DataSource = TheArea;
 
                                     dataGridView5.Columns[0].HeaderText = "Time";
@@ -304,6 +311,7 @@ namespace WindowsFormsApplication2
                                     System.Data.SqlClient.SqlDataAdapter mda = new System.Data.SqlClient.SqlDataAdapter(SQL, dataBaseConn);
                                     DataTable TheArea = new DataTable("log");
                                     mda.Fill(TheArea);
+                                    dataBaseConn.Close();
                                     dataGridView5.DataSource = TheArea;
 
                                     dataGridView5.Columns[0].HeaderText = "Time";
@@ -349,6 +357,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter da = new OleDbDataAdapter(dataBasecmd);
                             DataTable dt1 = new DataTable();
                             da.Fill(dt1);
+                            dataBaseConn.Close();
                             dataGridView5.DataSource = dt1;
 
                             dataGridView5.Columns[0].HeaderText = "Time";
@@ -360,7 +369,10 @@ namespace WindowsFormsApplication2
                             dataGridView5.Columns[2].Width = 100;
                             dataGridView5.Columns[3].Width = 430;
                         }
+                        break;
                     }
+                    dr.Close();
+                    conn.Close();
                 }
                 catch (Exception ee)
                 {
@@ -383,7 +395,7 @@ namespace WindowsFormsApplication2
                 OleDbCommand objCommand = new OleDbCommand();
                 objCommand.CommandType=CommandType.Text;
                 objCommand.Connection=conn;
-                objCommand.CommandText = "Select * from databaseinfo ";
+                objCommand.CommandText = "Select * from databaseinfo ORDER BY statu DESC";
 
                 OleDbDataReader dr = objCommand.ExecuteReader();
                 DataTable dt = new DataTable();
@@ -394,8 +406,8 @@ namespace WindowsFormsApplication2
                     String name = dr.GetName(i);
                     dt.Columns.Add(name);
                 }
-                // As in the page-size handler, each qualifying settings row triggers its own load,
-                // and the last one wins.
+                // As in the page-size handler, only the first settings row (the active one sorts
+                // first) loads.
                 while (dr.Read())
                 {
                     if (dr[5].ToString() == "1")
@@ -415,11 +427,12 @@ namespace WindowsFormsApplication2
                                     // MySQL LIMIT offset,count. page2 is the 1-based page now
                                     // shown, so size * page2 is the offset of the first row of the
                                     // next page. For example, at 20 per page on page 1 this gives
-                                    // LIMIT 20,20, which is rows 21 to 40.
-                                    String SQL="Select  eventtime,ip,pdu,event from events LIMIT "+(int.Parse(comboBox3.SelectedItem.ToString())*int.Parse(page2.Text)).ToString()+","+comboBox3.SelectedItem.ToString();
+                                    // LIMIT 20,20, which is rows 21 to 40, newest first as the first page.
+                                    String SQL="Select  eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT "+(int.Parse(comboBox3.SelectedItem.ToString())*int.Parse(page2.Text)).ToString()+","+comboBox3.SelectedItem.ToString();
                                     MySql.Data.MySqlClient.MySqlDataAdapter mda = new MySql.Data.MySqlClient.MySqlDataAdapter(SQL,dataBaseConn);
                                     DataTable TheArea = new DataTable("log");
                                     mda.Fill(TheArea);
+                                    dataBaseConn.Close();
                                     dataGridView5.DataSource = TheArea;
 
                                     dataGridView5.Columns[0].HeaderText = "Time";
@@ -465,18 +478,19 @@ namespace WindowsFormsApplication2
 
                                     System.Data.SqlClient.SqlCommand dataBasecmd = dataBaseConn.CreateCommand();
                                     dataBaseConn.Open();
-                                    // This skips the first size * page2 eventtime values in
-                                    // ascending order, then takes the next size rows. For example,
-                                    // at 20 per page on page 2 it excludes the first 40 times. Any
-                                    // row whose eventtime equals one of the excluded values is
-                                    // also left out.
+                                    // This skips the first size * page2 eventtime values, newest
+                                    // first as the first page, then takes the next size rows in
+                                    // that order. For example, at 20 per page on page 2 it excludes
+                                    // the newest 40 times. Any row whose eventtime equals one of the
+                                    // excluded values is also left out.
                                     String SQL = "Select TOP " + comboBox3.SelectedItem.ToString() +
       " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " +
     (int.Parse(comboBox3.SelectedItem.ToString()) * int.Parse(page2.Text)).ToString() +
-    " [eventtime] from events  ORDER BY [eventtime] )";
+    " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
                                     System.Data.SqlClient.SqlDataAdapter mda = new System.Data.SqlClient.SqlDataAdapter(SQL, dataBaseConn);
                                     DataTable TheArea = new DataTable("log");
                                     mda.Fill(TheArea);
+                                    dataBaseConn.Close();
                                     dataGridView5.DataSource = TheArea;
 
                                     dataGridView5.Columns[0].HeaderText = "Time";
@@ -521,7 +535,7 @@ namespace WindowsFormsApplication2
                             dbconn = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
                             // The same NOT IN paging is used for the Jet database, because Jet has
                             // no LIMIT offset.
-                            String SQL = "Select TOP "+comboBox3.SelectedItem.ToString()+" eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP "+(int.Parse(comboBox3.SelectedItem.ToString())*int.Parse(page2.Text)).ToString()+ " [eventtime] from events  ORDER BY [eventtime] )";
+                            String SQL = "Select TOP "+comboBox3.SelectedItem.ToString()+" eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP "+(int.Parse(comboBox3.SelectedItem.ToString())*int.Parse(page2.Text)).ToString()+ " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
                             OleDbConnection dataBaseConn =new OleDbConnection(dbconn);
                             OleDbCommand dataBasecmd= new OleDbCommand (SQL,dataBaseConn);
                             dataBaseConn.Open();
@@ -529,6 +543,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter da = new OleDbDataAdapter(dataBasecmd);
                             DataTable dt1 = new DataTable();
                             da.Fill(dt1);
+                            dataBaseConn.Close();
                             dataGridView5.DataSource = dt1;
                             dataGridView5.Columns[0].HeaderText = "Time";
                             dataGridView5.Columns[1].HeaderText = "IP";
@@ -544,7 +559,11 @@ namespace WindowsFormsApplication2
                             page2.Text=(int.Parse(page2.Text)+1).ToString();
                         }
                     }
+                    // The first row, the active one if any, loads and moves the page once.
+                    break;
                 }
+                dr.Close();
+                conn.Close();
             }
             catch (Exception ee)
             {

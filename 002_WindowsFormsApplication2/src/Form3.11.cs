@@ -63,7 +63,7 @@ namespace WindowsFormsApplication2
                     // Each databaseinfo row is one saved database setting. Column 0 holds the
                     // engine name, 1 the server, 2 the database, 3 the user, 4 the password and 5
                     // the active flag.
-                    cmd.CommandText = "Select * from databaseinfo ";
+                    cmd.CommandText = "Select * from databaseinfo ORDER BY statu DESC";
                     OleDbDataReader odatareader = cmd.ExecuteReader();
                     DataTable inf = new DataTable();
                     int arg = odatareader.FieldCount;
@@ -72,8 +72,8 @@ namespace WindowsFormsApplication2
                         String name = odatareader.GetName(i);
                         inf.Columns.Add(name);
                     }
-                    // Every row is handled in turn and each one rebinds the grid, so the last row
-                    // that loads successfully decides what is shown.
+                    // The active row ("1") sorts first, and the loop ends after the first row, so
+                    // one row decides what is shown.
                     while (odatareader.Read())
                     {
                         // Only a row flagged "1" sends the query to an external server. Any other
@@ -91,12 +91,12 @@ namespace WindowsFormsApplication2
                                     MySqlCommand cmd1 = conn1.CreateCommand();
                                     conn1.Open();
                                     // MySQL takes the first page with LIMIT n, where SQL Server
-                                    // and Access use TOP n. With no ORDER BY, which rows come
-                                    // first is left to the engine.
-                                    String sql = "Select eventtime,ip,pdu,event from events LIMIT " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString();
+                                    // and Access use TOP n, newest first as in "ALL".
+                                    String sql = "Select eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString();
                                     MySqlDataAdapter dbAdapter = new MySqlDataAdapter(sql, conn1);
                                     DataTable dTable = new DataTable("log");
                                     dbAdapter.Fill(dTable);
+                                    conn1.Close();
                                     // The header and width settings that follow index columns 0 to
                                     // 3, which match the order of the select list: eventtime, ip,
                                     // pdu, event.
@@ -141,10 +141,11 @@ namespace WindowsFormsApplication2
                                     conn1.Open();
                                     // This is the SQL Server form of the first-page query,
                                     // matching the MySQL LIMIT above.
-                                    String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events ";
+                                    String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
                                     SqlDataAdapter dbAdapter = new SqlDataAdapter(sql, conn1);
                                     DataTable dTable = new DataTable("log");
                                     dbAdapter.Fill(dTable);
+                                    conn1.Close();
                                     this.dataGridView5.DataSource = dTable;
                                     dataGridView5.Columns[0].HeaderText = "Time";
                                     dataGridView5.Columns[1].HeaderText = "IP";
@@ -181,7 +182,7 @@ namespace WindowsFormsApplication2
                             // holds databaseinfo.
                             string cb = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
                             // The Jet provider accepts TOP n in the same way as SQL Server.
-                            String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events ";
+                            String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
                             OleDbConnection oleDbConnection = new OleDbConnection(cb);
                             OleDbCommand oleDbCommand = new OleDbCommand(sql, oleDbConnection);
                             oleDbConnection.Open();
@@ -189,6 +190,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter adapter = new OleDbDataAdapter(oleDbCommand);
                             DataTable t1 = new DataTable();
                             adapter.Fill(t1);
+                            oleDbConnection.Close();
                             this.dataGridView5.DataSource = t1;
                             dataGridView5.Columns[0].HeaderText = "Time";
                             dataGridView5.Columns[1].HeaderText = "IP";
@@ -199,7 +201,10 @@ namespace WindowsFormsApplication2
                             dataGridView5.Columns[2].Width = 100;
                             dataGridView5.Columns[3].Width = 430;
                         }
+                        break;
                     }
+                    odatareader.Close();
+                    conn.Close();
                 }
                 catch (Exception ex)
                 {
@@ -218,7 +223,7 @@ namespace WindowsFormsApplication2
                     OleDbCommand cmd = new OleDbCommand();
                     cmd.CommandType = System.Data.CommandType.Text;
                     cmd.Connection = conn;
-                    cmd.CommandText = "Select * from databaseinfo ";
+                    cmd.CommandText = "Select * from databaseinfo ORDER BY statu DESC";
                     OleDbDataReader odatareader = cmd.ExecuteReader();
                     DataTable inf = new DataTable();
                     int arg = odatareader.FieldCount;
@@ -245,6 +250,7 @@ namespace WindowsFormsApplication2
                                     MySqlDataAdapter dbAdapter = new MySqlDataAdapter(sql, conn1);
                                     DataTable dTable = new DataTable("log");
                                     dbAdapter.Fill(dTable);
+                                    conn1.Close();
                                     this.dataGridView5.DataSource = dTable;
                                     dataGridView5.Columns[0].HeaderText = "Time";
                                         dataGridView5.Columns[1].HeaderText = "IP";
@@ -284,6 +290,7 @@ namespace WindowsFormsApplication2
                                     SqlDataAdapter dbAdapter = new SqlDataAdapter(sql, conn1);
                                     DataTable dTable = new DataTable("log");
                                     dbAdapter.Fill(dTable);
+                                    conn1.Close();
                                     this.dataGridView5.DataSource = dTable;
                                     dataGridView5.Columns[0].HeaderText = "Time";
                                     dataGridView5.Columns[1].HeaderText = "IP";
@@ -326,6 +333,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter adapter = new OleDbDataAdapter(oleDbCommand);
                             DataTable t1 = new DataTable();
                             adapter.Fill(t1);
+                            oleDbConnection.Close();
                             this.dataGridView5.DataSource = t1;
                             dataGridView5.Columns[0].HeaderText = "Time";
                             dataGridView5.Columns[1].HeaderText = "IP";
@@ -336,7 +344,10 @@ namespace WindowsFormsApplication2
                             dataGridView5.Columns[2].Width = 100;
                             dataGridView5.Columns[3].Width = 430;
                         }
+                        break;
                     }
+                    odatareader.Close();
+                    conn.Close();
                 }
 
                 catch (Exception ex)
@@ -362,7 +373,7 @@ namespace WindowsFormsApplication2
                 OleDbCommand cmd = new OleDbCommand();
                 cmd.CommandType = System.Data.CommandType.Text;
                 cmd.Connection = conn;
-                cmd.CommandText = "Select * from databaseinfo ";
+                cmd.CommandText = "Select * from databaseinfo ORDER BY statu DESC";
                 OleDbDataReader odatareader = cmd.ExecuteReader();
                 DataTable inf = new DataTable();
                 int arg = odatareader.FieldCount;
@@ -391,11 +402,12 @@ namespace WindowsFormsApplication2
                                     conn1.Open();
                                     // MySQL LIMIT offset,count. With a page size of 20 and page2
                                     // at 1, this gives LIMIT 20,20, which returns the 21st to 40th
-                                    // rows.
-                                    String sql = "Select  eventtime,ip,pdu,event from events LIMIT " + (int.Parse(this.comboBox3.SelectedItem.ToString()) * int.Parse(this.page2.Text)).ToString() + "," + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString();
+                                    // rows, newest first as the first page.
+                                    String sql = "Select  eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + (int.Parse(this.comboBox3.SelectedItem.ToString()) * int.Parse(this.page2.Text)).ToString() + "," + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString();
                                     MySqlDataAdapter dbAdapter = new MySqlDataAdapter(sql, conn1);
                                     DataTable dTable = new DataTable("log");
                                     dbAdapter.Fill(dTable);
+                                    conn1.Close();
                                     this.dataGridView5.DataSource = dTable;
                                     dataGridView5.Columns[0].HeaderText = "Time";
                                     dataGridView5.Columns[1].HeaderText = "IP";
@@ -439,15 +451,16 @@ namespace WindowsFormsApplication2
                                     SqlCommand cmd1 = conn1.CreateCommand();
                                     conn1.Open();
                                     // SQL Server paging skips the first size × page2 eventtime
-                                    // values in ascending order, then takes the next TOP size
-                                    // rows. With a size of 20 and page2 at 2, the 40 lowest
-                                    // eventtimes are excluded. Any row whose eventtime equals one
+                                    // values newest first, as the first page, then takes the next
+                                    // TOP size rows in that order. With a size of 20 and page2 at
+                                    // 2, the 40 newest eventtimes are excluded. Any row whose eventtime equals one
                                     // of the skipped values is excluded too, even if that row was
                                     // not itself among those shown.
-                                    String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(this.comboBox3.SelectedItem.ToString()) * int.Parse(this.page2.Text)).ToString() + " [eventtime] from events  ORDER BY [eventtime] )";
+                                    String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(this.comboBox3.SelectedItem.ToString()) * int.Parse(this.page2.Text)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
                                     SqlDataAdapter dbAdapter = new SqlDataAdapter(sql, conn1);
                                     DataTable dTable = new DataTable("log");
                                     dbAdapter.Fill(dTable);
+                                    conn1.Close();
                                     this.dataGridView5.DataSource = dTable;
                                     dataGridView5.Columns[0].HeaderText = "Time";
                                     dataGridView5.Columns[1].HeaderText = "IP";
@@ -488,10 +501,9 @@ namespace WindowsFormsApplication2
                         if (int.Parse(this.page2.Text) < int.Parse(this.countoage2.Text))
                         {
                             string cb = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
-                            // The Jet query has the same structure as the SQL Server one. The
-                            // outer TOP has no ORDER BY, so the order of rows within a page is
-                            // left to the provider.
-                            String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(this.comboBox3.SelectedItem.ToString()) * int.Parse(this.page2.Text)).ToString() + " [eventtime] from events  ORDER BY [eventtime] )";
+                            // The Jet query has the same structure and order as the SQL Server
+                            // one.
+                            String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(this.comboBox3.SelectedItem.ToString()) * int.Parse(this.page2.Text)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
                             OleDbConnection oleDbConnection = new OleDbConnection(cb);
                             OleDbCommand oleDbCommand = new OleDbCommand(sql, oleDbConnection);
                             oleDbConnection.Open();
@@ -499,6 +511,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter adapter = new OleDbDataAdapter(oleDbCommand);
                             DataTable t1 = new DataTable();
                             adapter.Fill(t1);
+                            oleDbConnection.Close();
                             this.dataGridView5.DataSource = t1;
                             dataGridView5.Columns[0].HeaderText = "Time";
                             dataGridView5.Columns[1].HeaderText = "IP";
@@ -514,7 +527,11 @@ namespace WindowsFormsApplication2
                         }
 
                     }
+                    // The first row, the active one if any, loads and moves the page once.
+                    break;
                 }
+                odatareader.Close();
+                conn.Close();
              }
         
             catch (Exception ex)

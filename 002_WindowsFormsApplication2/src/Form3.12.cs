@@ -43,7 +43,7 @@ namespace WindowsFormsApplication2
 					OleDbCommand oleDbCommand = new OleDbCommand();
 					oleDbCommand.CommandType = CommandType.Text;
 					oleDbCommand.Connection = oleDbConnection;
-					oleDbCommand.CommandText = "Select * from databaseinfo ";
+					oleDbCommand.CommandText = "Select * from databaseinfo ORDER BY statu DESC";
 					OleDbDataReader oleDbDataReader = oleDbCommand.ExecuteReader();
 					DataTable dataTable = new DataTable();
 					int fieldCount = oleDbDataReader.FieldCount;
@@ -63,7 +63,7 @@ namespace WindowsFormsApplication2
 							{
 								if (int.Parse(page2.Text) > 1)
 								{
-									string text = "Select eventtime,ip,pdu,event from events LIMIT " + comboBox3.SelectedItem.ToString();
+									string text = "Select eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + comboBox3.SelectedItem.ToString();
 									// page2 is decremented before the query is built, so the query
 									// targets the page being moved to.
 									page2.Text = (int.Parse(page2.Text) - 1).ToString();
@@ -74,8 +74,9 @@ namespace WindowsFormsApplication2
 									else
 									{
 										// Offset is page size times (the new page minus one). With
-										// 10 per page and page2 now 3 this gives "LIMIT 20,10".
-										text = "Select  eventtime,ip,pdu,event from events LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
+										// 10 per page and page2 now 3 this gives "LIMIT 20,10",
+										// newest first as the first page.
+										text = "Select  eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
 									}
 									try
 									{
@@ -86,6 +87,7 @@ namespace WindowsFormsApplication2
 										MySqlDataAdapter mySqlDataAdapter = new MySqlDataAdapter(text, mySqlConnection);
 										DataTable dataTable2 = new DataTable("log");
 										mySqlDataAdapter.Fill(dataTable2);
+										mySqlConnection.Close();
 										dataGridView5.DataSource = dataTable2;
 										dataGridView5.Columns[0].HeaderText = "Time";
 										dataGridView5.Columns[1].HeaderText = "IP";
@@ -95,7 +97,7 @@ namespace WindowsFormsApplication2
 										dataGridView5.Columns[1].Width = 160;
 										dataGridView5.Columns[2].Width = 100;
 										dataGridView5.Columns[3].Width = 430;
-										continue;
+										break;
 									}
 									catch (Exception ex)
 									{
@@ -113,23 +115,23 @@ namespace WindowsFormsApplication2
 											MessageBox.Show("Good bye");
 											Close();
 										}
-										continue;
+										break;
 									}
 								}
-								continue;
+								break;
 							}
 							if (oleDbDataReader[0].ToString() == "mssql")
 							{
 								if (int.Parse(page2.Text) > 1)
 								{
-									string text4 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ";
+									string text4 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
 									page2.Text = (int.Parse(page2.Text) - 1).ToString();
 									if (page2.Text != "1")
 									{
 										// SQL Server here pages with TOP and NOT IN, skipping the
-										// first rows taken in eventtime order. With 10 per page
-										// and page2 now 3, the subquery takes TOP 20.
-										text4 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events  where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] )";
+										// first rows taken newest first, as the first page. With 10
+										// per page and page2 now 3, the subquery takes TOP 20.
+										text4 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events  where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
 									}
 									try
 									{
@@ -140,6 +142,7 @@ namespace WindowsFormsApplication2
 										SqlDataAdapter sqlDataAdapter = new SqlDataAdapter(text4, sqlConnection);
 										DataTable dataTable3 = new DataTable("log");
 										sqlDataAdapter.Fill(dataTable3);
+										sqlConnection.Close();
 										dataGridView5.DataSource = dataTable3;
 										dataGridView5.Columns[0].HeaderText = "Time";
 										dataGridView5.Columns[1].HeaderText = "IP";
@@ -167,14 +170,14 @@ namespace WindowsFormsApplication2
 									}
 								}
 							}
-							continue;
+							break;
 						}
-						// Reached for rows not marked "1", and the events are then read from the
-						// local Jet file. Each such row runs the query again and rebinds the grid.
+						// Reached for a row not marked "1" (no row is active), and the events are
+						// then read from the local Jet file.
 						if (int.Parse(page2.Text) > 1)
 						{
 							string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-							string text3 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events";
+							string text3 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
 							page2.Text = (int.Parse(page2.Text) - 1).ToString();
 							if (page2.Text == "1")
 							{
@@ -183,7 +186,7 @@ namespace WindowsFormsApplication2
 							{
 								// Same TOP / NOT IN paging as the SQL Server branch, using Jet
 								// syntax.
-								text3 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] )";
+								text3 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
 							}
 							OleDbConnection selectConnection = new OleDbConnection(connectionString);
 							OleDbCommand oleDbCommand2 = new OleDbCommand(text3, selectConnection);
@@ -192,6 +195,7 @@ namespace WindowsFormsApplication2
 							OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter(oleDbCommand2);
 							DataTable dataTable2 = new DataTable();
 							oleDbDataAdapter.Fill(dataTable2);
+							selectConnection.Close();
 							dataGridView5.DataSource = dataTable2;
 							dataGridView5.Columns[0].HeaderText = "Time";
 							dataGridView5.Columns[1].HeaderText = "IP";
@@ -202,7 +206,11 @@ namespace WindowsFormsApplication2
 							dataGridView5.Columns[2].Width = 100;
 							dataGridView5.Columns[3].Width = 430;
 						}
+						// The first row, the active one if any, loads and moves the page once.
+						break;
 					}
+					oleDbDataReader.Close();
+					oleDbConnection.Close();
 				}
 				catch (Exception ex2)
 				{

@@ -19,10 +19,9 @@ namespace WindowsFormsApplication2
         /// <summary>
         /// Reloads dataGridView4 when the rows-per-page choice changes. It first sets the page
         /// count and resets to page 1, then picks a query by the value of level. A level of "0"
-        /// reads group rows from groupinfo; "1" and "2" read device rows by deviceid. The choice
-        /// "ALL" removes the row cap but also changes which queries run. Under "ALL", level "2"
-        /// gets its own outlet query against pduinfo2; under a numeric choice, level "2" shares the
-        /// level "1" query.
+        /// reads group rows from groupinfo; "1" reads device rows by deviceid. The choice "ALL"
+        /// removes the row cap but also changes which queries run. Level "2" always gets its own
+        /// outlet query against pduinfo2, capped by a numeric choice.
         /// </summary>
         private void comboBox2_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -59,7 +58,8 @@ namespace WindowsFormsApplication2
             }
             // The numeric item chosen here is pasted into the SQL text as the LIMIT or TOP value,
             // not bound as a parameter. Because of that it must stay plain integer text.
-            if (comboBox2.SelectedItem.ToString() != "ALL")
+            // An outlet (level "2") always takes the second path, which limits its own query.
+            if ((comboBox2.SelectedItem.ToString() != "ALL") && (level != "2"))
             {
                 // Level "0" is the group view, keyed by groupname.
                 if (level == "0")
@@ -83,7 +83,7 @@ namespace WindowsFormsApplication2
                             // The databaseinfo columns are read by position. Index 0 is the engine
                             // type ("mysql" or "mssql"), 1 is the server, 2 the database, 3 the
                             // user id, 4 the password, and 5 the active flag.
-                            databaseconfig.CommandText = "SELECT * FROM databaseinfo ";
+                            databaseconfig.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
 
                             OleDbDataReader readdatabase = databaseconfig.ExecuteReader();
                             // schemaTable only collects the reader's column names, and nothing
@@ -96,10 +96,9 @@ namespace WindowsFormsApplication2
                                 string column = readdatabase.GetName(i);
                                 schemaTable.Columns.Add(column);
                             }
-                            // Every databaseinfo row is handled in turn, and each one that matches
-                            // rebinds the grid. When several rows match, the grid ends up showing
-                            // the result of the last one. An inactive row does not break the loop;
-                            // it runs the local Access query instead.
+                            // The active row ("1") sorts first, and the loop ends after the first
+                            // row, so one row decides what the grid shows. An inactive row runs
+                            // the local Access query instead.
                             while (readdatabase.Read())
                             {
                                 // Only a flag value of exactly "1" sends the query to a remote
@@ -139,6 +138,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable data = new DataTable("log");
                                             dbdataset.Fill(data);
+                                            connect.Close();
                                             // Rebinding DataSource regenerates the columns, so the
                                             // header and width settings below must come after it.
                                             dataGridView4.DataSource = data;
@@ -217,6 +217,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable data = new DataTable("log");
                                             dbdataset.Fill(data);
+                                            m.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -281,6 +282,7 @@ namespace WindowsFormsApplication2
 
                                     DataTable dt = new DataTable();
                                     data.Fill(dt);
+                                    objConn.Close();
 
                                     // The header and width setup below has to run after binding,
                                     // just as in the remote branches.
@@ -295,7 +297,10 @@ namespace WindowsFormsApplication2
 
 
                                 }
+                                break;
                             }
+                            readdatabase.Close();
+                            thisConnection.Close();
                         }
 
 
@@ -312,7 +317,7 @@ namespace WindowsFormsApplication2
 
                 }
                 // The single | evaluates both comparisons. With plain strings this gives the same
-                // result as ||.
+                // result as ||. Level "2" does not reach this paged path (see above).
                 if (level == "1" | level == "2")
                 {
                     // With an empty deviceid nothing is queried.
@@ -329,7 +334,7 @@ namespace WindowsFormsApplication2
                             OleDbCommand databaseconfig = new OleDbCommand();
                             databaseconfig.CommandType = CommandType.Text;
                             databaseconfig.Connection = thisConnection;
-                            databaseconfig.CommandText = "SELECT * FROM databaseinfo ";
+                            databaseconfig.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
 
                             OleDbDataReader readdatabase = databaseconfig.ExecuteReader();
                             DataTable schemaTable = new DataTable();
@@ -362,6 +367,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable data = new DataTable("log");
                                             dbdataset.Fill(data);
+                                            connect.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
@@ -420,6 +426,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable data = new DataTable("log");
                                             dbdataset.Fill(data);
+                                            m.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
@@ -476,6 +483,7 @@ namespace WindowsFormsApplication2
 
                                     DataTable dt = new DataTable();
                                     data.Fill(dt);
+                                    objConn.Close();
 
                                     dataGridView4.DataSource = dt;
                                     dataGridView4.Columns[0].HeaderText = "Date";
@@ -495,7 +503,10 @@ namespace WindowsFormsApplication2
 
 
                                 }
+                                break;
                             }
+                            readdatabase.Close();
+                            thisConnection.Close();
                         }
 
 
@@ -530,7 +541,7 @@ namespace WindowsFormsApplication2
                             databaseconfig.Connection = thisConnection;
                             // The trailing spaces in the command text make no difference to the
                             // query.
-                            databaseconfig.CommandText = "SELECT * FROM databaseinfo  ";
+                            databaseconfig.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
 
                             OleDbDataReader readdatabase = databaseconfig.ExecuteReader();
                             DataTable schemaTable = new DataTable();
@@ -573,6 +584,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable data = new DataTable("log");
                                             dbdataset.Fill(data);
+                                            connect.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -627,6 +639,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable data = new DataTable("log");
                                             dbdataset.Fill(data);
+                                            m.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -686,6 +699,7 @@ namespace WindowsFormsApplication2
 
                                     DataTable dt = new DataTable();
                                     data.Fill(dt);
+                                    objConn.Close();
 
                                     dataGridView4.DataSource = dt;
                                     dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -696,7 +710,10 @@ namespace WindowsFormsApplication2
                                     dataGridView4.Columns[2].Width = 294;
 
                                 }
+                                break;
                             }
+                            readdatabase.Close();
+                            thisConnection.Close();
                         }
 
 
@@ -710,8 +727,8 @@ namespace WindowsFormsApplication2
                     }
 
                 }
-                // Under "ALL", level "1" and level "2" load different tables; under a numeric
-                // choice they share the pduinfo query.
+                // Level "1" loads pduinfo here and level "2" pduinfo2 below, the latter for every
+                // page size.
                 if (level == "1")
                 {
                     if (deviceid != "")
@@ -726,7 +743,7 @@ namespace WindowsFormsApplication2
                             OleDbCommand databaseconfig = new OleDbCommand();
                             databaseconfig.CommandType = CommandType.Text;
                             databaseconfig.Connection = thisConnection;
-                            databaseconfig.CommandText = "SELECT * FROM databaseinfo ";
+                            databaseconfig.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
 
                             OleDbDataReader readdatabase = databaseconfig.ExecuteReader();
                             DataTable schemaTable = new DataTable();
@@ -757,6 +774,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable data = new DataTable("log");
                                             dbdataset.Fill(data);
+                                            connect.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
@@ -811,6 +829,7 @@ namespace WindowsFormsApplication2
 
                                             DataTable data = new DataTable("log");
                                             dbdataset.Fill(data);
+                                            m.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
@@ -865,6 +884,7 @@ namespace WindowsFormsApplication2
 
                                     DataTable dt = new DataTable();
                                     data.Fill(dt);
+                                    objConn.Close();
 
                                     dataGridView4.DataSource = dt;
                                     dataGridView4.Columns[0].HeaderText = "Date";
@@ -883,7 +903,10 @@ namespace WindowsFormsApplication2
                                     dataGridView4.Columns[6].Width = 100;
 
                                 }
+                                break;
                             }
+                            readdatabase.Close();
+                            thisConnection.Close();
                         }
 
 
@@ -903,6 +926,9 @@ namespace WindowsFormsApplication2
                 {
                     if (deviceid != "")
                     {
+                        // A page size other than "ALL" takes that many of the outlet's rows, newest first.
+                        string top = (comboBox2.SelectedItem.ToString() != "ALL") ? ("TOP " + comboBox2.SelectedItem.ToString() + " ") : "";
+                        string limit = (comboBox2.SelectedItem.ToString() != "ALL") ? (" LIMIT " + comboBox2.SelectedItem.ToString()) : "";
 
                         label32.Text = "Hotname:         " + deviceid;
                         OleDbConnection thisConnection = new OleDbConnection();
@@ -913,7 +939,7 @@ namespace WindowsFormsApplication2
                             OleDbCommand databaseconfig = new OleDbCommand();
                             databaseconfig.CommandType = CommandType.Text;
                             databaseconfig.Connection = thisConnection;
-                            databaseconfig.CommandText = "SELECT * FROM databaseinfo ";
+                            databaseconfig.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
 
                             OleDbDataReader readdatabase = databaseconfig.ExecuteReader();
                             DataTable schemaTable = new DataTable();
@@ -947,7 +973,7 @@ namespace WindowsFormsApplication2
                                             {
                                                 // Two named parameters, @ip and @pduname, are bound
                                                 // separately below.
-                                                string str = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC";
+                                                string str = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC" + limit;
 
 
                                                 MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
@@ -956,6 +982,7 @@ namespace WindowsFormsApplication2
 
                                                 DataTable data = new DataTable("log");
                                                 dbdataset.Fill(data);
+                                                connect.Close();
                                                 dataGridView4.DataSource = data;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
                                                 dataGridView4.Columns[1].HeaderText = "Time";
@@ -980,13 +1007,14 @@ namespace WindowsFormsApplication2
                                             {
                                                 // The column name curent must match pduinfo2 exactly
                                                 // as spelled here.
-                                                string str = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC";
+                                                string str = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC" + limit;
                                                 MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
                                                 dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
                                                 dbdataset.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
 
                                                 DataTable data = new DataTable("log");
                                                 dbdataset.Fill(data);
+                                                connect.Close();
                                                 dataGridView4.DataSource = data;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
                                                 dataGridView4.Columns[1].HeaderText = "Time";
@@ -1038,13 +1066,14 @@ namespace WindowsFormsApplication2
                                             {
 
 
-                                                string str = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC";
+                                                string str = "Select " + top + "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC";
                                                 SqlDataAdapter dbdataset = new SqlDataAdapter(str, m);
                                                 dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
                                                 dbdataset.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
 
                                                 DataTable data = new DataTable("log");
                                                 dbdataset.Fill(data);
+                                                m.Close();
                                                 dataGridView4.DataSource = data;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
                                                 dataGridView4.Columns[1].HeaderText = "Time";
@@ -1064,13 +1093,14 @@ namespace WindowsFormsApplication2
                                             }
                                             else
                                             {
-                                                string str = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC";
+                                                string str = "Select " + top + "pduname,pdutime,curent from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC";
                                                 SqlDataAdapter dbdataset = new SqlDataAdapter(str, m);
                                                 dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
                                                 dbdataset.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
 
                                                 DataTable data = new DataTable("log");
                                                 dbdataset.Fill(data);
+                                                m.Close();
                                                 dataGridView4.DataSource = data;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
                                                 dataGridView4.Columns[1].HeaderText = "Time";
@@ -1113,7 +1143,7 @@ namespace WindowsFormsApplication2
                                         // Two positional placeholders are used, so the two
                                         // AddWithValue calls must stay in this order: ip first,
                                         // then pduname.
-                                        string str = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= ?" + " AND pduname= ?" + " ORDER BY pdutime DESC";
+                                        string str = "Select " + top + "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= ?" + " AND pduname= ?" + " ORDER BY pdutime DESC";
                                         OleDbConnection objConn = new OleDbConnection(connectionString);
                                         OleDbCommand cmd = new OleDbCommand(str, objConn);
                                         // This value binds to the first '?', ip, and lv3name binds
@@ -1126,6 +1156,7 @@ namespace WindowsFormsApplication2
 
                                         DataTable dt = new DataTable();
                                         data.Fill(dt);
+                                        objConn.Close();
 
                                         dataGridView4.DataSource = dt;
                                         dataGridView4.Columns[0].HeaderText = "Name";
@@ -1151,7 +1182,7 @@ namespace WindowsFormsApplication2
 
                                         // Same positional order applies: deviceid first, then
                                         // lv3name.
-                                        string str = "Select pduname,pdutime,curent from pduinfo2 where ip= ?" + " AND pduname= ?" + " ORDER BY pdutime DESC";
+                                        string str = "Select " + top + "pduname,pdutime,curent from pduinfo2 where ip= ?" + " AND pduname= ?" + " ORDER BY pdutime DESC";
                                         OleDbConnection objConn = new OleDbConnection(connectionString);
                                         OleDbCommand cmd = new OleDbCommand(str, objConn);
                                         cmd.Parameters.AddWithValue("?", deviceid);
@@ -1162,6 +1193,7 @@ namespace WindowsFormsApplication2
 
                                         DataTable dt = new DataTable();
                                         data.Fill(dt);
+                                        objConn.Close();
 
                                         dataGridView4.DataSource = dt;
                                         dataGridView4.Columns[0].HeaderText = "Name";
@@ -1176,7 +1208,10 @@ namespace WindowsFormsApplication2
 
 
                                 }
+                                break;
                             }
+                            readdatabase.Close();
+                            thisConnection.Close();
                         }
 
 

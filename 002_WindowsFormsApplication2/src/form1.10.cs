@@ -24,11 +24,11 @@ namespace WindowsFormsApplication2
 
         /// <summary>
         /// Reloads dataGridView4 when the page size changes. It resets to page 1, recomputes the
-        /// page count, then reads every row of databaseinfo in the local Jet file to decide which
+        /// page count, then reads the first row of databaseinfo in the local Jet file to decide which
         /// store to query. "ALL" loads every matching row; any other item is used as a row limit.
         /// level picks what is shown: "0" is a group, "1" is a device, and "2" is an outlet named
-        /// by lv3name. With a row limit, level "2" runs the same pduinfo device query as level "1",
-        /// and only the "ALL" path reads pduinfo2.
+        /// by lv3name. Level "2" always takes the "ALL" path, which reads the outlet's pduinfo2
+        /// rows, with the row limit when one is chosen.
         /// </summary>
         private void comboBox2_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -56,7 +56,8 @@ namespace WindowsFormsApplication2
             }
             // The same test is repeated here to choose between limited queries and full queries.
             // Its result matches the test above, because SelectedItem is not changed in between.
-            if (this.comboBox2.SelectedItem.ToString() != "ALL")
+            // An outlet (level "2") always takes the second path, which limits its own query.
+            if ((this.comboBox2.SelectedItem.ToString() != "ALL") && (this.level != "2"))
             {
                 if (this.level == "0")
                 {
@@ -80,7 +81,7 @@ namespace WindowsFormsApplication2
                             // databaseinfo is read through a reader that stays open on this
                             // connection for the whole loop. Each remote query below uses its own
                             // separate connection.
-                            command1.CommandText = "SELECT * FROM databaseinfo ";
+                            command1.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
                             OleDbDataReader reader = command1.ExecuteReader();
                             DataTable table = new DataTable();
                             int fieldCount = reader.FieldCount;
@@ -89,9 +90,8 @@ namespace WindowsFormsApplication2
                                 string str5 = reader.GetName(i);
                                 table.Columns.Add(str5);
                             }
-                            // Every row of databaseinfo is processed in turn, and each one rebinds
-                            // dataGridView4. With several rows, the grid ends up showing the
-                            // result of the last row that loaded successfully.
+                            // The active row ("1") sorts first, and the loop ends after the first
+                            // row, so one row decides what dataGridView4 shows.
                             while (reader.Read())
                             {
                                 // Column 5 of databaseinfo equal to "1" selects a remote store.
@@ -141,6 +141,7 @@ namespace WindowsFormsApplication2
                                             adapter.SelectCommand.Parameters.AddWithValue("@groupname", this.groupname);
                                             DataTable dt = new DataTable("log");
                                             adapter.Fill(dt);
+                                            conn.Close();
                                             this.dataGridView4.DataSource = dt;
                                             // These header and width assignments assume the query
                                             // returns at least three columns in this order. They
@@ -161,9 +162,9 @@ namespace WindowsFormsApplication2
                                         {
                                             // The full exception text, including the stack trace,
                                             // goes into the prompt. Yes opens databassetting
-                                            // without blocking, so the loop carries on with the
-                                            // next databaseinfo row. No closes this form, but the
-                                            // rest of the handler still runs until the loop ends.
+                                            // without blocking, and the loop ends after this row.
+                                            // No closes this form, but the rest of the handler
+                                            // still runs.
                                             DialogResult result = MessageBox.Show(exception3.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (result == DialogResult.Yes)
                                             {
@@ -204,6 +205,7 @@ namespace WindowsFormsApplication2
                                             adapter4.SelectCommand.Parameters.AddWithValue("@groupname", this.groupname);
                                             DataTable table4 = new DataTable("log");
                                             adapter4.Fill(table4);
+                                            connection4.Close();
                                             this.dataGridView4.DataSource = table4;
                                             this.dataGridView4.Columns[0].HeaderText = "Group Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -232,8 +234,7 @@ namespace WindowsFormsApplication2
                                 else
                                 {
                                     // The Jet branch has no inner try block. A failure here goes
-                                    // to the outer catch, which shows only the message and skips
-                                    // any remaining databaseinfo rows.
+                                    // to the outer catch, which shows only the message.
                                     string cmdText = "";
                                     // The local store is always the fixed path C:\pdu.mdb opened
                                     // through the Jet 4.0 provider.
@@ -262,6 +263,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter adapter3 = new OleDbDataAdapter(selectCommand);
                                     DataTable table3 = new DataTable();
                                     adapter3.Fill(table3);
+                                    selectConnection.Close();
                                     this.dataGridView4.DataSource = table3;
                                     this.dataGridView4.Columns[0].HeaderText = "Group Name";
                                     this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -270,7 +272,10 @@ namespace WindowsFormsApplication2
                                     this.dataGridView4.Columns[1].Width = 0x125;
                                     this.dataGridView4.Columns[2].Width = 0x126;
                                 }
+                                break;
                             }
+                            reader.Close();
+                            connection.Close();
                         }
                         catch (Exception exception7)
                         {
@@ -281,8 +286,8 @@ namespace WindowsFormsApplication2
                     }
                 }
                 // "|" evaluates both comparisons. Because both are simple string compares with no
-                // side effects, this behaves the same as "||". Levels "1" and "2" share one device
-                // query in the paged path.
+                // side effects, this behaves the same as "||". Level "2" does not reach this paged
+                // path (see above), so this is the device query.
                 if ((this.level == "1") | (this.level == "2"))
                 {
                     // An empty deviceid loads nothing and leaves the grid as it was, but countoage
@@ -300,7 +305,7 @@ namespace WindowsFormsApplication2
                             OleDbCommand command2 = new OleDbCommand();
                             command2.CommandType = CommandType.Text;
                             command2.Connection = connection3;
-                            command2.CommandText = "SELECT * FROM databaseinfo ";
+                            command2.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
                             OleDbDataReader reader2 = command2.ExecuteReader();
                             DataTable table2 = new DataTable();
                             int num3 = reader2.FieldCount;
@@ -332,6 +337,7 @@ namespace WindowsFormsApplication2
                                             adapter2.SelectCommand.Parameters.AddWithValue("@ip", this.deviceid);
                                             DataTable table5 = new DataTable("log");
                                             adapter2.Fill(table5);
+                                            conn2.Close();
                                             this.dataGridView4.DataSource = table5;
                                             // Seven columns are indexed here, which matches the
                                             // seven fields selected in the query above.
@@ -383,6 +389,7 @@ namespace WindowsFormsApplication2
                                             adapter8.SelectCommand.Parameters.AddWithValue("@ip", this.deviceid);
                                             DataTable table8 = new DataTable("log");
                                             adapter8.Fill(table8);
+                                            connection8.Close();
                                             this.dataGridView4.DataSource = table8;
                                             this.dataGridView4.Columns[0].HeaderText = "Date";
                                             this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -430,6 +437,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter da = new OleDbDataAdapter(cmd);
                                     DataTable dt = new DataTable();
                                     da.Fill(dt);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = dt;
                                     this.dataGridView4.Columns[0].HeaderText = "Date";
                                     this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -446,7 +454,10 @@ namespace WindowsFormsApplication2
                                     this.dataGridView4.Columns[5].Width = 100;
                                     this.dataGridView4.Columns[6].Width = 100;
                                 }
+                                break;
                             }
+                            reader2.Close();
+                            connection3.Close();
                         }
                         catch (Exception exception13)
                         {
@@ -458,7 +469,7 @@ namespace WindowsFormsApplication2
             else
             {
                 // The "ALL" path loads every matching row. Named groups and devices are sorted
-                // newest first.
+                // newest first. An outlet's rows come here for every page size.
                 if (this.level == "0")
                 {
                     if (this.groupname != "")
@@ -473,7 +484,7 @@ namespace WindowsFormsApplication2
                             OleDbCommand command6 = new OleDbCommand();
                             command6.CommandType = CommandType.Text;
                             command6.Connection = connection5;
-                            command6.CommandText = "SELECT * FROM databaseinfo  ";
+                            command6.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
                             OleDbDataReader reader4 = command6.ExecuteReader();
                             DataTable table4 = new DataTable();
                             int num5 = reader4.FieldCount;
@@ -513,6 +524,7 @@ namespace WindowsFormsApplication2
                                             adapter7.SelectCommand.Parameters.AddWithValue("@groupname", this.groupname);
                                             DataTable dt = new DataTable("log");
                                             adapter7.Fill(dt);
+                                            conn.Close();
                                             this.dataGridView4.DataSource = dt;
                                             this.dataGridView4.Columns[0].HeaderText = "Group Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -561,6 +573,7 @@ namespace WindowsFormsApplication2
                                             adapter5.SelectCommand.Parameters.AddWithValue("@groupname", this.groupname);
                                             DataTable dt = new DataTable("log");
                                             adapter5.Fill(dt);
+                                            connection7.Close();
                                             this.dataGridView4.DataSource = dt;
                                             this.dataGridView4.Columns[0].HeaderText = "Group Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -612,6 +625,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter adapter6 = new OleDbDataAdapter(selectCommand);
                                     DataTable table6 = new DataTable();
                                     adapter6.Fill(table6);
+                                    selectConnection.Close();
                                     this.dataGridView4.DataSource = table6;
                                     this.dataGridView4.Columns[0].HeaderText = "Group Name";
                                     this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -620,7 +634,10 @@ namespace WindowsFormsApplication2
                                     this.dataGridView4.Columns[1].Width = 0x125;
                                     this.dataGridView4.Columns[2].Width = 0x126;
                                 }
+                                break;
                             }
+                            reader4.Close();
+                            connection5.Close();
                         }
                         catch (Exception exception19)
                         {
@@ -644,7 +661,7 @@ namespace WindowsFormsApplication2
                             OleDbCommand command8 = new OleDbCommand();
                             command8.CommandType = CommandType.Text;
                             command8.Connection = connection6;
-                            command8.CommandText = "SELECT * FROM databaseinfo ";
+                            command8.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
                             OleDbDataReader reader5 = command8.ExecuteReader();
                             DataTable table5 = new DataTable();
                             int num7 = reader5.FieldCount;
@@ -673,6 +690,7 @@ namespace WindowsFormsApplication2
                                             adapter2.SelectCommand.Parameters.AddWithValue("@ip", this.deviceid);
                                             DataTable table6 = new DataTable("log");
                                             adapter2.Fill(table6);
+                                            conn2.Close();
                                             this.dataGridView4.DataSource = table6;
                                             this.dataGridView4.Columns[0].HeaderText = "Date";
                                             this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -721,6 +739,7 @@ namespace WindowsFormsApplication2
                                             adapter9.SelectCommand.Parameters.AddWithValue("@ip", this.deviceid);
                                             DataTable table9 = new DataTable("log");
                                             adapter9.Fill(table9);
+                                            connection9.Close();
                                             this.dataGridView4.DataSource = table9;
                                             this.dataGridView4.Columns[0].HeaderText = "Date";
                                             this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -768,6 +787,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter da = new OleDbDataAdapter(cmd);
                                     DataTable dt = new DataTable();
                                     da.Fill(dt);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = dt;
                                     this.dataGridView4.Columns[0].HeaderText = "Date";
                                     this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -784,7 +804,10 @@ namespace WindowsFormsApplication2
                                     this.dataGridView4.Columns[5].Width = 100;
                                     this.dataGridView4.Columns[6].Width = 100;
                                 }
+                                break;
                             }
+                            reader5.Close();
+                            connection6.Close();
                         }
                         catch (Exception exception25)
                         {
@@ -804,6 +827,9 @@ namespace WindowsFormsApplication2
                 if (this.deviceid != "")
                 {
                     string[] textArray61;
+                    // A page size other than "ALL" takes that many of the outlet's rows, newest first.
+                    string top = (this.comboBox2.SelectedItem.ToString() != "ALL") ? ("TOP " + this.comboBox2.SelectedItem.ToString() + " ") : "";
+                    string limit = (this.comboBox2.SelectedItem.ToString() != "ALL") ? (" LIMIT " + this.comboBox2.SelectedItem.ToString()) : "";
                     this.label32.Text = "Hotname:         " + this.deviceid;
                     OleDbConnection connection4 = new OleDbConnection();
                     connection4.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\" + @"pdu.mdb";
@@ -813,7 +839,7 @@ namespace WindowsFormsApplication2
                         OleDbCommand command10 = new OleDbCommand();
                         command10.CommandType = CommandType.Text;
                         command10.Connection = connection4;
-                        command10.CommandText = "SELECT * FROM databaseinfo ";
+                        command10.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
                         OleDbDataReader reader3 = command10.ExecuteReader();
                         DataTable table3 = new DataTable();
                         int num6 = reader3.FieldCount;
@@ -835,7 +861,7 @@ namespace WindowsFormsApplication2
                                         MySqlConnection conn2 = new MySqlConnection(connectionString);
                                         MySqlCommand command3 = conn2.CreateCommand();
                                         conn2.Open();
-                                        // pduadd is called with this OID and deviceid for each
+                                        // pduadd is called with this OID and deviceid for the
                                         // databaseinfo row, after the remote connection is already
                                         // open. Any result other than "N/A" selects the
                                         // seven-column power layout. "N/A" selects the
@@ -845,7 +871,7 @@ namespace WindowsFormsApplication2
                                         {
                                             // The column order must match the seven headers that
                                             // follow: name, time, kW, kWh, V, A, PF.
-                                            string selectQuery = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname= @pduname ORDER BY pdutime DESC";
+                                            string selectQuery = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname= @pduname ORDER BY pdutime DESC" + limit;
                                             MySqlDataAdapter adapter2 = new MySqlDataAdapter(selectQuery, conn2);
                                             adapter2.SelectCommand.Parameters.AddWithValue("@ip", this.deviceid);
                                             // lv3name picks the outlet within the device, and both
@@ -853,6 +879,7 @@ namespace WindowsFormsApplication2
                                             adapter2.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
                                             DataTable table6 = new DataTable("log");
                                             adapter2.Fill(table6);
+                                            conn2.Close();
                                             this.dataGridView4.DataSource = table6;
                                             this.dataGridView4.Columns[0].HeaderText = "Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -874,12 +901,13 @@ namespace WindowsFormsApplication2
                                             // The column is named curent in this query, and that
                                             // name has to match the pduinfo2 schema exactly for
                                             // the query to run.
-                                            string selectQuery = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname= @pduname ORDER BY pdutime DESC";
+                                            string selectQuery = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname= @pduname ORDER BY pdutime DESC" + limit;
                                             MySqlDataAdapter adapter2 = new MySqlDataAdapter(selectQuery, conn2);
                                             adapter2.SelectCommand.Parameters.AddWithValue("@ip", this.deviceid);
                                             adapter2.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
                                             DataTable table6 = new DataTable("log");
                                             adapter2.Fill(table6);
+                                            conn2.Close();
                                             this.dataGridView4.DataSource = table6;
                                             this.dataGridView4.Columns[0].HeaderText = "Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -921,12 +949,13 @@ namespace WindowsFormsApplication2
                                         // "N/A".
                                         if (this.pduadd(".1.3.6.1.4.1.17420.2.2.9.1", this.deviceid) != "N/A")
                                         {
-                                            string selectQuery = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname= @pduname ORDER BY pdutime DESC";
+                                            string selectQuery = "Select " + top + "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname= @pduname ORDER BY pdutime DESC";
                                             SqlDataAdapter adapter10 = new SqlDataAdapter(selectQuery, connection10);
                                             adapter10.SelectCommand.Parameters.AddWithValue("@ip", this.deviceid);
                                             adapter10.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
                                             DataTable table6 = new DataTable("log");
                                             adapter10.Fill(table6);
+                                            connection10.Close();
                                             this.dataGridView4.DataSource = table6;
                                             this.dataGridView4.Columns[0].HeaderText = "Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -947,12 +976,13 @@ namespace WindowsFormsApplication2
                                         {
                                             // The outlet current layout for SQL Server reads the
                                             // same three columns as in MySQL.
-                                            string selectQuery = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname= @pduname ORDER BY pdutime DESC";
+                                            string selectQuery = "Select " + top + "pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname= @pduname ORDER BY pdutime DESC";
                                             SqlDataAdapter adapter10 = new SqlDataAdapter(selectQuery, connection10);
                                             adapter10.SelectCommand.Parameters.AddWithValue("@ip", this.deviceid);
                                             adapter10.SelectCommand.Parameters.AddWithValue("@pduname", this.lv3name);
                                             DataTable table6 = new DataTable("log");
                                             adapter10.Fill(table6);
+                                            connection10.Close();
                                             this.dataGridView4.DataSource = table6;
                                             this.dataGridView4.Columns[0].HeaderText = "Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -986,7 +1016,7 @@ namespace WindowsFormsApplication2
                                 // same check decides the Jet layout.
                                 if (this.pduadd(".1.3.6.1.4.1.17420.2.2.9.1", this.deviceid) != "N/A")
                                 {
-                                    string cmdText = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= ? AND pduname= ? ORDER BY pdutime DESC";
+                                    string cmdText = "Select " + top + "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= ? AND pduname= ? ORDER BY pdutime DESC";
                                     OleDbConnection conn = new OleDbConnection(strConn);
                                     OleDbCommand cmd = new OleDbCommand(cmdText, conn);
                                     conn.Open();
@@ -998,6 +1028,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter da = new OleDbDataAdapter(cmd);
                                     DataTable dt = new DataTable();
                                     da.Fill(dt);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = dt;
                                     this.dataGridView4.Columns[0].HeaderText = "Name";
                                     this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -1018,7 +1049,7 @@ namespace WindowsFormsApplication2
                                 }
                                 else
                                 {
-                                    string cmdText = "Select pduname,pdutime,curent from pduinfo2 where ip= ? AND pduname= ? ORDER BY pdutime DESC";
+                                    string cmdText = "Select " + top + "pduname,pdutime,curent from pduinfo2 where ip= ? AND pduname= ? ORDER BY pdutime DESC";
                                     OleDbConnection conn = new OleDbConnection(strConn);
                                     OleDbCommand cmd = new OleDbCommand(cmdText, conn);
                                     conn.Open();
@@ -1030,6 +1061,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter da = new OleDbDataAdapter(cmd);
                                     DataTable dt = new DataTable();
                                     da.Fill(dt);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = dt;
                                     this.dataGridView4.Columns[0].HeaderText = "Name";
                                     this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -1039,7 +1071,10 @@ namespace WindowsFormsApplication2
                                     this.dataGridView4.Columns[2].Width = 0x126;
                                 }
                             }
+                            break;
                         }
+                        reader3.Close();
+                        connection4.Close();
                     }
                     catch (Exception exception31)
                     {

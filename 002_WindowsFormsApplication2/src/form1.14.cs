@@ -37,7 +37,7 @@ namespace WindowsFormsApplication2
                     OleDbCommand cmd = new OleDbCommand();
                     cmd.CommandType = CommandType.Text;
                     cmd.Connection = conn2;
-                    cmd.CommandText = "Select * from databaseinfo ";
+                    cmd.CommandText = "Select * from databaseinfo ORDER BY statu DESC";
                     OleDbDataReader rd2 = cmd.ExecuteReader();
                     DataTable dt2 = new DataTable();
                     int col2 = rd2.FieldCount;
@@ -60,7 +60,7 @@ namespace WindowsFormsApplication2
                                 // lowest page this handler shows.
                                 if (int.Parse(page2.Text) > 1)
                                 {
-                                    string temp = "Select eventtime,ip,pdu,event from events LIMIT " + comboBox3.SelectedItem.ToString();
+                                    string temp = "Select eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + comboBox3.SelectedItem.ToString();
                                     // The counter is lowered first, and the new value decides the
                                     // query. A result of 1 keeps the plain first-page query.
                                     page2.Text = (int.Parse(page2.Text) - 1).ToString();
@@ -69,8 +69,8 @@ namespace WindowsFormsApplication2
                                     {
                                         // The MySQL offset is page size times (new page minus one).
                                         // With a page size of 20 going from page 3 to page 2, the
-                                        // query is LIMIT 20,20.
-                                        temp = "Select  eventtime,ip,pdu,event from events LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
+                                        // query is LIMIT 20,20, newest first as the first page.
+                                        temp = "Select  eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
                                     }
                                     try
                                     {
@@ -83,6 +83,7 @@ namespace WindowsFormsApplication2
                                         MySqlDataAdapter apter = new MySqlDataAdapter(temp, dbConn);
                                         DataTable table = new DataTable("log");
                                         apter.Fill(table);
+                                        dbConn.Close();
                                         // Binding replaces the grid's columns, so headers and
                                         // widths are set again after every fill. They are
                                         // addressed by position, which matches the four selected
@@ -125,20 +126,20 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(page2.Text) > 1)
                                 {
                                     // SQL Server has no LIMIT, so it uses TOP for the page size.
-                                    string temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ";
+                                    string temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
                                     page2.Text = (int.Parse(page2.Text) - 1).ToString();
                                     if (page2.Text == "1") { }
                                     else
                                     {
                                         // Later pages skip rows whose eventtime is among the first
-                                        // (page size times (new page minus one)) event times in time
-                                        // order. With a page size of 20 and a new page of 2, the
-                                        // first 20 times are excluded.
+                                        // (page size times (new page minus one)) event times, newest
+                                        // first as the first page. With a page size of 20 and a new
+                                        // page of 2, the newest 20 times are excluded.
                                         temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events "
                                        + " where [eventtime]NOT IN (Select TOP "
                                        + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString()
                                        + " [eventtime] from events "
-                                       + " ORDER BY [eventtime] )";
+                                       + " ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
                                     }
                                     try
                                     {
@@ -149,6 +150,7 @@ namespace WindowsFormsApplication2
                                         SqlDataAdapter apter = new SqlDataAdapter(temp, dbConn);
                                         DataTable table = new DataTable("log");
                                         apter.Fill(table);
+                                        dbConn.Close();
                                         dataGridView5.DataSource = table;
                                         dataGridView5.Columns[0].HeaderText = "Time";
                                         dataGridView5.Columns[1].HeaderText = "IP";
@@ -187,7 +189,7 @@ namespace WindowsFormsApplication2
                             {
 
                                 string con = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                                string temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events";
+                                string temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
                                 page2.Text = (int.Parse(page2.Text) - 1).ToString();
                                 if (page2.Text == "1") { }
                                 else
@@ -196,7 +198,7 @@ namespace WindowsFormsApplication2
                                         + " from events where [eventtime]NOT IN (Select TOP "
                                         + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString()
                                         + " [eventtime] from events "
-                                        + " ORDER BY [eventtime] )";
+                                        + " ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
                                 }
                                 OleDbConnection myconn = new OleDbConnection(con);
                                 OleDbCommand oleload = new OleDbCommand(temp, myconn);
@@ -205,6 +207,7 @@ namespace WindowsFormsApplication2
                                 OleDbDataAdapter apter = new OleDbDataAdapter(oleload);
                                 DataTable table = new DataTable();
                                 apter.Fill(table);
+                                myconn.Close();
                                 dataGridView5.DataSource = table;
                                 dataGridView5.Columns[0].HeaderText = "Time";
                                 dataGridView5.Columns[1].HeaderText = "IP";
@@ -216,7 +219,11 @@ namespace WindowsFormsApplication2
                                 dataGridView5.Columns[3].Width = 430;
                             }
                         }
+                        // The first row, the active one if any, loads and moves the page once.
+                        break;
                     }
+                    rd2.Close();
+                    conn2.Close();
                 }
                 catch (Exception p)
                 {
