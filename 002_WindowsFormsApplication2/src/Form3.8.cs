@@ -123,14 +123,13 @@ namespace WindowsFormsApplication2
                                             if (groupname == "All Device")
                                             {
                                                 // MySQL caps rows with LIMIT, while the SQL Server
-                                                // and Access branches use TOP. The MySQL form has no
-                                                // ORDER BY, so which rows fall inside the limit is
-                                                // up to the server.
-                                                str = "Select * from groupinfo LIMIT " + comboBox2.SelectedItem.ToString();
+                                                // and Access branches use TOP. All three order by
+                                                // grouptime ascending.
+                                                str = "Select * from groupinfo ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
                                             }
                                             else
                                             {
-                                                str = "Select * from groupinfo where groupname= @groupname LIMIT " + comboBox2.SelectedItem.ToString();
+                                                str = "Select * from groupinfo where groupname= @groupname ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
                                             }
 
                                             MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
@@ -360,7 +359,7 @@ namespace WindowsFormsApplication2
                                             // Column order here fixes the headers below: date,
                                             // current, voltage, frequency, power factor,
                                             // temperature, humidity.
-                                            string str = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip LIMIT " + comboBox2.SelectedItem.ToString();
+                                            string str = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip ORDER BY pdudate LIMIT " + comboBox2.SelectedItem.ToString();
 
                                             MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
                                             dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);

@@ -125,15 +125,13 @@ namespace WindowsFormsApplication2
                                                 // while SQL Server and Jet take it as TOP after
                                                 // SELECT. The page-size text goes into the SQL text
                                                 // itself, because only the group name is passed as a
-                                                // parameter. This MySQL query has no ORDER BY, so
-                                                // which rows fill the page depends on the server.
-                                                // The SQL Server and Jet queries order by grouptime
+                                                // parameter. All three order by grouptime
                                                 // ascending.
-                                                selectQuery = "Select * from groupinfo LIMIT " + this.comboBox2.SelectedItem.ToString();
+                                                selectQuery = "Select * from groupinfo ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem.ToString();
                                             }
                                             else
                                             {
-                                                selectQuery = "Select * from groupinfo where groupname= @groupname LIMIT " + this.comboBox2.SelectedItem.ToString();
+                                                selectQuery = "Select * from groupinfo where groupname= @groupname ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem.ToString();
                                             }
                                             MySqlDataAdapter adapter = new MySqlDataAdapter(selectQuery, conn);
                                             // The parameter is added even for "All Device", whose
@@ -330,7 +328,7 @@ namespace WindowsFormsApplication2
                                             // The column order here must match the seven headers
                                             // and widths set below: date, current, voltage,
                                             // frequency, power factor, temperature, humidity.
-                                            string selectQuery = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip LIMIT " + this.comboBox2.SelectedItem.ToString();
+                                            string selectQuery = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip ORDER BY pdudate LIMIT " + this.comboBox2.SelectedItem.ToString();
                                             MySqlDataAdapter adapter2 = new MySqlDataAdapter(selectQuery, conn2);
                                             // The device is keyed by its ip column, matched
                                             // against deviceid.
