@@ -252,6 +252,8 @@ namespace Tests
                     Assert.Equal("3", Support.Get<Label>(main, "countoage2").Text);
                     // The pages hold the events newest first, as the whole list.
                     Assert.Equal(Enumerable.Range(16, 10).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    // Paging returns its server connections: on MySQL no new ones stay open.
+                    int open = engine == "mysql" ? server.Rows("SHOW PROCESSLIST").Count : 0;
                     Assert.Empty(Handler(main, "button14_Click"));
                     Assert.Empty(Handler(main, "button14_Click"));
                     Assert.Equal(Enumerable.Range(1, 5).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
@@ -261,6 +263,8 @@ namespace Tests
                         Assert.Equal(page.ToString(), Support.Get<Label>(main, "page2").Text);
                         Assert.Equal(Enumerable.Range(26 - page * 10, 10).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
                     }
+                    if (engine == "mysql")
+                        Assert.InRange(server.Rows("SHOW PROCESSLIST").Count, 0, open + 1);
 
                     // An outlet's loads, in this window and a user's: From/To lists the picked days, the last one included.
                     foreach (string stamp in new[] { "03/05 23:59:00", "03/06 00:00:30", "03/08 10:00:00", "03/10 23:59:00", "03/11 00:00:10" })
