@@ -453,9 +453,9 @@ namespace WindowsFormsApplication2
                                     // SQL Server paging skips the first size × page2 eventtime
                                     // values newest first, as the first page, then takes the next
                                     // TOP size rows in that order. With a size of 20 and page2 at
-                                    // 2, the 40 newest eventtimes are excluded. Any row whose eventtime equals one
-                                    // of the skipped values is excluded too, even if that row was
-                                    // not itself among those shown.
+                                    // 2, the 40 newest eventtimes are excluded. Any row whose
+                                    // eventtime equals one of the skipped values is excluded too,
+                                    // even if that row was not itself among those shown.
                                     String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(this.comboBox3.SelectedItem.ToString()) * int.Parse(this.page2.Text)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
                                     SqlDataAdapter dbAdapter = new SqlDataAdapter(sql, conn1);
                                     DataTable dTable = new DataTable("log");
