@@ -276,16 +276,21 @@ namespace Tests
                     Support.Get<DateTimePicker>(main, "dateTimePicker10").Value = new DateTime(2024, 3, 20);
                     Support.Watch(() => Support.Get<ComboBox>(main, "comboBox3").SelectedItem = "10");
                     Assert.Equal("3", Support.Get<Label>(main, "countoage2").Text);
-                    Assert.Equal(Enumerable.Range(1, 10).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    // The pages hold the events newest first, as the whole list.
+                    Assert.Equal(Enumerable.Range(16, 10).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    // Paging returns its server connections: on MySQL no new ones stay open.
+                    int open = engine == "mysql" ? server.Rows("SHOW PROCESSLIST").Count : 0;
                     Assert.Empty(Handler(main, "button14_Click"));
                     Assert.Empty(Handler(main, "button14_Click"));
-                    Assert.Equal(Enumerable.Range(21, 5).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                    Assert.Equal(Enumerable.Range(1, 5).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
                     foreach (int page in new[] { 2, 1 })
                     {
                         Assert.Empty(Handler(main, "button15_Click"));
                         Assert.Equal(page.ToString(), Support.Get<Label>(main, "page2").Text);
-                        Assert.Equal(Enumerable.Range(page * 10 - 9, 10).Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
+                        Assert.Equal(Enumerable.Range(26 - page * 10, 10).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
                     }
+                    if (engine == "mysql")
+                        Assert.InRange(server.Rows("SHOW PROCESSLIST").Count, 0, open + 1);
 
                     // An outlet's loads, in this window and a user's: From/To lists the picked days, the last one included.
                     foreach (string stamp in new[] { "03/05 23:59:00", "03/06 00:00:30", "03/08 10:00:00", "03/10 23:59:00", "03/11 00:00:10" })
@@ -301,6 +306,9 @@ namespace Tests
                         Support.Get<DateTimePicker>(window, "dateTimePicker6").Value = new DateTime(2024, 3, 10);
                         Assert.Empty(Handler(window, "button12_Click"));
                         Assert.Equal(new[] { "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30" }, Grid(window, "dataGridView4", "pdutime"));
+                        // A page size pages the outlet's own rows, newest first.
+                        Support.Watch(() => Support.Get<ComboBox>(window, "comboBox2").SelectedItem = "20");
+                        Assert.Equal(new[] { "11 00:00:10", "10 23:59:00", "08 10:00:00", "06 00:00:30", "05 23:59:00" }.Select(t => "2024/03/" + t), Grid(window, "dataGridView4", "pdutime"));
                     }
                     user.Close();
 
