@@ -580,9 +580,9 @@ namespace WindowsFormsApplication2
 
                 #region 安培计数据
                 // Each threshold slot is divided by 10 with integer division, so "125" becomes
-                // "12" and the fraction is dropped. Sentinel slots become "N/A". The pairs are
-                // used as warning and overload limits: [0]/[1] for slot 8, [2]/[3] for slot 9, and
-                // [4]/[5] for slot 10.
+                // "12" and the fraction is dropped. Sentinel slots become "N/A". The pairs mark
+                // which warning and overload limits are present: [0]/[1] for slot 8, [2]/[3] for
+                // slot 9, and [4]/[5] for slot 10. The comparisons use the raw slots, in tenths.
                 string[] calc = new string[8];
                 for (int i = 0; i <= 7; i++)
                 {
@@ -600,22 +600,21 @@ namespace WindowsFormsApplication2
                 if (AmbientTemp[8].ToString() != "N/A" & AmbientTemp[8].ToString() != "iperror")
                 {
                     // calc can only hold "N/A" or a number, so the "iperror" test never matches.
-                    // Only calc[0] is checked, even though calc[1] is parsed below.
-                    if (calc[0] != "N/A" & calc[0] != "iperror")
+                    if (calc[0] != "N/A" & calc[0] != "iperror" & calc[1] != "N/A")
                     {
 
-                        // The raw reading is compared against the divided threshold. For example,
-                        // a reading of 160 against calc[1] = 16 counts as over.
-                        if (float.Parse(AmbientTemp[8].ToString()) > int.Parse(calc[1]))
+                        // The reading in hundredths is compared against the threshold in tenths
+                        // times 10. For example, a reading of 2100 against slot 1 = 200 counts as over.
+                        if (float.Parse(AmbientTemp[8].ToString()) > int.Parse(AmbientTemp[1].ToString()) * 10)
                         {
                             if (eventcurrent[devicename] != "overload")
                             {
                                 if (devicename == deviceid)
                                 {
                                     // The gauge is 85 pixels tall, scaled by the overload limit.
-                                    // For example, 8 against 16 gives 85 - 680/16 = 85 - 42 = 43
-                                    // with integer division.
-                                    TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / int.Parse(calc[1]));
+                                    // For example, 800 against 200 gives 85 - 68000/2000 = 85 - 34
+                                    // = 51 with integer division.
+                                    TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(AmbientTemp[1].ToString()) * 10));
                                     pictureBox10.BackColor = Color.Red;
                                 }                               
                                 eventcurrent.Remove(devicename);
@@ -624,13 +623,13 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            if (float.Parse(AmbientTemp[8].ToString()) > int.Parse(calc[0]))
+                            if (float.Parse(AmbientTemp[8].ToString()) > int.Parse(AmbientTemp[0].ToString()) * 10)
                             {
                                 if (eventcurrent[devicename] != "warning")
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / int.Parse(calc[1]));
+                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(AmbientTemp[1].ToString()) * 10));
                                         pictureBox10.BackColor = Color.Yellow;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -643,7 +642,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / int.Parse(calc[1]));
+                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(AmbientTemp[1].ToString()) * 10));
                                         pictureBox10.BackColor = Color.Green;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -667,9 +666,9 @@ namespace WindowsFormsApplication2
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        // The gauge divides by currentc2 without the ×10 used in
-                                        // the comparison above.
-                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / int.Parse(currentc2));
+                                        // The gauge divides by currentc2 with the ×10 used in the
+                                        // comparison above.
+                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(currentc2) * 10));
                                         pictureBox10.BackColor = Color.Red;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -684,7 +683,7 @@ namespace WindowsFormsApplication2
                                     {
                                         if (devicename == deviceid)
                                         {
-                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / int.Parse(currentc2));
+                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(currentc2) * 10));
                                             pictureBox10.BackColor = Color.Yellow;
                                         }
                                         eventcurrent.Remove(devicename);
@@ -697,7 +696,7 @@ namespace WindowsFormsApplication2
                                     {
                                         if (devicename == deviceid)
                                         {
-                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / int.Parse(currentc2));
+                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(currentc2) * 10));
                                             pictureBox10.BackColor = Color.Green;
                                         }
                                         eventcurrent.Remove(devicename);
@@ -723,7 +722,7 @@ namespace WindowsFormsApplication2
                                             // int.Parse on the float's string form accepts only a
                                             // whole number. A total such as 12.35 × 10 = 123.5
                                             // would make it throw FormatException.
-                                            TotalCurrent1image.Height = 85 - (85 * int.Parse((currenttotal * 10).ToString()) / int.Parse(panellow));
+                                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
                                             pictureBox10.BackColor = Color.Red;
                                         }
                                         eventcurrent.Remove(devicename);
@@ -738,7 +737,7 @@ namespace WindowsFormsApplication2
                                         {
                                             if (devicename == deviceid)
                                             {
-                                                TotalCurrent1image.Height = 85 - (85 * int.Parse((currenttotal * 10).ToString()) / int.Parse(panellow));
+                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
                                                 pictureBox10.BackColor = Color.Yellow;
                                             }
                                             eventcurrent.Remove(devicename);
@@ -751,7 +750,7 @@ namespace WindowsFormsApplication2
                                         {
                                             if (devicename == deviceid)
                                             {
-                                                TotalCurrent1image.Height = 85 - (85 * int.Parse((currenttotal * 10).ToString()) / int.Parse(panellow));
+                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
                                                 pictureBox10.BackColor = Color.Green;
                                             }
                                             eventcurrent.Remove(devicename);
@@ -775,7 +774,7 @@ namespace WindowsFormsApplication2
                             {
                                 if (devicename == deviceid)
                                 {
-                                    TotalCurrent1image.Height = 85 - (85 * int.Parse((currenttotal * 10).ToString()) / int.Parse(panellow));
+                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
                                     pictureBox10.BackColor = Color.Red;
                                 }
                                 eventcurrent.Remove(devicename);
@@ -790,7 +789,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        TotalCurrent1image.Height = 85 - (85 * int.Parse((currenttotal * 10).ToString()) / int.Parse(panellow));
+                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
                                         pictureBox10.BackColor = Color.Yellow;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -803,7 +802,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        TotalCurrent1image.Height = 85 - (85 * int.Parse((currenttotal * 10).ToString()) / int.Parse(panellow));
+                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
                                         pictureBox10.BackColor = Color.Green;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -814,18 +813,19 @@ namespace WindowsFormsApplication2
                     }
                 }
                 //主电流1
-                if (AmbientTemp[9].ToString() != "N/A" & AmbientTemp[9].ToString() != "iperror")
+                if (AmbientTemp[9].ToString() != "N/A" & AmbientTemp[9].ToString() != "iperror" & calc[2] != "N/A" & calc[3] != "N/A")
                 {
                     // The second current channel writes the same eventcurrent entry as the first.
-                    // The last channel evaluated in a poll decides the stored state, and the
-                    // change-only test compares against whatever the previous channel wrote.
-                    if (float.Parse(AmbientTemp[9].ToString()) > int.Parse(calc[3]))
+                    // It only raises the state the first channel set in this poll: warning and
+                    // normal are written over a normal state only. Its limits are the raw
+                    // slots 2 and 3, in tenths like the reading; it is skipped when either is missing.
+                    if (float.Parse(AmbientTemp[9].ToString()) > int.Parse(AmbientTemp[3].ToString()))
                     {
                         if (eventcurrent[devicename] != "overload")
                         {
                             if (devicename == deviceid)
                             {
-                                TotalCurrent2image.Height = 85 - (85 * int.Parse(AmbientTemp[9].ToString()) / int.Parse(calc[3]));
+                                TotalCurrent2image.Height = 85 - (85 * int.Parse(AmbientTemp[9].ToString()) / int.Parse(AmbientTemp[3].ToString()));
                                 pictureBox11.BackColor = Color.Red;
                             }
                             eventcurrent.Remove(devicename);
@@ -834,13 +834,13 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        if (float.Parse(AmbientTemp[9].ToString()) > int.Parse(calc[2]))
+                        if (float.Parse(AmbientTemp[9].ToString()) > int.Parse(AmbientTemp[2].ToString()))
                         {
-                            if (eventcurrent[devicename] != "warning")
+                            if (eventcurrent[devicename] == "normal")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    TotalCurrent2image.Height = 85 - (85 * int.Parse(AmbientTemp[9].ToString()) / int.Parse(calc[3]));
+                                    TotalCurrent2image.Height = 85 - (85 * int.Parse(AmbientTemp[9].ToString()) / int.Parse(AmbientTemp[3].ToString()));
                                     pictureBox11.BackColor = Color.Yellow;
                                 }
                                 eventcurrent.Remove(devicename);
@@ -849,11 +849,11 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            if (eventcurrent[devicename] != "normal")
+                            if (eventcurrent[devicename] == "normal")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    TotalCurrent2image.Height = 85 - (85 * int.Parse(AmbientTemp[9].ToString()) / int.Parse(calc[3]));
+                                    TotalCurrent2image.Height = 85 - (85 * int.Parse(AmbientTemp[9].ToString()) / int.Parse(AmbientTemp[3].ToString()));
                                     pictureBox11.BackColor = Color.Green;
                                 }
                                 eventcurrent.Remove(devicename);
@@ -863,17 +863,17 @@ namespace WindowsFormsApplication2
                     }
                 }
 
-                if (AmbientTemp[10].ToString() != "N/A" & AmbientTemp[10].ToString() != "iperror")
+                if (AmbientTemp[10].ToString() != "N/A" & AmbientTemp[10].ToString() != "iperror" & calc[4] != "N/A" & calc[5] != "N/A")
                 {
-                    // The third channel uses calc[5] as its overload limit and calc[4] as its
-                    // warning limit, and writes the same shared eventcurrent entry.
-                    if (float.Parse(AmbientTemp[10].ToString()) > int.Parse(calc[5]))
+                    // The third channel uses slot 5 as its overload limit and slot 4 as its
+                    // warning limit, and writes the same shared eventcurrent entry in the same way.
+                    if (float.Parse(AmbientTemp[10].ToString()) > int.Parse(AmbientTemp[5].ToString()))
                     {
                         if (eventcurrent[devicename] != "overload")
                         {
                             if (devicename == deviceid)
                             {
-                                TotalCurrent3image.Height = 85 - (85 * int.Parse(AmbientTemp[10].ToString()) / int.Parse(calc[5]));
+                                TotalCurrent3image.Height = 85 - (85 * int.Parse(AmbientTemp[10].ToString()) / int.Parse(AmbientTemp[5].ToString()));
                                 pictureBox12.BackColor = Color.Red;
                             }
                             eventcurrent.Remove(devicename);
@@ -882,13 +882,13 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        if (float.Parse(AmbientTemp[10].ToString()) > int.Parse(calc[4]))
+                        if (float.Parse(AmbientTemp[10].ToString()) > int.Parse(AmbientTemp[4].ToString()))
                         {
-                            if (eventcurrent[devicename] != "warning")
+                            if (eventcurrent[devicename] == "normal")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    TotalCurrent3image.Height = 85 - (85 * int.Parse(AmbientTemp[10].ToString()) / int.Parse(calc[5]));
+                                    TotalCurrent3image.Height = 85 - (85 * int.Parse(AmbientTemp[10].ToString()) / int.Parse(AmbientTemp[5].ToString()));
                                     pictureBox12.BackColor = Color.Yellow;
                                 }
                                 eventcurrent.Remove(devicename);
@@ -897,11 +897,11 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            if (eventcurrent[devicename] != "normal")
+                            if (eventcurrent[devicename] == "normal")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    TotalCurrent3image.Height = 85 - (85 * int.Parse(AmbientTemp[10].ToString()) / int.Parse(calc[5]));
+                                    TotalCurrent3image.Height = 85 - (85 * int.Parse(AmbientTemp[10].ToString()) / int.Parse(AmbientTemp[5].ToString()));
                                     pictureBox12.BackColor = Color.Green;
                                 }
                                 eventcurrent.Remove(devicename);

@@ -347,16 +347,15 @@ namespace WindowsFormsApplication2
                             for (int i = 1; i <= pducount; i++)
                             {
                                 string xx = "Normal";
-                                // The status index here is i+1, not 7i-something, so it steps
-                                // through the flat list differently from the other fields.
-                                if (ash3devicelist3[i + 1].ToString() == "N/A") xx = "N/A";
+                                // The status follows this load's kW entry, i*7-5.
+                                if (ash3devicelist3[i * 7 - 5].ToString() == "N/A") xx = "N/A";
                                 // The CT id arrives as space-separated hex bytes. Only the first
                                 // three are converted and shown comma-joined, e.g. "0A 01 FF" ->
                                 // "10,1,255".
                                 string[] zz = ash3devicelist3[i * 7 - 6].ToString().Split(' ');
                                 // Scaling for the unit view: kW = raw/100000, kWh = raw/1000, and
                                 // V, A, PF = raw/100. For example a raw A of 1234 shows 12.34. The
-                                // outlet view at 997 uses different divisors for kW and kWh.
+                                // outlet view uses the same divisors.
                                 rows.Add(i.ToString(), ash3devicelist3[i * 7 - 7], Convert.ToInt32(zz[0], 16) + "," + Convert.ToInt32(zz[1], 16) + "," + Convert.ToInt32(zz[2], 16), (float.Parse(ash3devicelist3[i * 7 - 5].ToString()) / 100000f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 4].ToString()) / 1000f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 3].ToString()) / 100f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 2].ToString()) / 100f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 1].ToString()) / 100f).ToString(), xx);
                             }
                             // In metering layout the phase gauges do not apply, so they are
@@ -748,22 +747,22 @@ namespace WindowsFormsApplication2
                             label7.Text = "N/A";
                         }
                         // Phase-1 current is shown as raw/100, while phases 2 and 3 use raw/10.
-                        // The gauge and the alarm compare the raw value against limits already
-                        // reduced to whole amps.
+                        // The gauge and the alarm compare the raw value against the raw limits in
+                        // tenths, times 10 for phase 1.
                         if (ash3devicelist2[8].ToString() != "N/A")
                         {
                             totalCurrent1.Text = (float.Parse(ash3devicelist2[8].ToString()) / 100f).ToString() + " A";
-                            if (kk[0] != "N/A")
+                            if (kk[0] != "N/A" & kk[1] != "N/A")
                             {
-                                TotalCurrent1image.Height = 85 - (85 * int.Parse(ash3devicelist2[8].ToString()) / int.Parse(kk[1]));
+                                TotalCurrent1image.Height = 85 - (85 * int.Parse(ash3devicelist2[8].ToString()) / (int.Parse(ash3devicelist2[1].ToString()) * 10));
                                 // Exceeding the warning limit gives yellow and num3++. Exceeding
                                 // the critical limit as well gives red and num4++. A critical
                                 // reading therefore counts in both totals.
-                                if (float.Parse(ash3devicelist2[8].ToString()) > int.Parse(kk[0]))
+                                if (float.Parse(ash3devicelist2[8].ToString()) > int.Parse(ash3devicelist2[0].ToString()) * 10)
                                 {
                                     pictureBox10.BackColor = Color.Yellow;
                                     num3++;
-                                    if (float.Parse(ash3devicelist2[8].ToString()) > int.Parse(kk[1]))
+                                    if (float.Parse(ash3devicelist2[8].ToString()) > int.Parse(ash3devicelist2[1].ToString()) * 10)
                                     {
                                         pictureBox10.BackColor = Color.Red;
                                         num4++;
@@ -814,9 +813,8 @@ namespace WindowsFormsApplication2
                                     pictureBox12.Visible = false;
                                     phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
                                     totalCurrent1.Text = pduload.ToString() + " A";
-                                    // int.Parse on a float's text throws if pduload*10 is not a
-                                    // whole number (e.g. "12.5"). The outer catch then reports it.
-                                    TotalCurrent1image.Height = 85 - (85 * int.Parse((pduload * 10).ToString())) / int.Parse(tempphase2);
+                                    // pduload*10 is rounded back to whole tenths.
+                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
                                     if (pduload * 10 > int.Parse(tempphase1))
                                     {
                                         pictureBox10.BackColor = Color.Yellow;
@@ -842,7 +840,7 @@ namespace WindowsFormsApplication2
                             pictureBox12.Visible = false;
                             phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
                             totalCurrent1.Text = pduload.ToString() + " A";
-                            TotalCurrent1image.Height = 85 - (85 * int.Parse((pduload * 10).ToString())) / int.Parse(tempphase2);
+                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
                             if (pduload * 10 > int.Parse(tempphase1))
                             {
                                 pictureBox10.BackColor = Color.Yellow;
@@ -865,12 +863,12 @@ namespace WindowsFormsApplication2
                         {
 
                             totalCurrent2.Text = (float.Parse(ash3devicelist2[9].ToString()) / 10f).ToString() + " A";
-                            TotalCurrent2image.Height = 85 - (85 * int.Parse(ash3devicelist2[9].ToString()) / int.Parse(kk[3]));
-                            if (float.Parse(ash3devicelist2[9].ToString()) > int.Parse(kk[2]))
+                            TotalCurrent2image.Height = 85 - (85 * int.Parse(ash3devicelist2[9].ToString()) / int.Parse(ash3devicelist2[3].ToString()));
+                            if (float.Parse(ash3devicelist2[9].ToString()) > int.Parse(ash3devicelist2[2].ToString()))
                             {
                                 pictureBox11.BackColor = Color.Yellow;
                                 num3++;
-                                if (float.Parse(ash3devicelist2[9].ToString()) > int.Parse(kk[3]))
+                                if (float.Parse(ash3devicelist2[9].ToString()) > int.Parse(ash3devicelist2[3].ToString()))
                                 {
                                     pictureBox11.BackColor = Color.Red;
                                     num4++;
@@ -885,12 +883,12 @@ namespace WindowsFormsApplication2
                         if (ash3devicelist2[10].ToString() != "N/A")
                         {
                             totalCurrent3.Text = (float.Parse(ash3devicelist2[10].ToString()) / 10f).ToString() + " A";
-                            TotalCurrent3image.Height = 85 - (85 * int.Parse(ash3devicelist2[10].ToString()) / int.Parse(kk[5]));
-                            if (float.Parse(ash3devicelist2[10].ToString()) > int.Parse(kk[4]))
+                            TotalCurrent3image.Height = 85 - (85 * int.Parse(ash3devicelist2[10].ToString()) / int.Parse(ash3devicelist2[5].ToString()));
+                            if (float.Parse(ash3devicelist2[10].ToString()) > int.Parse(ash3devicelist2[4].ToString()))
                             {
                                 pictureBox12.BackColor = Color.Yellow;
                                 num3++;
-                                if (float.Parse(ash3devicelist2[10].ToString()) > int.Parse(kk[5]))
+                                if (float.Parse(ash3devicelist2[10].ToString()) > int.Parse(ash3devicelist2[5].ToString()))
                                 {
                                     pictureBox12.BackColor = Color.Red;
                                     num4++;
@@ -1123,11 +1121,10 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 for (int i = 1; i <= pducount1; i++)
                                 {
                                     string xx = "Normal";
-                                    if (ash3devicelist3[i + 1].ToString() == "N/A") xx = "N/A";
+                                    if (ash3devicelist3[i * 7 - 5].ToString() == "N/A") xx = "N/A";
                                     string[] zz = ash3devicelist3[i * 7 - 6].ToString().Split(' ');
-                                    // In the outlet view kW uses raw/10000 and kWh uses raw/100,
-                                    // which differs from the unit view at 313.
-                                    rows.Add(i.ToString(), ash3devicelist3[i * 7 - 7], Convert.ToInt32(zz[0], 16) + "," + Convert.ToInt32(zz[1], 16) + "," + Convert.ToInt32(zz[2], 16), (float.Parse(ash3devicelist3[i * 7 - 5].ToString()) / 10000f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 4].ToString()) / 100f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 3].ToString()) / 100f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 2].ToString()) / 100f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 1].ToString()) / 100f).ToString(), xx);
+                                    // kW and kWh are scaled as in the unit view.
+                                    rows.Add(i.ToString(), ash3devicelist3[i * 7 - 7], Convert.ToInt32(zz[0], 16) + "," + Convert.ToInt32(zz[1], 16) + "," + Convert.ToInt32(zz[2], 16), (float.Parse(ash3devicelist3[i * 7 - 5].ToString()) / 100000f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 4].ToString()) / 1000f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 3].ToString()) / 100f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 2].ToString()) / 100f).ToString(), (float.Parse(ash3devicelist3[i * 7 - 1].ToString()) / 100f).ToString(), xx);
                                 }
                                 phase1.Visible = false;
                                 phase2.Visible = false;
@@ -1254,7 +1251,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             string[] sploadss = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.Parent.ToolTipText).Split(',');
                             // The extra eighth line matches the "PDU Current" caption added just
                             // above.
-                            this.deviceinfo.Text = string.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}\n\n{7}", ash3devicelist[1].ToString(), ash3devicelist[2].ToString(), ash3devicelist[3].ToString(), ash3devicelist[4].ToString(), ash3devicelist[6].ToString(), ash3devicelist[5].ToString(), ash3devicelist[7].ToString(), (float.Parse(sploadss[e.Node.Index]) / 10f).ToString());
+                            this.deviceinfo.Text = string.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}\n\n{7}", ash3devicelist[1].ToString(), ash3devicelist[2].ToString(), ash3devicelist[3].ToString(), ash3devicelist[4].ToString(), ash3devicelist[6].ToString(), ash3devicelist[5].ToString(), ash3devicelist[7].ToString(), (sploadss[e.Node.Index] != "N/A" ? (float.Parse(sploadss[e.Node.Index]) / 10f).ToString() : "N/A"));
                             linkLabel1.Text = e.Node.Parent.ToolTipText;
                             powerinfoname.Text = "Voltage\n\nFrequency\n\nPowerFactor\n\nActivePower\n\nApparentPower\n\nMainEnergy\n\nAccuEnergy\n\n";
                             for (int i = 1; i <= 5; i++)
@@ -1455,9 +1452,9 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             if (ash3devicelist2[8].ToString() != "N/A")
                             {
                                 totalCurrent1.Text = (float.Parse(ash3devicelist2[8].ToString()) / 100f).ToString() + " A";
-                                if (kk[0] != "N/A")
+                                if (kk[0] != "N/A" & kk[1] != "N/A")
                                 {
-                                    TotalCurrent1image.Height = 85 - (85 * int.Parse(ash3devicelist2[8].ToString()) / int.Parse(kk[1]));
+                                    TotalCurrent1image.Height = 85 - (85 * int.Parse(ash3devicelist2[8].ToString()) / (int.Parse(ash3devicelist2[1].ToString()) * 10));
                                     // This branch uses >= and compares against the raw limits
                                     // times 10. The unit view at 655 uses > against whole-amp
                                     // limits, so the two views can disagree at the boundary.
@@ -1511,7 +1508,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                         pictureBox12.Visible = false;
                                         phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
                                         totalCurrent1.Text = pduload.ToString() + " A";
-                                        TotalCurrent1image.Height = 85 - (85 * int.Parse((pduload * 10).ToString())) / int.Parse(tempphase2);
+                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
                                         if (pduload * 10 > int.Parse(tempphase1))
                                         {
                                             pictureBox10.BackColor = Color.Yellow;
@@ -1537,7 +1534,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 pictureBox12.Visible = false;
                                 phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
                                 totalCurrent1.Text = pduload.ToString() + " A";
-                                TotalCurrent1image.Height = 85 - (85 * int.Parse((pduload * 10).ToString())) / int.Parse(tempphase2);
+                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
                                 if (pduload * 10 > int.Parse(tempphase1))
                                 {
                                     pictureBox10.BackColor = Color.Yellow;
@@ -1560,12 +1557,12 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             {
 
                                 totalCurrent2.Text = (float.Parse(ash3devicelist2[9].ToString()) / 10f).ToString() + " A";
-                                TotalCurrent2image.Height = 85 - (85 * int.Parse(ash3devicelist2[9].ToString()) / int.Parse(kk[3]));
-                                if (float.Parse(ash3devicelist2[9].ToString()) > int.Parse(kk[2]))
+                                TotalCurrent2image.Height = 85 - (85 * int.Parse(ash3devicelist2[9].ToString()) / int.Parse(ash3devicelist2[3].ToString()));
+                                if (float.Parse(ash3devicelist2[9].ToString()) > int.Parse(ash3devicelist2[2].ToString()))
                                 {
                                     pictureBox11.BackColor = Color.Yellow;
                                     num3++;
-                                    if (float.Parse(ash3devicelist2[9].ToString()) > int.Parse(kk[3]))
+                                    if (float.Parse(ash3devicelist2[9].ToString()) > int.Parse(ash3devicelist2[3].ToString()))
                                     {
                                         pictureBox11.BackColor = Color.Red;
                                         num4++;
@@ -1580,12 +1577,12 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             if (ash3devicelist2[10].ToString() != "N/A")
                             {
                                 totalCurrent3.Text = (float.Parse(ash3devicelist2[10].ToString()) / 10f).ToString() + " A";
-                                TotalCurrent3image.Height = 85 - (85 * int.Parse(ash3devicelist2[10].ToString()) / int.Parse(kk[5]));
-                                if (float.Parse(ash3devicelist2[10].ToString()) > int.Parse(kk[4]))
+                                TotalCurrent3image.Height = 85 - (85 * int.Parse(ash3devicelist2[10].ToString()) / int.Parse(ash3devicelist2[5].ToString()));
+                                if (float.Parse(ash3devicelist2[10].ToString()) > int.Parse(ash3devicelist2[4].ToString()))
                                 {
                                     pictureBox12.BackColor = Color.Yellow;
                                     num3++;
-                                    if (float.Parse(ash3devicelist2[10].ToString()) > int.Parse(kk[5]))
+                                    if (float.Parse(ash3devicelist2[10].ToString()) > int.Parse(ash3devicelist2[5].ToString()))
                                     {
                                         pictureBox12.BackColor = Color.Red;
                                         num4++;

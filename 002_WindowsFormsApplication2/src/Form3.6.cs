@@ -546,8 +546,8 @@ namespace WindowsFormsApplication2
                     }
                 }
                 // Entries 0 to 7 are divided by 10 using integer division. For example, 125
-                // becomes 12. The later comparisons therefore mix units: a raw bank reading
-                // against a limit divided by 10.
+                // becomes 12. The comparisons below use the raw limits in deginfo, in tenths,
+                // times 10 for the bank 1 reading in hundredths.
                 string[] info = new string[8];
                 for (int i5 = 0; i5 <= 7; i5++)
                 {
@@ -562,11 +562,11 @@ namespace WindowsFormsApplication2
                 // limits.
                 if (deginfo[8].ToString() != "N/A" & deginfo[8].ToString() != "iperror")
                 {
-                    if (info[0] != "N/A" & info[0] != "iperror")
+                    if (info[0] != "N/A" & info[0] != "iperror" & info[1] != "N/A")
                     {
-                        // info[1] is the high limit and info[0] the warning limit, so the high
+                        // deginfo[1] is the high limit and deginfo[0] the warning limit, so the high
                         // test must come first.
-                        if (float.Parse(deginfo[8].ToString()) > int.Parse(info[1]))
+                        if (float.Parse(deginfo[8].ToString()) > int.Parse(deginfo[1].ToString()) * 10)
                         {
                             if (eventcurrent[snmpServer] != "overload")
                             {
@@ -574,20 +574,20 @@ namespace WindowsFormsApplication2
                             {
                                 // The total-current gauge is 85 pixels, inverted like the sensor
                                 // gauges and scaled to the high limit.
-                                TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / int.Parse(info[1]);
+                                TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(deginfo[1].ToString()) * 10);
                                 pictureBox10.BackColor = System.Drawing.Color.Red;
                             }
                                 eventcurrent.Remove(snmpServer);
                                 eventcurrent.Add(snmpServer, "overload");
                             }
                         }
-                        else if (float.Parse(deginfo[8].ToString()) > int.Parse(info[0]))
+                        else if (float.Parse(deginfo[8].ToString()) > int.Parse(deginfo[0].ToString()) * 10)
                         {
                             if (eventcurrent[snmpServer] != "warning")
                             {
                                 if (snmpServer ==deviceid)
                             {
-                                TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / int.Parse(info[1]);
+                                TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(deginfo[1].ToString()) * 10);
                                 pictureBox10.BackColor = System.Drawing.Color.Yellow;
                             }
                                 eventcurrent.Remove(snmpServer);
@@ -600,7 +600,7 @@ namespace WindowsFormsApplication2
                             {
                                 if (snmpServer ==deviceid)
                             {
-                                TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / int.Parse(info[1]);
+                                TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(deginfo[1].ToString()) * 10);
                                 pictureBox10.BackColor = System.Drawing.Color.Green;
                             }
                                 eventcurrent.Remove(snmpServer);
@@ -614,15 +614,15 @@ namespace WindowsFormsApplication2
                         string totalOid2 = this.pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", snmpServer);
                         if (totalOid2 != "N/A" & totalOid2 != "iperror" & totalOid1 != "N/A" & totalOid1 != "iperror")
                         {
-                            // In this fallback the limits are multiplied by 10 to match the tenths
-                            // reading. The gauge below divides by the unscaled limit.
+                            // In this fallback the limits are multiplied by 10 to match the reading
+                            // in hundredths, in the gauge below as well.
                             if (int.Parse(deginfo[8].ToString()) > int.Parse(totalOid2) * 10)
                             {
                                 if (eventcurrent[snmpServer] != "overload")
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / int.Parse(totalOid2);
+                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalOid2) * 10);
                                     pictureBox10.BackColor = System.Drawing.Color.Red;
                                 }
                                     eventcurrent.Remove(snmpServer);
@@ -635,7 +635,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / int.Parse(totalOid2);
+                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalOid2) * 10);
                                     pictureBox10.BackColor = System.Drawing.Color.Yellow;
                                 }
                                     eventcurrent.Remove(snmpServer);
@@ -648,7 +648,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / int.Parse(totalOid2);
+                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalOid2) * 10);
                                     pictureBox10.BackColor = System.Drawing.Color.Green;
                                 }
                                     eventcurrent.Remove(snmpServer);
@@ -668,7 +668,7 @@ namespace WindowsFormsApplication2
                             {
                                     // float.ToString of a value with a fraction, such as 23.5,
                                     // makes int.Parse throw.
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse((totalCurrent * 10).ToString()) / int.Parse(loadhighest);
+                                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalCurrent * 10) / int.Parse(loadhighest);
                                     pictureBox10.BackColor = System.Drawing.Color.Red;
                                 }
                                     eventcurrent.Remove(snmpServer);
@@ -681,7 +681,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse((totalCurrent * 10).ToString()) / int.Parse(loadhighest);
+                                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalCurrent * 10) / int.Parse(loadhighest);
                                     pictureBox10.BackColor = System.Drawing.Color.Yellow;
                                 }
                                     eventcurrent.Remove(snmpServer);
@@ -694,7 +694,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse((totalCurrent * 10).ToString()) / int.Parse(loadhighest);
+                                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalCurrent * 10) / int.Parse(loadhighest);
                                     pictureBox10.BackColor = System.Drawing.Color.Green;
                                 }
                                     eventcurrent.Remove(snmpServer);
@@ -712,7 +712,7 @@ namespace WindowsFormsApplication2
                         {
                             if (snmpServer ==deviceid)
                             {
-                            TotalCurrent1image.Height = 85 - 85 * int.Parse((totalCurrent * 10).ToString()) / int.Parse(loadhighest);
+                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalCurrent * 10) / int.Parse(loadhighest);
                             pictureBox10.BackColor = System.Drawing.Color.Red;
                             }
                             eventcurrent.Remove(snmpServer);
@@ -725,7 +725,7 @@ namespace WindowsFormsApplication2
                         {
                             if (snmpServer ==deviceid)
                             {
-                            TotalCurrent1image.Height = 85 - 85 * int.Parse((totalCurrent * 10).ToString()) / int.Parse(loadhighest);
+                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalCurrent * 10) / int.Parse(loadhighest);
                             pictureBox10.BackColor = System.Drawing.Color.Yellow;
                             }
                             eventcurrent.Remove(snmpServer);
@@ -738,7 +738,7 @@ namespace WindowsFormsApplication2
                         {
                             if (snmpServer ==deviceid)
                             {
-                            TotalCurrent1image.Height = 85 - 85 * int.Parse((totalCurrent * 10).ToString()) / int.Parse(loadhighest);
+                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalCurrent * 10) / int.Parse(loadhighest);
                             pictureBox10.BackColor = System.Drawing.Color.Green;
                             }
                             eventcurrent.Remove(snmpServer);
@@ -746,32 +746,33 @@ namespace WindowsFormsApplication2
                         }
                     }
                 }
-                // Bank 2 and bank 3 write to the same eventcurrent key as bank 1. The last bank
-                // evaluated decides the stored state.
-                if (deginfo[9].ToString() != "N/A" & deginfo[9].ToString() != "iperror")
+                // Bank 2 and bank 3 write to the same eventcurrent key as bank 1. A later bank
+                // only raises the state the banks before it set in this pass: warning and normal
+                // are written over a normal state only.
+                if (deginfo[9].ToString() != "N/A" & deginfo[9].ToString() != "iperror" & info[2] != "N/A" & info[3] != "N/A")
                 {
-                        // info[3] and info[2] are bank 2's high and warning limits, parsed without
-                        // an "N/A" check. A missing limit makes int.Parse throw.
-                        if (float.Parse(deginfo[9].ToString()) > int.Parse(info[3]))
+                        // deginfo[3] and deginfo[2] are bank 2's high and warning limits, in
+                        // tenths like the reading; the bank is skipped when either is missing.
+                        if (float.Parse(deginfo[9].ToString()) > int.Parse(deginfo[3].ToString()))
                         {
                             if (eventcurrent[snmpServer] != "overload")
                             {
                                 if (snmpServer ==deviceid)
                             {
-                                TotalCurrent2image.Height = 85 - 85 * int.Parse(deginfo[9].ToString()) / int.Parse(info[3]);
+                                TotalCurrent2image.Height = 85 - 85 * int.Parse(deginfo[9].ToString()) / int.Parse(deginfo[3].ToString());
                                 pictureBox11.BackColor = System.Drawing.Color.Red;
                             }
                                 eventcurrent.Remove(snmpServer);
                                 eventcurrent.Add(snmpServer, "overload");
                             }
                         }
-                        else if (float.Parse(deginfo[9].ToString()) > int.Parse(info[2]))
+                        else if (float.Parse(deginfo[9].ToString()) > int.Parse(deginfo[2].ToString()))
                         {
-                            if (eventcurrent[snmpServer] != "warning")
+                            if (eventcurrent[snmpServer] == "normal")
                             {
                                 if (snmpServer ==deviceid)
                             {
-                                TotalCurrent2image.Height = 85 - 85 * int.Parse(deginfo[9].ToString()) / int.Parse(info[3]);
+                                TotalCurrent2image.Height = 85 - 85 * int.Parse(deginfo[9].ToString()) / int.Parse(deginfo[3].ToString());
                                 pictureBox11.BackColor = System.Drawing.Color.Yellow;
                             }
                                 eventcurrent.Remove(snmpServer);
@@ -780,11 +781,11 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            if (eventcurrent[snmpServer] != "normal")
+                            if (eventcurrent[snmpServer] == "normal")
                             {
                                 if (snmpServer ==deviceid)
                             {
-                                TotalCurrent2image.Height = 85 - 85 * int.Parse(deginfo[9].ToString()) / int.Parse(info[3]);
+                                TotalCurrent2image.Height = 85 - 85 * int.Parse(deginfo[9].ToString()) / int.Parse(deginfo[3].ToString());
                                 pictureBox11.BackColor = System.Drawing.Color.Green;
                             }
                                 eventcurrent.Remove(snmpServer);
@@ -792,29 +793,29 @@ namespace WindowsFormsApplication2
                             }
                         }
                 }
-                if (deginfo[10].ToString() != "N/A" & deginfo[10].ToString() != "iperror")
+                if (deginfo[10].ToString() != "N/A" & deginfo[10].ToString() != "iperror" & info[4] != "N/A" & info[5] != "N/A")
                 {
-                        // info[5] and info[4] are bank 3's high and warning limits.
-                        if (float.Parse(deginfo[10].ToString()) > int.Parse(info[5]))
+                        // deginfo[5] and deginfo[4] are bank 3's high and warning limits.
+                        if (float.Parse(deginfo[10].ToString()) > int.Parse(deginfo[5].ToString()))
                         {
                             if (eventcurrent[snmpServer] != "overload")
                             {
                                 if (snmpServer ==deviceid)
                             {
-                                TotalCurrent3image.Height = 85 - 85 * int.Parse(deginfo[10].ToString()) / int.Parse(info[5]);
+                                TotalCurrent3image.Height = 85 - 85 * int.Parse(deginfo[10].ToString()) / int.Parse(deginfo[5].ToString());
                                 pictureBox12.BackColor = System.Drawing.Color.Red;
                             }
                                 eventcurrent.Remove(snmpServer);
                                 eventcurrent.Add(snmpServer, "overload");
                             }
                         }
-                        else if (float.Parse(deginfo[10].ToString()) > int.Parse(info[4]))
+                        else if (float.Parse(deginfo[10].ToString()) > int.Parse(deginfo[4].ToString()))
                         {
-                            if (eventcurrent[snmpServer] != "warning")
+                            if (eventcurrent[snmpServer] == "normal")
                             {
                                 if (snmpServer ==deviceid)
                             {
-                                TotalCurrent3image.Height = 85 - 85 * int.Parse(deginfo[10].ToString()) / int.Parse(info[5]);
+                                TotalCurrent3image.Height = 85 - 85 * int.Parse(deginfo[10].ToString()) / int.Parse(deginfo[5].ToString());
                                 pictureBox12.BackColor = System.Drawing.Color.Yellow;
                             }
                                 eventcurrent.Remove(snmpServer);
@@ -823,11 +824,11 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            if (eventcurrent[snmpServer] != "normal")
+                            if (eventcurrent[snmpServer] == "normal")
                             {
                                 if (snmpServer ==deviceid)
                             {
-                                TotalCurrent3image.Height = 85 - 85 * int.Parse(deginfo[10].ToString()) / int.Parse(info[5]);
+                                TotalCurrent3image.Height = 85 - 85 * int.Parse(deginfo[10].ToString()) / int.Parse(deginfo[5].ToString());
                                 pictureBox12.BackColor = System.Drawing.Color.Green;
                             }
                                 eventcurrent.Remove(snmpServer);

@@ -347,8 +347,8 @@ namespace WindowsFormsApplication2
                         {
                             string statues = "Normal";
                             // The status column defaults to "Normal" and becomes "N/A" only when
-                            // this entry of load2 reads "N/A".
-                            if (load2[a + 1].ToString() == "N/A")
+                            // this load's kW entry reads "N/A".
+                            if (load2[a * 7 - 5].ToString() == "N/A")
                             {
                                 statues = "N/A";
                             }
@@ -774,18 +774,19 @@ namespace WindowsFormsApplication2
                         // The main-line current is in hundredths here. For example, 1234 shows
                         // 12.34 A. The phase 2 and 3 readings below are divided by 10.
                         totalCurrent1.Text = (float.Parse(tt1[8].ToString()) / 100).ToString() + " A";
-                        if (pducurrent[0] != "N/A")
+                        if (pducurrent[0] != "N/A" & pducurrent[1] != "N/A")
                         {
                             // Current thresholds work the same way as the sensors: past the first
                             // value the indicator turns yellow and one warning is counted. Past
                             // the second it turns red and one critical is counted as well, so a
-                            // red reading adds to both counters.
-                            TotalCurrent1image.Height = 85 - 85 * int.Parse(tt1[8].ToString()) / int.Parse(pducurrent[1]);
-                            if (float.Parse(tt1[8].ToString()) > int.Parse(pducurrent[0]))
+                            // red reading adds to both counters. The thresholds are in tenths, so
+                            // they are taken times 10 to match the reading in hundredths.
+                            TotalCurrent1image.Height = 85 - 85 * int.Parse(tt1[8].ToString()) / (int.Parse(tt1[1].ToString()) * 10);
+                            if (float.Parse(tt1[8].ToString()) > int.Parse(tt1[0].ToString()) * 10)
                             {
                                 pictureBox10.BackColor = Color.Yellow;
                                 num3++;
-                                if (float.Parse(tt1[8].ToString()) > int.Parse(pducurrent[1]))
+                                if (float.Parse(tt1[8].ToString()) > int.Parse(tt1[1].ToString()) * 10)
                                 {
                                     pictureBox10.BackColor = Color.Red;
                                     num4++;
@@ -845,10 +846,8 @@ namespace WindowsFormsApplication2
                                 // When the outlet sum is used, the label shows the summed amps
                                 // instead of the device reading.
                                 totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                                // The sum is scaled back to tenths and its text parsed as an int,
-                                // so a sum whose tenfold value prints with a decimal part throws
-                                // FormatException.
-                                TotalCurrent1image.Height = 85 - 85 * int.Parse((allstotalCurrent * 10).ToString()) / int.Parse(kwcurrent1);
+                                // The sum is scaled back to tenths and rounded to an int.
+                                TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
                                 // The warning and critical thresholds are read in tenths. For
                                 // example, a sum of 12.5 A (125) passes a warning of 120.
                                 if (allstotalCurrent * 10 > int.Parse(kwcurrent))
@@ -878,7 +877,7 @@ namespace WindowsFormsApplication2
                         pictureBox12.Visible = false;
                         phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
                         totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                        TotalCurrent1image.Height = 85 - 85 * int.Parse((allstotalCurrent * 10).ToString()) / int.Parse(kwcurrent1);
+                        TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
                         if (allstotalCurrent * 10 > int.Parse(kwcurrent))
                         {
                             pictureBox10.BackColor = Color.Yellow;
@@ -900,17 +899,17 @@ namespace WindowsFormsApplication2
                     if (tt1[9].ToString() != "N/A")
                     {
                         // Phase 2 and 3 currents are in tenths. For example, 123 shows 12.3 A.
-                        // They are compared raw against the whole-amp thresholds from pducurrent.
+                        // They are compared raw against the raw thresholds, also in tenths.
                         totalCurrent2.Text = (float.Parse(tt1[9].ToString()) / 10).ToString() + " A";
-                        // The phase 2 and 3 gauges divide by the critical threshold in whole amps
-                        // from pducurrent. An "N/A" threshold there throws.
-                        TotalCurrent2image.Height = 85 - 85 * int.Parse(tt1[9].ToString()) / int.Parse(pducurrent[3]);
-                        if (float.Parse(tt1[9].ToString()) > int.Parse(pducurrent[2]))
+                        // The phase 2 and 3 gauges divide by the raw critical threshold. An "N/A"
+                        // threshold there throws.
+                        TotalCurrent2image.Height = 85 - 85 * int.Parse(tt1[9].ToString()) / int.Parse(tt1[3].ToString());
+                        if (float.Parse(tt1[9].ToString()) > int.Parse(tt1[2].ToString()))
                         {
 
                             pictureBox11.BackColor = Color.Yellow;
                             num3++;
-                            if (float.Parse(tt1[9].ToString()) > int.Parse(pducurrent[3]))
+                            if (float.Parse(tt1[9].ToString()) > int.Parse(tt1[3].ToString()))
                             {
                                 pictureBox11.BackColor = Color.Red;
                                 num4++;
@@ -927,12 +926,12 @@ namespace WindowsFormsApplication2
                     if (tt1[10].ToString() != "N/A")
                     {
                         totalCurrent3.Text = (float.Parse(tt1[10].ToString()) / 10).ToString() + " A";
-                        TotalCurrent3image.Height = 85 - 85 * int.Parse(tt1[10].ToString()) / int.Parse(pducurrent[5]);
-                        if (float.Parse(tt1[10].ToString()) > int.Parse(pducurrent[4]))
+                        TotalCurrent3image.Height = 85 - 85 * int.Parse(tt1[10].ToString()) / int.Parse(tt1[5].ToString());
+                        if (float.Parse(tt1[10].ToString()) > int.Parse(tt1[4].ToString()))
                         {
                             pictureBox12.BackColor = Color.Yellow;
                             num3++;
-                            if (float.Parse(tt1[10].ToString()) > int.Parse(pducurrent[5]))
+                            if (float.Parse(tt1[10].ToString()) > int.Parse(tt1[5].ToString()))
                             {
                                 pictureBox12.BackColor = Color.Red;
                                 num4++;
@@ -1156,7 +1155,7 @@ namespace WindowsFormsApplication2
                             for (int a = 1; a <= loads; a++)
                             {
                                 string statues = "Normal";
-                                if (load2[a + 1].ToString() == "N/A")
+                                if (load2[a * 7 - 5].ToString() == "N/A")
                                 {
                                     statues = "N/A";
                                 }
@@ -1165,10 +1164,10 @@ namespace WindowsFormsApplication2
                                 device[0] = a.ToString();
                                 device[1] = load2[a * 7 - 7];
                                 device[2] = Convert.ToInt32(ctnumber[0], 16).ToString() + "," + Convert.ToInt32(ctnumber[1], 16).ToString() + "," + Convert.ToInt32(ctnumber[2], 16).ToString();
-                                // This view divides the kW and kWh raw values by 10000 and 100.
-                                // For example, 25000 becomes 2.5 kW and 1234 becomes 12.34 kWh.
-                                device[3] = (float.Parse(load2[a * 7 - 5].ToString()) / 10000).ToString();
-                                device[4] = (float.Parse(load2[a * 7 - 4].ToString()) / 100).ToString();
+                                // kW and kWh are scaled as in the device view: raw/100000 and
+                                // raw/1000.
+                                device[3] = (float.Parse(load2[a * 7 - 5].ToString()) / 100000).ToString();
+                                device[4] = (float.Parse(load2[a * 7 - 4].ToString()) / 1000).ToString();
                                 device[5] = (float.Parse(load2[a * 7 - 3].ToString()) / 100).ToString();
                                 device[6] = (float.Parse(load2[a * 7 - 2].ToString()) / 100).ToString();
                                 //power factor
@@ -1299,7 +1298,7 @@ namespace WindowsFormsApplication2
                         deviceinfo.Text = String.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}\n\n{7}",
                             newinfo[1].ToString(), newinfo[2].ToString(), newinfo[3].ToString(), newinfo[4].ToString(),
                             newinfo[6].ToString(), newinfo[5].ToString(), newinfo[7].ToString(),
-                            (float.Parse(loadcurrents[e.Node.Index]) / 10).ToString());
+                            (loadcurrents[e.Node.Index] != "N/A" ? (float.Parse(loadcurrents[e.Node.Index]) / 10).ToString() : "N/A"));
                         linkLabel1.Text = parentip;
                         powerinfoname.Text = "Voltage\n\nFrequency\n\nPowerFactor\n\nActivePower\n\nApparentPower\n\nMainEnergy\n\nAccuEnergy\n\n";
                         for (int a = 1; a <= 5; a++)
@@ -1502,9 +1501,9 @@ namespace WindowsFormsApplication2
                         if (tt1[8].ToString() != "N/A")
                         {
                             totalCurrent1.Text = (float.Parse(tt1[8].ToString()) / 100).ToString() + " A";
-                            if (pducurrent[0] != "N/A")
+                            if (pducurrent[0] != "N/A" & pducurrent[1] != "N/A")
                             {
-                                TotalCurrent1image.Height = 85 - 85 * int.Parse(tt1[8].ToString()) / int.Parse(pducurrent[1]);
+                                TotalCurrent1image.Height = 85 - 85 * int.Parse(tt1[8].ToString()) / (int.Parse(tt1[1].ToString()) * 10);
                                 // This check compares the raw reading against the raw tt1
                                 // thresholds times 10, not the truncated pducurrent values.
                                 // Reaching the threshold exactly already counts. For example, a
@@ -1560,7 +1559,7 @@ namespace WindowsFormsApplication2
                                     pictureBox12.Visible = false;
                                     phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
                                     totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse((allstotalCurrent * 10).ToString()) / int.Parse(kwcurrent1);
+                                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
                                     if (allstotalCurrent * 10 > int.Parse(kwcurrent))
                                     {
                                         pictureBox10.BackColor = Color.Yellow;
@@ -1586,7 +1585,7 @@ namespace WindowsFormsApplication2
                             pictureBox12.Visible = false;
                             phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
                             totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                            TotalCurrent1image.Height = 85 - 85 * int.Parse((allstotalCurrent * 10).ToString()) / int.Parse(kwcurrent1);
+                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
                             if (allstotalCurrent * 10 > int.Parse(kwcurrent))
                             {
                                 pictureBox10.BackColor = Color.Yellow;
@@ -1606,12 +1605,12 @@ namespace WindowsFormsApplication2
                         if (tt1[9].ToString() != "N/A")
                         {
                             totalCurrent2.Text = (float.Parse(tt1[9].ToString()) / 10).ToString() + " A";
-                            TotalCurrent2image.Height = 85 - 85 * int.Parse(tt1[9].ToString()) / int.Parse(pducurrent[3]);
-                            if (float.Parse(tt1[9].ToString()) > int.Parse(pducurrent[2]))
+                            TotalCurrent2image.Height = 85 - 85 * int.Parse(tt1[9].ToString()) / int.Parse(tt1[3].ToString());
+                            if (float.Parse(tt1[9].ToString()) > int.Parse(tt1[2].ToString()))
                             {
                                 pictureBox11.BackColor = Color.Yellow;
                                 num3++;
-                                if (float.Parse(tt1[9].ToString()) > int.Parse(pducurrent[3]))
+                                if (float.Parse(tt1[9].ToString()) > int.Parse(tt1[3].ToString()))
                                 {
                                     pictureBox11.BackColor = Color.Red;
                                     num4++;
@@ -1626,12 +1625,12 @@ namespace WindowsFormsApplication2
                         if (tt1[10].ToString() != "N/A")
                         {
                             totalCurrent3.Text = (float.Parse(tt1[10].ToString()) / 10).ToString() + " A";
-                            TotalCurrent3image.Height = 85 - 85 * int.Parse(tt1[10].ToString()) / int.Parse(pducurrent[5]);
-                            if (float.Parse(tt1[10].ToString()) > int.Parse(pducurrent[4]))
+                            TotalCurrent3image.Height = 85 - 85 * int.Parse(tt1[10].ToString()) / int.Parse(tt1[5].ToString());
+                            if (float.Parse(tt1[10].ToString()) > int.Parse(tt1[4].ToString()))
                             {
                                 pictureBox12.BackColor = Color.Yellow;
                                 num3++;
-                                if (float.Parse(tt1[10].ToString()) > int.Parse(pducurrent[5]))
+                                if (float.Parse(tt1[10].ToString()) > int.Parse(tt1[5].ToString()))
                                 {
                                     pictureBox12.BackColor = Color.Red;
                                     num4++;
