@@ -234,13 +234,22 @@ namespace WindowsFormsApplication2
                     Pdu pdu2 = new Pdu(PduType.Get);
                     pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
                     // The outlet count is the first comma-separated field of the reply. For
-                    // example, "8,..." gives so = 8. This request sits outside the try, so a
-                    // timeout here escapes the handler.
-                    snmpPacket3 = (SnmpV1Packet)taget1.Request(pdu2, param1);
-                    string[] dd = snmpPacket3.Pdu.VbList[0].Value.ToString().Split(',');
-                    // so sets the size of every block in sd and the number of grid rows. A value
-                    // of 0 or less produces no rows and no outlet data.
-                    int so = int.Parse(dd[0]);
+                    // example, "8,..." gives so = 8. A timeout or a reply that is not a count
+                    // leaves the panel as cleared above, as a failed probe does.
+                    int so;
+                    try
+                    {
+                        snmpPacket3 = (SnmpV1Packet)taget1.Request(pdu2, param1);
+                        string[] dd = snmpPacket3.Pdu.VbList[0].Value.ToString().Split(',');
+                        // so sets the size of every block in sd and the number of grid rows. A value
+                        // of 0 or less produces no rows and no outlet data.
+                        so = int.Parse(dd[0]);
+                    }
+                    catch (Exception ex2)
+                    {
+                        taget1.Dispose();
+                        return;
+                    }
 
                     System.Collections.ArrayList sd = new System.Collections.ArrayList();
                     sd.Add(pduadd("1.3.6.1.2.1.1.1.0", e.Node.ToolTipText));
@@ -321,19 +330,18 @@ namespace WindowsFormsApplication2
                         powerinfo.Text += usunit[i - 1] + "\n\n";
                     }
                     string c1 = "N/A", c2 = "N/A", c3 = "N/A", c4 = "N/A", c5 = "N/A", c6 = "N/A";
-                    // Energy is scaled by 1000. For example, 123456 becomes 123.456. Unlike the
-                    // lines above, the second and third values are appended without a "/"
-                    // separator.
+                    // Energy is scaled by 1000. For example, 123456 becomes 123.456. As in the
+                    // lines above, the second and third values are appended with a "/" separator.
                     if (sd3[5].ToString() != "N/A") { c1 = ((float.Parse(sd3[5].ToString())) / 1000).ToString(); powerinfo.Text += c1; }
                     else { powerinfo.Text += c1; }
-                    if (sd3[15].ToString() != "N/A") { c2 = (float.Parse(sd3[15].ToString()) / 1000).ToString(); powerinfo.Text += c2; }
-                    if (sd3[25].ToString() != "N/A") { c3 = (float.Parse(sd3[25].ToString()) / 1000).ToString(); powerinfo.Text += c3; }
+                    if (sd3[15].ToString() != "N/A") { c2 = (float.Parse(sd3[15].ToString()) / 1000).ToString(); powerinfo.Text += "/" + c2; }
+                    if (sd3[25].ToString() != "N/A") { c3 = (float.Parse(sd3[25].ToString()) / 1000).ToString(); powerinfo.Text += "/" + c3; }
                     powerinfo.Text += usunit[5] + "\n\n";
 
                     if (sd3[7].ToString() != "N/A") { c4 = (float.Parse(sd3[7].ToString()) / 1000).ToString(); powerinfo.Text += c4; }
                     else { powerinfo.Text += c4; }
-                    if (sd3[17].ToString() != "N/A") { c5 = (float.Parse(sd3[17].ToString()) / 1000).ToString(); powerinfo.Text += c5; }
-                    if (sd3[27].ToString() != "N/A") { c6 = (float.Parse(sd3[27].ToString()) / 1000).ToString(); powerinfo.Text += c6; }
+                    if (sd3[17].ToString() != "N/A") { c5 = (float.Parse(sd3[17].ToString()) / 1000).ToString(); powerinfo.Text += "/" + c5; }
+                    if (sd3[27].ToString() != "N/A") { c6 = (float.Parse(sd3[27].ToString()) / 1000).ToString(); powerinfo.Text += "/" + c6; }
                     powerinfo.Text += usunit[6] + "\n\n";
 
                     string[] b1 = new string[8];
@@ -387,13 +395,14 @@ namespace WindowsFormsApplication2
                         // Phase 1's total is divided by 100, while phases 2 and 3 below are
                         // divided by 10.
                         totalCurrent1.Text = (float.Parse(sd2[8].ToString()) / 100).ToString() + " A";
-                        if (b1[0] != "N/A")
+                        if (b1[1] != "N/A")
                         {
                             // The bar height is scaled from a full height of 85 by the ratio of
                             // the current to the limit, using integer arithmetic. The
                             // multiplication is done before the division, so the fraction is not
-                            // lost to truncation.
-                            TotalCurrent1image.Height = 85 - 85 * (int.Parse(sd2[8].ToString())) / (int.Parse(b1[1]));
+                            // lost to truncation. The raw limit is in tenths, so it is taken
+                            // times 10 to match the current in hundredths.
+                            TotalCurrent1image.Height = 85 - 85 * (int.Parse(sd2[8].ToString())) / (int.Parse(sd2[1].ToString()) * 10);
                         }
                         else
                         {
@@ -409,11 +418,10 @@ namespace WindowsFormsApplication2
                             {
                                 phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(d1) / 10).ToString(), (int.Parse(d2) / 10).ToString());
                                 totalCurrent1.Text = totalamp.ToString() + " A";
-                                // This fallback uses the summed outlet current. totalamp * 10 must
-                                // print as a whole number for int.Parse to succeed. For example,
-                                // 4.5 A becomes 45, and with d2 = 160 the height is 85 - 3825 /
-                                // 160 = 85 - 23 = 62.
-                                TotalCurrent1image.Height = 85 - 85 * (int.Parse((totalamp * 10).ToString())) / int.Parse(d2);
+                                // This fallback uses the summed outlet current, rounded back to
+                                // tenths. For example, 4.5 A becomes 45, and with d2 = 160 the
+                                // height is 85 - 3825 / 160 = 85 - 23 = 62.
+                                TotalCurrent1image.Height = 85 - 85 * ((int)Math.Round(totalamp * 10)) / int.Parse(d2);
                             }
                         }
                     }
@@ -421,7 +429,7 @@ namespace WindowsFormsApplication2
                     {
                         phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(d1) / 10).ToString(), (int.Parse(d2) / 10).ToString());
                         totalCurrent1.Text = totalamp.ToString() + " A";
-                        TotalCurrent1image.Height = 85 - 85 * (int.Parse((totalamp * 10).ToString())) / int.Parse(d2);
+                        TotalCurrent1image.Height = 85 - 85 * ((int)Math.Round(totalamp * 10)) / int.Parse(d2);
                     }
                     else
                     {
@@ -430,16 +438,16 @@ namespace WindowsFormsApplication2
                     if (!sd2[9].ToString().Equals("N/A"))
                     {
                         totalCurrent2.Text = (float.Parse(sd2[9].ToString()) / 10).ToString() + " A";
-                        // b1[3] is the phase 2 limit after division by 10. If it is "N/A" or "0",
-                        // int.Parse or the division throws.
-                        TotalCurrent2image.Height = 85 - 85 * (int.Parse(sd2[9].ToString())) / int.Parse(b1[3]);
+                        // sd2[3] is the raw phase 2 limit, in tenths like the current. If it is
+                        // "N/A" or "0", int.Parse or the division throws.
+                        TotalCurrent2image.Height = 85 - 85 * (int.Parse(sd2[9].ToString())) / int.Parse(sd2[3].ToString());
                     }
                     else { totalCurrent2.Text = "N/A"; }
 
                     if (!sd2[10].ToString().Equals("N/A"))
                     {
                         totalCurrent3.Text = (float.Parse(sd2[10].ToString()) / 10).ToString() + " A";
-                        TotalCurrent3image.Height = 85 - 85 * (int.Parse(sd2[10].ToString())) / int.Parse(b1[5]);
+                        TotalCurrent3image.Height = 85 - 85 * (int.Parse(sd2[10].ToString())) / int.Parse(sd2[5].ToString());
                     }
                     else { totalCurrent3.Text = "N/A"; }
                     // mac comes from the last sd2 entry, which is the same index that is read into
@@ -503,11 +511,20 @@ namespace WindowsFormsApplication2
 
                     Pdu pdu1 = new Pdu(PduType.Get);
                     pdu1.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
-                    // No probe is made here. An unreachable unit makes this Request throw out of
-                    // the handler after the 2000 ms timeout.
-                    SnmpV1Packet snmpPacket3 = (SnmpV1Packet)taget.Request(pdu1, param);
-                    string[] dd = snmpPacket3.Pdu.VbList[0].Value.ToString().Split(',');
-                    int so = int.Parse(dd[0]);
+                    // No probe is made here. An unreachable unit or a reply that is not a count
+                    // leaves the panel as cleared above, after the 2000 ms timeout.
+                    int so;
+                    try
+                    {
+                        SnmpV1Packet snmpPacket3 = (SnmpV1Packet)taget.Request(pdu1, param);
+                        string[] dd = snmpPacket3.Pdu.VbList[0].Value.ToString().Split(',');
+                        so = int.Parse(dd[0]);
+                    }
+                    catch (Exception ex2)
+                    {
+                        taget.Dispose();
+                        return;
+                    }
                     System.Collections.ArrayList sd = new System.Collections.ArrayList();
                     sd.Add(pduadd("1.3.6.1.2.1.1.1.0", e.Node.Parent.ToolTipText));
                     sd.Add(pduadd("1.3.6.1.2.1.1.2.0", e.Node.Parent.ToolTipText));
@@ -563,14 +580,14 @@ namespace WindowsFormsApplication2
                     string c1 = "N/A", c2 = "N/A", c3 = "N/A", c4 = "N/A", c5 = "N/A", c6 = "N/A";
                     if (sd3[5].ToString() != "N/A") { c1 = (float.Parse(sd3[5].ToString()) / 1000).ToString(); powerinfo.Text += c1; }
                     else { powerinfo.Text += c1; }
-                    if (sd3[15].ToString() != "N/A") { c2 = (float.Parse(sd3[15].ToString()) / 1000).ToString(); powerinfo.Text += c2; }
-                    if (sd3[25].ToString() != "N/A") { c3 = (float.Parse(sd3[25].ToString()) / 1000).ToString(); powerinfo.Text += c3 + ""; }
+                    if (sd3[15].ToString() != "N/A") { c2 = (float.Parse(sd3[15].ToString()) / 1000).ToString(); powerinfo.Text += "/" + c2; }
+                    if (sd3[25].ToString() != "N/A") { c3 = (float.Parse(sd3[25].ToString()) / 1000).ToString(); powerinfo.Text += "/" + c3; }
                     powerinfo.Text += usunit[5] + "\n\n";
 
                     if (sd3[7].ToString() != "N/A") { c4 = (float.Parse(sd3[7].ToString()) / 1000).ToString(); powerinfo.Text += c4; }
                     else { powerinfo.Text += c4; }
-                    if (sd3[17].ToString() != "N/A") { c5 = (float.Parse(sd3[17].ToString()) / 1000).ToString(); powerinfo.Text += c5; }
-                    if (sd3[27].ToString() != "N/A") { c6 = (float.Parse(sd3[27].ToString()) / 1000).ToString(); powerinfo.Text += c6 + ""; }
+                    if (sd3[17].ToString() != "N/A") { c5 = (float.Parse(sd3[17].ToString()) / 1000).ToString(); powerinfo.Text += "/" + c5; }
+                    if (sd3[27].ToString() != "N/A") { c6 = (float.Parse(sd3[27].ToString()) / 1000).ToString(); powerinfo.Text += "/" + c6; }
                     powerinfo.Text += usunit[6] + "\n\n";
 
                     string[] b1 = new string[8];
@@ -589,10 +606,8 @@ namespace WindowsFormsApplication2
 
                     string d1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.Parent.ToolTipText);
                     string d2 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.Parent.ToolTipText);
-                    // This branch tests b1[7], the humidity divided by 10, instead of sd2[7] as
-                    // the level 1 branch does. A raw value from 1 to 9 therefore truncates to "0",
-                    // and the sensor is shown as absent.
-                    if (!b1[7].Equals("0") & !b1[7].Equals("N/A"))
+                    // A humidity reading of "0" is treated as no sensor attached, as at level 1.
+                    if (!sd2[7].ToString().Equals("0") & !sd2[7].ToString().Equals("N/A"))
                     {
                         temp2.BackColor = Color.Green; Humidity2.BackColor = Color.Green;
                         label6.Text = string.Format("{0}°C \r\n", sd2[6]);
@@ -620,9 +635,9 @@ namespace WindowsFormsApplication2
                     if (!sd2[8].ToString().Equals("N/A"))
                     {
                         totalCurrent1.Text = (float.Parse(sd2[8].ToString()) / 100).ToString() + " A";
-                        if (b1[0] != "N/A")
+                        if (b1[1] != "N/A")
                         {
-                            TotalCurrent1image.Height = 85 - 85 * (int.Parse(sd2[8].ToString())) / (int.Parse(b1[1]));
+                            TotalCurrent1image.Height = 85 - 85 * (int.Parse(sd2[8].ToString())) / (int.Parse(sd2[1].ToString()) * 10);
                         }
                         else
                         {
@@ -635,7 +650,7 @@ namespace WindowsFormsApplication2
                             {
                                 phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(d1) / 10).ToString(), (int.Parse(d2) / 10).ToString());
                                 totalCurrent1.Text = totalamp.ToString() + " A";
-                                TotalCurrent1image.Height = 85 - 85 * (int.Parse((totalamp * 10).ToString())) / int.Parse(d2);
+                                TotalCurrent1image.Height = 85 - 85 * ((int)Math.Round(totalamp * 10)) / int.Parse(d2);
                             }
                         }
                     }
@@ -643,7 +658,7 @@ namespace WindowsFormsApplication2
                     {
                         phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(d1) / 10).ToString(), (int.Parse(d2) / 10).ToString());
                         totalCurrent1.Text = totalamp.ToString() + " A";
-                        TotalCurrent1image.Height = 85 - 85 * (int.Parse((totalamp * 10).ToString())) / int.Parse(d2);
+                        TotalCurrent1image.Height = 85 - 85 * ((int)Math.Round(totalamp * 10)) / int.Parse(d2);
                     }
                     else
                     {
@@ -652,14 +667,14 @@ namespace WindowsFormsApplication2
                     if (!sd2[9].ToString().Equals("N/A"))
                     {
                         totalCurrent2.Text = (float.Parse(sd2[9].ToString()) / 10).ToString() + " A";
-                        TotalCurrent2image.Height = 85 - 85 * (int.Parse(sd2[9].ToString())) / int.Parse(b1[3]);
+                        TotalCurrent2image.Height = 85 - 85 * (int.Parse(sd2[9].ToString())) / int.Parse(sd2[3].ToString());
                     }
                     else { totalCurrent2.Text = "N/A"; }
 
                     if (!sd2[10].ToString().Equals("N/A"))
                     {
                         totalCurrent3.Text = (float.Parse(sd2[10].ToString()) / 10).ToString() + " A";
-                        TotalCurrent3image.Height = 85 - 85 * (int.Parse(sd2[10].ToString())) / int.Parse(b1[5]);
+                        TotalCurrent3image.Height = 85 - 85 * (int.Parse(sd2[10].ToString())) / int.Parse(sd2[5].ToString());
                     }
                     else { totalCurrent3.Text = "N/A"; }
                     mac = sd2[13].ToString();
