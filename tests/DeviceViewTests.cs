@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -18,7 +19,7 @@ namespace Tests
 
         // The database as login creates it, with the group rows deviceadddevicegroup and
         // deviceadddevice write: g1 holds 127.0.0.10 and .11, g2 holds .12 and .19.
-        static void Groups(string g2 = "127.0.0.12,127.0.0.19")
+        static void Groups(string g2 = "127.0.0.12,127.0.0.19", string g1 = "127.0.0.10,127.0.0.11")
         {
             Support.Watch(() =>
             {
@@ -26,7 +27,7 @@ namespace Tests
                 login.Show();
                 login.Close();
             });
-            Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','admin','','g1','127.0.0.10,127.0.0.11','1','1')");
+            Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','admin','','g1','" + g1 + "','1','1')");
             Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('3','admin','','g2','" + g2 + "','1','1')");
         }
 
@@ -185,9 +186,12 @@ namespace Tests
                         tree.SelectedNode = tree.Nodes[1].Nodes[0].Nodes[1];
                         Assert.EndsWith("\n\n PDU Current", Text(w, "deviceinfoname"));
                         Assert.EndsWith("Rack A1\n\n1.5", Text(w, "deviceinfo"));
+                        outlet.Set("1.3.6.1.4.1.17420.1.2.6.0", new OctetString("10,15,N/A,5,20,5,0,10"));
+                        Assert.Empty(Support.Watch(() => tree.SelectedNode = tree.Nodes[1].Nodes[0].Nodes[2]));
+                        Assert.EndsWith("Rack A1\n\nN/A", Text(w, "deviceinfo"));
                         tree.SelectedNode = tree.Nodes[1].Nodes[1].Nodes[1];
                         Assert.EndsWith("Rack B2\n\n3", Text(w, "deviceinfo"));
-                        Assert.Equal(new[] { "2", "Load 2", "1,2,18", "6.9", "246.9", "230", "3", "0.95", "Normal" },
+                        Assert.Equal(new[] { "2", "Load 2", "1,2,18", "0.69", "24.69", "230", "3", "0.95", "Normal" },
                             grid.Rows[1].Cells.Cast<DataGridViewCell>().Select(c => c.Value.ToString()));
 
                         ats.Set("1.3.6.1.4.1.17420.1.2.10.1.0", new OctetString("1,0"));
@@ -243,6 +247,101 @@ namespace Tests
                         outlet.Set(Current, new Integer32(650));
                         Poll(w, " Normal White 0 0 2/0/0");
                     });
+                }
+            });
+        }
+
+        // An outlet unit with phase limits 16 A / 20 A (tenths) for phases A and B; phase A reads
+        // in hundredths, phase B in tenths, both 6.5 A; main energy of phases B and C 111 and 222 kWh.
+        static Agent ThreePhase()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "threephase-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "unit.txt"), File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "outlet.txt"))
+                + "1.3.6.1.4.1.17420.1.2.12.1.7.0 i 160\n1.3.6.1.4.1.17420.1.2.12.2.7.0 i 200\n"
+                + "1.3.6.1.4.1.17420.1.2.12.1.8.0 i 160\n1.3.6.1.4.1.17420.1.2.12.2.8.0 i 200\n1.3.6.1.4.1.17420.1.3.17.0 i 65\n"
+                + "1.3.6.1.4.1.17420.1.3.16.0 i 111000\n1.3.6.1.4.1.17420.1.3.26.0 i 222000\n");
+            return new Agent("127.0.101.1", Path.Combine(dir, "unit"));
+        }
+
+        [Fact]
+        public void TheDeviceViewComparesEachPhaseWithItsLimitsInTheSameUnit()
+        {
+            Support.Run(() =>
+            {
+                using (var unit = ThreePhase())
+                {
+                    Groups("", "127.0.101.1");
+                    EachWindow(w =>
+                    {
+                        var tree = Tree(w);
+                        tree.SelectedNode = tree.Nodes[1].Nodes[0];
+                        Assert.Equal(new[] { "6.5 A", "6.5 A", "0", "0", "58", "58" }, new[] { Text(w, "totalCurrent1"), Text(w, "totalCurrent2"),
+                            Text(w, "warninglable"), Text(w, "criticallable"), Support.Get<Control>(w, "TotalCurrent1image").Height.ToString(),
+                            Support.Get<Control>(w, "TotalCurrent2image").Height.ToString() });
+                        unit.Set(Current, new Integer32(1700));
+                        unit.Set("1.3.6.1.4.1.17420.1.3.17.0", new Integer32(210));
+                        tree.SelectedNode = tree.Nodes[1];
+                        tree.SelectedNode = tree.Nodes[1].Nodes[0];
+                        Assert.Equal(new[] { "2", "1" }, new[] { Text(w, "warninglable"), Text(w, "criticallable") });
+                        unit.Set(Current, new Integer32(650));
+                        unit.Set("1.3.6.1.4.1.17420.1.3.17.0", new Integer32(65));
+                    });
+                }
+            });
+        }
+
+        [Fact]
+        public void Timer2KeepsOnePhasesOverloadWhileAnotherPhaseIsNormal()
+        {
+            Support.Run(() =>
+            {
+                using (var unit = ThreePhase())
+                {
+                    Groups("", "127.0.101.1");
+                    EachWindow(w =>
+                    {
+                        var tree = Tree(w);
+                        tree.SelectedNode = tree.Nodes[1];
+                        Poll(w, " Normal White 0 0 1/0/0");
+                        unit.Set(Current, new Integer32(2100));
+                        Poll(w, " Overload Red 3 3 0/0/1");
+                        unit.Set(Current, new Integer32(650));
+                        unit.Set("1.3.6.1.4.1.17420.1.3.17.0", new Integer32(170));
+                        Poll(w, " Warning Orange 2 2 0/1/0");
+                        unit.Set("1.3.6.1.4.1.17420.1.3.17.0", new Integer32(65));
+                        Poll(w, " Normal White 0 0 1/0/0");
+                    });
+                }
+            });
+        }
+
+        [Fact]
+        public void TheOlderUserWindowJoinsPhaseEnergiesScalesItsGaugeAndSurvivesABadOutletCount()
+        {
+            Support.Run(() =>
+            {
+                using (var unit = ThreePhase())
+                {
+                    Groups("", "127.0.101.1");
+                    var w = new Form2();
+                    w.Show();
+                    try
+                    {
+                        var tree = Tree(w);
+                        tree.SelectedNode = tree.Nodes[1].Nodes[0];
+                        Assert.Contains("\n\n123.456/111/222 kWz\n\n", Text(w, "powerinfo"));
+                        Assert.Equal(58, Support.Get<Control>(w, "TotalCurrent1image").Height);
+                        tree.SelectedNode = tree.Nodes[1].Nodes[0].Nodes[0];
+                        Assert.Contains("\n\n123.456/111/222 kWz\n\n", Text(w, "powerinfo"));
+                        unit.Set("1.3.6.1.4.1.17420.1.2.5.0", new OctetString("x"));
+                        tree.SelectedNode = tree.Nodes[1].Nodes[0];
+                        Assert.Equal("N/A", Text(w, "totalCurrent1"));
+                    }
+                    finally
+                    {
+                        w.Close();
+                    }
                 }
             });
         }
