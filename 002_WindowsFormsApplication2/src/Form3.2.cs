@@ -1456,8 +1456,8 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 {
                                     TotalCurrent1image.Height = 85 - (85 * int.Parse(ash3devicelist2[8].ToString()) / (int.Parse(ash3devicelist2[1].ToString()) * 10));
                                     // This branch uses >= and compares against the raw limits
-                                    // times 10. The unit view at 655 uses > against whole-amp
-                                    // limits, so the two views can disagree at the boundary.
+                                    // times 10. The unit view uses > against the same limits, so
+                                    // the two views disagree only at a reading equal to a limit.
                                     if (int.Parse(ash3devicelist2[8].ToString()) >= int.Parse(ash3devicelist2[0].ToString()) * 10)
                                     {
                                         pictureBox10.BackColor = Color.Yellow;
