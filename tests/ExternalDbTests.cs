@@ -241,26 +241,26 @@ namespace Tests
                         bool back = page == 2 && Support.Get<Label>(main, "page").Text == "3";
                         Assert.Empty(Handler(main, back ? "button9_Click" : "button8_Click"));
                         Assert.Equal(page.ToString(), Support.Get<Label>(main, "page").Text);
-                        // The next page goes on with the group's rows, newest first.
-                        Assert.Equal(back ? totals(page * 10 - 10, 10) : totals(0, 25).Reverse().Skip(page * 10 - 10).Take(10).ToArray(), Grid(main, "dataGridView4"));
+                        // The next page goes on with the group's rows, oldest first.
+                        Assert.Equal(totals(page * 10 - 10, 10), Grid(main, "dataGridView4"));
                     }
-                    // The device's 12 readings of April make 2 pages; the next one holds its 2 oldest.
+                    // The device's 12 readings of April make 2 pages; the next one holds its 2 newest.
                     Support.Watch(() => tree.SelectedNode = tree.SelectedNode.Nodes[0]);
                     Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "20");
                     Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
                     Assert.Equal("2", Support.Get<Label>(main, "countoage").Text);
                     Assert.Empty(Handler(main, "button8_Click"));
-                    Assert.Equal(new[] { "2024/04/02 10:00:00", "2024/04/01 10:00:00" }, Grid(main, "dataGridView4", "pdudate"));
+                    Assert.Equal(new[] { "2024/04/11 10:00:00", "2024/04/12 10:00:00" }, Grid(main, "dataGridView4", "pdudate"));
                     // Each load closes its connection: three more leave at most one more open on MySQL.
                     if (engine == "mysql")
                     {
-                        int open = server.Rows("SELECT ID FROM information_schema.PROCESSLIST WHERE USER='pdu'").Count;
+                        int openBeforeLoads = server.Rows("SELECT ID FROM information_schema.PROCESSLIST WHERE USER='pdu'").Count;
                         for (int i = 0; i < 3; i++)
                         {
                             Support.Get<Label>(main, "page").Text = "1";
                             Assert.Empty(Handler(main, "button8_Click"));
                         }
-                        Assert.InRange(server.Rows("SELECT ID FROM information_schema.PROCESSLIST WHERE USER='pdu'").Count, 0, open + 1);
+                        Assert.InRange(server.Rows("SELECT ID FROM information_schema.PROCESSLIST WHERE USER='pdu'").Count, 0, openBeforeLoads + 1);
                     }
                     Support.Watch(() => tree.SelectedNode = tree.SelectedNode.Parent);
 

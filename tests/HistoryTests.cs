@@ -225,14 +225,14 @@ namespace Tests
                     Range(f, "dateTimePicker5", "dateTimePicker6", "2023/01/01", "2023/12/31");
                     Choose(f, "comboBox2", "10");
                     AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
-                    // The next page goes on newest first, with the group's rows only.
+                    // The next page goes on with the group's rows only.
                     Click(f, "button8");
-                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(5, 14, true));
+                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
                     Assert.Equal(Enumerable.Repeat("A", 10), Cells(f, "dataGridView4", 0));
                     Click(f, "button8");
-                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(0, 4, true));
+                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(20, 24));
                     Click(f, "button8");
-                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(0, 4, true));
+                    AssertPage(f, "3", "3", "dataGridView4", 1, Span(20, 24));
                     Click(f, "button9");
                     AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
                     Click(f, "button9");
@@ -247,7 +247,7 @@ namespace Tests
                     AssertPage(f, "1", "3", "dataGridView4", 1, Twice(Span(0, 9)));
                     Click(f, "button8");
                     Click(f, "button8");
-                    AssertPage(f, "3", "3", "dataGridView4", 1, Twice(Span(0, 4, true)));
+                    AssertPage(f, "3", "3", "dataGridView4", 1, Twice(Span(20, 24)));
                     Click(f, "button9");
                     AssertPage(f, "2", "3", "dataGridView4", 1, Twice(Span(10, 19)));
                     Click(f, "button9");
@@ -274,7 +274,7 @@ namespace Tests
                         Choose(f, "comboBox2", "10");
                         AssertPage(f, "1", "3", "dataGridView4", 0, Span(0, 9));
                         Click(f, "button8");
-                        AssertPage(f, "2", "3", "dataGridView4", 0, Span(5, 14, true));
+                        AssertPage(f, "2", "3", "dataGridView4", 0, Span(10, 19));
                         Click(f, "button8");
                         Click(f, "button9");
                         AssertPage(f, "2", "3", "dataGridView4", 0, Span(10, 19));
@@ -417,7 +417,7 @@ namespace Tests
                     Choose(f, "comboBox2", "10");
                     AssertPage(f, "1", "3", "dataGridView4", 1, Span(0, 9));
                     Click(f, "button8");
-                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(5, 14, true));
+                    AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));
                     Click(f, "button8");
                     Click(f, "button9");
                     AssertPage(f, "2", "3", "dataGridView4", 1, Span(10, 19));

@@ -104,20 +104,20 @@ namespace WindowsFormsApplication2
                                                 // ToString throws.
                                                 if (this.page.Text == "1")
                                                 {
-                                                    commandText = "Select  * from groupinfo  ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                    commandText = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                                 }
                                                 else
                                                 {
-                                                    commandText = "Select  * from groupinfo    ORDER BY grouptime DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                    commandText = "Select  * from groupinfo    ORDER BY grouptime LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                                 }
                                             }
                                             else if (this.page.Text == "1")
                                             {
-                                                commandText = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             else
                                             {
-                                                commandText = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             MySqlDataAdapter adapter = new MySqlDataAdapter(commandText, conn);
                                             if (this.groupname != "All Device")
@@ -203,16 +203,16 @@ namespace WindowsFormsApplication2
                                     if (this.groupname == "All Device")
                                     {
                                         // SQL Server here uses TOP with NOT IN instead of LIMIT.
-                                        // It skips the first size×page rows, newest first as on
+                                        // It skips the first size×page rows, oldest first as on
                                         // the first page. For example, with page size 10 on page
-                                        // 2, it skips the 20 newest grouptime values and takes the
+                                        // 2, it skips the 20 oldest grouptime values and takes the
                                         // next 10. Rows skipped this way are matched by grouptime
                                         // alone.
-                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
+                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                     }
                                     else
                                     {
-                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
+                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                     }
                                     SqlDataAdapter adapter4 = new SqlDataAdapter(text15, connection4);
                                     if (this.groupname != "All Device")
@@ -268,13 +268,13 @@ namespace WindowsFormsApplication2
                             string str3 = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                             if (this.groupname == "All Device")
                             {
-                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
+                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
                             }
                             else
                             {
                                 // OleDb binds parameters by position, not by name. The two "?"
                                 // take the parameters added below, whatever name they are given.
-                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
+                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY [grouptime]";
                             }
                             OleDbConnection connection2 = new OleDbConnection(str3);
                             OleDbCommand selectCommand = new OleDbCommand(text15, connection2);
@@ -367,11 +367,11 @@ namespace WindowsFormsApplication2
                                             // group query applies here.
                                             if (this.page.Text == "1")
                                             {
-                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + this.comboBox2.SelectedItem.ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             else
                                             {
-                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                commandText = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                             }
                                             if (this.level == "2")
                                             {
@@ -462,9 +462,9 @@ namespace WindowsFormsApplication2
                                     SqlCommand command6 = connection6.CreateCommand();
                                     connection6.Open();
                                     // Pages are skipped by pdudate. For example, with page size 25
-                                    // on page 3, the device's 75 newest pdudate values are
+                                    // on page 3, the device's 75 oldest pdudate values are
                                     // excluded and the next 25 are taken.
-                                    text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                                    text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY [pdudate]";
                                     if (this.level == "2")
                                     {
                                         text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
@@ -537,7 +537,7 @@ namespace WindowsFormsApplication2
                             string provider = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                             // This is the Access variant of the device query, with a positional
                             // "?" in place of @deviceid.
-                            text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                            text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY [pdudate]";
                             if (this.level == "2")
                             {
                                 text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";

@@ -99,8 +99,8 @@ namespace WindowsFormsApplication2
                                                 if (page.Text == "1")
                                                 {
                                                     // From the first page the next one starts after
-                                                    // its n rows, newest first: "LIMIT n,n".
-                                                    sConnection = "Select  * from groupinfo  ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    // its n rows, oldest first: "LIMIT n,n".
+                                                    sConnection = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
@@ -109,7 +109,7 @@ namespace WindowsFormsApplication2
                                                     // page at "3" this gives "LIMIT 60,20": skip 60
                                                     // rows, then take 20. MySQL reads "LIMIT a,b" as
                                                     // offset a, count b.
-                                                    sConnection = "Select  * from groupinfo    ORDER BY grouptime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo    ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
@@ -120,11 +120,11 @@ namespace WindowsFormsApplication2
                                                     // @groupname is bound below only when a group other
                                                     // than "All Device" is selected. That keeps the
                                                     // placeholder and its parameter in step.
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
@@ -216,10 +216,10 @@ namespace WindowsFormsApplication2
                                                 // first (page size × page) grouptimes. With 20 rows
                                                 // per page and page at "3" the inner query takes 60
                                                 // grouptimes and the outer takes TOP 20 of what
-                                                // remains. Both queries take the newest first, as
+                                                // remains. Both queries take the oldest first, as
                                                 // the first page does.
                                                 sConnection= "Select TOP "+ this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP " 
-                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString()  + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
+                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString()  + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                             }
                                             else 
                                             {
@@ -227,7 +227,7 @@ namespace WindowsFormsApplication2
                                                 // only, so the skipped grouptimes are its earlier
                                                 // pages.
                                                 sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP "                                                         
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                             }
                                             SqlDataAdapter sda = new SqlDataAdapter(sConnection, myconnection);
                                             if (this.groupname != "All Device")
@@ -292,7 +292,7 @@ namespace WindowsFormsApplication2
                                         // SQL Server path. Both use page × size for the inner TOP,
                                         // so page "1" with 20 rows skips the first 20 grouptimes.
                                         sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP "
-                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
+                                                    + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                     }
                                     else
                                     {
@@ -301,7 +301,7 @@ namespace WindowsFormsApplication2
                                         // earlier pages) are filled by the parameters added below,
                                         // in the same order.
                                         sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP "
-                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] DESC ) ORDER BY [grouptime] DESC";
+                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                     }
 
                                     OleDbConnection conn = new OleDbConnection(MyConString);
@@ -421,13 +421,13 @@ namespace WindowsFormsApplication2
                                                 // below.
                                                 if (page.Text == "1")
                                                 {
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
                                                     // Same offset rule as the group query: with 20 rows
                                                     // and page "2" this gives "LIMIT 40,20".
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 if (this.level == "2")
                                                 {
@@ -524,10 +524,10 @@ namespace WindowsFormsApplication2
                                             string sConnection = "";
 
                                             // The inner TOP list covers this device's rows only,
-                                            // newest first like the outer one. Rows that share a
+                                            // oldest first like the outer one. Rows that share a
                                             // pdudate are all excluded together.
                                             sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP "
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY [pdudate]";
                                             if (this.level == "2")
                                             {
                                                 sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
@@ -613,7 +613,7 @@ namespace WindowsFormsApplication2
                                     // Both "?" are bound by position to the device id added below
                                     // (an outlet's text takes its name for the last two).
                                     string sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP "
-                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] DESC ) ORDER BY [pdudate] DESC";
+                                                         + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY [pdudate]";
                                     if (this.level == "2")
                                     {
                                         sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
