@@ -351,6 +351,38 @@ namespace Tests
             });
         }
 
+        // C:\pdu.mdb gone while a window is open: the History and Events tabs, their searches and
+        // Change Device Name report it, and the rebuild starts the timers again.
+        static void WithoutTheFile(Form f)
+        {
+            Select(f, "A");
+            Tab(f, 2);
+            string file = System.IO.Path.Combine(Support.Drive, "C", "pdu.mdb");
+            System.IO.File.Move(file, file + ".away");
+            var tabs = Support.Get<TabControl>(f, "tabControl1");
+            foreach (Action action in new Action[] { () => tabs.SelectedIndex = 3, () => tabs.SelectedIndex = 2,
+                () => Support.Call(f, "button12_Click", f, EventArgs.Empty), () => Support.Call(f, "button11_Click", f, EventArgs.Empty) })
+                Assert.Equal(new[] { "Could not find file 'C:\\pdu.mdb'." }, Support.Watch(action));
+            Assert.Equal("Could not find file 'C:\\pdu.mdb'.", Support.Watch(() => Support.Call(f, "changeDeviceNameToolStripMenuItem_Click", f, EventArgs.Empty))[0]);
+            Assert.True(Support.Get<Timer>(f, "timer1").Enabled && Support.Get<Timer>(f, "timer2").Enabled);
+            Support.Get<Timer>(f, "timer2").Enabled = false;
+            System.IO.File.Move(file + ".away", file);
+        }
+
+        [Theory]
+        [InlineData("admin")]
+        [InlineData("bob")]
+        public void AMissingDatabaseFileIsReportedByTheHistoryAndEventsHandlers(string user)
+        {
+            Support.Run(() =>
+            {
+                if (user == "admin")
+                    Open<form1>(user, new[] { Group("A", "") }, WithoutTheFile);
+                else
+                    Open<Form3>(user, new[] { Group("A", "") }, WithoutTheFile);
+            });
+        }
+
         [Fact]
         public void UserWindowPagesGroupTotalsAndEvents()
         {

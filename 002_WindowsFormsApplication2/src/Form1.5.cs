@@ -39,12 +39,11 @@ namespace WindowsFormsApplication2
                     OleDbConnection objConnection = new OleDbConnection();
                     objConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
 
-                    // Open is called before the try, so if C:\pdu.mdb cannot be opened, that
-                    // exception does not reach the MessageBox in the catch below.
-                    objConnection.Open();
-
                     try
                     {
+                        // A C:\pdu.mdb that cannot be opened fails here, and the MessageBox in the catch
+                        // below shows it.
+                        objConnection.Open();
 
 
                         OleDbCommand objCommand = new OleDbCommand();
@@ -82,13 +81,14 @@ namespace WindowsFormsApplication2
                                 // that row.
                                 if (reader[0].ToString() == "mysql")
                                 {
+                                    MySqlConnection msconn = new MySqlConnection();
                                     try
                                     {
                                         // The connection string is built from databaseinfo columns
                                         // 1 (server), 2 (database), 3 (uid) and 4 (pwd). The
                                         // reader's column order must stay in that layout.
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        MySqlConnection msconn = new MySqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         MySqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         string SelectCmd = "";
@@ -147,6 +147,7 @@ namespace WindowsFormsApplication2
                                         msda.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                         DataTable my = new DataTable("log");
                                         msda.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
                                     catch (Exception a)
@@ -155,6 +156,7 @@ namespace WindowsFormsApplication2
                                         // ahead of the question. Yes opens the settings form
                                         // non-modally and the query is not retried. No closes this
                                         // form.
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -171,10 +173,11 @@ namespace WindowsFormsApplication2
                                 }
                                 else if (reader[0].ToString() == "mssql")
                                 {
+                                    SqlConnection msconn = new SqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        SqlConnection msconn = new SqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         
@@ -220,11 +223,13 @@ namespace WindowsFormsApplication2
                                         dateadp.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                         DataTable my = new DataTable("log");
                                         dateadp.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
 
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -295,23 +300,27 @@ namespace WindowsFormsApplication2
                                     myCommand.Parameters.AddWithValue("?", groupname);
                                 }
                                 // The connection is opened before Fill. Because it is already
-                                // open, the adapter leaves it open afterward.
+                                // open, the adapter leaves it open afterward, and it is closed after the Fill.
                                 myDB.Open();
                                 myCommand.CommandType = CommandType.Text;
                                 OleDbDataAdapter myDataAdapter = new OleDbDataAdapter(myCommand);
                                 DataTable WsTable = new DataTable();
                                 myDataAdapter.Fill(WsTable);
+                                myDB.Close();
 
                                 dataGridView4.DataSource = WsTable;
                             }
 
                         }
+                        reader.Close();
+                        objConnection.Close();
                     }
 
                     catch (Exception eeeee)
                     {
                         // Only the message is shown here, without the stack trace. The failure may
                         // come from the Access lookup or from a local query.
+                        objConnection.Close();
                         MessageBox.Show(eeeee.Message);
                     }
 
@@ -326,10 +335,9 @@ namespace WindowsFormsApplication2
                     OleDbConnection objConnection = new OleDbConnection();
                     objConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
 
-                    objConnection.Open();
-
                     try
                     {
+                        objConnection.Open();
 
 
                         OleDbCommand objCommand = new OleDbCommand();
@@ -355,10 +363,11 @@ namespace WindowsFormsApplication2
                             {
                                 if (reader[0].ToString() == "mysql")
                                 {
+                                    MySqlConnection msconn = new MySqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        MySqlConnection msconn = new MySqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         MySqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         string SelectCmd = "";
@@ -383,10 +392,12 @@ namespace WindowsFormsApplication2
                                         msda.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
                                         DataTable my = new DataTable("log");
                                         msda.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -403,10 +414,11 @@ namespace WindowsFormsApplication2
                                 }
                                 else if (reader[0].ToString() == "mssql")
                                 {
+                                    SqlConnection msconn = new SqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        SqlConnection msconn = new SqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                     
@@ -428,11 +440,13 @@ namespace WindowsFormsApplication2
                                         dateadp.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
                                         DataTable my = new DataTable("log");
                                         dateadp.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
 
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -477,14 +491,18 @@ namespace WindowsFormsApplication2
                                 OleDbDataAdapter myDataAdapter = new OleDbDataAdapter(myCommand);
                                 DataTable WsTable = new DataTable();
                                 myDataAdapter.Fill(WsTable);
+                                myDB.Close();
 
                                 dataGridView4.DataSource = WsTable;
                             }
                         }
+                        reader.Close();
+                        objConnection.Close();
                     }
 
                     catch (Exception eeeee)
                     {
+                        objConnection.Close();
                         MessageBox.Show(eeeee.Message);
                     }
 
@@ -500,10 +518,9 @@ namespace WindowsFormsApplication2
                     OleDbConnection objConnection = new OleDbConnection();
                     objConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
 
-                    objConnection.Open();
-
                     try
                     {
+                        objConnection.Open();
 
 
                         OleDbCommand objCommand = new OleDbCommand();
@@ -529,10 +546,11 @@ namespace WindowsFormsApplication2
                             {
                                 if (reader[0].ToString() == "mysql")
                                 {
+                                    MySqlConnection msconn = new MySqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        MySqlConnection msconn = new MySqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         MySqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         // The pduadd result for this OID selects the layout. Any
@@ -563,6 +581,7 @@ namespace WindowsFormsApplication2
                                         msda.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
                                         DataTable my = new DataTable("log");
                                         msda.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                         // Headers and widths are set by index, so they depend on
                                         // the column order in the SELECT above. Reordering the
@@ -613,6 +632,7 @@ namespace WindowsFormsApplication2
                                             msda.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
                                             DataTable my = new DataTable("log");
                                             msda.Fill(my);
+                                            msconn.Close();
                                             dataGridView4.DataSource = my;
                                             dataGridView4.Columns[0].HeaderText = "Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -626,6 +646,7 @@ namespace WindowsFormsApplication2
                                     }
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -642,10 +663,11 @@ namespace WindowsFormsApplication2
                                 }
                                 else if (reader[0].ToString() == "mssql")
                                 {
+                                    SqlConnection msconn = new SqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        SqlConnection msconn = new SqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         // This local DateTime string hides the System.DateTime
@@ -675,6 +697,7 @@ namespace WindowsFormsApplication2
                                                 dateadp.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
                                                 DataTable my = new DataTable("log");
                                                 dateadp.Fill(my);
+                                                msconn.Close();
                                                 dataGridView4.DataSource = my;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
                                                 dataGridView4.Columns[1].HeaderText = "Time";
@@ -711,6 +734,7 @@ namespace WindowsFormsApplication2
                                                 dateadp.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
                                                 DataTable my = new DataTable("log");
                                                 dateadp.Fill(my);
+                                                msconn.Close();
                                                 dataGridView4.DataSource = my;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
                                                 dataGridView4.Columns[1].HeaderText = "Time";
@@ -724,6 +748,7 @@ namespace WindowsFormsApplication2
 
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -775,6 +800,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter myDataAdapter = new OleDbDataAdapter(myCommand);
                                     DataTable WsTable = new DataTable();
                                     myDataAdapter.Fill(WsTable);
+                                    myDB.Close();
 
                                     dataGridView4.DataSource = WsTable;
                                     // The Access SELECT lists the same seven columns in the same
@@ -820,6 +846,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter myDataAdapter = new OleDbDataAdapter(myCommand);
                                     DataTable WsTable = new DataTable();
                                     myDataAdapter.Fill(WsTable);
+                                    myDB.Close();
 
                                     dataGridView4.DataSource = WsTable;
                                     dataGridView4.Columns[0].HeaderText = "Name";
@@ -832,12 +859,15 @@ namespace WindowsFormsApplication2
                                 
                             }
                         }
+                        reader.Close();
+                        objConnection.Close();
                     }
 
                     catch (Exception eeeee)
                     {
                         // Reached for failures outside the per-server try blocks, such as the
                         // databaseinfo read, pduadd, or a local Access query.
+                        objConnection.Close();
                         MessageBox.Show(eeeee.Message);
                     }
 

@@ -51,12 +51,11 @@ namespace WindowsFormsApplication2
                         label32.Text = "Hotname:         " + groupname;
                         OleDbConnection dbCon = new OleDbConnection();
                         dbCon.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                        // This Open sits outside the try, so a missing or locked C:\pdu.mdb throws
-                        // out of the event handler instead of showing the message box below. The
-                        // Jet 4.0 provider only loads in a 32-bit process.
-                        dbCon.Open();
                         try
                         {
+                            // A missing or locked C:\pdu.mdb fails here, inside the try, and the catch
+                            // below shows it. The Jet 4.0 provider only loads in a 32-bit process.
+                            dbCon.Open();
                             OleDbCommand cmd = new OleDbCommand();
                             cmd.CommandType = CommandType.Text;
                             cmd.Connection = dbCon;
@@ -116,6 +115,7 @@ namespace WindowsFormsApplication2
                                             MySqlDataAdapter adp = new MySqlDataAdapter(cmdMYSQL);
                                             DataTable data = new DataTable("log");   //自訂DataTable名稱
                                             adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                            dbConMYSQL.Close();
                                             this.dataGridView4.DataSource = data;
                                             // Headers and widths are set by index, so they rely on
                                             // the first three groupinfo columns being name, time
@@ -187,6 +187,7 @@ namespace WindowsFormsApplication2
                                             SqlDataAdapter adp = new SqlDataAdapter(cmdMYSQL);
                                             DataTable data = new DataTable("log");   //自訂DataTable名稱
                                             adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                            dbConMYSQL.Close();
                                             this.dataGridView4.DataSource = data;
                                             this.dataGridView4.Columns[0].HeaderText = "Group Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -247,6 +248,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                                     DataTable data = new DataTable();
                                     Oda.Fill(data);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = data;
                             
                                     this.dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -261,6 +263,8 @@ namespace WindowsFormsApplication2
                         
                         
                             }
+                            reader.Close();
+                            dbCon.Close();
 
                         }
                         catch (Exception ex)
@@ -268,6 +272,7 @@ namespace WindowsFormsApplication2
                             // Errors from the configuration read and from the local Access
                             // branches land here with only the message text. The remote branches
                             // handle their own errors first.
+                            dbCon.Close();
                             MessageBox.Show(ex.Message);
                         }
 
@@ -284,9 +289,9 @@ namespace WindowsFormsApplication2
                         label32.Text = "Hotname:         " + deviceid;
                         OleDbConnection dbCon = new OleDbConnection();
                         dbCon.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                        dbCon.Open();
                         try
                         {
+                            dbCon.Open();
                             OleDbCommand cmd = new OleDbCommand();
                             cmd.CommandType = CommandType.Text;
                             cmd.Connection = dbCon;
@@ -323,6 +328,7 @@ namespace WindowsFormsApplication2
                                             MySqlDataAdapter adp = new MySqlDataAdapter(cmdMYSQL);
                                             DataTable data = new DataTable("log");   //自訂DataTable名稱
                                             adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                            dbConMYSQL.Close();
                                             this.dataGridView4.DataSource = data;
                                             this.dataGridView4.Columns[0].HeaderText = "Date";
                                             this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -376,6 +382,7 @@ namespace WindowsFormsApplication2
                                             SqlDataAdapter adp = new SqlDataAdapter(cmdMYSQL);
                                             DataTable data = new DataTable("log");   //自訂DataTable名稱
                                             adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                            dbConMYSQL.Close();
                                             this.dataGridView4.DataSource = data;
                                             this.dataGridView4.Columns[0].HeaderText = "Date";
                                             this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -428,6 +435,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                                     DataTable data = new DataTable();
                                     Oda.Fill(data);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = data;
                                    
                                     this.dataGridView4.Columns[0].HeaderText = "Date";
@@ -449,10 +457,13 @@ namespace WindowsFormsApplication2
                         
                         
                             }
+                            reader.Close();
+                            dbCon.Close();
 
                         }
                         catch (Exception ex)
                         {
+                            dbCon.Close();
                             MessageBox.Show(ex.Message);
                         }
 
@@ -469,9 +480,9 @@ namespace WindowsFormsApplication2
 
                         OleDbConnection dbCon = new OleDbConnection();
                         dbCon.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                        dbCon.Open();
                         try
                         {
+                            dbCon.Open();
                             OleDbCommand cmd = new OleDbCommand();
                             cmd.CommandType = CommandType.Text;
                             cmd.Connection = dbCon;
@@ -510,6 +521,7 @@ namespace WindowsFormsApplication2
                                                 MySqlDataAdapter adp = new MySqlDataAdapter(cmdMYSQL);
                                                 DataTable data = new DataTable("log");   //自訂DataTable名稱
                                                 adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                                dbConMYSQL.Close();
                                                 this.dataGridView4.DataSource = data;
                                                 this.dataGridView4.Columns[0].HeaderText = "Name";
                                                 this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -540,6 +552,7 @@ namespace WindowsFormsApplication2
                                                 MySqlDataAdapter adp = new MySqlDataAdapter(cmdMYSQL);
                                                 DataTable data = new DataTable("log");   //自訂DataTable名稱
                                                 adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                                dbConMYSQL.Close();
                                                 this.dataGridView4.DataSource = data;
                                                 this.dataGridView4.Columns[0].HeaderText = "Name";
                                                 this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -588,6 +601,7 @@ namespace WindowsFormsApplication2
                                                 SqlDataAdapter adp = new SqlDataAdapter(cmdMYSQL);
                                                 DataTable data = new DataTable("log");   //自訂DataTable名稱
                                                 adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                                dbConMYSQL.Close();
                                                 this.dataGridView4.DataSource = data;
                                                 this.dataGridView4.Columns[0].HeaderText = "Name";
                                                 this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -615,6 +629,7 @@ namespace WindowsFormsApplication2
                                                 SqlDataAdapter adp = new SqlDataAdapter(cmdMYSQL);
                                                 DataTable data = new DataTable("log");   //自訂DataTable名稱
                                                 adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                                dbConMYSQL.Close();
                                                 this.dataGridView4.DataSource = data;
                                                 this.dataGridView4.Columns[0].HeaderText = "Name";
                                                 this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -665,6 +680,7 @@ namespace WindowsFormsApplication2
                                         OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                                         DataTable data = new DataTable();
                                         Oda.Fill(data);
+                                        conn.Close();
                                         this.dataGridView4.DataSource = data;
                                     
                                         this.dataGridView4.Columns[0].HeaderText = "Name";
@@ -695,6 +711,7 @@ namespace WindowsFormsApplication2
                                         OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                                         DataTable data = new DataTable();
                                         Oda.Fill(data);
+                                        conn.Close();
                                         this.dataGridView4.DataSource = data;
                                 
                                         this.dataGridView4.Columns[0].HeaderText = "Name";
@@ -708,10 +725,13 @@ namespace WindowsFormsApplication2
                         
                         
                             }
+                            reader.Close();
+                            dbCon.Close();
 
                         }
                         catch (Exception ex)
                         {
+                            dbCon.Close();
                             MessageBox.Show(ex.Message);
                         }
                 
@@ -726,11 +746,9 @@ namespace WindowsFormsApplication2
             {
                 OleDbConnection dbCon = new OleDbConnection();
                 dbCon.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                // As on the history tab, a failure to open the local file here is not caught by
-                // the try below.
-                dbCon.Open();
                 try
                 {
+                    dbCon.Open();
                     OleDbCommand cmd = new OleDbCommand();
                     cmd.CommandType = CommandType.Text;
                     cmd.Connection = dbCon;
@@ -762,6 +780,7 @@ namespace WindowsFormsApplication2
                                     MySqlDataAdapter adp = new MySqlDataAdapter(output, dbConMYSQL);
                                     DataTable data = new DataTable("log");   //自訂DataTable名稱
                                     adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                    dbConMYSQL.Close();
                                     this.dataGridView5.DataSource = data;
                                     this.dataGridView5.Columns[0].HeaderText = "Time";
                                     this.dataGridView5.Columns[1].HeaderText = "IP";
@@ -810,6 +829,7 @@ namespace WindowsFormsApplication2
                                     SqlDataAdapter adp = new SqlDataAdapter(output, dbConMYSQL);
                                     DataTable data = new DataTable("log");   //自訂DataTable名稱
                                     adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                    dbConMYSQL.Close();
                                     this.dataGridView5.DataSource = data;
                                     this.dataGridView5.Columns[0].HeaderText = "Time";
                                     this.dataGridView5.Columns[1].HeaderText = "IP";
@@ -855,6 +875,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                             DataTable data = new DataTable();
                             Oda.Fill(data);
+                            conn.Close();
                             this.dataGridView5.DataSource = data;
                             this.dataGridView5.Columns[0].HeaderText = "Time";
                             this.dataGridView5.Columns[1].HeaderText = "IP";
@@ -868,11 +889,14 @@ namespace WindowsFormsApplication2
                         
                         
                     }
+                    reader.Close();
+                    dbCon.Close();
 
 
                 }
                 catch (Exception ex)
                 {
+                    dbCon.Close();
                     MessageBox.Show(ex.Message);
                 }
 
@@ -903,12 +927,11 @@ namespace WindowsFormsApplication2
                     OleDbConnection objConnection = new OleDbConnection();
                     objConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
 
-                    // Open is called before the try, so if C:\pdu.mdb cannot be opened, that
-                    // exception does not reach the MessageBox in the catch below.
-                    objConnection.Open();
-
                     try
                     {
+                        // A C:\pdu.mdb that cannot be opened fails here, and the MessageBox in the catch
+                        // below shows it.
+                        objConnection.Open();
 
 
                         OleDbCommand objCommand = new OleDbCommand();
@@ -946,13 +969,14 @@ namespace WindowsFormsApplication2
                                 // that row.
                                 if (reader[0].ToString() == "mysql")
                                 {
+                                    MySqlConnection msconn = new MySqlConnection();
                                     try
                                     {
                                         // The connection string is built from databaseinfo columns
                                         // 1 (server), 2 (database), 3 (uid) and 4 (pwd). The
                                         // reader's column order must stay in that layout.
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        MySqlConnection msconn = new MySqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         MySqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         string SelectCmd = "";
@@ -1011,6 +1035,7 @@ namespace WindowsFormsApplication2
                                         msda.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                         DataTable my = new DataTable("log");
                                         msda.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
                                     catch (Exception a)
@@ -1019,6 +1044,7 @@ namespace WindowsFormsApplication2
                                         // ahead of the question. Yes opens the settings form
                                         // non-modally and the query is not retried. No closes this
                                         // form.
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -1035,10 +1061,11 @@ namespace WindowsFormsApplication2
                                 }
                                 else if (reader[0].ToString() == "mssql")
                                 {
+                                    SqlConnection msconn = new SqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        SqlConnection msconn = new SqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         
@@ -1084,11 +1111,13 @@ namespace WindowsFormsApplication2
                                         dateadp.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                         DataTable my = new DataTable("log");
                                         dateadp.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
 
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -1159,23 +1188,27 @@ namespace WindowsFormsApplication2
                                     myCommand.Parameters.AddWithValue("?", groupname);
                                 }
                                 // The connection is opened before Fill. Because it is already
-                                // open, the adapter leaves it open afterward.
+                                // open, the adapter leaves it open afterward, and it is closed after the Fill.
                                 myDB.Open();
                                 myCommand.CommandType = CommandType.Text;
                                 OleDbDataAdapter myDataAdapter = new OleDbDataAdapter(myCommand);
                                 DataTable WsTable = new DataTable();
                                 myDataAdapter.Fill(WsTable);
+                                myDB.Close();
 
                                 dataGridView4.DataSource = WsTable;
                             }
 
                         }
+                        reader.Close();
+                        objConnection.Close();
                     }
 
                     catch (Exception eeeee)
                     {
                         // Only the message is shown here, without the stack trace. The failure may
                         // come from the Access lookup or from a local query.
+                        objConnection.Close();
                         MessageBox.Show(eeeee.Message);
                     }
 
@@ -1190,10 +1223,9 @@ namespace WindowsFormsApplication2
                     OleDbConnection objConnection = new OleDbConnection();
                     objConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
 
-                    objConnection.Open();
-
                     try
                     {
+                        objConnection.Open();
 
 
                         OleDbCommand objCommand = new OleDbCommand();
@@ -1219,10 +1251,11 @@ namespace WindowsFormsApplication2
                             {
                                 if (reader[0].ToString() == "mysql")
                                 {
+                                    MySqlConnection msconn = new MySqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        MySqlConnection msconn = new MySqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         MySqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         string SelectCmd = "";
@@ -1247,10 +1280,12 @@ namespace WindowsFormsApplication2
                                         msda.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
                                         DataTable my = new DataTable("log");
                                         msda.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -1267,10 +1302,11 @@ namespace WindowsFormsApplication2
                                 }
                                 else if (reader[0].ToString() == "mssql")
                                 {
+                                    SqlConnection msconn = new SqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        SqlConnection msconn = new SqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                     
@@ -1292,11 +1328,13 @@ namespace WindowsFormsApplication2
                                         dateadp.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
                                         DataTable my = new DataTable("log");
                                         dateadp.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
 
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -1341,14 +1379,18 @@ namespace WindowsFormsApplication2
                                 OleDbDataAdapter myDataAdapter = new OleDbDataAdapter(myCommand);
                                 DataTable WsTable = new DataTable();
                                 myDataAdapter.Fill(WsTable);
+                                myDB.Close();
 
                                 dataGridView4.DataSource = WsTable;
                             }
                         }
+                        reader.Close();
+                        objConnection.Close();
                     }
 
                     catch (Exception eeeee)
                     {
+                        objConnection.Close();
                         MessageBox.Show(eeeee.Message);
                     }
 
@@ -1364,10 +1406,9 @@ namespace WindowsFormsApplication2
                     OleDbConnection objConnection = new OleDbConnection();
                     objConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
 
-                    objConnection.Open();
-
                     try
                     {
+                        objConnection.Open();
 
 
                         OleDbCommand objCommand = new OleDbCommand();
@@ -1393,10 +1434,11 @@ namespace WindowsFormsApplication2
                             {
                                 if (reader[0].ToString() == "mysql")
                                 {
+                                    MySqlConnection msconn = new MySqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        MySqlConnection msconn = new MySqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         MySqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         // The pduadd result for this OID selects the layout. Any
@@ -1427,6 +1469,7 @@ namespace WindowsFormsApplication2
                                         msda.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
                                         DataTable my = new DataTable("log");
                                         msda.Fill(my);
+                                        msconn.Close();
                                         dataGridView4.DataSource = my;
                                         // Headers and widths are set by index, so they depend on
                                         // the column order in the SELECT above. Reordering the
@@ -1477,6 +1520,7 @@ namespace WindowsFormsApplication2
                                             msda.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
                                             DataTable my = new DataTable("log");
                                             msda.Fill(my);
+                                            msconn.Close();
                                             dataGridView4.DataSource = my;
                                             dataGridView4.Columns[0].HeaderText = "Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -1490,6 +1534,7 @@ namespace WindowsFormsApplication2
                                     }
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -1506,10 +1551,11 @@ namespace WindowsFormsApplication2
                                 }
                                 else if (reader[0].ToString() == "mssql")
                                 {
+                                    SqlConnection msconn = new SqlConnection();
                                     try
                                     {
                                         string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString() + "";
-                                        SqlConnection msconn = new SqlConnection(connectionString);
+                                        msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
                                         // This local DateTime string hides the System.DateTime
@@ -1539,6 +1585,7 @@ namespace WindowsFormsApplication2
                                                 dateadp.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
                                                 DataTable my = new DataTable("log");
                                                 dateadp.Fill(my);
+                                                msconn.Close();
                                                 dataGridView4.DataSource = my;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
                                                 dataGridView4.Columns[1].HeaderText = "Time";
@@ -1575,6 +1622,7 @@ namespace WindowsFormsApplication2
                                                 dateadp.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
                                                 DataTable my = new DataTable("log");
                                                 dateadp.Fill(my);
+                                                msconn.Close();
                                                 dataGridView4.DataSource = my;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
                                                 dataGridView4.Columns[1].HeaderText = "Time";
@@ -1588,6 +1636,7 @@ namespace WindowsFormsApplication2
 
                                     catch (Exception a)
                                     {
+                                        msconn.Close();
                                         DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                         if (picer == DialogResult.Yes)
                                         {
@@ -1639,6 +1688,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter myDataAdapter = new OleDbDataAdapter(myCommand);
                                     DataTable WsTable = new DataTable();
                                     myDataAdapter.Fill(WsTable);
+                                    myDB.Close();
 
                                     dataGridView4.DataSource = WsTable;
                                     // The Access SELECT lists the same seven columns in the same
@@ -1684,6 +1734,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter myDataAdapter = new OleDbDataAdapter(myCommand);
                                     DataTable WsTable = new DataTable();
                                     myDataAdapter.Fill(WsTable);
+                                    myDB.Close();
 
                                     dataGridView4.DataSource = WsTable;
                                     dataGridView4.Columns[0].HeaderText = "Name";
@@ -1696,12 +1747,15 @@ namespace WindowsFormsApplication2
                                 
                             }
                         }
+                        reader.Close();
+                        objConnection.Close();
                     }
 
                     catch (Exception eeeee)
                     {
                         // Reached for failures outside the per-server try blocks, such as the
                         // databaseinfo read, pduadd, or a local Access query.
+                        objConnection.Close();
                         MessageBox.Show(eeeee.Message);
                     }
 
@@ -1740,10 +1794,9 @@ namespace WindowsFormsApplication2
             con = new OleDbConnection();
             con.ConnectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\pdu.mdb" + "";
      
-            con.Open();
-
             try
             {
+                con.Open();
                 // k is the tree index of the current group node. It starts at 1 because node 0 is
                 // "All Device".
                 int k = 1;
@@ -1897,9 +1950,9 @@ namespace WindowsFormsApplication2
             string date1 = "";
             OleDbConnection sStringDB = new OleDbConnection();
             sStringDB.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-            sStringDB.Open();
             try
             {
+                sStringDB.Open();
                 OleDbCommand cmd = new OleDbCommand();
                 cmd.CommandType = CommandType.Text;
                 cmd.Connection = sStringDB;
@@ -1952,6 +2005,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
+                                objConn101.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
@@ -2007,6 +2061,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
+                                objConn101.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
@@ -2064,13 +2119,17 @@ namespace WindowsFormsApplication2
                         DataTable dsPDU = new DataTable();
                         //把查询的数据添加到table中
                         AccessDataApt.Fill(dsPDU);
+                        AccessCon.Close();
 
                         dataGridView5.DataSource = dsPDU;
                     }
                 }
+                dr.Close();
+                sStringDB.Close();
             }
             catch (Exception ex)
             {
+                sStringDB.Close();
                 MessageBox.Show(ex.Message);
             }
         }

@@ -38,12 +38,11 @@ namespace WindowsFormsApplication2
                         label32.Text = "Hotname:         " + groupname;
                         OleDbConnection dbCon = new OleDbConnection();
                         dbCon.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                        // This Open sits outside the try, so a missing or locked C:\pdu.mdb throws
-                        // out of the event handler instead of showing the message box below. The
-                        // Jet 4.0 provider only loads in a 32-bit process.
-                        dbCon.Open();
                         try
                         {
+                            // A missing or locked C:\pdu.mdb fails here, inside the try, and the catch
+                            // below shows it. The Jet 4.0 provider only loads in a 32-bit process.
+                            dbCon.Open();
                             OleDbCommand cmd = new OleDbCommand();
                             cmd.CommandType = CommandType.Text;
                             cmd.Connection = dbCon;
@@ -103,6 +102,7 @@ namespace WindowsFormsApplication2
                                             MySqlDataAdapter adp = new MySqlDataAdapter(cmdMYSQL);
                                             DataTable data = new DataTable("log");   //自訂DataTable名稱
                                             adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                            dbConMYSQL.Close();
                                             this.dataGridView4.DataSource = data;
                                             // Headers and widths are set by index, so they rely on
                                             // the first three groupinfo columns being name, time
@@ -174,6 +174,7 @@ namespace WindowsFormsApplication2
                                             SqlDataAdapter adp = new SqlDataAdapter(cmdMYSQL);
                                             DataTable data = new DataTable("log");   //自訂DataTable名稱
                                             adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                            dbConMYSQL.Close();
                                             this.dataGridView4.DataSource = data;
                                             this.dataGridView4.Columns[0].HeaderText = "Group Name";
                                             this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -234,6 +235,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                                     DataTable data = new DataTable();
                                     Oda.Fill(data);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = data;
                             
                                     this.dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -248,6 +250,8 @@ namespace WindowsFormsApplication2
                         
                         
                             }
+                            reader.Close();
+                            dbCon.Close();
 
                         }
                         catch (Exception ex)
@@ -255,6 +259,7 @@ namespace WindowsFormsApplication2
                             // Errors from the configuration read and from the local Access
                             // branches land here with only the message text. The remote branches
                             // handle their own errors first.
+                            dbCon.Close();
                             MessageBox.Show(ex.Message);
                         }
 
@@ -271,9 +276,9 @@ namespace WindowsFormsApplication2
                         label32.Text = "Hotname:         " + deviceid;
                         OleDbConnection dbCon = new OleDbConnection();
                         dbCon.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                        dbCon.Open();
                         try
                         {
+                            dbCon.Open();
                             OleDbCommand cmd = new OleDbCommand();
                             cmd.CommandType = CommandType.Text;
                             cmd.Connection = dbCon;
@@ -310,6 +315,7 @@ namespace WindowsFormsApplication2
                                             MySqlDataAdapter adp = new MySqlDataAdapter(cmdMYSQL);
                                             DataTable data = new DataTable("log");   //自訂DataTable名稱
                                             adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                            dbConMYSQL.Close();
                                             this.dataGridView4.DataSource = data;
                                             this.dataGridView4.Columns[0].HeaderText = "Date";
                                             this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -363,6 +369,7 @@ namespace WindowsFormsApplication2
                                             SqlDataAdapter adp = new SqlDataAdapter(cmdMYSQL);
                                             DataTable data = new DataTable("log");   //自訂DataTable名稱
                                             adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                            dbConMYSQL.Close();
                                             this.dataGridView4.DataSource = data;
                                             this.dataGridView4.Columns[0].HeaderText = "Date";
                                             this.dataGridView4.Columns[1].HeaderText = "Current";
@@ -415,6 +422,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                                     DataTable data = new DataTable();
                                     Oda.Fill(data);
+                                    conn.Close();
                                     this.dataGridView4.DataSource = data;
                                    
                                     this.dataGridView4.Columns[0].HeaderText = "Date";
@@ -436,10 +444,13 @@ namespace WindowsFormsApplication2
                         
                         
                             }
+                            reader.Close();
+                            dbCon.Close();
 
                         }
                         catch (Exception ex)
                         {
+                            dbCon.Close();
                             MessageBox.Show(ex.Message);
                         }
 
@@ -456,9 +467,9 @@ namespace WindowsFormsApplication2
 
                         OleDbConnection dbCon = new OleDbConnection();
                         dbCon.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                        dbCon.Open();
                         try
                         {
+                            dbCon.Open();
                             OleDbCommand cmd = new OleDbCommand();
                             cmd.CommandType = CommandType.Text;
                             cmd.Connection = dbCon;
@@ -497,6 +508,7 @@ namespace WindowsFormsApplication2
                                                 MySqlDataAdapter adp = new MySqlDataAdapter(cmdMYSQL);
                                                 DataTable data = new DataTable("log");   //自訂DataTable名稱
                                                 adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                                dbConMYSQL.Close();
                                                 this.dataGridView4.DataSource = data;
                                                 this.dataGridView4.Columns[0].HeaderText = "Name";
                                                 this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -527,6 +539,7 @@ namespace WindowsFormsApplication2
                                                 MySqlDataAdapter adp = new MySqlDataAdapter(cmdMYSQL);
                                                 DataTable data = new DataTable("log");   //自訂DataTable名稱
                                                 adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                                dbConMYSQL.Close();
                                                 this.dataGridView4.DataSource = data;
                                                 this.dataGridView4.Columns[0].HeaderText = "Name";
                                                 this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -575,6 +588,7 @@ namespace WindowsFormsApplication2
                                                 SqlDataAdapter adp = new SqlDataAdapter(cmdMYSQL);
                                                 DataTable data = new DataTable("log");   //自訂DataTable名稱
                                                 adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                                dbConMYSQL.Close();
                                                 this.dataGridView4.DataSource = data;
                                                 this.dataGridView4.Columns[0].HeaderText = "Name";
                                                 this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -602,6 +616,7 @@ namespace WindowsFormsApplication2
                                                 SqlDataAdapter adp = new SqlDataAdapter(cmdMYSQL);
                                                 DataTable data = new DataTable("log");   //自訂DataTable名稱
                                                 adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                                dbConMYSQL.Close();
                                                 this.dataGridView4.DataSource = data;
                                                 this.dataGridView4.Columns[0].HeaderText = "Name";
                                                 this.dataGridView4.Columns[1].HeaderText = "Time";
@@ -652,6 +667,7 @@ namespace WindowsFormsApplication2
                                         OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                                         DataTable data = new DataTable();
                                         Oda.Fill(data);
+                                        conn.Close();
                                         this.dataGridView4.DataSource = data;
                                     
                                         this.dataGridView4.Columns[0].HeaderText = "Name";
@@ -682,6 +698,7 @@ namespace WindowsFormsApplication2
                                         OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                                         DataTable data = new DataTable();
                                         Oda.Fill(data);
+                                        conn.Close();
                                         this.dataGridView4.DataSource = data;
                                 
                                         this.dataGridView4.Columns[0].HeaderText = "Name";
@@ -695,10 +712,13 @@ namespace WindowsFormsApplication2
                         
                         
                             }
+                            reader.Close();
+                            dbCon.Close();
 
                         }
                         catch (Exception ex)
                         {
+                            dbCon.Close();
                             MessageBox.Show(ex.Message);
                         }
                 
@@ -713,11 +733,9 @@ namespace WindowsFormsApplication2
             {
                 OleDbConnection dbCon = new OleDbConnection();
                 dbCon.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                // As on the history tab, a failure to open the local file here is not caught by
-                // the try below.
-                dbCon.Open();
                 try
                 {
+                    dbCon.Open();
                     OleDbCommand cmd = new OleDbCommand();
                     cmd.CommandType = CommandType.Text;
                     cmd.Connection = dbCon;
@@ -749,6 +767,7 @@ namespace WindowsFormsApplication2
                                     MySqlDataAdapter adp = new MySqlDataAdapter(output, dbConMYSQL);
                                     DataTable data = new DataTable("log");   //自訂DataTable名稱
                                     adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                    dbConMYSQL.Close();
                                     this.dataGridView5.DataSource = data;
                                     this.dataGridView5.Columns[0].HeaderText = "Time";
                                     this.dataGridView5.Columns[1].HeaderText = "IP";
@@ -797,6 +816,7 @@ namespace WindowsFormsApplication2
                                     SqlDataAdapter adp = new SqlDataAdapter(output, dbConMYSQL);
                                     DataTable data = new DataTable("log");   //自訂DataTable名稱
                                     adp.Fill(data);    //SqlDataAdapter中的Fill方法，用於填滿DataTable的表格
+                                    dbConMYSQL.Close();
                                     this.dataGridView5.DataSource = data;
                                     this.dataGridView5.Columns[0].HeaderText = "Time";
                                     this.dataGridView5.Columns[1].HeaderText = "IP";
@@ -842,6 +862,7 @@ namespace WindowsFormsApplication2
                             OleDbDataAdapter Oda = new OleDbDataAdapter(cmdACX);
                             DataTable data = new DataTable();
                             Oda.Fill(data);
+                            conn.Close();
                             this.dataGridView5.DataSource = data;
                             this.dataGridView5.Columns[0].HeaderText = "Time";
                             this.dataGridView5.Columns[1].HeaderText = "IP";
@@ -855,11 +876,14 @@ namespace WindowsFormsApplication2
                         
                         
                     }
+                    reader.Close();
+                    dbCon.Close();
 
 
                 }
                 catch (Exception ex)
                 {
+                    dbCon.Close();
                     MessageBox.Show(ex.Message);
                 }
 

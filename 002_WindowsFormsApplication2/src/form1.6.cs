@@ -42,9 +42,9 @@ namespace WindowsFormsApplication2
             treeView1.Nodes.Add("All Device");
             OleDbConnection cn = new OleDbConnection();
             cn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-            cn.Open();
             try
             {
+                cn.Open();
                 // Node 0 is "All Device", so group nodes start at index 1; rows must advance only
                 // for rows that actually added a group node, or later units land under the wrong
                 // group.
@@ -177,9 +177,9 @@ namespace WindowsFormsApplication2
             string date1 = "";
             OleDbConnection sStringDB = new OleDbConnection();
             sStringDB.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-            sStringDB.Open();
             try
             {
+                sStringDB.Open();
                 OleDbCommand cmd = new OleDbCommand();
                 cmd.CommandType = CommandType.Text;
                 cmd.Connection = sStringDB;
@@ -232,6 +232,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
+                                objConn101.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
@@ -287,6 +288,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
+                                objConn101.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
@@ -344,13 +346,17 @@ namespace WindowsFormsApplication2
                         DataTable dsPDU = new DataTable();
                         //把查询的数据添加到table中
                         AccessDataApt.Fill(dsPDU);
+                        AccessCon.Close();
 
                         dataGridView5.DataSource = dsPDU;
                     }
                 }
+                dr.Close();
+                sStringDB.Close();
             }
             catch (Exception ex)
             {
+                sStringDB.Close();
                 MessageBox.Show(ex.Message);
             }
         }
