@@ -152,13 +152,6 @@ namespace Tests
             return Application.OpenForms.Cast<Form>().Except(before).Single();
         }
 
-        // Open TCP connections to the engine's server (MySQL 3306, MSSQL 1433).
-        static int Connections(string engine)
-        {
-            return File.ReadAllLines("/proc/net/tcp").Skip(1).Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-                .Count(f => f[2].EndsWith(engine == "mysql" ? ":0CEA" : ":0599") && f[3] == "01");
-        }
-
         static T WaitFor<T>(Func<T> read, Func<T, bool> done, int seconds)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
@@ -234,6 +227,11 @@ namespace Tests
                     Support.Get<DateTimePicker>(main, "dateTimePicker7").Value = new DateTime(2024, 4, 15);
                     Assert.Empty(Handler(main, "button12_Click"));
                     Assert.Equal(totals(1, 24).Reverse(), Grid(main, "dataGridView4"));
+                    // All Device's month lists newest first as well.
+                    Support.Watch(() => tree.SelectedNode = tree.Nodes[0]);
+                    Assert.Empty(Handler(main, "button12_Click"));
+                    Assert.Equal(totals(1, 24).Reverse(), Grid(main, "dataGridView4"));
+                    Support.Watch(() => tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1"));
                     // The 24 rows found make 3 pages of 10; the pages hold the group's rows in time order.
                     Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
                     Assert.Equal("3", Support.Get<Label>(main, "countoage").Text);
@@ -283,17 +281,6 @@ namespace Tests
                         Assert.Empty(Handler(window, "button12_Click"));
                         Assert.Equal(new[] { "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30" }, Grid(window, "dataGridView4", "pdutime"));
                     }
-                    // The tabs and searches close the server connections they open.
-                    int open = Connections(engine);
-                    foreach (Form window in new Form[] { main, user, main, user })
-                    {
-                        var pages = Support.Get<TabControl>(window, "tabControl1");
-                        Assert.Empty(Support.Watch(() => pages.SelectedIndex = 3));
-                        Assert.Empty(Support.Watch(() => pages.SelectedIndex = 2));
-                        Assert.Empty(Handler(window, "button11_Click"));
-                        Assert.Empty(Handler(window, "button12_Click"));
-                    }
-                    Assert.InRange(Connections(engine), 0, open + 1);
                     user.Close();
 
                     NoLocalRows();

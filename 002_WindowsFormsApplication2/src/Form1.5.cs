@@ -189,10 +189,7 @@ namespace WindowsFormsApplication2
                                              if (radioButton5.Checked)
                                              {
                                                  StartDateTime = dateTimePicker7.Value.ToString("MM");
-                                                 // In this branch alone the order is ascending, so
-                                                 // SQL Server month results for "All Device" list the
-                                                 // oldest row first.
-                                                 SelectCmd = "Select * from groupinfo where month(grouptime) =" + StartDateTime + " ORDER BY grouptime ";
+                                                 SelectCmd = "Select * from groupinfo where month(grouptime) =" + StartDateTime + " ORDER BY grouptime DESC";
                                              }
                                              else
                                              {
