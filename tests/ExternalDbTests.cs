@@ -232,6 +232,11 @@ namespace Tests
                     Support.Get<DateTimePicker>(main, "dateTimePicker7").Value = new DateTime(2024, 4, 15);
                     Assert.Empty(Handler(main, "button12_Click"));
                     Assert.Equal(totals(1, 24).Reverse(), Grid(main, "dataGridView4"));
+                    // All Device's month lists newest first as well.
+                    Support.Watch(() => tree.SelectedNode = tree.Nodes[0]);
+                    Assert.Empty(Handler(main, "button12_Click"));
+                    Assert.Equal(totals(1, 24).Reverse(), Grid(main, "dataGridView4"));
+                    Support.Watch(() => tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1"));
                     // The 24 rows found make 3 pages of 10; the pages hold the group's rows in time order.
                     Support.Watch(() => Support.Get<ComboBox>(main, "comboBox2").SelectedItem = "10");
                     Assert.Equal("3", Support.Get<Label>(main, "countoage").Text);
