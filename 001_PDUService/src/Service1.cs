@@ -825,12 +825,14 @@ namespace PDUService
 
                 if (sssss[8].ToString() != "N/A" & sssss[8].ToString() != "iperror")
                 {
-                    // Even slots of i_lowrr are used as warning limits and odd slots as overload
-                    // limits. The pairs are 0/1 for slot 8, 2/3 for slot 9 and 4/5 for slot 10.
+                    // Even slots of i_lowrr mark the warning limits and odd slots the overload
+                    // limits that answer; the pairs are 0/1 for slot 8, 2/3 for slot 9 and 4/5 for slot 10.
+                    // Slot 8 is in hundredths and is compared with its raw limits in tenths times 10;
+                    // slots 9 and 10 are in tenths like their raw limits.
                     if (i_lowrr[0] != "N/A" & i_lowrr[0] != "iperror" & i_lowrr[1] != "N/A")
                     {
 
-                        if (float.Parse(sssss[8].ToString()) > int.Parse(i_lowrr[1]))
+                        if (float.Parse(sssss[8].ToString()) > int.Parse(sssss[1].ToString()) * 10)
                         {
                             if (eventcurrent[ppdu] != "overload")
                             {
@@ -840,7 +842,7 @@ namespace PDUService
                             }
 
                         }
-                        else if (float.Parse(sssss[8].ToString()) > int.Parse(i_lowrr[0]))
+                        else if (float.Parse(sssss[8].ToString()) > int.Parse(sssss[0].ToString()) * 10)
                         {
                             if (eventcurrent[ppdu] != "warning")
                             {
@@ -985,7 +987,7 @@ namespace PDUService
                 // send a mail on the way.
                 if (sssss[9].ToString() != "N/A" & sssss[9].ToString() != "iperror" & i_lowrr[2] != "N/A" & i_lowrr[3] != "N/A")
                 {
-                    if (float.Parse(sssss[9].ToString()) > int.Parse(i_lowrr[3]))
+                    if (float.Parse(sssss[9].ToString()) > int.Parse(sssss[3].ToString()))
                     {
                         if (eventcurrent[ppdu] != "overload")
                         {
@@ -995,7 +997,7 @@ namespace PDUService
                         }
 
                     }
-                    else if (float.Parse(sssss[9].ToString()) > int.Parse(i_lowrr[2]))
+                    else if (float.Parse(sssss[9].ToString()) > int.Parse(sssss[2].ToString()))
                     {
                         if (eventcurrent[ppdu] != "warning")
                         {
@@ -1017,7 +1019,7 @@ namespace PDUService
                 }
                 if (sssss[10].ToString() != "N/A" & sssss[10].ToString() != "iperror" & i_lowrr[4] != "N/A" & i_lowrr[5] != "N/A")
                 {
-                    if (float.Parse(sssss[10].ToString()) > int.Parse(i_lowrr[5]))
+                    if (float.Parse(sssss[10].ToString()) > int.Parse(sssss[5].ToString()))
                     {
                         if (eventcurrent[ppdu] != "overload")
                         {
@@ -1027,7 +1029,7 @@ namespace PDUService
                         }
 
                     }
-                    else if (float.Parse(sssss[10].ToString()) > int.Parse(i_lowrr[4]))
+                    else if (float.Parse(sssss[10].ToString()) > int.Parse(sssss[4].ToString()))
                     {
                         if (eventcurrent[ppdu] != "warning")
                         {
