@@ -519,7 +519,7 @@ namespace WindowsFormsApplication2
                     label7.Text = string.Format("{0}%\r\n", apower[7]);
                 }
 
-                else if (phaseConfig != "N/A")
+                else if (phaseConfig != "N/A" & INHumidity2 != "0" & INHumidity2 != "N/A")
                 {
                     temp2pic.BackColor = Color.Green;
                     humiditi2pic.BackColor = Color.Green;
@@ -562,20 +562,20 @@ namespace WindowsFormsApplication2
                 if (apower[8].ToString() != "N/A")
                 {
                     // Phase A is shown from hundredths, while phases B and C below are shown from
-                    // tenths. The thresholds are compared against the raw value, not the displayed
-                    // one.
+                    // tenths. The thresholds, in whole amps, are scaled to hundredths to be
+                    // compared with the raw value.
                     totalCurrent1.Text = (float.Parse(apower[8].ToString()) / 100).ToString() + " A";
-                    if (alarmset[0] != "N/A")
+                    if (alarmset[0] != "N/A" & alarmset[1] != "N/A")
                     {
-                        TotalCurrent1image.Height = 85 - 85 * int.Parse(apower[8].ToString()) / int.Parse(alarmset[1]);
+                        TotalCurrent1image.Height = 85 - 85 * int.Parse(apower[8].ToString()) / (int.Parse(alarmset[1]) * 100);
                         // Exceeding the warning limit gives yellow and num3. Only when that holds
                         // is the critical limit checked, for red and num4, so a critical reading
                         // counts once in each counter.
-                        if (float.Parse(apower[8].ToString()) > int.Parse(alarmset[0]))
+                        if (float.Parse(apower[8].ToString()) > int.Parse(alarmset[0]) * 100)
                         {
                             pictureBox10.BackColor = Color.Yellow;
                             num3++;
-                            if (float.Parse(apower[8].ToString()) > int.Parse(alarmset[1]))
+                            if (float.Parse(apower[8].ToString()) > int.Parse(alarmset[1]) * 100)
                             {
                                 pictureBox10.BackColor = Color.Red;
                                 num4++;
@@ -631,9 +631,9 @@ namespace WindowsFormsApplication2
 
                             // totalphase is the sum of the outlet values in whole units. Times 10
                             // puts it back in tenths for comparison with INTempMin/INTempMax.
-                            // int.Parse only succeeds when that product prints as a whole number.
+                            // The product is rounded, as float sums of tenths are not exact.
                             totalCurrent1.Text = totalphase.ToString() + " A";
-                            TotalCurrent1image.Height = 85 - 85 * int.Parse((totalphase * 10).ToString()) / int.Parse(INTempMax);
+                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(INTempMax);
                             if ((totalphase * 10) > int.Parse(INTempMin))
                             {
                                 pictureBox10.BackColor = Color.Yellow;
@@ -661,7 +661,7 @@ namespace WindowsFormsApplication2
                     phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(INTempMin) / 10).ToString(), (int.Parse(INTempMax) / 10).ToString());
 
                     totalCurrent1.Text = totalphase.ToString() + " A";
-                    TotalCurrent1image.Height = 85 - 85 * int.Parse((totalphase * 10).ToString()) / int.Parse(INTempMax);
+                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(INTempMax);
                     if ((totalphase * 10) > int.Parse(INTempMin))
                     {
                         pictureBox10.BackColor = Color.Yellow;
@@ -683,17 +683,20 @@ namespace WindowsFormsApplication2
                 if (apower[9].ToString() != "N/A")
                 {
                     totalCurrent2.Text = (float.Parse(apower[9].ToString()) / 10).ToString() + " A";
-                    // Phase B uses limits 2/3 and phase C uses 4/5 from alarmset, with no "N/A"
-                    // check on the limits.
-                    TotalCurrent2image.Height = 85 - 85 * int.Parse(apower[9].ToString()) / int.Parse(alarmset[3]);
-                    if (float.Parse(apower[9].ToString()) > int.Parse(alarmset[2]))
+                    // Phase B uses limits 2/3 and phase C uses 4/5 from alarmset, in whole amps,
+                    // scaled to tenths; without them only the current is shown.
+                    if (alarmset[2] != "N/A" & alarmset[3] != "N/A")
                     {
-                        pictureBox11.BackColor = Color.Yellow;
-                        num3++;
-                        if (float.Parse(apower[9].ToString()) > int.Parse(alarmset[3]))
+                        TotalCurrent2image.Height = 85 - 85 * int.Parse(apower[9].ToString()) / (int.Parse(alarmset[3]) * 10);
+                        if (float.Parse(apower[9].ToString()) > int.Parse(alarmset[2]) * 10)
                         {
-                            pictureBox11.BackColor = Color.Red;
-                            num4++;
+                            pictureBox11.BackColor = Color.Yellow;
+                            num3++;
+                            if (float.Parse(apower[9].ToString()) > int.Parse(alarmset[3]) * 10)
+                            {
+                                pictureBox11.BackColor = Color.Red;
+                                num4++;
+                            }
                         }
                     }
                 }
@@ -706,15 +709,18 @@ namespace WindowsFormsApplication2
                 if (apower[10].ToString() != "N/A")
                 {
                     totalCurrent3.Text = (float.Parse(apower[10].ToString()) / 10).ToString() + " A";
-                    TotalCurrent3image.Height = 85 - 85 * int.Parse(apower[10].ToString()) / int.Parse(alarmset[5]);
-                    if (float.Parse(apower[10].ToString()) > int.Parse(alarmset[4]))
+                    if (alarmset[4] != "N/A" & alarmset[5] != "N/A")
                     {
-                        pictureBox12.BackColor = Color.Yellow;
-                        num3++;
-                        if (float.Parse(apower[10].ToString()) > int.Parse(alarmset[5]))
+                        TotalCurrent3image.Height = 85 - 85 * int.Parse(apower[10].ToString()) / (int.Parse(alarmset[5]) * 10);
+                        if (float.Parse(apower[10].ToString()) > int.Parse(alarmset[4]) * 10)
                         {
-                            pictureBox12.BackColor = Color.Red;
-                            num4++;
+                            pictureBox12.BackColor = Color.Yellow;
+                            num3++;
+                            if (float.Parse(apower[10].ToString()) > int.Parse(alarmset[5]) * 10)
+                            {
+                                pictureBox12.BackColor = Color.Red;
+                                num4++;
+                            }
                         }
                     }
                 }

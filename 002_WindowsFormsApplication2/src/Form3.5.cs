@@ -341,12 +341,12 @@ namespace WindowsFormsApplication2
             if (vList4[17].ToString() != "N/A")
             {
                 t2 = ((float.Parse(vList4[17].ToString()) / 1000)).ToString();
-                powerinfo.Text += t2;
+                powerinfo.Text += ("/" + t2);
             }
             if (vList4[27].ToString() != "N/A")
             {
                 t3 = ((float.Parse(vList4[27].ToString()) / 1000)).ToString();
-                powerinfo.Text += t3;
+                powerinfo.Text += ("/" + t3);
             }
             powerinfo.Text += pduNumber[6] + "\n\n";
             // vList3 indices 0-5 hold low/high pairs for phases 1-3, and 6-7 the second sensor
@@ -425,7 +425,8 @@ namespace WindowsFormsApplication2
                 label14.Text = "N/A";
             }
             // The second sensor is read from vList3 only in the per-port layout, when pdustatus is
-            // "N/A". The other layout takes it from phaseLAser/phaseHAser below.
+            // "N/A". The other layout takes it from phaseLAser/phaseHAser below, when that humidity
+            // is neither "0" nor "N/A".
             if ((vList3[7].ToString() != "0" & vList3[7].ToString() != "N/A") & pdustatus == "N/A")
             {
                 temp2pic.BackColor = Color.Green;
@@ -452,7 +453,7 @@ namespace WindowsFormsApplication2
                 }
                 label7.Text = string.Format("{0}%\r\n", vList3[7]);
             }
-            else if (pdustatus != "N/A")
+            else if (pdustatus != "N/A" & phaseHAser != "0" & phaseHAser != "N/A")
             {
                 temp2pic.BackColor = Color.Green;
                 humiditi2pic.BackColor = Color.Green;
@@ -490,18 +491,18 @@ namespace WindowsFormsApplication2
             if (vList3[8].ToString() != "N/A")
             {
                 // The shown value is scaled by 100. The comparisons below use the raw value
-                // against thresholds already divided by 10.
+                // against thresholds already divided by 10, scaled back up to hundredths.
                 totalCurrent1.Text = ((float.Parse(vList3[8].ToString()) / 100)).ToString() + " A";
-                if (pduPhase[0] != "N/A")
+                if (pduPhase[0] != "N/A" & pduPhase[1] != "N/A")
                 {
-                    TotalCurrent1image.Height = 85 - (85 * int.Parse(vList3[8].ToString()) / int.Parse(pduPhase[1]));
+                    TotalCurrent1image.Height = 85 - (85 * int.Parse(vList3[8].ToString()) / (int.Parse(pduPhase[1]) * 100));
                     // Red is nested inside yellow, so an alarm also counts as a warning: num3 and
                     // num4 both rise.
-                    if (float.Parse(vList3[8].ToString()) > int.Parse(pduPhase[0]))
+                    if (float.Parse(vList3[8].ToString()) > int.Parse(pduPhase[0]) * 100)
                     {
                         pictureBox10.BackColor = Color.Yellow;
                         num3 += 1;
-                        if (float.Parse(vList3[8].ToString()) > int.Parse(pduPhase[1]))
+                        if (float.Parse(vList3[8].ToString()) > int.Parse(pduPhase[1]) * 100)
                         {
                             pictureBox10.BackColor = Color.Red;
                             num4 += 1;
@@ -553,9 +554,9 @@ namespace WindowsFormsApplication2
                         pictureBox12.Visible = false;
                         phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(phaseL) / 10).ToString(), (int.Parse(phaseH) / 10).ToString());
                         totalCurrent1.Text = ampere.ToString() + " A";
-                        // ampere is converted back to tenths for the limits. int.Parse needs the
-                        // float string to have no fraction, e.g. 12.3*10 = "123".
-                        TotalCurrent1image.Height = 85 - (85 * int.Parse((ampere * 10).ToString()) / int.Parse(phaseH));
+                        // ampere is converted back to tenths for the limits, rounded, as float
+                        // sums of tenths are not exact.
+                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(ampere * 10) / int.Parse(phaseH));
                         if ((ampere * 10) > int.Parse(phaseL))
                         {
                             pictureBox10.BackColor = Color.Yellow;
@@ -581,7 +582,7 @@ namespace WindowsFormsApplication2
                 pictureBox12.Visible = false;
                 phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(phaseL) / 10).ToString(), (int.Parse(phaseH) / 10).ToString());
                 totalCurrent1.Text = ampere.ToString() + " A";
-                TotalCurrent1image.Height = 85 - (85 * int.Parse((ampere * 10).ToString()) / int.Parse(phaseH));
+                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(ampere * 10) / int.Parse(phaseH));
                 if ((ampere * 10) > int.Parse(phaseL))
                 {
                     pictureBox10.BackColor = Color.Yellow;
@@ -600,17 +601,21 @@ namespace WindowsFormsApplication2
             if (vList3[9].ToString() != "N/A")
             {
                 // Phases 2 and 3 display with a divide by 10, unlike phase 1's 100. They compare
-                // against the truncated pduPhase pairs 2/3 and 4/5, which must not be "N/A" here.
+                // against the truncated pduPhase pairs 2/3 and 4/5 scaled back up to tenths; without
+                // them only the current is shown.
                 totalCurrent2.Text = ((float.Parse(vList3[9].ToString()) / 10)).ToString() + " A";
-                TotalCurrent2image.Height = 85 - (85 * int.Parse(vList3[9].ToString()) / int.Parse(pduPhase[3]));
-                if (float.Parse(vList3[9].ToString()) > int.Parse(pduPhase[2]))
+                if (pduPhase[2] != "N/A" & pduPhase[3] != "N/A")
                 {
-                    pictureBox11.BackColor = Color.Yellow;
-                    num3 += 1;
-                    if (float.Parse(vList3[9].ToString()) > int.Parse(pduPhase[3]))
+                    TotalCurrent2image.Height = 85 - (85 * int.Parse(vList3[9].ToString()) / (int.Parse(pduPhase[3]) * 10));
+                    if (float.Parse(vList3[9].ToString()) > int.Parse(pduPhase[2]) * 10)
                     {
-                        pictureBox11.BackColor = Color.Red;
-                        num4 += 1;
+                        pictureBox11.BackColor = Color.Yellow;
+                        num3 += 1;
+                        if (float.Parse(vList3[9].ToString()) > int.Parse(pduPhase[3]) * 10)
+                        {
+                            pictureBox11.BackColor = Color.Red;
+                            num4 += 1;
+                        }
                     }
                 }
             }
@@ -621,15 +626,18 @@ namespace WindowsFormsApplication2
             if (vList3[10].ToString() != "N/A")
             {
                 totalCurrent3.Text = ((float.Parse(vList3[10].ToString()) / 10)).ToString() + " A";
-                TotalCurrent3image.Height = 85 - (85 * int.Parse(vList3[10].ToString()) / int.Parse(pduPhase[5]));
-                if (float.Parse(vList3[10].ToString()) > int.Parse(pduPhase[4]))
+                if (pduPhase[4] != "N/A" & pduPhase[5] != "N/A")
                 {
-                    pictureBox12.BackColor = Color.Yellow;
-                    num3 += 1;
-                    if (float.Parse(vList3[10].ToString()) > int.Parse(pduPhase[5]))
+                    TotalCurrent3image.Height = 85 - (85 * int.Parse(vList3[10].ToString()) / (int.Parse(pduPhase[5]) * 10));
+                    if (float.Parse(vList3[10].ToString()) > int.Parse(pduPhase[4]) * 10)
                     {
-                        pictureBox12.BackColor = Color.Red;
-                        num4 += 1;
+                        pictureBox12.BackColor = Color.Yellow;
+                        num3 += 1;
+                        if (float.Parse(vList3[10].ToString()) > int.Parse(pduPhase[5]) * 10)
+                        {
+                            pictureBox12.BackColor = Color.Red;
+                            num4 += 1;
+                        }
                     }
                 }
             }
