@@ -201,6 +201,90 @@ namespace Tests
             });
         }
 
+        // A data file of a stand-in kind with these lines ("OID TYPE VALUE") put in place of its
+        // own; a line of an OID alone drops the object.
+        static string Data(string kind, string name, params string[] lines)
+        {
+            var oids = lines.Select(l => l.Split(' ')[0]).ToList();
+            var path = System.IO.Path.Combine(Support.Drive, name);
+            var own = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, kind + ".txt"));
+            System.IO.File.WriteAllLines(path + ".txt", own.Where(l => !oids.Contains(l.Split(' ')[0])).Concat(lines.Where(l => l.Contains(" "))));
+            return path;
+        }
+
+        static string[] Texts(Form w, params string[] controls)
+        {
+            return controls.Select(c => Text(w, c)).ToArray();
+        }
+
+        [Fact]
+        public void Timer1RefreshComparesEachPhaseInItsOwnScaleAndShowsWhatADeviceWithoutLimitsOrSensorReports()
+        {
+            Support.Run(() =>
+            {
+                const string E = "1.3.6.1.4.1.17420.";
+                // Phase limits 16/20 A in tenths; phase A 6.5 A in hundredths, B 7 A and C 19 A in tenths.
+                var three = Data("outlet", "three", E + "1.2.12.1.7.0 i 160", E + "1.2.12.2.7.0 i 200", E + "1.2.12.1.8.0 i 160",
+                    E + "1.2.12.2.8.0 i 200", E + "1.2.12.1.9.0 i 160", E + "1.2.12.2.9.0 i 200", E + "1.3.17.0 i 70", E + "1.3.27.0 i 190",
+                    E + "1.3.18.0 i 1500", E + "1.3.28.0 i 2500");
+                // A transfer switch with two outlets, then with currents whose float sum times ten is
+                // not whole, and phase B and C currents but no phase limits.
+                var two = Data("ats", "two", E + "1.2.5.0 s 2", E + "1.2.6.0 s 20,20");
+                var sum = Data("ats", "sum", E + "1.2.5.0 s 2", E + "1.2.6.0 s 24,58", E + "1.3.17.0 i 70", E + "1.3.27.0 i 80");
+                var nosensor = Data("metering", "nosensor", E + "1.2.7.1", E + "1.2.8.1");
+                var agents = new[] { new Agent("127.0.102.1", three), new Agent("127.0.102.2", two), new Agent("127.0.102.3", "metering") };
+                try
+                {
+                    Groups("127.0.102.1,127.0.102.2,127.0.102.3");
+                    EachWindow(w =>
+                    {
+                        var tree = Tree(w);
+                        tree.SelectedNode = tree.Nodes[2].Nodes[0];
+                        var gauges = new[] { "TotalCurrent1image", "TotalCurrent2image", "TotalCurrent3image" }.Select(c => Support.Get<Control>(w, c)).ToArray();
+                        var boxes = new[] { "pictureBox10", "pictureBox11", "pictureBox12" }.Select(c => Support.Get<Control>(w, c)).ToArray();
+                        foreach (var box in boxes)
+                            box.BackColor = System.Drawing.Color.Green;
+                        int num3 = Support.Get<int>(w, "num3"), num4 = Support.Get<int>(w, "num4");
+                        Support.Call(w, "pduinfothread", "127.0.102.1");
+                        Assert.Equal(new[] { "6.5 A", "7 A", "19 A" }, Texts(w, "totalCurrent1", "totalCurrent2", "totalCurrent3"));
+                        Assert.Equal(new[] { 58, 56, 5 }, gauges.Select(g => g.Height));
+                        Assert.Equal(new[] { "Green", "Green", "Yellow" }, boxes.Select(b => b.BackColor.Name));
+                        Assert.Equal(new[] { num3 + 1, num4 }, new[] { Support.Get<int>(w, "num3"), Support.Get<int>(w, "num4") });
+                        Assert.Contains("\n\n234.567/1.5/2.5 kWz\n\n", Text(w, "powerinfo"));
+                        // An outlet whose entry in the current list reads N/A.
+                        tree.SelectedNode = tree.Nodes[2].Nodes[0].Nodes[1];
+                        agents[0].Set(E + "1.2.6.0", new OctetString("10,N/A,0,5,20,5,0,10"));
+                        Support.Call(w, "pduinfothread", "127.0.102.1");
+                        Assert.EndsWith("Rack A1\n\nN/A", Text(w, "deviceinfo"));
+                        agents[0].Set(E + "1.2.6.0", new OctetString("10,15,0,5,20,5,0,10"));
+
+                        tree.SelectedNode = tree.Nodes[2].Nodes[1];
+                        agents[1].Dispose();
+                        agents[1] = new Agent("127.0.102.2", sum);
+                        Support.Call(w, "pduinfothread", "127.0.102.2");
+                        // Bank limits 16/20 A: 8.2 A in tenths against 20 A in tenths.
+                        Assert.Equal(85 - 85 * 82 / 200, gauges[0].Height);
+                        Assert.Equal(new[] { "7 A", "8 A" }, Texts(w, "totalCurrent2", "totalCurrent3"));
+                        agents[1].Dispose();
+                        agents[1] = new Agent("127.0.102.2", two);
+
+                        tree.SelectedNode = tree.Nodes[2].Nodes[2];
+                        agents[2].Dispose();
+                        agents[2] = new Agent("127.0.102.3", nosensor);
+                        Support.Call(w, "pduinfothread", "127.0.102.3");
+                        Assert.Equal(new[] { "N/A", "N/A" }, Texts(w, "label6", "label7"));
+                        agents[2].Dispose();
+                        agents[2] = new Agent("127.0.102.3", "metering");
+                    });
+                }
+                finally
+                {
+                    foreach (var agent in agents)
+                        agent.Dispose();
+                }
+            });
+        }
+
         // The device's row, its node, the group's and the counts normal/warning/critical.
         static string Alarm(Form w)
         {

@@ -248,7 +248,7 @@ namespace WindowsFormsApplication2
                 sinfo.Add(pduadd(".1.3.6.1.2.1.1.6.0", deviceid));
 
                 // Needs a selected tree node. Its index picks the matching comma field, which is
-                // shown in tenths.
+                // shown in tenths, or as "N/A" when it reads so.
                 if (level == "2")
                 { 
                     string[] outletstype;
@@ -264,7 +264,7 @@ namespace WindowsFormsApplication2
                                                               sinfo[6].ToString(),
                                                               sinfo[5].ToString(),
                                                               sinfo[7].ToString(),
-                                                              (float.Parse(outletstype[treeView1.SelectedNode.Index]) / 10).ToString());
+                                                              outletstype[treeView1.SelectedNode.Index] != "N/A" ? (float.Parse(outletstype[treeView1.SelectedNode.Index]) / 10).ToString() : "N/A");
                 }
 
                 // apower index map: 0-5 are the low/high limit pairs for phases 1-3, 6 and 7 are

@@ -243,8 +243,9 @@ namespace WindowsFormsApplication2
                 var portIsget = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", deviceid);
                 var portget = portIsget.Split(',');
                 // The entry shown is picked by the index of the selected tree node, so that index
-                // must be within the comma list. Values are in tenths: 56 shows as 5.6.
-                deviceinfo.Text = string.Format("{0}\n\n{1}\n\n{2}\n\nN/A\n\nN/A\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}\n\n{7}", vList2[1].ToString(), vList2[2].ToString(), vList2[3].ToString(), vList2[4].ToString(), vList2[6].ToString(), vList2[5].ToString(), vList2[7].ToString(), float.Parse(portget[treeView1.SelectedNode.Index]) / 10);
+                // must be within the comma list. Values are in tenths: 56 shows as 5.6; "N/A" shows
+                // as is.
+                deviceinfo.Text = string.Format("{0}\n\n{1}\n\n{2}\n\nN/A\n\nN/A\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}\n\n{7}", vList2[1].ToString(), vList2[2].ToString(), vList2[3].ToString(), vList2[4].ToString(), vList2[6].ToString(), vList2[5].ToString(), vList2[7].ToString(), portget[treeView1.SelectedNode.Index] != "N/A" ? (float.Parse(portget[treeView1.SelectedNode.Index]) / 10).ToString() : "N/A");
             }
             //get pdu detail information
             ArrayList vList3 = new ArrayList();
