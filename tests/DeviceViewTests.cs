@@ -251,6 +251,7 @@ namespace Tests
                         Assert.Equal(new[] { "Green", "Green", "Yellow" }, boxes.Select(b => b.BackColor.Name));
                         Assert.Equal(new[] { num3 + 1, num4 }, new[] { Support.Get<int>(w, "num3"), Support.Get<int>(w, "num4") });
                         Assert.Contains("\n\n234.567/1.5/2.5 kWz\n\n", Text(w, "powerinfo"));
+                        Assert.Equal(new[] { "Phase 1    16/20 \n", "Phase 2    16/20 \n", "Phase 3    16/20 \n" }, Texts(w, "phase1", "phase2", "phase3"));
                         // An outlet whose entry in the current list reads N/A.
                         tree.SelectedNode = tree.Nodes[2].Nodes[0].Nodes[1];
                         agents[0].Set(E + "1.2.6.0", new OctetString("10,N/A,0,5,20,5,0,10"));

@@ -73,8 +73,9 @@ namespace WindowsFormsApplication2
             // Set before any pduadd call, because every query below reads this field.
             deviceid=n;
             float ampere = 0;
-            // These labels are cleared first because later code appends to them with +=. Without
-            // this, values would pile up across refreshes.
+            // These labels are cleared first, and the phase captions set back to their names,
+            // because later code appends to them with +=. Without this, values would pile up
+            // across refreshes.
             label13.Text = "";
             label14.Text = "";
             label6.Text = "";
@@ -84,6 +85,9 @@ namespace WindowsFormsApplication2
             label15.Text = "";
             label5.Text = "";
             powerinfo.Text = "";
+            phase1.Text = "Phase 1    ";
+            phase2.Text = "Phase 2    ";
+            phase3.Text = "Phase 3    ";
             //PDU connection check
             OctetString community = new OctetString("public");
                     AgentParameters param = new AgentParameters(community);
