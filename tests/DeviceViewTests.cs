@@ -242,6 +242,8 @@ namespace Tests
                         tree.SelectedNode = tree.Nodes[2].Nodes[0];
                         var gauges = new[] { "TotalCurrent1image", "TotalCurrent2image", "TotalCurrent3image" }.Select(c => Support.Get<Control>(w, c)).ToArray();
                         var boxes = new[] { "pictureBox10", "pictureBox11", "pictureBox12" }.Select(c => Support.Get<Control>(w, c)).ToArray();
+                        // The selection colours the boxes itself; the refresh (timer1's thread
+                        // method, run here on the test's thread) only turns them yellow or red.
                         foreach (var box in boxes)
                             box.BackColor = System.Drawing.Color.Green;
                         int num3 = Support.Get<int>(w, "num3"), num4 = Support.Get<int>(w, "num4");
