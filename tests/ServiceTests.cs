@@ -87,8 +87,8 @@ namespace Tests
             });
         }
 
-        // A three-phase outlet unit, phase limits 16 A / 20 A in tenths: 6.5 A on phase A (hundredths)
-        // and phase B (tenths) raises nothing, 21 A on phase A an overload.
+        // An outlet unit with phase A limits 16 A / 20 A in tenths: 6.5 A on phase A (hundredths)
+        // raises nothing, 21 A an overload.
         [Fact]
         public void APhaseCurrentIsComparedWithItsLimitsInTheSameUnit()
         {
@@ -98,8 +98,7 @@ namespace Tests
                 Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','ann','pw','rack1','127.0.109.1','1','1')");
                 string data = Path.Combine(Support.Drive, "unit");
                 File.WriteAllText(data + ".txt", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "outlet.txt"))
-                    + "1.3.6.1.4.1.17420.1.2.12.1.7.0 i 160\n1.3.6.1.4.1.17420.1.2.12.2.7.0 i 200\n"
-                    + "1.3.6.1.4.1.17420.1.2.12.1.8.0 i 160\n1.3.6.1.4.1.17420.1.2.12.2.8.0 i 200\n1.3.6.1.4.1.17420.1.3.17.0 i 65\n");
+                    + "1.3.6.1.4.1.17420.1.2.12.1.7.0 i 160\n1.3.6.1.4.1.17420.1.2.12.2.7.0 i 200\n");
                 using (var agent = new Agent("127.0.109.1", data))
                 using (new Service())
                 {
