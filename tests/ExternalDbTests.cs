@@ -237,6 +237,9 @@ namespace Tests
                         Assert.Equal(page.ToString(), Support.Get<Label>(main, "page").Text);
                         Assert.Equal(totals(page * 10 - 10, 10), Grid(main, "dataGridView4"));
                     }
+                    Assert.Empty(Handler(main, "button9_Click"));
+                    Assert.Equal("1", Support.Get<Label>(main, "page").Text);
+                    Assert.Equal(totals(0, 10), Grid(main, "dataGridView4"));
 
                     Support.Watch(() => tabs.SelectedIndex = 3);
                     Assert.Equal(Enumerable.Range(1, 25).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
@@ -275,6 +278,38 @@ namespace Tests
                         Support.Get<DateTimePicker>(window, "dateTimePicker6").Value = new DateTime(2024, 3, 10);
                         Assert.Empty(Handler(window, "button12_Click"));
                         Assert.Equal(new[] { "2024/03/10 23:59:00", "2024/03/08 10:00:00", "2024/03/06 00:00:30" }, Grid(window, "dataGridView4", "pdutime"));
+                    }
+
+                    // Back from page 3 and 2, in both windows: a group, All Device and a device show their rows as their
+                    // first page does (order, filter, headers); another device's earlier readings stay out.
+                    for (int d = 1; d <= 25; d++)
+                        foreach (string ip in new[] { "127.0.0.101", "127.0.104.9" })
+                        {
+                            string stamp = "2024/" + (ip == "127.0.0.101" ? "05/" : "01/") + d.ToString("00") + " 10:00:00";
+                            server.Sql("INSERT INTO pduinfo(ip,pdudate,pdutime,pducurrent,pduv,pdufreq,pdupf,pdutemp,pduhumidity) VALUES ('" + ip + "','" + stamp + "','" + stamp + "','" + d + ".5','230','50','0.9','25','40')");
+                        }
+                    foreach (Form window in new Form[] { main, user })
+                    {
+                        var nodes = Support.Get<TreeView>(window, "treeView1");
+                        TreeNode rack1 = nodes.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1");
+                        foreach (TreeNode node in new[] { rack1, nodes.Nodes.Cast<TreeNode>().Single(n => n.Text == "All Device"), rack1.Nodes[0] })
+                        {
+                            Support.Watch(() => nodes.SelectedNode = node);
+                            Support.Watch(() => Support.Get<ComboBox>(window, "comboBox2").SelectedItem = "10");
+                            foreach (int page in new[] { 2, 1 })
+                            {
+                                Support.Get<Label>(window, "page").Text = (page + 1).ToString();
+                                Assert.Empty(Handler(window, "button9_Click"));
+                                Assert.Equal(page.ToString(), Support.Get<Label>(window, "page").Text);
+                                if (node == rack1.Nodes[0])
+                                {
+                                    Assert.Equal("Date Current Voltage Freq. PF Temp. Humidity", string.Join(" ", Support.Get<DataGridView>(window, "dataGridView4").Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText)));
+                                    Assert.Equal(Enumerable.Range(page * 10 - 9, 10).Select(d => "2024/05/" + d.ToString("00") + " 10:00:00 " + d + ".5 230 50 0.9 25 40"), Grid(window, "dataGridView4"));
+                                }
+                                else
+                                    Assert.Equal(totals(page * 10 - 10, 10), Grid(window, "dataGridView4"));
+                            }
+                        }
                     }
                     user.Close();
 

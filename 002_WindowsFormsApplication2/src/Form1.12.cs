@@ -123,6 +123,7 @@ namespace WindowsFormsApplication2
                                             mda.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
+                                            mycon.Close();
                                             dataGridView4.DataSource = table;
                                             // Only the first three grid columns get headers and
                                             // widths. The widths add up to 880 pixels.
@@ -162,7 +163,7 @@ namespace WindowsFormsApplication2
                                 {
                                     // SQL Server has no LIMIT, so paging skips earlier rows with
                                     // "TOP n ... NOT IN (SELECT TOP skip grouptime ... ORDER BY
-                                    // grouptime)".
+                                    // grouptime) ORDER BY grouptime".
                                     if (int.Parse(page.Text) > 1)
                                     {
                                         try
@@ -174,16 +175,14 @@ namespace WindowsFormsApplication2
                                             string a = "";
                                             if (groupname == "All Device")
                                             {
-                                                // This query is built while page.Text still holds
-                                                // the current page, so it skips rows-per-page times
-                                                // that page. Going back from page 2 at 20 rows skips
-                                                // 40.
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                // This query is the first page, as the page size
+                                                // shows it.
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
 
                                             }
                                             else
                                             {
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname ORDER BY grouptime ";
 
                                             }
                                             // The decrement happens after the first query is
@@ -195,19 +194,24 @@ namespace WindowsFormsApplication2
 
 
                                             }
+                                            else if (groupname == "All Device")
+                                            {
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
+                                            }
                                             else
                                             {
-                                                // For pages above 1 the query is rebuilt with the
-                                                // groupname filter and skips rows-per-page times
-                                                // (new page - 1). From page 3 at 20 rows the new
-                                                // page is 2, so 20 rows are skipped.
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                // For pages above 1 the query skips rows-per-page
+                                                // times (new page - 1) of the group's rows. From page
+                                                // 3 at 20 rows the new page is 2, so 20 rows are
+                                                // skipped.
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY grouptime ";
 
                                             }
                                             SqlDataAdapter mda = new SqlDataAdapter(a, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
+                                            mycon.Close();
                                             dataGridView4.DataSource = table;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -276,11 +280,11 @@ namespace WindowsFormsApplication2
                                     }
                                     else if (groupname == "All Device")
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
                                     }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY grouptime ";
 
                                     }
 
@@ -306,6 +310,7 @@ namespace WindowsFormsApplication2
                                     da = new OleDbDataAdapter(cmd);
                                     dtResult = new DataTable();
                                     da.Fill(dtResult);
+                                    conn.Close();
 
                                     dataGridView4.DataSource = dtResult;
                                     dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -318,6 +323,8 @@ namespace WindowsFormsApplication2
                                 }
                             }
                         }
+                        dr.Close();
+                        myconnect.Close();
                     }
                     catch (Exception ee)
                     {
@@ -388,7 +395,7 @@ namespace WindowsFormsApplication2
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
-                                                a = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + comboBox2.SelectedItem.ToString();
+                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + comboBox2.SelectedItem.ToString();
 
                                             }
                                             else
@@ -396,7 +403,7 @@ namespace WindowsFormsApplication2
                                                 // The offset is rows-per-page times (new page - 1).
                                                 // From page 5 at 10 rows the new page is 4, giving
                                                 // "LIMIT 30,10".
-                                                a = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
 
                                             }
 
@@ -405,9 +412,9 @@ namespace WindowsFormsApplication2
                                             mda.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
+                                            mycon.Close();
                                             dataGridView4.DataSource = table;
-                                            // Eight columns are selected, but only the first seven
-                                            // get headers and widths.
+                                            // The seven columns selected get headers and widths.
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
                                             dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -459,7 +466,7 @@ namespace WindowsFormsApplication2
                                             mycon.Open();
                                             // This default query fetches the first page and is
                                             // used when the new page is 1.
-                                            string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid";
+                                            string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate ";
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
@@ -468,18 +475,18 @@ namespace WindowsFormsApplication2
                                             }
                                             else
                                             {
-                                                // Earlier rows are excluded by pdutime. The subquery
-                                                // is not filtered by ip, so it ranks times across
-                                                // all devices. From page 3 at 20 rows the new page
-                                                // is 2, and the 20 earliest pdutime values are
+                                                // Earlier rows of the device are excluded by
+                                                // pdudate. From page 3 at 20 rows the new page is 2,
+                                                // and the device's 20 earliest pdudate values are
                                                 // skipped.
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo  ORDER BY [pdutime] )";
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY pdudate ";
 
                                             }
                                             SqlDataAdapter mda = new SqlDataAdapter(a, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
+                                            mycon.Close();
                                             dataGridView4.DataSource = table;
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
@@ -531,7 +538,7 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(page.Text) > 1)
                                 {
                                     String oleDBConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                                    string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ?";
+                                    string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? ORDER BY pdudate ";
                                     page.Text = (int.Parse(page.Text) - 1).ToString();
                                     if (page.Text == "1")
                                     {
@@ -540,7 +547,7 @@ namespace WindowsFormsApplication2
                                     }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo where ip= ? ORDER BY [pdutime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY pdudate ";
 
                                     }
                                     OleDbConnection conn;
@@ -560,6 +567,7 @@ namespace WindowsFormsApplication2
                                     da = new OleDbDataAdapter(cmd);
                                     dtResult = new DataTable();
                                     da.Fill(dtResult);
+                                    conn.Close();
 
                                     dataGridView4.DataSource = dtResult;
                                     dataGridView4.Columns[0].HeaderText = "Date";
@@ -581,6 +589,8 @@ namespace WindowsFormsApplication2
 
                             }
                         }
+                        dr.Close();
+                        myconnect.Close();
                     }
                     catch (Exception ee)
                     {

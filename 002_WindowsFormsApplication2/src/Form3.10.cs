@@ -129,6 +129,7 @@ namespace WindowsFormsApplication2
                                             // widths are set again each time.
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
+                                            cnn.Close();
                                             dataGridView4.DataSource = t1;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -173,9 +174,9 @@ namespace WindowsFormsApplication2
                                 {
 
 
-                                    // On this path the move is gated by countoage instead of the
-                                    // page being above 1.
-                                    if (int.Parse(page.Text) < int.Parse(countoage.Text))
+                                    // Moving back is only allowed above page 1, as on the other
+                                    // paths.
+                                    if (int.Parse(page.Text) > 1)
                                     {
                                         try
                                         {
@@ -188,13 +189,12 @@ namespace WindowsFormsApplication2
                                             string stringSQL = "";
                                             if (groupname == "All Device")
                                             {
-                                                // The inner TOP counts page size times the current
-                                                // page, read before the decrement below.
-                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text))).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                // The first page, as the page size shows it.
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
                                             }
                                             else
                                             {
-                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text))).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname ORDER BY grouptime ";
                                             }
                                             // The query is chosen before this decrement. If the
                                             // new page is 1, the text built above is kept.
@@ -204,9 +204,13 @@ namespace WindowsFormsApplication2
                                             {
 
                                             }
+                                            else if (groupname == "All Device")
+                                            {
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
+                                            }
                                             else
                                             {
-                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text)) - 1).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY grouptime ";
                                             }
                                             SqlDataAdapter da1 = new SqlDataAdapter(stringSQL, cnn);
                                             // The parameter is added even when the chosen query
@@ -214,6 +218,7 @@ namespace WindowsFormsApplication2
                                             da1.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
+                                            cnn.Close();
                                             dataGridView4.DataSource = t1;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -280,13 +285,13 @@ namespace WindowsFormsApplication2
                                     }
                                     else if (groupname == "All Device")
                                     {
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
                                     }
                                     else
                                     {
                                         // The multiplication here uses the page number after the
                                         // decrement.
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY grouptime ";
                                     }
                                     OleDbConnection cnn = new OleDbConnection(strConnection);
                                     OleDbCommand cmd2 = new OleDbCommand(commandText, cnn);
@@ -303,6 +308,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter oda = new OleDbDataAdapter(cmd2);
                                     DataTable dtblTablses = new DataTable();
                                     oda.Fill(dtblTablses);
+                                    cnn.Close();
                                     dataGridView4.DataSource = dtblTablses;
                                     dataGridView4.Columns[0].HeaderText = "Group Name";
                                     dataGridView4.Columns[1].HeaderText = "Time";
@@ -319,6 +325,8 @@ namespace WindowsFormsApplication2
                             }
 
                         }
+                        reader.Close();
+                        DBConnection.Close();
                     }
 
                     catch (Exception ex)
@@ -394,11 +402,11 @@ namespace WindowsFormsApplication2
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
-                                                stringSQL = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + comboBox2.SelectedItem.ToString() + "";
+                                                stringSQL = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + comboBox2.SelectedItem.ToString() + "";
                                             }
                                             else
                                             {
-                                                stringSQL = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
+                                                stringSQL = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
                                             }
 
 
@@ -407,6 +415,7 @@ namespace WindowsFormsApplication2
                                             da1.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
+                                            cnn.Close();
                                             dataGridView4.DataSource = t1;
                                             // Headers are assigned by position, so they depend on
                                             // the column order in the SELECT.
@@ -469,7 +478,7 @@ namespace WindowsFormsApplication2
                                             cnn.Open();
                                             // This TOP query has no skip clause. It is used as is
                                             // when the move lands on page 1.
-                                            string stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid";
+                                            string stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate ";
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
@@ -479,16 +488,17 @@ namespace WindowsFormsApplication2
                                             else
                                             {
                                                 // SQL Server TOP has no offset, so earlier pages are
-                                                // skipped by excluding the first pdutime values in
-                                                // ascending order. Page size 20 and new page 3
-                                                // exclude TOP 40 and show the next 20. Repeated
-                                                // pdutime values are excluded together.
-                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo  ORDER BY [pdutime] )";
+                                                // skipped by excluding the device's first pdudate
+                                                // values in ascending order. Page size 20 and new
+                                                // page 3 exclude TOP 40 and show the next 20.
+                                                // Repeated pdudate values are excluded together.
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY pdudate ";
                                             }
                                             SqlDataAdapter da1 = new SqlDataAdapter(stringSQL, cnn);
                                             da1.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
+                                            cnn.Close();
                                             dataGridView4.DataSource = t1;
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
@@ -540,7 +550,7 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(page.Text) > 1)
                                 {
                                     string strConnection = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
-                                    string commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ?";
+                                    string commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? ORDER BY pdudate ";
                                     page.Text = (int.Parse(page.Text) - 1).ToString();
                                     if (page.Text == "1")
                                     {
@@ -550,9 +560,9 @@ namespace WindowsFormsApplication2
                                     else
                                     {
                                         // Jet has no offset either, so the same NOT IN skip is
-                                        // used. Page size 20 and new page 2 skip TOP 20 pdutime
+                                        // used. Page size 20 and new page 2 skip TOP 20 pdudate
                                         // values.
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo where ip= ? ORDER BY [pdutime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY pdudate ";
                                     }
                                     OleDbConnection cnn = new OleDbConnection(strConnection);
                                     OleDbCommand cmd2 = new OleDbCommand(commandText, cnn);
@@ -566,6 +576,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter oda = new OleDbDataAdapter(cmd2);
                                     DataTable dtblTablses = new DataTable();
                                     oda.Fill(dtblTablses);
+                                    cnn.Close();
                                     dataGridView4.DataSource = dtblTablses;
                                     dataGridView4.Columns[0].HeaderText = "Date";
                                     dataGridView4.Columns[1].HeaderText = "Current";
@@ -588,6 +599,8 @@ namespace WindowsFormsApplication2
                             }
 
                         }
+                        reader.Close();
+                        DBConnection.Close();
                     }
 
                     catch (Exception ex)
