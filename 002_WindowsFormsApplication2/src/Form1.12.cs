@@ -43,7 +43,7 @@ namespace WindowsFormsApplication2
                         // databaseinfo columns are read by position: 0 is the engine ("mysql" or
                         // "mssql"), 1 the server, 2 the database name, 3 the user, 4 the password
                         // and 5 the active flag.
-                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ";
+                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
                         OleDbDataReader dr = getpasswordcmd.ExecuteReader();
 
                         //loadding DataReader object to DataTable
@@ -54,8 +54,8 @@ namespace WindowsFormsApplication2
                             string strFieldName = dr.GetName(i);
                             dt.Columns.Add(strFieldName);
                         }
-                        // Every row runs this block. With several rows flagged active, the page is
-                        // decremented and the grid refilled once per row.
+                        // The active row ("1") sorts first, and the loop ends after the first row,
+                        // so the page is decremented and the grid refilled once per click.
                         while (dr.Read())
                         {
 
@@ -91,7 +91,7 @@ namespace WindowsFormsApplication2
                                                 {
                                                     // The first page needs no offset, so only the row
                                                     // count is given.
-                                                    a = "Select  * from groupinfo  LIMIT " + comboBox2.SelectedItem.ToString();
+                                                    a = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
 
                                                 }
                                                 else
@@ -99,7 +99,7 @@ namespace WindowsFormsApplication2
                                                     // The MySQL LIMIT offset is rows-per-page times
                                                     // (page - 1). For example, page 4 at 50 rows gives
                                                     // "LIMIT 150,50".
-                                                    a = "Select  * from groupinfo  LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                    a = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
 
                                                 }
 
@@ -108,12 +108,12 @@ namespace WindowsFormsApplication2
                                             {
                                                 if (page.Text == "1")
                                                 {
-                                                    a = "Select  * from groupinfo  where groupname= @groupname LIMIT " + comboBox2.SelectedItem.ToString();
+                                                    a = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
 
                                                 }
                                                 else
                                                 {
-                                                    a = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                    a = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
                                                 }
 
                                             }
@@ -322,6 +322,7 @@ namespace WindowsFormsApplication2
                                     dataGridView4.Columns[2].Width = 294;
                                 }
                             }
+                            break;
                         }
                         dr.Close();
                         myconnect.Close();
@@ -346,6 +347,13 @@ namespace WindowsFormsApplication2
                 if (deviceid != "")
                 {
                     this.label32.Text = "Hotname:         " + this.deviceid;
+                    // An outlet (level "2") pages its own pduinfo2 rows, newest first, in the
+                    // columns its first page shows.
+                    string outlet = "pduname,pdutime,curent";
+                    if (level == "2" && pduadd(".1.3.6.1.4.1.17420.2.2.9.1", deviceid) != "N/A")
+                    {
+                        outlet = "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf";
+                    }
 
                     OleDbConnection myconnect = new OleDbConnection();
                     myconnect.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + "C:\\pdu.mdb";
@@ -355,7 +363,7 @@ namespace WindowsFormsApplication2
                         OleDbCommand getpasswordcmd = new OleDbCommand();
                         getpasswordcmd.CommandType = CommandType.Text;
                         getpasswordcmd.Connection = myconnect;
-                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ";
+                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
                         OleDbDataReader dr = getpasswordcmd.ExecuteReader();
 
                         //loadding DataReader object to DataTable
@@ -395,7 +403,7 @@ namespace WindowsFormsApplication2
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
-                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + comboBox2.SelectedItem.ToString();
+                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + comboBox2.SelectedItem.ToString();
 
                                             }
                                             else
@@ -403,17 +411,37 @@ namespace WindowsFormsApplication2
                                                 // The offset is rows-per-page times (new page - 1).
                                                 // From page 5 at 10 rows the new page is 4, giving
                                                 // "LIMIT 30,10".
-                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
 
                                             }
 
 
+                                            if (level == "2")
+                                            {
+                                                a = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                            }
                                             MySqlDataAdapter mda = new MySqlDataAdapter(a, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            if (level == "2")
+                                            {
+                                                mda.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                            }
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
                                             mycon.Close();
                                             dataGridView4.DataSource = table;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (level == "2")
+                                            {
+                                                string[] names = (table.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (table.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    dataGridView4.Columns[c].HeaderText = names[c];
+                                                    dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                break;
+                                            }
                                             // The seven columns selected get headers and widths.
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
@@ -482,12 +510,32 @@ namespace WindowsFormsApplication2
                                                 a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY pdudate ";
 
                                             }
+                                            if (level == "2")
+                                            {
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
+                                            }
                                             SqlDataAdapter mda = new SqlDataAdapter(a, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            if (level == "2")
+                                            {
+                                                mda.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                            }
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
                                             mycon.Close();
                                             dataGridView4.DataSource = table;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (level == "2")
+                                            {
+                                                string[] names = (table.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (table.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    dataGridView4.Columns[c].HeaderText = names[c];
+                                                    dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                break;
+                                            }
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
                                             dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -550,6 +598,10 @@ namespace WindowsFormsApplication2
                                         a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY pdudate ";
 
                                     }
+                                    if (level == "2")
+                                    {
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND pduname= ?" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
+                                    }
                                     OleDbConnection conn;
                                     OleDbCommand cmd;
                                     OleDbDataAdapter da;
@@ -557,10 +609,11 @@ namespace WindowsFormsApplication2
 
                                     conn = new OleDbConnection(oleDBConnString);
                                     cmd = new OleDbCommand(a, conn);
-                                    // The ip is added once for every "?" present.
-                                    for (int q = a.IndexOf('?'); q >= 0; q = a.IndexOf('?', q + 1))
+                                    // The ip is added once for every "?" present; an outlet's
+                                    // texts take its name for every second one.
+                                    for (int q = a.IndexOf('?'), k = 0; q >= 0; q = a.IndexOf('?', q + 1), k++)
                                     {
-                                        cmd.Parameters.AddWithValue("?", deviceid);
+                                        cmd.Parameters.AddWithValue("?", (level == "2" && k % 2 == 1) ? lv3name : deviceid);
                                     }
                                     conn.Open();
                                     cmd.CommandType = CommandType.Text;
@@ -570,6 +623,18 @@ namespace WindowsFormsApplication2
                                     conn.Close();
 
                                     dataGridView4.DataSource = dtResult;
+                                    // An outlet's page has the headers and widths of its first page.
+                                    if (level == "2")
+                                    {
+                                        string[] names = (dtResult.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                        int[] widths = (dtResult.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                        for (int c = 0; c < names.Length; c++)
+                                        {
+                                            dataGridView4.Columns[c].HeaderText = names[c];
+                                            dataGridView4.Columns[c].Width = widths[c];
+                                        }
+                                        break;
+                                    }
                                     dataGridView4.Columns[0].HeaderText = "Date";
                                     dataGridView4.Columns[1].HeaderText = "Current";
                                     dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -588,6 +653,7 @@ namespace WindowsFormsApplication2
                                 }
 
                             }
+                            break;
                         }
                         dr.Close();
                         myconnect.Close();

@@ -45,7 +45,7 @@ namespace WindowsFormsApplication2
                         OleDbCommand cmd = new OleDbCommand();
                         cmd.CommandType = System.Data.CommandType.Text;
                         cmd.Connection = DBConnection;
-                        cmd.CommandText = "SELECT * FROM databaseinfo ";
+                        cmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
 
                         OleDbDataReader reader = cmd.ExecuteReader();
                         DataTable dbSchemaTable = new DataTable();
@@ -62,8 +62,8 @@ namespace WindowsFormsApplication2
                         while (reader.Read())
                         {
                             // Only databaseinfo rows whose sixth column is "1" select a remote
-                            // server. Every other row falls through to the local Jet file, and
-                            // each such row repeats that query and redraws the grid.
+                            // server. Every other row falls through to the local Jet file. The
+                            // active row sorts first, and the loop ends after the first row.
                             if (reader[5].ToString() == "1")
                             {
                                 // Column 0 names the engine. Columns 1 to 4 are server, database,
@@ -97,14 +97,14 @@ namespace WindowsFormsApplication2
                                                 {
                                                     // Page 1 needs no offset, so only the row count is
                                                     // given.
-                                                    stringSQL = "Select  * from groupinfo  LIMIT " + comboBox2.SelectedItem.ToString();
+                                                    stringSQL = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
                                                 }
                                                 else
                                                 {
                                                     // MySQL LIMIT takes offset,count. Page size 20 and
                                                     // new page 3 give offset 20*(3-1)=40, so the query
                                                     // reads LIMIT 40,20 and returns rows 41 to 60.
-                                                    stringSQL = "Select  * from groupinfo  LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                    stringSQL = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
                                                 }
 
                                             }
@@ -112,11 +112,11 @@ namespace WindowsFormsApplication2
                                             {
                                                 if (page.Text == "1")
                                                 {
-                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname LIMIT " + comboBox2.SelectedItem.ToString() + "";
+                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString() + "";
                                                 }
                                                 else
                                                 {
-                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
+                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
                                                 }
                                             }
 
@@ -324,6 +324,7 @@ namespace WindowsFormsApplication2
 
                             }
 
+                            break;
                         }
                         reader.Close();
                         DBConnection.Close();
@@ -350,6 +351,13 @@ namespace WindowsFormsApplication2
                 if (deviceid != "")
                 {
                     label32.Text = "Hotname:         " + deviceid;
+                    // An outlet (level "2") pages its own pduinfo2 rows, newest first, in the
+                    // columns its first page shows.
+                    string outlet = "pduname,pdutime,curent";
+                    if (level == "2" && pduadd(".1.3.6.1.4.1.17420.2.2.9.1", deviceid) != "N/A")
+                    {
+                        outlet = "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf";
+                    }
 
 
                     OleDbConnection DBConnection = new OleDbConnection();
@@ -365,7 +373,7 @@ namespace WindowsFormsApplication2
                         OleDbCommand cmd = new OleDbCommand();
                         cmd.CommandType = System.Data.CommandType.Text;
                         cmd.Connection = DBConnection;
-                        cmd.CommandText = "SELECT * FROM databaseinfo ";
+                        cmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
 
                         OleDbDataReader reader = cmd.ExecuteReader();
                         DataTable dbSchemaTable = new DataTable();
@@ -402,21 +410,41 @@ namespace WindowsFormsApplication2
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
-                                                stringSQL = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + comboBox2.SelectedItem.ToString() + "";
+                                                stringSQL = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + comboBox2.SelectedItem.ToString() + "";
                                             }
                                             else
                                             {
-                                                stringSQL = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
+                                                stringSQL = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
                                             }
 
 
 
+                                            if (level == "2")
+                                            {
+                                                stringSQL = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                            }
                                             MySqlDataAdapter da1 = new MySqlDataAdapter(stringSQL, cnn);
                                             da1.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            if (level == "2")
+                                            {
+                                                da1.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                            }
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
                                             cnn.Close();
                                             dataGridView4.DataSource = t1;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (level == "2")
+                                            {
+                                                string[] names = (t1.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (t1.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    dataGridView4.Columns[c].HeaderText = names[c];
+                                                    dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                break;
+                                            }
                                             // Headers are assigned by position, so they depend on
                                             // the column order in the SELECT.
                                             dataGridView4.Columns[0].HeaderText = "Date";
@@ -494,12 +522,32 @@ namespace WindowsFormsApplication2
                                                 // Repeated pdudate values are excluded together.
                                                 stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY pdudate ";
                                             }
+                                            if (level == "2")
+                                            {
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
+                                            }
                                             SqlDataAdapter da1 = new SqlDataAdapter(stringSQL, cnn);
                                             da1.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            if (level == "2")
+                                            {
+                                                da1.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                            }
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
                                             cnn.Close();
                                             dataGridView4.DataSource = t1;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (level == "2")
+                                            {
+                                                string[] names = (t1.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (t1.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    dataGridView4.Columns[c].HeaderText = names[c];
+                                                    dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                break;
+                                            }
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
                                             dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -564,12 +612,17 @@ namespace WindowsFormsApplication2
                                         // values.
                                         commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY pdudate ";
                                     }
+                                    if (level == "2")
+                                    {
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND pduname= ?" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
+                                    }
                                     OleDbConnection cnn = new OleDbConnection(strConnection);
                                     OleDbCommand cmd2 = new OleDbCommand(commandText, cnn);
-                                    // The device id is bound once for every ? present.
-                                    for (int q = commandText.IndexOf('?'); q >= 0; q = commandText.IndexOf('?', q + 1))
+                                    // The device id is bound once for every ? present; an
+                                    // outlet's texts take its name for every second one.
+                                    for (int q = commandText.IndexOf('?'), k = 0; q >= 0; q = commandText.IndexOf('?', q + 1), k++)
                                     {
-                                        cmd2.Parameters.AddWithValue("?", deviceid);
+                                        cmd2.Parameters.AddWithValue("?", (level == "2" && k % 2 == 1) ? lv3name : deviceid);
                                     }
                                     cnn.Open();
                                     cmd2.CommandType = System.Data.CommandType.Text;
@@ -578,6 +631,18 @@ namespace WindowsFormsApplication2
                                     oda.Fill(dtblTablses);
                                     cnn.Close();
                                     dataGridView4.DataSource = dtblTablses;
+                                    // An outlet's page has the headers and widths of its first page.
+                                    if (level == "2")
+                                    {
+                                        string[] names = (dtblTablses.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                        int[] widths = (dtblTablses.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                        for (int c = 0; c < names.Length; c++)
+                                        {
+                                            dataGridView4.Columns[c].HeaderText = names[c];
+                                            dataGridView4.Columns[c].Width = widths[c];
+                                        }
+                                        break;
+                                    }
                                     dataGridView4.Columns[0].HeaderText = "Date";
                                     dataGridView4.Columns[1].HeaderText = "Current";
                                     dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -598,6 +663,7 @@ namespace WindowsFormsApplication2
 
                             }
 
+                            break;
                         }
                         reader.Close();
                         DBConnection.Close();
