@@ -20,8 +20,8 @@ namespace WindowsFormsApplication2
         {
             Cursor.Current = Cursors.WaitCursor;
 
-            // Level "0" pages through group readings from groupinfo; levels "1" and "2" page
-            // through per-device readings from pduinfo.
+            // Level "0" pages through group readings from groupinfo; level "1" pages through
+            // per-device readings from pduinfo, level "2" through the outlet's rows in pduinfo2.
             if (level == "0")
             {
                 // An empty groupname leaves the grid and the page label untouched.

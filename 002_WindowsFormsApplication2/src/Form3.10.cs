@@ -23,8 +23,8 @@ namespace WindowsFormsApplication2
             // The wait cursor lasts only until the UI thread next processes messages; nothing here
             // restores it explicitly.
             Cursor.Current = Cursors.WaitCursor; 
-            // Level "0" pages through group totals in groupinfo. Levels "1" and "2" page through
-            // one unit's readings in pduinfo, keyed by ip.
+            // Level "0" pages through group totals in groupinfo. Level "1" pages through one
+            // unit's readings in pduinfo, keyed by ip, level "2" through its outlet's pduinfo2 rows.
             if (level == "0")
             {
                 // An empty group name means nothing is selected, so nothing is queried.
