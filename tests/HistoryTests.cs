@@ -286,31 +286,28 @@ namespace Tests
         [Fact]
         public void PreviousPageOfAnOutletHoldsItsLoads()
         {
-            Support.Run(() =>
+            var rows = new List<string> { Group("A", "127.0.104.1,127.0.104.2") };
+            rows.AddRange(Enumerable.Range(0, 25).SelectMany(i => new[] { Load("127.0.104.1", "Load 1", i), Load("127.0.104.1", "Load 2", i), Load("127.0.104.2", "Outlet 1", i) }));
+            Action<Form, string, string[]> back = (f, outlet, headers) =>
             {
-                var rows = new List<string> { Group("A", "127.0.104.1,127.0.104.2") };
-                rows.AddRange(Enumerable.Range(0, 25).SelectMany(i => new[] { Load("127.0.104.1", "Load 1", i), Load("127.0.104.1", "Load 2", i), Load("127.0.104.2", "Outlet 1", i) }));
-                using (new Agent("127.0.104.1", "metering"))
-                using (new Agent("127.0.104.2", "outlet"))
-                {
-                    Action<Form, string, string[]> back = (f, outlet, headers) =>
-                    {
-                        Select(f, "A", outlet == "Load 1" ? "127.0.104.1" : "127.0.104.2", outlet);
-                        Tab(f, 2);
-                        Range(f, "dateTimePicker5", "dateTimePicker6", "2023/01/01", "2023/12/31");
-                        Choose(f, "comboBox2", "10");
-                        Support.Get<Label>(f, "page").Text = "3";
-                        Click(f, "button9");
-                        AssertPage(f, "2", "3", "dataGridView4", 1, Span(5, 14, true));
-                        Assert.Equal(Enumerable.Repeat(outlet, 10), Cells(f, "dataGridView4", 0));
-                        Assert.Equal(headers, Headers(f, "dataGridView4"));
-                        Click(f, "button9");
-                        AssertPage(f, "1", "3", "dataGridView4", 1, Span(15, 24, true));
-                    };
-                    Open<form1>("admin", rows, f => back(f, "Load 1", new[] { "Name 120", "Time 170", "Kw 150", "Kwh 140", "V 100", "A 100", "PF 100" }));
-                    Open<Form3>("bob", new string[0], f => back(f, "Outlet 1", new[] { "Name 293", "Time 293", "Current 294" }));
-                }
-            });
+                Select(f, "A", outlet == "Load 1" ? "127.0.104.1" : "127.0.104.2", outlet);
+                Tab(f, 2);
+                Range(f, "dateTimePicker5", "dateTimePicker6", "2023/01/01", "2023/12/31");
+                Choose(f, "comboBox2", "10");
+                Support.Get<Label>(f, "page").Text = "3";
+                Click(f, "button9");
+                AssertPage(f, "2", "3", "dataGridView4", 1, Span(5, 14, true));
+                Assert.Equal(Enumerable.Repeat(outlet, 10), Cells(f, "dataGridView4", 0));
+                Assert.Equal(headers, Headers(f, "dataGridView4"));
+                Click(f, "button9");
+                AssertPage(f, "1", "3", "dataGridView4", 1, Span(15, 24, true));
+            };
+            using (new Agent("127.0.104.1", "metering"))
+            using (new Agent("127.0.104.2", "outlet"))
+            {
+                Support.Run(() => Open<form1>("admin", rows, f => back(f, "Load 1", new[] { "Name 120", "Time 170", "Kw 150", "Kwh 140", "V 100", "A 100", "PF 100" })));
+                Support.Run(() => Open<Form3>("bob", rows, f => back(f, "Outlet 1", new[] { "Name 293", "Time 293", "Current 294" })));
+            }
         }
 
         [Fact]
