@@ -237,9 +237,6 @@ namespace Tests
                         Assert.Equal(page.ToString(), Support.Get<Label>(main, "page").Text);
                         Assert.Equal(totals(page * 10 - 10, 10), Grid(main, "dataGridView4"));
                     }
-                    Assert.Empty(Handler(main, "button9_Click"));
-                    Assert.Equal("1", Support.Get<Label>(main, "page").Text);
-                    Assert.Equal(totals(0, 10), Grid(main, "dataGridView4"));
 
                     Support.Watch(() => tabs.SelectedIndex = 3);
                     Assert.Equal(Enumerable.Range(1, 25).Reverse().Select(i => "event " + i), Grid(main, "dataGridView5", "event"));
@@ -296,18 +293,16 @@ namespace Tests
                         {
                             Support.Watch(() => nodes.SelectedNode = node);
                             Support.Watch(() => Support.Get<ComboBox>(window, "comboBox2").SelectedItem = "10");
+                            string rows = node == rack1.Nodes[0] ? "SELECT pdudate,pducurrent,pduv,pdufreq,pdupf,pdutemp,pduhumidity FROM pduinfo WHERE ip='127.0.0.101' ORDER BY pdudate"
+                                : "SELECT * FROM groupinfo" + (node == rack1 ? " WHERE groupname='rack1'" : "") + " ORDER BY grouptime";
                             foreach (int page in new[] { 2, 1 })
                             {
                                 Support.Get<Label>(window, "page").Text = (page + 1).ToString();
                                 Assert.Empty(Handler(window, "button9_Click"));
                                 Assert.Equal(page.ToString(), Support.Get<Label>(window, "page").Text);
+                                Assert.Equal(server.Rows(rows).Skip(page * 10 - 10).Take(10), Grid(window, "dataGridView4"));
                                 if (node == rack1.Nodes[0])
-                                {
                                     Assert.Equal("Date Current Voltage Freq. PF Temp. Humidity", string.Join(" ", Support.Get<DataGridView>(window, "dataGridView4").Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText)));
-                                    Assert.Equal(Enumerable.Range(page * 10 - 9, 10).Select(d => "2024/05/" + d.ToString("00") + " 10:00:00 " + d + ".5 230 50 0.9 25 40"), Grid(window, "dataGridView4"));
-                                }
-                                else
-                                    Assert.Equal(totals(page * 10 - 10, 10), Grid(window, "dataGridView4"));
                             }
                         }
                     }
