@@ -305,6 +305,7 @@ namespace Tests
                                     Assert.Equal("Date Current Voltage Freq. PF Temp. Humidity", string.Join(" ", Support.Get<DataGridView>(window, "dataGridView4").Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText)));
                             }
                         }
+                        Support.Watch(() => nodes.SelectedNode = rack1.Nodes[0].Nodes[0]);
                     }
                     user.Close();
 
