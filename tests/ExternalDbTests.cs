@@ -315,6 +315,37 @@ namespace Tests
                         Support.Watch(() => Support.Get<ComboBox>(window, "comboBox2").SelectedItem = "20");
                         Assert.Equal(new[] { "11 00:00:10", "10 23:59:00", "08 10:00:00", "06 00:00:30", "05 23:59:00" }.Select(t => "2024/03/" + t), Grid(window, "dataGridView4", "pdutime"));
                     }
+
+                    // Back from page 3 and 2, in both windows: a group, All Device and a device show their rows as their
+                    // first page does (order, filter, headers); another device's earlier readings stay out.
+                    for (int d = 1; d <= 25; d++)
+                        foreach (string ip in new[] { "127.0.0.101", "127.0.104.9" })
+                        {
+                            string stamp = "2024/" + (ip == "127.0.0.101" ? "05/" : "01/") + d.ToString("00") + " 10:00:00";
+                            server.Sql("INSERT INTO pduinfo(ip,pdudate,pdutime,pducurrent,pduv,pdufreq,pdupf,pdutemp,pduhumidity) VALUES ('" + ip + "','" + stamp + "','" + stamp + "','" + d + ".5','230','50','0.9','25','40')");
+                        }
+                    foreach (Form window in new Form[] { main, user })
+                    {
+                        var nodes = Support.Get<TreeView>(window, "treeView1");
+                        TreeNode rack1 = nodes.Nodes.Cast<TreeNode>().Single(n => n.Text == "rack1");
+                        foreach (TreeNode node in new[] { rack1, nodes.Nodes.Cast<TreeNode>().Single(n => n.Text == "All Device"), rack1.Nodes[0] })
+                        {
+                            Support.Watch(() => nodes.SelectedNode = node);
+                            Support.Watch(() => Support.Get<ComboBox>(window, "comboBox2").SelectedItem = "10");
+                            string rows = node == rack1.Nodes[0] ? "SELECT pdudate,pducurrent,pduv,pdufreq,pdupf,pdutemp,pduhumidity FROM pduinfo WHERE ip='127.0.0.101' ORDER BY pdudate"
+                                : "SELECT * FROM groupinfo" + (node == rack1 ? " WHERE groupname='rack1'" : "") + " ORDER BY grouptime";
+                            foreach (int page in new[] { 2, 1 })
+                            {
+                                Support.Get<Label>(window, "page").Text = (page + 1).ToString();
+                                Assert.Empty(Handler(window, "button9_Click"));
+                                Assert.Equal(page.ToString(), Support.Get<Label>(window, "page").Text);
+                                Assert.Equal(server.Rows(rows).Skip(page * 10 - 10).Take(10), Grid(window, "dataGridView4"));
+                                if (node == rack1.Nodes[0])
+                                    Assert.Equal("Date Current Voltage Freq. PF Temp. Humidity", string.Join(" ", Support.Get<DataGridView>(window, "dataGridView4").Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText)));
+                            }
+                        }
+                        Support.Watch(() => nodes.SelectedNode = rack1.Nodes[0].Nodes[0]);
+                    }
                     user.Close();
 
                     // The outlet's 12 loads of May make 2 pages; the next one goes on with its older loads.

@@ -20,8 +20,8 @@ namespace WindowsFormsApplication2
         {
             Cursor.Current = Cursors.WaitCursor;
 
-            // Level "0" pages through group readings from groupinfo; levels "1" and "2" page
-            // through per-device readings from pduinfo.
+            // Level "0" pages through group readings from groupinfo; level "1" pages through
+            // per-device readings from pduinfo, level "2" through the outlet's rows in pduinfo2.
             if (level == "0")
             {
                 // An empty groupname leaves the grid and the page label untouched.
@@ -43,7 +43,7 @@ namespace WindowsFormsApplication2
                         // databaseinfo columns are read by position: 0 is the engine ("mysql" or
                         // "mssql"), 1 the server, 2 the database name, 3 the user, 4 the password
                         // and 5 the active flag.
-                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ";
+                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
                         OleDbDataReader dr = getpasswordcmd.ExecuteReader();
 
                         //loadding DataReader object to DataTable
@@ -54,8 +54,8 @@ namespace WindowsFormsApplication2
                             string strFieldName = dr.GetName(i);
                             dt.Columns.Add(strFieldName);
                         }
-                        // Every row runs this block. With several rows flagged active, the page is
-                        // decremented and the grid refilled once per row.
+                        // The active row ("1") sorts first, and the loop ends after the first row,
+                        // so the page is decremented and the grid refilled once per click.
                         while (dr.Read())
                         {
 
@@ -91,7 +91,7 @@ namespace WindowsFormsApplication2
                                                 {
                                                     // The first page needs no offset, so only the row
                                                     // count is given.
-                                                    a = "Select  * from groupinfo  LIMIT " + comboBox2.SelectedItem.ToString();
+                                                    a = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
 
                                                 }
                                                 else
@@ -99,7 +99,7 @@ namespace WindowsFormsApplication2
                                                     // The MySQL LIMIT offset is rows-per-page times
                                                     // (page - 1). For example, page 4 at 50 rows gives
                                                     // "LIMIT 150,50".
-                                                    a = "Select  * from groupinfo  LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                    a = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
 
                                                 }
 
@@ -108,12 +108,12 @@ namespace WindowsFormsApplication2
                                             {
                                                 if (page.Text == "1")
                                                 {
-                                                    a = "Select  * from groupinfo  where groupname= @groupname LIMIT " + comboBox2.SelectedItem.ToString();
+                                                    a = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
 
                                                 }
                                                 else
                                                 {
-                                                    a = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                    a = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
                                                 }
 
                                             }
@@ -123,6 +123,7 @@ namespace WindowsFormsApplication2
                                             mda.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
+                                            mycon.Close();
                                             dataGridView4.DataSource = table;
                                             // Only the first three grid columns get headers and
                                             // widths. The widths add up to 880 pixels.
@@ -162,7 +163,7 @@ namespace WindowsFormsApplication2
                                 {
                                     // SQL Server has no LIMIT, so paging skips earlier rows with
                                     // "TOP n ... NOT IN (SELECT TOP skip grouptime ... ORDER BY
-                                    // grouptime)".
+                                    // grouptime) ORDER BY grouptime".
                                     if (int.Parse(page.Text) > 1)
                                     {
                                         try
@@ -174,16 +175,14 @@ namespace WindowsFormsApplication2
                                             string a = "";
                                             if (groupname == "All Device")
                                             {
-                                                // This query is built while page.Text still holds
-                                                // the current page, so it skips rows-per-page times
-                                                // that page. Going back from page 2 at 20 rows skips
-                                                // 40.
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                // This query is the first page, as the page size
+                                                // shows it.
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
 
                                             }
                                             else
                                             {
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname ORDER BY grouptime ";
 
                                             }
                                             // The decrement happens after the first query is
@@ -195,19 +194,24 @@ namespace WindowsFormsApplication2
 
 
                                             }
+                                            else if (groupname == "All Device")
+                                            {
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
+                                            }
                                             else
                                             {
-                                                // For pages above 1 the query is rebuilt with the
-                                                // groupname filter and skips rows-per-page times
-                                                // (new page - 1). From page 3 at 20 rows the new
-                                                // page is 2, so 20 rows are skipped.
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                // For pages above 1 the query skips rows-per-page
+                                                // times (new page - 1) of the group's rows. From page
+                                                // 3 at 20 rows the new page is 2, so 20 rows are
+                                                // skipped.
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY grouptime ";
 
                                             }
                                             SqlDataAdapter mda = new SqlDataAdapter(a, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
+                                            mycon.Close();
                                             dataGridView4.DataSource = table;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -276,11 +280,11 @@ namespace WindowsFormsApplication2
                                     }
                                     else if (groupname == "All Device")
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
                                     }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY grouptime ";
 
                                     }
 
@@ -306,6 +310,7 @@ namespace WindowsFormsApplication2
                                     da = new OleDbDataAdapter(cmd);
                                     dtResult = new DataTable();
                                     da.Fill(dtResult);
+                                    conn.Close();
 
                                     dataGridView4.DataSource = dtResult;
                                     dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -317,7 +322,10 @@ namespace WindowsFormsApplication2
                                     dataGridView4.Columns[2].Width = 294;
                                 }
                             }
+                            break;
                         }
+                        dr.Close();
+                        myconnect.Close();
                     }
                     catch (Exception ee)
                     {
@@ -339,6 +347,13 @@ namespace WindowsFormsApplication2
                 if (deviceid != "")
                 {
                     this.label32.Text = "Hotname:         " + this.deviceid;
+                    // An outlet (level "2") pages its own pduinfo2 rows, newest first, in the
+                    // columns its first page shows.
+                    string outlet = "pduname,pdutime,curent";
+                    if (level == "2" && pduadd(".1.3.6.1.4.1.17420.2.2.9.1", deviceid) != "N/A")
+                    {
+                        outlet = "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf";
+                    }
 
                     OleDbConnection myconnect = new OleDbConnection();
                     myconnect.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + "C:\\pdu.mdb";
@@ -348,7 +363,7 @@ namespace WindowsFormsApplication2
                         OleDbCommand getpasswordcmd = new OleDbCommand();
                         getpasswordcmd.CommandType = CommandType.Text;
                         getpasswordcmd.Connection = myconnect;
-                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ";
+                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
                         OleDbDataReader dr = getpasswordcmd.ExecuteReader();
 
                         //loadding DataReader object to DataTable
@@ -388,7 +403,7 @@ namespace WindowsFormsApplication2
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
-                                                a = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + comboBox2.SelectedItem.ToString();
+                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + comboBox2.SelectedItem.ToString();
 
                                             }
                                             else
@@ -396,18 +411,38 @@ namespace WindowsFormsApplication2
                                                 // The offset is rows-per-page times (new page - 1).
                                                 // From page 5 at 10 rows the new page is 4, giving
                                                 // "LIMIT 30,10".
-                                                a = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
 
                                             }
 
 
+                                            if (level == "2")
+                                            {
+                                                a = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                            }
                                             MySqlDataAdapter mda = new MySqlDataAdapter(a, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            if (level == "2")
+                                            {
+                                                mda.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                            }
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
+                                            mycon.Close();
                                             dataGridView4.DataSource = table;
-                                            // Eight columns are selected, but only the first seven
-                                            // get headers and widths.
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (level == "2")
+                                            {
+                                                string[] names = (table.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (table.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    dataGridView4.Columns[c].HeaderText = names[c];
+                                                    dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                break;
+                                            }
+                                            // The seven columns selected get headers and widths.
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
                                             dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -459,7 +494,7 @@ namespace WindowsFormsApplication2
                                             mycon.Open();
                                             // This default query fetches the first page and is
                                             // used when the new page is 1.
-                                            string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid";
+                                            string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate ";
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
@@ -468,19 +503,39 @@ namespace WindowsFormsApplication2
                                             }
                                             else
                                             {
-                                                // Earlier rows are excluded by pdutime. The subquery
-                                                // is not filtered by ip, so it ranks times across
-                                                // all devices. From page 3 at 20 rows the new page
-                                                // is 2, and the 20 earliest pdutime values are
+                                                // Earlier rows of the device are excluded by
+                                                // pdudate. From page 3 at 20 rows the new page is 2,
+                                                // and the device's 20 earliest pdudate values are
                                                 // skipped.
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo  ORDER BY [pdutime] )";
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY pdudate ";
 
+                                            }
+                                            if (level == "2")
+                                            {
+                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
                                             }
                                             SqlDataAdapter mda = new SqlDataAdapter(a, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            if (level == "2")
+                                            {
+                                                mda.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                            }
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
+                                            mycon.Close();
                                             dataGridView4.DataSource = table;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (level == "2")
+                                            {
+                                                string[] names = (table.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (table.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    dataGridView4.Columns[c].HeaderText = names[c];
+                                                    dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                break;
+                                            }
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
                                             dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -531,7 +586,7 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(page.Text) > 1)
                                 {
                                     String oleDBConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                                    string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ?";
+                                    string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? ORDER BY pdudate ";
                                     page.Text = (int.Parse(page.Text) - 1).ToString();
                                     if (page.Text == "1")
                                     {
@@ -540,8 +595,12 @@ namespace WindowsFormsApplication2
                                     }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo where ip= ? ORDER BY [pdutime] )";
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY pdudate ";
 
+                                    }
+                                    if (level == "2")
+                                    {
+                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND pduname= ?" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
                                     }
                                     OleDbConnection conn;
                                     OleDbCommand cmd;
@@ -550,18 +609,32 @@ namespace WindowsFormsApplication2
 
                                     conn = new OleDbConnection(oleDBConnString);
                                     cmd = new OleDbCommand(a, conn);
-                                    // The ip is added once for every "?" present.
-                                    for (int q = a.IndexOf('?'); q >= 0; q = a.IndexOf('?', q + 1))
+                                    // The ip is added once for every "?" present; an outlet's
+                                    // texts take its name for every second one.
+                                    for (int q = a.IndexOf('?'), k = 0; q >= 0; q = a.IndexOf('?', q + 1), k++)
                                     {
-                                        cmd.Parameters.AddWithValue("?", deviceid);
+                                        cmd.Parameters.AddWithValue("?", (level == "2" && k % 2 == 1) ? lv3name : deviceid);
                                     }
                                     conn.Open();
                                     cmd.CommandType = CommandType.Text;
                                     da = new OleDbDataAdapter(cmd);
                                     dtResult = new DataTable();
                                     da.Fill(dtResult);
+                                    conn.Close();
 
                                     dataGridView4.DataSource = dtResult;
+                                    // An outlet's page has the headers and widths of its first page.
+                                    if (level == "2")
+                                    {
+                                        string[] names = (dtResult.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                        int[] widths = (dtResult.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                        for (int c = 0; c < names.Length; c++)
+                                        {
+                                            dataGridView4.Columns[c].HeaderText = names[c];
+                                            dataGridView4.Columns[c].Width = widths[c];
+                                        }
+                                        break;
+                                    }
                                     dataGridView4.Columns[0].HeaderText = "Date";
                                     dataGridView4.Columns[1].HeaderText = "Current";
                                     dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -580,7 +653,10 @@ namespace WindowsFormsApplication2
                                 }
 
                             }
+                            break;
                         }
+                        dr.Close();
+                        myconnect.Close();
                     }
                     catch (Exception ee)
                     {

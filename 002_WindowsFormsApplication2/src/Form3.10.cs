@@ -23,8 +23,8 @@ namespace WindowsFormsApplication2
             // The wait cursor lasts only until the UI thread next processes messages; nothing here
             // restores it explicitly.
             Cursor.Current = Cursors.WaitCursor; 
-            // Level "0" pages through group totals in groupinfo. Levels "1" and "2" page through
-            // one unit's readings in pduinfo, keyed by ip.
+            // Level "0" pages through group totals in groupinfo. Level "1" pages through one
+            // unit's readings in pduinfo, keyed by ip, level "2" through its outlet's pduinfo2 rows.
             if (level == "0")
             {
                 // An empty group name means nothing is selected, so nothing is queried.
@@ -45,7 +45,7 @@ namespace WindowsFormsApplication2
                         OleDbCommand cmd = new OleDbCommand();
                         cmd.CommandType = System.Data.CommandType.Text;
                         cmd.Connection = DBConnection;
-                        cmd.CommandText = "SELECT * FROM databaseinfo ";
+                        cmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
 
                         OleDbDataReader reader = cmd.ExecuteReader();
                         DataTable dbSchemaTable = new DataTable();
@@ -62,8 +62,8 @@ namespace WindowsFormsApplication2
                         while (reader.Read())
                         {
                             // Only databaseinfo rows whose sixth column is "1" select a remote
-                            // server. Every other row falls through to the local Jet file, and
-                            // each such row repeats that query and redraws the grid.
+                            // server. Every other row falls through to the local Jet file. The
+                            // active row sorts first, and the loop ends after the first row.
                             if (reader[5].ToString() == "1")
                             {
                                 // Column 0 names the engine. Columns 1 to 4 are server, database,
@@ -97,14 +97,14 @@ namespace WindowsFormsApplication2
                                                 {
                                                     // Page 1 needs no offset, so only the row count is
                                                     // given.
-                                                    stringSQL = "Select  * from groupinfo  LIMIT " + comboBox2.SelectedItem.ToString();
+                                                    stringSQL = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
                                                 }
                                                 else
                                                 {
                                                     // MySQL LIMIT takes offset,count. Page size 20 and
                                                     // new page 3 give offset 20*(3-1)=40, so the query
                                                     // reads LIMIT 40,20 and returns rows 41 to 60.
-                                                    stringSQL = "Select  * from groupinfo  LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                    stringSQL = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
                                                 }
 
                                             }
@@ -112,11 +112,11 @@ namespace WindowsFormsApplication2
                                             {
                                                 if (page.Text == "1")
                                                 {
-                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname LIMIT " + comboBox2.SelectedItem.ToString() + "";
+                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString() + "";
                                                 }
                                                 else
                                                 {
-                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
+                                                    stringSQL = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
                                                 }
                                             }
 
@@ -129,6 +129,7 @@ namespace WindowsFormsApplication2
                                             // widths are set again each time.
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
+                                            cnn.Close();
                                             dataGridView4.DataSource = t1;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -173,9 +174,9 @@ namespace WindowsFormsApplication2
                                 {
 
 
-                                    // On this path the move is gated by countoage instead of the
-                                    // page being above 1.
-                                    if (int.Parse(page.Text) < int.Parse(countoage.Text))
+                                    // Moving back is only allowed above page 1, as on the other
+                                    // paths.
+                                    if (int.Parse(page.Text) > 1)
                                     {
                                         try
                                         {
@@ -188,13 +189,12 @@ namespace WindowsFormsApplication2
                                             string stringSQL = "";
                                             if (groupname == "All Device")
                                             {
-                                                // The inner TOP counts page size times the current
-                                                // page, read before the decrement below.
-                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text))).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                // The first page, as the page size shows it.
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
                                             }
                                             else
                                             {
-                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text))).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname ORDER BY grouptime ";
                                             }
                                             // The query is chosen before this decrement. If the
                                             // new page is 1, the text built above is kept.
@@ -204,9 +204,13 @@ namespace WindowsFormsApplication2
                                             {
 
                                             }
+                                            else if (groupname == "All Device")
+                                            {
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
+                                            }
                                             else
                                             {
-                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text)) - 1).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY grouptime ";
                                             }
                                             SqlDataAdapter da1 = new SqlDataAdapter(stringSQL, cnn);
                                             // The parameter is added even when the chosen query
@@ -214,6 +218,7 @@ namespace WindowsFormsApplication2
                                             da1.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
+                                            cnn.Close();
                                             dataGridView4.DataSource = t1;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
                                             dataGridView4.Columns[1].HeaderText = "Time";
@@ -280,13 +285,13 @@ namespace WindowsFormsApplication2
                                     }
                                     else if (groupname == "All Device")
                                     {
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
                                     }
                                     else
                                     {
                                         // The multiplication here uses the page number after the
                                         // decrement.
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY grouptime ";
                                     }
                                     OleDbConnection cnn = new OleDbConnection(strConnection);
                                     OleDbCommand cmd2 = new OleDbCommand(commandText, cnn);
@@ -303,6 +308,7 @@ namespace WindowsFormsApplication2
                                     OleDbDataAdapter oda = new OleDbDataAdapter(cmd2);
                                     DataTable dtblTablses = new DataTable();
                                     oda.Fill(dtblTablses);
+                                    cnn.Close();
                                     dataGridView4.DataSource = dtblTablses;
                                     dataGridView4.Columns[0].HeaderText = "Group Name";
                                     dataGridView4.Columns[1].HeaderText = "Time";
@@ -318,7 +324,10 @@ namespace WindowsFormsApplication2
 
                             }
 
+                            break;
                         }
+                        reader.Close();
+                        DBConnection.Close();
                     }
 
                     catch (Exception ex)
@@ -342,6 +351,13 @@ namespace WindowsFormsApplication2
                 if (deviceid != "")
                 {
                     label32.Text = "Hotname:         " + deviceid;
+                    // An outlet (level "2") pages its own pduinfo2 rows, newest first, in the
+                    // columns its first page shows.
+                    string outlet = "pduname,pdutime,curent";
+                    if (level == "2" && pduadd(".1.3.6.1.4.1.17420.2.2.9.1", deviceid) != "N/A")
+                    {
+                        outlet = "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf";
+                    }
 
 
                     OleDbConnection DBConnection = new OleDbConnection();
@@ -357,7 +373,7 @@ namespace WindowsFormsApplication2
                         OleDbCommand cmd = new OleDbCommand();
                         cmd.CommandType = System.Data.CommandType.Text;
                         cmd.Connection = DBConnection;
-                        cmd.CommandText = "SELECT * FROM databaseinfo ";
+                        cmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
 
                         OleDbDataReader reader = cmd.ExecuteReader();
                         DataTable dbSchemaTable = new DataTable();
@@ -394,20 +410,41 @@ namespace WindowsFormsApplication2
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
-                                                stringSQL = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + comboBox2.SelectedItem.ToString() + "";
+                                                stringSQL = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + comboBox2.SelectedItem.ToString() + "";
                                             }
                                             else
                                             {
-                                                stringSQL = "Select pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
+                                                stringSQL = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString() + "";
                                             }
 
 
 
+                                            if (level == "2")
+                                            {
+                                                stringSQL = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                            }
                                             MySqlDataAdapter da1 = new MySqlDataAdapter(stringSQL, cnn);
                                             da1.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            if (level == "2")
+                                            {
+                                                da1.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                            }
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
+                                            cnn.Close();
                                             dataGridView4.DataSource = t1;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (level == "2")
+                                            {
+                                                string[] names = (t1.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (t1.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    dataGridView4.Columns[c].HeaderText = names[c];
+                                                    dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                break;
+                                            }
                                             // Headers are assigned by position, so they depend on
                                             // the column order in the SELECT.
                                             dataGridView4.Columns[0].HeaderText = "Date";
@@ -469,7 +506,7 @@ namespace WindowsFormsApplication2
                                             cnn.Open();
                                             // This TOP query has no skip clause. It is used as is
                                             // when the move lands on page 1.
-                                            string stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid";
+                                            string stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate ";
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
@@ -479,17 +516,38 @@ namespace WindowsFormsApplication2
                                             else
                                             {
                                                 // SQL Server TOP has no offset, so earlier pages are
-                                                // skipped by excluding the first pdutime values in
-                                                // ascending order. Page size 20 and new page 3
-                                                // exclude TOP 40 and show the next 20. Repeated
-                                                // pdutime values are excluded together.
-                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pdutime,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo  ORDER BY [pdutime] )";
+                                                // skipped by excluding the device's first pdudate
+                                                // values in ascending order. Page size 20 and new
+                                                // page 3 exclude TOP 40 and show the next 20.
+                                                // Repeated pdudate values are excluded together.
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY pdudate ";
+                                            }
+                                            if (level == "2")
+                                            {
+                                                stringSQL = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
                                             }
                                             SqlDataAdapter da1 = new SqlDataAdapter(stringSQL, cnn);
                                             da1.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
+                                            if (level == "2")
+                                            {
+                                                da1.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                            }
                                             DataTable t1 = new DataTable("log");
                                             da1.Fill(t1);
+                                            cnn.Close();
                                             dataGridView4.DataSource = t1;
+                                            // An outlet's page has the headers and widths of its first page.
+                                            if (level == "2")
+                                            {
+                                                string[] names = (t1.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                                int[] widths = (t1.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                                for (int c = 0; c < names.Length; c++)
+                                                {
+                                                    dataGridView4.Columns[c].HeaderText = names[c];
+                                                    dataGridView4.Columns[c].Width = widths[c];
+                                                }
+                                                break;
+                                            }
                                             dataGridView4.Columns[0].HeaderText = "Date";
                                             dataGridView4.Columns[1].HeaderText = "Current";
                                             dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -540,7 +598,7 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(page.Text) > 1)
                                 {
                                     string strConnection = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
-                                    string commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ?";
+                                    string commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? ORDER BY pdudate ";
                                     page.Text = (int.Parse(page.Text) - 1).ToString();
                                     if (page.Text == "1")
                                     {
@@ -550,23 +608,41 @@ namespace WindowsFormsApplication2
                                     else
                                     {
                                         // Jet has no offset either, so the same NOT IN skip is
-                                        // used. Page size 20 and new page 2 skip TOP 20 pdutime
+                                        // used. Page size 20 and new page 2 skip TOP 20 pdudate
                                         // values.
-                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo where ip= ? ORDER BY [pdutime] )";
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY pdudate ";
+                                    }
+                                    if (level == "2")
+                                    {
+                                        commandText = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND pduname= ?" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
                                     }
                                     OleDbConnection cnn = new OleDbConnection(strConnection);
                                     OleDbCommand cmd2 = new OleDbCommand(commandText, cnn);
-                                    // The device id is bound once for every ? present.
-                                    for (int q = commandText.IndexOf('?'); q >= 0; q = commandText.IndexOf('?', q + 1))
+                                    // The device id is bound once for every ? present; an
+                                    // outlet's texts take its name for every second one.
+                                    for (int q = commandText.IndexOf('?'), k = 0; q >= 0; q = commandText.IndexOf('?', q + 1), k++)
                                     {
-                                        cmd2.Parameters.AddWithValue("?", deviceid);
+                                        cmd2.Parameters.AddWithValue("?", (level == "2" && k % 2 == 1) ? lv3name : deviceid);
                                     }
                                     cnn.Open();
                                     cmd2.CommandType = System.Data.CommandType.Text;
                                     OleDbDataAdapter oda = new OleDbDataAdapter(cmd2);
                                     DataTable dtblTablses = new DataTable();
                                     oda.Fill(dtblTablses);
+                                    cnn.Close();
                                     dataGridView4.DataSource = dtblTablses;
+                                    // An outlet's page has the headers and widths of its first page.
+                                    if (level == "2")
+                                    {
+                                        string[] names = (dtblTablses.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+                                        int[] widths = (dtblTablses.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+                                        for (int c = 0; c < names.Length; c++)
+                                        {
+                                            dataGridView4.Columns[c].HeaderText = names[c];
+                                            dataGridView4.Columns[c].Width = widths[c];
+                                        }
+                                        break;
+                                    }
                                     dataGridView4.Columns[0].HeaderText = "Date";
                                     dataGridView4.Columns[1].HeaderText = "Current";
                                     dataGridView4.Columns[2].HeaderText = "Voltage";
@@ -587,7 +663,10 @@ namespace WindowsFormsApplication2
 
                             }
 
+                            break;
                         }
+                        reader.Close();
+                        DBConnection.Close();
                     }
 
                     catch (Exception ex)
