@@ -433,13 +433,7 @@ namespace WindowsFormsApplication2
                                             // An outlet's page has the headers and widths of its first page.
                                             if (level == "2")
                                             {
-                                                string[] names = (table.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                                int[] widths = (table.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
-                                                for (int c = 0; c < names.Length; c++)
-                                                {
-                                                    dataGridView4.Columns[c].HeaderText = names[c];
-                                                    dataGridView4.Columns[c].Width = widths[c];
-                                                }
+                                                outletheaders(table, 170, 120);
                                                 break;
                                             }
                                             // The seven columns selected get headers and widths.
@@ -527,13 +521,7 @@ namespace WindowsFormsApplication2
                                             // An outlet's page has the headers and widths of its first page.
                                             if (level == "2")
                                             {
-                                                string[] names = (table.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                                int[] widths = (table.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
-                                                for (int c = 0; c < names.Length; c++)
-                                                {
-                                                    dataGridView4.Columns[c].HeaderText = names[c];
-                                                    dataGridView4.Columns[c].Width = widths[c];
-                                                }
+                                                outletheaders(table, 170, 120);
                                                 break;
                                             }
                                             dataGridView4.Columns[0].HeaderText = "Date";
@@ -626,13 +614,7 @@ namespace WindowsFormsApplication2
                                     // An outlet's page has the headers and widths of its first page.
                                     if (level == "2")
                                     {
-                                        string[] names = (dtResult.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                        int[] widths = (dtResult.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
-                                        for (int c = 0; c < names.Length; c++)
-                                        {
-                                            dataGridView4.Columns[c].HeaderText = names[c];
-                                            dataGridView4.Columns[c].Width = widths[c];
-                                        }
+                                        outletheaders(dtResult, 120, 170);
                                         break;
                                     }
                                     dataGridView4.Columns[0].HeaderText = "Date";

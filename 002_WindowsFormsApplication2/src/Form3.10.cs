@@ -436,13 +436,7 @@ namespace WindowsFormsApplication2
                                             // An outlet's page has the headers and widths of its first page.
                                             if (level == "2")
                                             {
-                                                string[] names = (t1.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                                int[] widths = (t1.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
-                                                for (int c = 0; c < names.Length; c++)
-                                                {
-                                                    dataGridView4.Columns[c].HeaderText = names[c];
-                                                    dataGridView4.Columns[c].Width = widths[c];
-                                                }
+                                                outletheaders(t1, 170, 120);
                                                 break;
                                             }
                                             // Headers are assigned by position, so they depend on
@@ -539,13 +533,7 @@ namespace WindowsFormsApplication2
                                             // An outlet's page has the headers and widths of its first page.
                                             if (level == "2")
                                             {
-                                                string[] names = (t1.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                                int[] widths = (t1.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
-                                                for (int c = 0; c < names.Length; c++)
-                                                {
-                                                    dataGridView4.Columns[c].HeaderText = names[c];
-                                                    dataGridView4.Columns[c].Width = widths[c];
-                                                }
+                                                outletheaders(t1, 170, 120);
                                                 break;
                                             }
                                             dataGridView4.Columns[0].HeaderText = "Date";
@@ -634,13 +622,7 @@ namespace WindowsFormsApplication2
                                     // An outlet's page has the headers and widths of its first page.
                                     if (level == "2")
                                     {
-                                        string[] names = (dtblTablses.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                        int[] widths = (dtblTablses.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
-                                        for (int c = 0; c < names.Length; c++)
-                                        {
-                                            dataGridView4.Columns[c].HeaderText = names[c];
-                                            dataGridView4.Columns[c].Width = widths[c];
-                                        }
+                                        outletheaders(dtblTablses, 120, 170);
                                         break;
                                     }
                                     dataGridView4.Columns[0].HeaderText = "Date";

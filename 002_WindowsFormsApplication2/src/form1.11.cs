@@ -452,13 +452,7 @@ namespace WindowsFormsApplication2
                                             // An outlet's page has the headers and widths of its first page.
                                             if (this.level == "2")
                                             {
-                                                string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                                int[] widths = (dt.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
-                                                for (int c = 0; c < names.Length; c++)
-                                                {
-                                                    this.dataGridView4.Columns[c].HeaderText = names[c];
-                                                    this.dataGridView4.Columns[c].Width = widths[c];
-                                                }
+                                                outletheaders(dt, 170, 120);
                                                 this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
                                                 continue;
                                             }
@@ -549,13 +543,7 @@ namespace WindowsFormsApplication2
                                             // An outlet's page has the headers and widths of its first page.
                                             if (this.level == "2")
                                             {
-                                                string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                                int[] widths = (dt.Columns.Count == 7) ? new int[] { 170, 120, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
-                                                for (int c = 0; c < names.Length; c++)
-                                                {
-                                                    this.dataGridView4.Columns[c].HeaderText = names[c];
-                                                    this.dataGridView4.Columns[c].Width = widths[c];
-                                                }
+                                                outletheaders(dt, 170, 120);
                                                 this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
                                                 continue;
                                             }
@@ -637,13 +625,7 @@ namespace WindowsFormsApplication2
                                     // An outlet's page has the headers and widths of its first page.
                                     if (this.level == "2")
                                     {
-                                        string[] names = (dt.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
-                                        int[] widths = (dt.Columns.Count == 7) ? new int[] { 120, 170, 150, 140, 100, 100, 100 } : new int[] { 0x125, 0x125, 0x126 };
-                                        for (int c = 0; c < names.Length; c++)
-                                        {
-                                            this.dataGridView4.Columns[c].HeaderText = names[c];
-                                            this.dataGridView4.Columns[c].Width = widths[c];
-                                        }
+                                        outletheaders(dt, 120, 170);
                                         this.page.Text = (int.Parse(this.page.Text) + 1).ToString();
                                         continue;
                                     }
@@ -682,6 +664,19 @@ namespace WindowsFormsApplication2
                     }
 
                 }
+            }
+        }
+
+        // An outlet's page gets the headers and widths of its first page: the seven columns of a
+        // metering load, or the three of an outlet.
+        void outletheaders(DataTable table, int namewidth, int timewidth)
+        {
+            string[] names = (table.Columns.Count == 7) ? new string[] { "Name", "Time", "Kw", "Kwh", "V", "A", "PF" } : new string[] { "Name", "Time", "Current" };
+            int[] widths = (table.Columns.Count == 7) ? new int[] { namewidth, timewidth, 150, 140, 100, 100, 100 } : new int[] { 293, 293, 294 };
+            for (int c = 0; c < names.Length; c++)
+            {
+                dataGridView4.Columns[c].HeaderText = names[c];
+                dataGridView4.Columns[c].Width = widths[c];
             }
         }
     }
