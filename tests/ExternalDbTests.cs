@@ -178,7 +178,7 @@ namespace Tests
                     Support.Sql("UPDATE stmp SET period='1'");
                     Support.Sql("INSERT INTO userinfo(id,userid,psw,groupname,devicename,statu,permission) VALUES ('2','ann','pw','rack1','127.0.0.100','1','1')");
                     agent.Set("1.3.6.1.4.1.17420.1.2.7.0", new Integer32(50));
-                    string exe = Path.GetFullPath(Path.Combine(Bin, "../../../../001_PDUService/bin/Debug/net48/PDUService.exe"));
+                    string exe = Path.GetFullPath(Path.Combine(Bin, "../../../../PDUService/bin/Debug/net48/PDUService.exe"));
                     string lockfile = Environment.GetEnvironmentVariable("PDU_SERVICE_LOCK");
                     Process.Start("mono-service", "-l:" + lockfile + " -d:" + Path.GetDirectoryName(exe) + " " + exe).WaitForExit();
                     try

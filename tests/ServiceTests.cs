@@ -13,12 +13,12 @@ using Xunit;
 
 namespace Tests
 {
-    // The PDU service (001_PDUService) run under mono-service as README starts it, against PduAgent
+    // The PDU service (PDUService) run under mono-service as README starts it, against PduAgent
     // devices, with Debian's aiosmtpd as the mail server.
     public class ServiceTests
     {
         // Built by "dotnet build PDUManager.sln" beside this project.
-        static readonly string Exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_PDUService/bin/Debug/net48/PDUService.exe"));
+        static readonly string Exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../PDUService/bin/Debug/net48/PDUService.exe"));
 
         const string Temperature = "1.3.6.1.4.1.17420.1.2.7.0";
 

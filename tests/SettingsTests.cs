@@ -156,7 +156,7 @@ namespace Tests
             {
                 var main = Admin();
                 string lockfile = Environment.GetEnvironmentVariable("PDU_SERVICE_LOCK");
-                Environment.SetEnvironmentVariable("PDU_SERVICE_EXE", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_PDUService/bin/Debug/net48/PDUService.exe"));
+                Environment.SetEnvironmentVariable("PDU_SERVICE_EXE", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../PDUService/bin/Debug/net48/PDUService.exe"));
                 try
                 {
                     var dialog = Open<servicecontrol>(main, "serviceControlToolStripMenuItem_Click");

@@ -2,7 +2,7 @@
 // window program calls. It runs the PDU service under Debian's mono-service instead of asking the
 // Windows Service Control Manager. Settings (environment variables):
 //   PDU_SERVICE_EXE   the service's PDUService.exe (default: the one built beside the solution,
-//                     ../../../../001_PDUService/bin/Debug/net48/PDUService.exe from this program's folder)
+//                     ../../../../PDUService/bin/Debug/net48/PDUService.exe from this program's folder)
 //   PDU_SERVICE_LOCK  mono-service's lock file, which holds the service's process id
 //                     (default /tmp/newPDUservice.lock)
 // The service counts as running while the process named in the lock file exists. Start runs
@@ -24,7 +24,7 @@ namespace System.ServiceProcess
             this.name = name;
             exe = Environment.GetEnvironmentVariable("PDU_SERVICE_EXE");
             if (string.IsNullOrEmpty(exe))
-                exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_PDUService/bin/Debug/net48/PDUService.exe");
+                exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../PDUService/bin/Debug/net48/PDUService.exe");
             exe = Path.GetFullPath(exe);
             lockfile = Environment.GetEnvironmentVariable("PDU_SERVICE_LOCK");
             if (string.IsNullOrEmpty(lockfile))
