@@ -12,10 +12,10 @@ namespace PDUService
         /// <summary>
         /// The per-device logger that loadallip starts for every device that answers, with
         /// "ip,group" as its argument. It writes one pduinfo row for the device and one pduinfo2
-        /// row for every outlet or load, named as the tree names its nodes (Form1.2.cs and
-        /// Form3.3.cs pduload): .2.2.9.n on a metering PDU, .1.2.9.n.20.0 otherwise, for n up to
+        /// row for every outlet or load, named as the tree names its nodes (the windows'
+        /// pduload): .2.2.9.n on a metering PDU, .1.2.9.n.20.0 otherwise, for n up to
         /// the count in .1.2.5.0, plus one "ATS PDU" row on an ATS. Scales follow the device
-        /// views (Form1.7.cs, form1.cs); a reading that is missing or not a number is "N/A".
+        /// views (pduinfothread, treeView1_AfterSelect); a reading that is missing or not a number is "N/A".
         /// pdudate and pdutime both hold the same yyyy/MM/dd HH:mm:ss stamp.
         /// </summary>
         private void loadapp(object o)
@@ -55,8 +55,8 @@ namespace PDUService
                     }
                 }
                 // allcurrent is the sum of the outlet or load currents; pducurrent is the device's
-                // current (.1.3.7.0), or that sum where the device does not report it, as in
-                // Form1.7.cs. An ATS also gets the "ATS PDU" row with the device's current.
+                // current (.1.3.7.0), or that sum where the device does not report it, as the
+                // admin window's pduinfothread does. An ATS also gets the "ATS PDU" row with the device's current.
                 float allcurrent = 0;
                 foreach (string[] load in loads)
                 {

@@ -1,1698 +1,662 @@
 using System;
-using System.Data;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
-using System.Windows.Forms;
-using System.Net;
-using MySql.Data.MySqlClient;
-using SnmpSharpNet;
-using System.Data.OleDb;
-using System.Data.SqlClient;
-using System.Collections;
-using System.ServiceProcess;
-using System.Data.Sql;
+using System.Data;
+using System.Threading;
 using System.Management;
+using System.Windows.Forms;
+
+using System.Data.OleDb;
+using SnmpSharpNet;
+using System.Net;
+
+using System.Net.Mail;
+using MySql.Data.MySqlClient;
+using System.Data.Odbc;
+
+using System.Windows.Forms.DataVisualization.Charting;
+using System.ServiceProcess;
+
+
 
 namespace WindowsFormsApplication2
 {
     public partial class form1 : Form
     {
-        private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)
+        private int sumstatu = 0;
+        int num1 = 0;
+        int num2 = 0;
+        int num3 = 0;
+        int num4 = 0;
+        Thread threadpduinfo;
+        int sccess = 2;
+        string pduname = "PDU";
+        string pdun = "PDU";
+        string mac = "";
+        string description = "done";
+        string devicename = "";
+        int formx = 1204;
+        int formy = 840;
+        string t = "";
+        string staracc = "0";
+        int sendemailyes = 0;
+        string lv3name = "";
+        // parameters for treeview function
+        int indexjj = 0;
+        int indexnum = 0;
+        int alljj = 0;
+
+        Dictionary<string, string> eventtemp = new Dictionary<string, string>();
+        Dictionary<string, string> eventtemp2 = new Dictionary<string, string>();
+
+        Dictionary<string, string> eventhumidity = new Dictionary<string, string>();
+        Dictionary<string, string> eventhumidity2 = new Dictionary<string, string>();
+
+        Dictionary<string, string> eventcurrent = new Dictionary<string, string>();
+        Dictionary<string, string> eventpercurrent = new Dictionary<string, string>();
+
+        private System.ComponentModel.IContainer components = null;
+        private TextBox textBox1;
+        private Label label1;
+        private ToolStrip toolStrip1;
+        private Button button2;
+        private Label label2;
+        private ToolStripDropDownButton toolStripSplitButton1;
+        private ToolStripMenuItem addDeviceToolStripMenuItem;
+        private ToolStripMenuItem editDeviceToolStripMenuItem;
+        private ToolStripMenuItem removeSelectDeviceToolStripMenuItem;
+        private ToolStripMenuItem editPDUConfigToolStripMenuItem;
+        private ToolStripMenuItem updateDeviceInformationToolStripMenuItem;
+        private ToolStripMenuItem addDeviceGroupToolStripMenuItem;
+        private ToolStripMenuItem editGroupToolStripMenuItem;
+        private ToolStripMenuItem removeDeviceGroupToolStripMenuItem;
+        private ToolStripMenuItem exitToolStripMenuItem;
+        private ToolStripDropDownButton toolStripSplitButton2;
+        private ToolStripMenuItem exportDevicePowerInfoToolStripMenuItem;
+        private ToolStripMenuItem exportPerOutletDataLogToCSVToolStripMenuItem;
+        private ToolStripMenuItem exportEventsToCSVToolStripMenuItem;
+        private ToolStripMenuItem exportGroupCurrentSummaryToCSVToolStripMenuItem;
+        private ToolStripMenuItem removeDataLogRecordsToolStripMenuItem;
+        private ToolStripMenuItem removeEventRecordsToolStripMenuItem;
+        private ToolStripMenuItem removeGroupCurrentSummaryToolStripMenuItem;
+        private ToolStripDropDownButton toolStripSplitButton3;
+        private ToolStripMenuItem scanSubnetToolStripMenuItem;
+        private ToolStripMenuItem generalSettingToolStripMenuItem;
+        private ToolStripMenuItem userListToolStripMenuItem;
+        private ToolStripMenuItem databaseSettingToolStripMenuItem;
+        private ToolStripMenuItem serviceControlToolStripMenuItem;
+        private ToolStripDropDownButton toolStripSplitButton4;
+        private ToolStripMenuItem aboutToolStripMenuItem;
+        private Button button4;
+        private Button button5;
+        private Button button6;
+        private System.Windows.Forms.Timer timer1;
+        private GroupBox groupBox1;
+        private Label label8;
+        private Label label17;
+        private Label label10;
+        private Label label9;
+        private DataGridView dataGridView2;
+        private TreeView treeView1;
+        private Button button3;
+        private Label userid;
+        private ContextMenuStrip contextMenuStrip1;
+        private ToolStripMenuItem addToolStripMenuItem;
+        private ToolStripMenuItem editToolStripMenuItem;
+        private ToolStripMenuItem removeSelectDeviceToolStripMenuItem1;
+        private ToolStripMenuItem updateDeviceInformationToolStripMenuItem1;
+        private ContextMenuStrip contextMenuStrip2;
+        private ToolStripMenuItem addDeviceGroupToolStripMenuItem1;
+        private ToolStripMenuItem editGroupToolStripMenuItem1;
+        private ToolStripMenuItem removeDeviceGroupToolStripMenuItem1;
+        private ToolStripMenuItem updateDeviceIanformationToolStripMenuItem;
+        private ToolStripMenuItem addDeviceToolStripMenuItem1;
+        private Panel panel2;
+        private Panel panel1;
+        private ToolStripMenuItem changeDeviceNameToolStripMenuItem;
+        private ToolStripMenuItem changeDeviceNameToolStripMenuItem1;
+        private ToolStripMenuItem changeDeviceNameToolStripMenuItem2;
+        private Label label41;
+        private TextBox textBox2;
+        private ContextMenuStrip contextMenuStrip3;
+        private ToolStripMenuItem toolStripMenuItem5;
+        private ToolStripMenuItem toolStripMenuItem6;
+        private ToolStripMenuItem dToolStripMenuItem;
+        private Label unreachable;
+        private Label normal;
+        private Label service;
+        private Label label44;
+        private Label criticallable;
+        private Label warninglable;
+        private PictureBox pictureBox20;
+        private PictureBox pictureBox23;
+        private PictureBox pictureBox22;
+        private PictureBox pictureBox21;
+        private ImageList imageList1;
+        private System.Windows.Forms.Timer timer2;
+        private Label userstatu;
+        private ToolStripMenuItem removePerOutletDataLogToolStripMenuItem;
+        private Label label28;
+        private TabControl tabControl1;
+        private TabPage tabPage1;
+        private Label label42;
+        private Label label40;
+        private Label label19;
+        private Label label20;
+        private DateTimePicker dateTimePicker4;
+        private Label label21;
+        private DateTimePicker dateTimePicker3;
+        private Label label22;
+        private DateTimePicker dateTimePicker2;
+        private Label label23;
+        private RadioButton radioButton3;
+        private RadioButton radioButton2;
+        private RadioButton radioButton1;
+        private DataGridView dataGridView3;
+        private DataGridViewImageColumn Icon;
+        private DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
+        private DataGridViewTextBoxColumn dataGridViewTextBoxColumn3;
+        private DataGridViewTextBoxColumn dataGridViewTextBoxColumn4;
+        private DataGridViewTextBoxColumn dataGridViewTextBoxColumn5;
+        private DateTimePicker dateTimePicker1;
+        private Label label24;
+        private PictureBox pictureBox13;
+        private Label label25;
+        private PictureBox pictureBox14;
+        private Label label26;
+        private PictureBox pictureBox17;
+        private TabPage tabPage2;
+        private Label label43;
+        private PictureBox pictureBox19;
+        private PictureBox pictureBox8;
+        private LinkLabel linkLabel1;
+        private Label atsinfo;
+        private Label atsinfoname;
+        private Label label14;
+        private Label label13;
+        private Label label3;
+        private Label powerinfo;
+        private Label powerinfoname;
+        private Label deviceinfo;
+        private Label deviceinfoname;
+        private Label label18;
+        private Label label16;
+        private Label label7;
+        private Label label6;
+        private Label label5;
+        private Label label15;
+        private Label label12;
+        private Label label11;
+        private Label totalCurrent3;
+        private Label totalCurrent2;
+        private Label totalCurrent1;
+        private Label phase3;
+        private Label phase2;
+        private Label phase1;
+        private Label dci;
+        private Label label4;
+        private DataGridView dataGridView1;
+        private Label bci;
+        private PictureBox Humidity1;
+        private PictureBox temp1;
+        private PictureBox pictureBox3;
+        private PictureBox pictureBox9;
+        private PictureBox pictureBox7;
+        private PictureBox pictureBox6;
+        private PictureBox pictureBox5;
+        private PictureBox Humidity2;
+        private PictureBox temp2;
+        private PictureBox pictureBox16;
+        private PictureBox TotalCurrent1image;
+        private PictureBox pictureBox1;
+        private PictureBox pictureBox4;
+        private PictureBox pictureBox15;
+        private PictureBox pictureBox10;
+        private PictureBox pictureBox2;
+        private PictureBox TotalCurrent2image;
+        private PictureBox pictureBox11;
+        private PictureBox TotalCurrent3image;
+        private PictureBox pictureBox12;
+        private PictureBox temp1pic;
+        private PictureBox humiditi1pic;
+        private PictureBox temp2pic;
+        private PictureBox humiditi2pic;
+        private TabPage tabPage3;
+        private Label label46;
+        private Label label45;
+        private Button button12;
+        private ComboBox comboBox1;
+        private Chart chart1;
+        private Label label27;
+        private PictureBox pictureBox18;
+        private Button button1;
+        private Button button7;
+        private Button button8;
+        private Button button9;
+        private Button button10;
+        private GroupBox groupBox2;
+        private Label label29;
+        private DateTimePicker dateTimePicker5;
+        private Label label30;
+        private DateTimePicker dateTimePicker6;
+        private Label label31;
+        private DateTimePicker dateTimePicker7;
+        private RadioButton radioButton4;
+        private RadioButton radioButton5;
+        private TabPage tabPage4;
+        private Label countoage2;
+        private Label label47;
+        private Label page2;
+        private Label label49;
+        private ComboBox comboBox3;
+        private Button button13;
+        private Button button14;
+        private Button button15;
+        private Button button16;
+        private Button button11;
+        private Label label33;
+        private DataGridView dataGridView5;
+        private DateTimePicker dateTimePicker8;
+        private Label label34;
+        private DateTimePicker dateTimePicker9;
+        private GroupBox groupBox3;
+        private Label label35;
+        private Label label36;
+        private Label label37;
+        private RadioButton radioButton6;
+        private Label label38;
+        private Label label39;
+        private DateTimePicker dateTimePicker10;
+        private RadioButton radioButton7;
+
+        private Button button17;
+        private NotifyIcon notifyIcon1;
+        private ContextMenuStrip contextMenuStrip4;
+        private ToolStripMenuItem exitToolStripMenuItem1;
+        Thread starsendemail;
+
+        public form1()
         {
-            if (threadpduinfo != null && threadpduinfo.IsAlive)
+            InitializeComponent();
+            // form1_Resize rescales from these: each control's top|left|height|width, the form's height|width.
+            this.Tag = this.Height + "|" + this.Width;
+            foreach (Control parent in new Control[] { this, tabPage1, tabPage2, tabPage3, tabPage4 })
             {
-                // A read still running from an earlier selection is stopped here, before the
-                // panels below are cleared and refilled for the new node.
-                threadpduinfo.Abort();
+                foreach (Control control in parent.Controls)
+                {
+                    control.Tag = control.Top + "|" + control.Left + "|" + control.Height + "|" + control.Width;
+                }
             }
-            // q stays empty when the stmp table has no rows, and anything other than "f" shows
-            // temperatures in Celsius.
-            string q ="";
+        }
+        public string TextBoxMsg
+        {
+            get { return this.userstatu.Text; }
+            set { this.userstatu.Text = value; }
+        }
+
+        private void exitToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            WindowState = FormWindowState.Minimized;
+
+            Application.Exit();
+        }
+        private void toolStripSplitButton1_MouseEnter(object sender, EventArgs e)
+        {
+            toolStripSplitButton1.ShowDropDown();
+        }
+        private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            help help = new help();
+            help.TopLevel = true;
+            help.Show();
+        }
+
+        private void form1_Load(object sender, EventArgs e)
+        {
             try
             {
-            deviceinfo.Text = "";
-            deviceinfoname.Text = "";
-            q = "";
-            // The tree depth picks the view: 0 is a group, 1 is a device and 2 is a load under a
-            // device. It is compared as a string, so the branches below test "0", "1" and "2".
-            level=e.Node.Level.ToString();
-            //level 0 pdu
-            if (level == "0")
-            {
-                Cursor.Current = Cursors.WaitCursor;
-                if (e.Node.Text.ToString() == "All Device")
+                // As at each status round, an email thread still running is aborted: it marks the
+                // tree nodes by their positions, which the rebuild below changes.
+                if (starsendemail != null && starsendemail.IsAlive)
                 {
-                    if (tabControl1.SelectedIndex == 1)
-                    {
-                        tabControl1.SelectedIndex = 0;
-                    }
-                    groupname = "All Device";
-                    // Setting SelectedIndex raises SelectedIndexChanged only when the index
-                    // actually changes, so the handler is called directly to refresh the tab even
-                    // when it was already on page 0.
-                    tabControl1_SelectedIndexChanged(sender, e);
-                    e.Node.ContextMenuStrip = contextMenuStrip2;
-                    label19.Text = "0.0";
-                    dataGridView3.Rows.Clear();
-                    label40.Text = e.Node.Text.ToString();
-                    OleDbConnection conn18 = new OleDbConnection();
-                    // Every branch opens the same fixed Access file, so a missing C:\pdu.mdb
-                    // throws from Open and ends up in the outer catch.
-                    conn18.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                    conn18.Open();
-                    try
-                    {
-
-                        OleDbCommand cmd18 = new OleDbCommand();
-                        cmd18.CommandType = CommandType.Text;
-                        cmd18.Connection = conn18;
-                        // Only rows with statu '1' are listed. A devicename cell may hold several
-                        // names separated by commas.
-                        cmd18.CommandText = "SELECT devicename FROM userinfo where  statu ='1'";
-                        OleDbDataReader dr18 = cmd18.ExecuteReader();
-                        DataTable dt18 = new DataTable();
-                        int fileCount18 = dr18.FieldCount;
-                        for (int i = 0; i < fileCount18; i++)
-                        {
-                            string columnName18 = dr18.GetName(i);
-                            dt18.Columns.Add(columnName18);
-                        }
-                        while (dr18.Read())
-                        {
-                            string[] tmpArr18 = new string[fileCount18];
-                            // Empty cells are skipped. Any other cell is split on commas and each
-                            // part goes to groupload separately, so "a,b" loads two devices.
-                            if (dr18[0].ToString() != "")
-                            {
-
-                                string[] devicename2 = dr18[0].ToString().Split(',');
-                                foreach (string devicename3 in devicename2)
-                                {
-                                    groupload(devicename3);
-                                }
-                            }
-                        }
-                        dr18.Close();
-                        // The command and reader are released before the connection closes. If a
-                        // query throws, this cleanup is skipped and the catch below is silent in
-                        // the All Device case.
-                        cmd18.Dispose();
-                        conn18.Close();
-                    }
-                    catch (Exception ex)
-                    {
-                    }
+                    starsendemail.Abort();
                 }
-                else
-                {
-                    groupname =e.Node.Text.ToString();
-                    e.Node.ContextMenuStrip = contextMenuStrip2;
-                    label19.Text = "0.0";
-                    dataGridView3.Rows.Clear();
-                    label40.Text = e.Node.Text.ToString();
-                    if (tabControl1.SelectedIndex == 1)
-                    {
-                        tabControl1.SelectedIndex = 0;
-                    }
-                    tabControl1_SelectedIndexChanged(sender, e);
-                    OleDbConnection conn18 = new OleDbConnection();
-                    conn18.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                    conn18.Open();
-                    try
-                    {
-                        OleDbCommand cmd18 = new OleDbCommand();
-                        cmd18.CommandType = CommandType.Text;
-                        cmd18.Connection = conn18;
-                        // The OLE DB provider binds parameters by position, so the single ? takes
-                        // the one value added below whatever its name is.
-                        cmd18.CommandText = "SELECT devicename FROM userinfo where groupname= ? AND statu ='1'";
-                        cmd18.Parameters.AddWithValue("@groupname", e.Node.Text.ToString());
-                        OleDbDataReader dr18 = cmd18.ExecuteReader();
-                        DataTable dt18 = new DataTable();
-                        int fileCount18 = dr18.FieldCount;
-                        for (int i = 0; i < fileCount18; i++)
-                        {
-                            string columnName18 = dr18.GetName(i);
-                            dt18.Columns.Add(columnName18);
-                        }
-                        while (dr18.Read())
-                        {
-                            string[] tmpArr18 = new string[fileCount18];
-                            if (dr18[0].ToString() != "")
-                            {
-                                string[] devicename2 = dr18[0].ToString().Split(',');
-                                foreach (string devicename3 in devicename2)
-                                {
-                                    groupload(devicename3);
-                                }
-                            }
-                        }
-                        dr18.Close();
-                        cmd18.Dispose();
-                        conn18.Close();
-                    }
-                    catch (Exception ex)
-                    {
-                        // The "1" prefix marks a failure in the group listing. The connection is
-                        // closed again after the catch either way.
-                        MessageBox.Show("1"+ex.Message);
-                    }
-                    conn18.Close();
-                }
-            }
-            //level 1设备
-            if (level == "1" )
-            {
-                Cursor.Current = Cursors.WaitCursor;
-                OleDbConnection conn3 = new OleDbConnection();
-                conn3.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                conn3.Open();                
+                
+
+                timer1.Enabled = true;
+                timer2.Enabled = true;
+                num1 = 0;
+                num2 = 0;
+                level = "";
+                this.normal.Text = this.num1.ToString();
+                this.unreachable.Text = this.num2.ToString();              
+                staracc = "0";
+                this.treeView1.Nodes.Clear();
+                this.treeView1.Nodes.Add("All Device");
+                alljj = 0;
+
+                OleDbConnection conn = new OleDbConnection();
+                conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+                conn.Open();
                 try
                 {
-                    OleDbCommand cmd3 = new OleDbCommand();
-                    cmd3.CommandType = CommandType.Text;
-                    cmd3.Connection = conn3;
-                    // Only the last row read is kept in q. A value of "f" switches the temperature
-                    // labels of this view to Fahrenheit.
-                    cmd3.CommandText = "SELECT temperature FROM stmp";
-                    OleDbDataReader dr3 = cmd3.ExecuteReader();
-                    DataTable dt3 = new DataTable();
-                    int fileCount3 = dr3.FieldCount;
-                    for (int i = 0; i < fileCount3; i++)
+
+                    indexnum = 1;
+
+                    OleDbCommand Selectid = new OleDbCommand();
+                    Selectid.CommandType = CommandType.Text;
+                    Selectid.Connection = conn;
+                    Selectid.CommandText = "SELECT groupname,devicename FROM userinfo where statu = '1'";
+                    OleDbDataReader reader1 = Selectid.ExecuteReader();
+                    DataTable myrows = new DataTable();
+                    int fieldcount = reader1.FieldCount;
+                    for (int i1 = 0; i1 < fieldcount; i1++)
                     {
-                        string columnName3 = dr3.GetName(i);
-                        dt3.Columns.Add(columnName3);
+                        String name1 = reader1.GetName(i1);
+                        myrows.Columns.Add(name1);
                     }
-                    while (dr3.Read())
+
+                    while (reader1.Read())
                     {
-                        string[] tmpArr3 = new string[fileCount3];
-                        q = dr3[0].ToString();
+                        groupname = reader1[0].ToString();
+                        devicename = groupname != "" ? reader1[1].ToString() : devicename;
+                        if (groupname != "")
+                        {
+                            this.treeView1.Nodes.Add(groupname);
+                            if (devicename != "")
+                            {
+
+                                string[] nameip = devicename.Split(',');
+                                indexjj = 0;
+                                foreach (string s_nameip in nameip)
+                                {
+                                   if (button6.Text != "1")
+                                {
+                                    ip = s_nameip;
+
+                                    OctetString community = new OctetString("public");
+                                    AgentParameters param = new AgentParameters(community);
+                                    param.Version = SnmpVersion.Ver1;
+                                    IpAddress agent = new IpAddress(ip);
+                                    UdpTarget target = new UdpTarget((IPAddress)agent, 161, 500, 0);
+                                    Pdu pdu = new Pdu(PduType.Get);
+                                    pdu.VbList.Add(".1.3.6.1.2.1.1.5.0");
+
+                                    try
+                                    {
+                                        SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);
+                                        pduname = result.Pdu.VbList[0].Value.ToString();
+
+
+                                        this.treeView1.Nodes[indexnum].Nodes.Add(pduname);
+                                        this.treeView1.Nodes[0].Nodes.Add(pduname);
+                                        pduload(ip, indexnum, indexjj, alljj);
+                                        num1 = num1 + 1;
+                                    }
+                                    catch (Exception ex1)
+                                    {
+
+                                        this.treeView1.Nodes[indexnum].Nodes.Add(ip);
+                                        this.treeView1.Nodes[0].Nodes.Add(ip);
+                                        num2 = num2 + 1;
+                                        this.treeView1.Nodes[indexnum].Nodes[indexjj].ImageIndex = 1;
+                                        this.treeView1.Nodes[0].Nodes[alljj].ImageIndex = 1;
+                                        this.treeView1.Nodes[indexnum].ImageIndex = 1;
+                                        this.treeView1.Nodes[0].ImageIndex = 1;
+
+                                        this.treeView1.Nodes[indexnum].Nodes[indexjj].SelectedImageIndex = 1;
+                                        this.treeView1.Nodes[0].Nodes[alljj].SelectedImageIndex = 1;
+                                        this.treeView1.Nodes[indexnum].SelectedImageIndex = 1;
+                                        this.treeView1.Nodes[0].SelectedImageIndex = 1;
+                                     
+                                    }
+
+                                    target.Dispose();
+
+                                    indexjj = indexjj + 1;
+                                    alljj = alljj + 1;
+                                }
+                                   
+
+
+                                else
+                                {
+                                    ip = s_nameip;
+
+                                    this.treeView1.Nodes[indexnum].Nodes.Add(ip);
+                                    OctetString community = new OctetString("public");
+                                    AgentParameters param = new AgentParameters(community);
+                                    param.Version = SnmpVersion.Ver1;
+                                    IpAddress agent = new IpAddress(ip);
+                                    UdpTarget target = new UdpTarget((IPAddress)agent, 161, 500, 0);
+                                    Pdu pdu = new Pdu(PduType.Get);
+                                    pdu.VbList.Add("1.3.6.1.2.1.1.1.0");
+
+                                    try
+                                    {
+                                        this.treeView1.Nodes[0].Nodes.Add(ip);
+                                        SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);
+                                        pduload(ip, indexnum, indexjj, alljj);
+                                        num1 = num1 + 1;
+                                    }
+                                    catch (Exception ex1)
+                                    {
+                                        num2 = num2 + 1;
+                                        this.treeView1.Nodes[indexnum].Nodes[indexjj].ImageIndex = 1;
+                                        this.treeView1.Nodes[0].Nodes[alljj].ImageIndex = 1;
+                                        this.treeView1.Nodes[indexnum].ImageIndex = 1;
+                                        this.treeView1.Nodes[0].ImageIndex = 1;
+
+                                        this.treeView1.Nodes[indexnum].Nodes[indexjj].SelectedImageIndex = 1;
+                                        this.treeView1.Nodes[0].Nodes[alljj].SelectedImageIndex = 1;
+                                        this.treeView1.Nodes[indexnum].SelectedImageIndex = 1;
+                                        this.treeView1.Nodes[0].SelectedImageIndex = 1;
+                                    }
+
+                                    indexjj = indexjj + 1;
+                                    alljj = alljj + 1;
+
+                                    target.Dispose();
+                                }
+                                    }
+                            }
+                            indexnum = indexnum + 1;
+
+                        }
                     }
-                    dr3.Close();
-                    cmd3.Dispose();
-                    conn3.Close();
+
+
+
+                    normal.Text = num1.ToString();
+                    unreachable.Text = num2.ToString();
+                    reader1.Close();
+                    Selectid.Dispose();
+                    conn.Close();
                 }
                 catch (Exception ex)
                 {
-                    // When the stmp read fails, q keeps its previous value from this call, which
-                    // is empty, so Celsius is used.
-                    MessageBox.Show("No Temperature "+ex.Message);
+                    MessageBox.Show("Load" + ex.Message);
+                }
 
-                }
-                // The node's tooltip holds the device IP address, and every SNMP read in this
-                // branch goes to it.
-                deviceid = e.Node.ToolTipText;
-                tabControl1_SelectedIndexChanged(sender, e);
-                e.Node.ContextMenuStrip = contextMenuStrip1;
-                // When the tab changes here its own event also fires, and the direct calls around
-                // it run the handler again with deviceid already set.
-                if (tabControl1.SelectedIndex == 0)
-                {
-                    tabControl1.SelectedIndex = 1;
-                    deviceid = e.Node.ToolTipText;
-                    tabControl1_SelectedIndexChanged(sender, e);
-                }
-                deviceid = e.Node.ToolTipText;
-                tabControl1_SelectedIndexChanged(sender, e);
-                // This sum of the per-load currents in amps is built in the outlet-table loop. It
-                // stands in for the main-line current when the device reports kW thresholds
-                // instead of phase thresholds.
-                float allstotalCurrent = 0;
-                // Every gauge, label and visibility flag is reset before reading, so nothing from
-                // the previously selected device stays on screen if a read fails partway through.
-                temp2.BackColor = Color.LightGray;
-                Humidity2.BackColor = Color.LightGray;
-                temp1.BackColor = Color.LightGray;
-                Humidity1.BackColor = Color.LightGray;
-                powerinfo.Text = "";
-                powerinfoname.Text = "";
-                label13.Text = "";
-                label14.Text = "";
-                label6.Text = "";
-                label7.Text = "";
-                phase1.Text = "Phase 1    ";
-                phase2.Text = "Phase 2    ";
-                phase3.Text = "Phase 3    ";
-                label11.Text = "";
-                label12.Text = "";
-                label15.Text = "";
-                label5.Text = "";
-                totalCurrent1.Text = "N/A";
-                totalCurrent2.Text = "N/A";
-                totalCurrent3.Text = "N/A";
-                // Gauge heights start at full (85 or 90) and are shrunk by the reading later. A
-                // sensor that reports nothing leaves its gauge full.
-                TotalCurrent1image.Height = 85;
-                TotalCurrent2image.Height = 85;
-                TotalCurrent3image.Height = 85;
-                pictureBox10.BackColor = Color.Green;
-                pictureBox11.BackColor = Color.Green;
-                pictureBox12.BackColor = Color.Green;
-                temp1pic.BackColor = Color.Green;
-                temp2pic.BackColor = Color.Green;
-                humiditi1pic.BackColor = Color.Green;
-                humiditi2pic.BackColor = Color.Green;
-                temp1.Height = 90;
-                temp2.Height = 90;
-                Humidity1.Height = 90;
-                Humidity2.Height = 90;
-                phase1.Visible = true;
-                phase2.Visible = true;
-                phase3.Visible = true;
-                totalCurrent1.Visible = true;
-                totalCurrent2.Visible = true;
-                totalCurrent3.Visible = true;
-                TotalCurrent1image.Visible=true;
-                TotalCurrent2image.Visible = true;
-                TotalCurrent3image.Visible = true;
-                pictureBox10.Visible = true;
-                pictureBox11.Visible = true;
-                pictureBox12.Visible = true;
-                atsinfoname.Visible = false;
-                atsinfo.Visible = false;
-                pictureBox19.Visible=false;
-                label43.Visible=false;
-                DataGridViewRowCollection rows5 = dataGridView1.Rows;
-                rows5.Clear();
-                //SNMP community name
-                OctetString community = new OctetString("public");
-                AgentParameters param = new AgentParameters(community);
-                param.Version = SnmpVersion.Ver1;
-                IpAddress ipAddress = new IpAddress(e.Node.ToolTipText);
-                // Casting IpAddress to IPAddress needs a valid dotted address in the tooltip.
-                // Anything else throws before any request is sent.
-                UdpTarget target = new UdpTarget((IPAddress)ipAddress, 161, 1000, 0);
-                Pdu pdu = new Pdu(PduType.Get);
-                pdu.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
-                SnmpV1Packet result = null;
-                //send and check
+                conn.Open();
                 try
                 {
-                    // This first Get is only a reachability probe. If it throws, sccess becomes 2,
-                    // the whole SNMP block is skipped, and only the warning and critical counters
-                    // are redrawn.
-                    sccess = 1;
-                    result = (SnmpV1Packet)target.Request(pdu, param);
+
+                    OleDbCommand Selectid = new OleDbCommand();
+                    Selectid.CommandType = CommandType.Text;
+                    Selectid.Connection = conn;
+                    Selectid.CommandText = "SELECT period FROM stmp ";
+                    OleDbDataReader reader1 = Selectid.ExecuteReader();
+                    DataTable myrows = new DataTable();
+                    int fieldcount = reader1.FieldCount;
+                    for (int i1 = 0; i1 < fieldcount; i1++)
+                    {
+                        String name1 = reader1.GetName(i1);
+                        myrows.Columns.Add(name1);
+                    }
+
+
+                    while (reader1.Read())
+                    {
+                        if (reader1[0].ToString() == "0")
+                        {
+                            timer1.Enabled = false;
+                            this.service.Text = "Stop";
+                        }
+                        else
+                        {
+                            timer1.Interval = int.Parse(reader1[0].ToString()) * 60000;
+                            timer1.Enabled = true;
+                            this.service.Text = "Running";
+                        }
+                    }
+
                 }
                 catch (Exception ex)
                 {
-
-                    sccess = 2;
+                    MessageBox.Show("Load" + ex.Message);
                 }
-                if (sccess == 1)
-                {
-                    // A value other than "N/A" at this OID selects the per-load metering layout (9
-                    // columns). "N/A" selects the outlet layout (6 columns).
-                    string devicetype1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", e.Node.ToolTipText);
-                    if (devicetype1 != "N/A")
-                    {
-                        dataGridView1.ColumnCount = 9;
-                        dataGridView1.Columns[0].HeaderText = "Load";
-                        dataGridView1.Columns[1].HeaderText = "Name";
-                        dataGridView1.Columns[2].HeaderText = "CT Number";
-                        dataGridView1.Columns[3].HeaderText = "kW";
-                        dataGridView1.Columns[4].HeaderText = "kWh";
-                        dataGridView1.Columns[5].HeaderText = "V";
-                        dataGridView1.Columns[6].HeaderText = "A";
-                        dataGridView1.Columns[7].HeaderText = "PF";
-                        dataGridView1.Columns[8].HeaderText = "Status";
-                        dataGridView1.Columns[0].Width = 20;
-                        dataGridView1.Columns[1].Width = 80;
-                        dataGridView1.Columns[2].Width = 50;
-                        dataGridView1.Columns[3].Width = 50;
-                        dataGridView1.Columns[4].Width = 60;
-                        dataGridView1.Columns[5].Width = 60;
-                        dataGridView1.Columns[6].Width = 40;
-                        dataGridView1.Columns[7].Width = 40;
-                        dataGridView1.Columns[8].Width = 90;
-                        string[] loadnumber = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", e.Node.ToolTipText).Split(',');
-                        // The first comma-separated field is the load count. An empty or
-                        // non-numeric value throws FormatException and ends the refresh through
-                        // the outer catch.
-                        int load = int.Parse(loadnumber[0]);
-                        // Seven values are stored per load in a fixed order: name, CT number, kW,
-                        // kWh, V, A, PF. Load a therefore occupies indices a*7-7 through a*7-1.
-                        // For example, load 2 uses indices 7 to 13.
-                        ArrayList load2 = new ArrayList();
-                        for (int a = 1; a <= load; a++)
-                        {
-                            load2.Add(pduadd(".1.3.6.1.4.1.17420.2.2.9." + a, e.Node.ToolTipText));
-                            load2.Add(pduadd(".1.3.6.1.4.1.17420.2.1." + a, e.Node.ToolTipText));
-                            load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".5", e.Node.ToolTipText));
-                            load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".8", e.Node.ToolTipText));
-                            load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".1", e.Node.ToolTipText));
-                            load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".2", e.Node.ToolTipText));
-                            load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".4", e.Node.ToolTipText));
-                        }
-                        for (int a = 1; a <= load; a++)
-                        {
-                            string statues = "Normal";
-                            // The status column defaults to "Normal" and becomes "N/A" only when
-                            // this load's kW entry reads "N/A".
-                            if (load2[a * 7 - 5].ToString() == "N/A")
-                            {
-                                statues = "N/A";
-                            }
-                            // The CT field holds space-separated hex bytes, and the first three
-                            // are shown as decimals. "0A 0B 0C" becomes "10,11,12". Fewer than
-                            // three parts throws IndexOutOfRange.
-                            string[] ctnumber = load2[a * 7 - 6].ToString().Split(' ');
-                            object[] device = new object[9];
-                            device[0] = a.ToString();
-                            device[1] = load2[a * 7 - 7];
-                            device[2] = Convert.ToInt32(ctnumber[0], 16).ToString() + "," + Convert.ToInt32(ctnumber[1], 16).ToString() + "," + Convert.ToInt32(ctnumber[2], 16).ToString();
-                            // Raw value divided by 100000. For example, 250000 becomes 2.5.
-                            device[3] = (float.Parse(load2[a * 7 - 5].ToString()) / 100000).ToString();
-                            // Raw value divided by 1000. For example, 12345 becomes 12.345.
-                            device[4] = (float.Parse(load2[a * 7 - 4].ToString()) / 1000).ToString();
-                            // Voltage, current and power factor are in hundredths. For example,
-                            // 22050 becomes 220.5 and 95 becomes 0.95.
-                            device[5] = (float.Parse(load2[a * 7 - 3].ToString()) / 100).ToString();
-                            device[6] = (float.Parse(load2[a * 7 - 2].ToString()) / 100).ToString();
-                            //power factor
-                            device[7] = (float.Parse(load2[a * 7 - 1].ToString()) / 100).ToString();
-                            device[8] = statues;
-                            rows5.Add(device);
-                        }
-                        // The per-load meter table already shows per-load current, so the phase
-                        // gauges are hidden for this device type.
-                        phase1.Visible = false;
-                        phase2.Visible = false;
-                        phase3.Visible = false;
-                        totalCurrent1.Visible = false;
-                        totalCurrent2.Visible = false;
-                        totalCurrent3.Visible = false;
-                        TotalCurrent1image.Visible = false;
-                        TotalCurrent2image.Visible = false;
-                        TotalCurrent3image.Visible = false;
-                        pictureBox10.Visible = false;
-                        pictureBox11.Visible = false;
-                        pictureBox12.Visible = false;
-                    }
-                    else
-                    {
-                        // The grid is cleared again before the column count changes, so rows
-                        // shaped for 9 columns never stay under 6 headers.
-                        rows5.Clear();
-                        dataGridView1.ColumnCount = 6;
-                        dataGridView1.Columns[0].Width = 50;
-                        dataGridView1.Columns[1].Width = 190;
-                        dataGridView1.Columns[2].Width = 100;
-                        dataGridView1.Columns[3].Width = 50;
-                        dataGridView1.Columns[4].Width = 50;
-                        dataGridView1.Columns[5].Width = 50;
-                        dataGridView1.Columns[0].HeaderText = "ID";
-                        dataGridView1.Columns[1].HeaderText = "Name";
-                        dataGridView1.Columns[2].HeaderText = "Status";
-                        dataGridView1.Columns[3].HeaderText = "C";
-                        dataGridView1.Columns[4].HeaderText = "W";
-                        dataGridView1.Columns[5].HeaderText = "O";
-                        //Load the number of loads on the PDU
-                        Pdu pdu2 = new Pdu(PduType.Get);
-                        pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
-                        result = (SnmpV1Packet)target.Request(pdu2, param);
-                        string load1 = (((SnmpPacket)result).Pdu.VbList[0].Value).ToString();
-                        string[] loadnumber = load1.Split(',');
-                        int load = int.Parse(loadnumber[0]);
-
-                        // The layout of devicename must stay in step with the indexing below.
-                        // Indices 0 to 4 are system group values (index 4 is the sysName OID).
-                        // Then come load names, load by load, then the values from OID .15, then
-                        // those from .16. For example, with load = 3 the names are at 5 to 7, the
-                        // .15 values at 8 to 10 and the .16 values at 11 to 13.
-                        ArrayList devicename = new ArrayList();
-                        devicename.Add(pduadd("1.3.6.1.2.1.1.1.0", e.Node.ToolTipText));
-                        devicename.Add(pduadd("1.3.6.1.2.1.1.2.0", e.Node.ToolTipText));
-                        devicename.Add(pduadd("1.3.6.1.2.1.1.3.0", e.Node.ToolTipText));
-                        devicename.Add(pduadd("1.3.6.1.2.1.1.4.0", e.Node.ToolTipText));
-                        devicename.Add(pduadd("1.3.6.1.2.1.1.5.0", e.Node.ToolTipText));
-
-                        for (int a = 1; a <= load; a++)
-                        {
-                            devicename.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + a + ".20.0", e.Node.ToolTipText));
-                        }
-                        for (int a = 1; a <= load; a++)
-                        {
-                            devicename.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + a + ".15.0", e.Node.ToolTipText));
-                        }
-                        for (int a = 1; a <= load; a++)
-                        {
-                            devicename.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + a + ".16.0", e.Node.ToolTipText));
-                        }
-                        // One comma-separated string holds every load's current in tenths of an
-                        // amp, in load order. Element a-5 belongs to the row being built.
-                        string[] loadcurrent = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.ToolTipText).Split(',');
-                        // a runs from 5 to load+4 so that it indexes the names directly. a+load
-                        // and a+2*load then reach the two value blocks, and a-4 gives the 1-based
-                        // row number.
-                        for (int a = 5; a <= load + 4; a++)
-                        {
-                            string name = "N/A";
-                            string current = "N/A";
-                            string power = "N/A";
-                            string other = "N/A";
-                            if (loadcurrent[a - 5].ToString() != "N/A")
-                            {
-                                // Tenths of an amp. For example, "123" shows 12.3 and adds 12.3 to
-                                // the total. An "N/A" entry is shown as is and is left out of the
-                                // total.
-                                current = (float.Parse(loadcurrent[a - 5].ToString()) / 10).ToString();
-                                allstotalCurrent += float.Parse(loadcurrent[a - 5].ToString()) / 10;
-                            }
-                            else
-                            {
-                                current = loadcurrent[a - 5].ToString();
-                            }
-                            // Load names compare against "Null" here, not "N/A", and only a
-                            // different value replaces the default "N/A" name.
-                            if (devicename[a].ToString() != "Null")
-                            {
-                                name = devicename[a].ToString();
-                            }
-                            if (devicename[a + load].ToString() != "N/A")
-                            {
-                                // Values in tenths. For example, "455" shows 45.5.
-                                power = (float.Parse(devicename[a + load].ToString()) / 10).ToString();
-                            }
-                            else
-                            {
-                                power = devicename[a + load].ToString();
-                            }
-                            if (devicename[a + load * 2].ToString() != "N/A")
-                            {
-                                other = (float.Parse(devicename[a + load * 2].ToString()) / 10).ToString();
-                            }
-                            else
-                            {
-                                other = devicename[a + load * 2].ToString();
-                            }
-                            // Status is always "Normal" in the outlet layout. Only the numeric
-                            // cells can show "N/A".
-                            rows5.Add(new string[] { (a - 4).ToString(), name, "Normal", current, power, other });
-                            // The sysName value is kept in a field. It is rewritten on every row
-                            // with the same value, so it is set only when there is at least one
-                            // load.
-                            pduname = devicename[4].ToString();
-                        }
-                    }
-                    // newinfo[0] is read but not displayed. Entries 1 to 3 fill the model and
-                    // firmware rows, 4 the MAC row, and 5 to 7 hold sysContact, sysName and
-                    // sysLocation.
-                    ArrayList newinfo = new ArrayList();
-                    newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9.1.20.0", e.Node.ToolTipText));
-                    newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9.1.18.0", e.Node.ToolTipText));
-                    newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9.1.19.0", e.Node.ToolTipText));
-                    newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.4.0", e.Node.ToolTipText));
-                    newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.3.0", e.Node.ToolTipText));
-                    newinfo.Add(pduadd(".1.3.6.1.2.1.1.4.0", e.Node.ToolTipText));
-                    newinfo.Add(pduadd(".1.3.6.1.2.1.1.5.0", e.Node.ToolTipText));
-                    newinfo.Add(pduadd(".1.3.6.1.2.1.1.6.0", e.Node.ToolTipText));
-                    deviceinfoname.Text = "Model Name\n\nModelNumber\n\nFirmware Version\n\nIP Address\n\nMAC Address\n\nSystem Name       \n\nSystem Contact       \n\nSystem Location";
-                    // The quadruple newline leaves the IP Address row blank in this label, and the
-                    // address goes to linkLabel1 below. Name and contact are passed as 6 then 5 so
-                    // the values line up with the captions above.
-                    deviceinfo.Text = String.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}",
-                        newinfo[1].ToString(), newinfo[2].ToString(), newinfo[3].ToString(), newinfo[4].ToString(),
-                        newinfo[6].ToString(), newinfo[5].ToString(), newinfo[7].ToString());
-                    linkLabel1.Text = e.Node.ToolTipText;
-                    // The tt1 order is fixed and is relied on by index below. Entries 0 to 5 are
-                    // the warning and critical pairs for three phases. 6 and 7 are temperature and
-                    // humidity of the second sensor, 8 to 10 the three phase currents, 11 and 12
-                    // temperature and humidity of the first sensor, and 13 the value shown as the
-                    // MAC address.
-                    ArrayList tt1 = new ArrayList();
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.1.7.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.2.7.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.1.8.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.2.8.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.1.9.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.2.9.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.7.1.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.8.1.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.3.7.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.3.17.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.3.27.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.7.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.8.0", e.Node.ToolTipText));
-                    tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.3.0", e.Node.ToolTipText));
-                    ArrayList powervalue = new ArrayList();
-                    // There are 28 readings in three blocks of ten by phase. OID n is stored at
-                    // index n-1, so phase A's quantity k is at k-1, phase B's at k+9 and phase C's
-                    // at k+19. For voltage (k=1) that is indices 0, 10 and 20.
-                    for (int a = 1; a <= 28; a++)
-                    {
-                        powervalue.Add(pduadd(".1.3.6.1.4.1.17420.1.3." + a + ".0", e.Node.ToolTipText));
-                    }
-                    // One unit per caption line, in the same order as powerinfoname: five
-                    // per-phase readings, then the two energy lines.
-                    string[] units = new string[] { " V", " Hz", "", " W", " VA", " kWz", " kWz" };
-                    powerinfoname.Text = "Voltage\n\nFrequency\n\nPowerFactor\n\nActivePower\n\nApparentPower\n\nMainEnergy\n\nAccuEnergy\n\n";
-                    for (int a = 1; a <= 5; a++)
-                    {
-                        string phasea = "N/A";
-                        string phaseb = "N/A";
-                        string phasec = "N/A";
-                        if (powervalue[a - 1].ToString() != "N/A")
-                        {
-                            // Readings in hundredths. For example, 22050 becomes 220.5. Phase B
-                            // and C are appended with "/" only when present, so a single-phase
-                            // unit shows one value per line.
-                            phasea = (float.Parse(powervalue[a - 1].ToString()) / 100).ToString();
-                            powerinfo.Text += phasea;
-                        }
-                        else
-                        {
-                            powerinfo.Text += phasea;
-                        }
-                        if (powervalue[a + 9].ToString() != "N/A")
-                        {
-                            phaseb = (float.Parse(powervalue[a + 9].ToString()) / 100).ToString();
-                            powerinfo.Text += "/" + phaseb;
-                        }
-                        if (powervalue[a + 19].ToString() != "N/A")
-                        {
-                            phasec = (float.Parse(powervalue[a + 19].ToString()) / 100).ToString();
-                            powerinfo.Text += "/" + phasec;
-                        }
-                        powerinfo.Text += units[a - 1] + "\n\n";
-                    }
-                    string mainenergya = "N/A";
-                    string mainenergyb = "N/A";
-                    string mainenergyc = "N/A";
-                    string accuenergya = "N/A";
-                    string accuenergyb = "N/A";
-                    string accuenergyc = "N/A";
-                    // Main energy is the sixth reading of each phase (indices 5, 15, 25) and
-                    // accumulated energy the eighth (7, 17, 27). Both are divided by 1000, so
-                    // 12345 shows 12.345.
-                    if (powervalue[5].ToString() != "N/A")
-                    {
-                        mainenergya = (float.Parse(powervalue[5].ToString()) / 1000).ToString();
-                        powerinfo.Text += mainenergya;
-                    }
-                    else
-                    {
-                        powerinfo.Text += mainenergya;
-                    }
-                    if (powervalue[15].ToString() != "N/A")
-                    {
-                        mainenergyb = (float.Parse(powervalue[15].ToString()) / 1000).ToString();
-                        powerinfo.Text += "/" + mainenergyb;
-                    }
-                    if (powervalue[25].ToString() != "N/A")
-                    {
-                        mainenergyc = (float.Parse(powervalue[25].ToString()) / 1000).ToString();
-                        powerinfo.Text += "/" + mainenergyc;
-                    }
-                    powerinfo.Text += units[5] + "\n\n";
-                    if (powervalue[7].ToString() != "N/A")
-                    {
-                        accuenergya = (float.Parse(powervalue[7].ToString()) / 1000).ToString();
-                        powerinfo.Text += accuenergya;
-                    }
-                    else
-                    {
-                        powerinfo.Text += accuenergya;
-                    }
-                    if (powervalue[17].ToString() != "N/A")
-                    {
-                        accuenergyb = (float.Parse(powervalue[17].ToString()) / 1000).ToString();
-                        powerinfo.Text += "/" + accuenergyb;
-                    }
-                    if (powervalue[27].ToString() != "N/A")
-                    {
-                        accuenergyc = (float.Parse(powervalue[27].ToString()) / 1000).ToString();
-                        powerinfo.Text += "/" + accuenergyc;
-                    }
-                    powerinfo.Text += units[6] + "\n\n";
-                    string[] pducurrent = new string[8];
-                    // Thresholds come in tenths and use integer division, so 165 gives "16", not
-                    // 16.5. Even indices are the warning values and odd indices the critical
-                    // values, phase by phase.
-                    for (int a = 0; a <= 7; a++)
-                    {
-                        pducurrent[a] = "N/A";
-                        if (tt1[a].ToString() != "N/A")
-                        {
-                            pducurrent[a] = (int.Parse(tt1[a].ToString()) / 10).ToString();
-                        }
-                    }
-                    // The warning/critical pair is appended to the "Phase n" caption that was
-                    // reset above.
-                    phase1.Text += String.Format("{0}/{1} \r\n", pducurrent[0], pducurrent[1]);
-                    phase2.Text += String.Format("{0}/{1} \r\n", pducurrent[2], pducurrent[3]);
-                    phase3.Text += String.Format("{0}/{1} \r\n", pducurrent[4], pducurrent[5]);
-                    string templowrang = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", e.Node.ToolTipText);
-                    string tempuprange = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", e.Node.ToolTipText);
-                    string humiditylowrang = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", e.Node.ToolTipText);
-                    string humidityuprange = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", e.Node.ToolTipText);
-                    string templowrang1 = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", e.Node.ToolTipText);
-                    string tempuprange1 = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", e.Node.ToolTipText);
-                    string humiditylowrang1 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", e.Node.ToolTipText);
-                    string humidityuprange1 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", e.Node.ToolTipText);
-                    string kwcurrent = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.ToolTipText);
-                    string kwcurrent1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.ToolTipText);
-                    string tempstmp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.ToolTipText);
-                    string humistmp = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.ToolTipText);
-                    label11.Text += String.Format("Temp.1   {0}/{1} \r\n", templowrang, tempuprange);
-                    label12.Text += String.Format("Humidity.1   {0}/{1} \r\n", humiditylowrang, humidityuprange);
-                    label15.Text += String.Format("Temp.2   {0}/{1} \r\n", templowrang1, tempuprange1);
-                    label5.Text += String.Format("Humidity.2   {0}/{1} \r\n", humiditylowrang1, humidityuprange1);
-                    // The first sensor counts as present only when its humidity reading is neither
-                    // "0" nor "N/A". The temperature is then read without its own check.
-                    if (tt1[12].ToString() != "0" & tt1[12].ToString() != "N/A")
-                    {
-                        temp1pic.BackColor = Color.Green;
-                        humiditi1pic.BackColor = Color.Green;
-                        // Integer math, so the gauge shrinks in proportion to reading over upper
-                        // bound. A reading of 30 with a bound of 60 gives 90 - 2700/60 = 45. A
-                        // bound of 0 or "N/A" throws.
-                        temp1.Height = 90 - 90 * int.Parse(tt1[11].ToString()) / int.Parse(tempuprange);
-                        // Outside the low/high range turns the indicator yellow and adds one
-                        // warning. Each call adds to num3 and num4 without resetting them here, so
-                        // the labels show running totals across selections.
-                        if (float.Parse(tt1[11].ToString()) < int.Parse(templowrang) | float.Parse(tt1[11].ToString()) > int.Parse(tempuprange))
-                        {
-                            temp1pic.BackColor = Color.Yellow;
-                            num3++;
-                        }
-                        // Humidity uses the same 90-unit scale. For example, 45 over an upper
-                        // bound of 90 gives 45.
-                        Humidity1.Height = 90 - 90 * int.Parse(tt1[12].ToString()) / int.Parse(humidityuprange);
-                        if (float.Parse(tt1[12].ToString()) < int.Parse(humiditylowrang) | float.Parse(tt1[12].ToString()) > int.Parse(humidityuprange))
-                        {
-                            humiditi1pic.BackColor = Color.Yellow;
-                            num3++;
-                        }
-                        if (q == "f")
-                        {
-                            // Integer conversion truncates. For example, 25 gives 77, and 21 gives
-                            // 189/5 + 32 = 69.
-                            label13.Text += String.Format("{0}°F \r\n", (int.Parse(tt1[11].ToString()) * 9 / 5 + 32).ToString());
-                        }
-                        else
-                        {
-                            label13.Text += String.Format("{0}°C \r\n", tt1[11]);
-                        }
-                        label14.Text = String.Format("{0}%\r\n", tt1[12]);
-                    }
-                    else
-                    {
-                        temp1.BackColor = Color.LightGray;
-                        Humidity1.BackColor = Color.LightGray;
-                        label13.Text = "N/A";
-                        label14.Text = "N/A";
-                    }
-                    // The second sensor is read from tt1 only on outlet-layout devices. Metering
-                    // devices use the separate tempstmp/humistmp readings in the next branch.
-                    if (tt1[7].ToString() != "0" & tt1[7].ToString() != "N/A" & devicetype1 == "N/A")
-                    {
-                        temp2pic.BackColor = Color.Green;
-                        humiditi2pic.BackColor = Color.Green;
-                        // The second sensor's gauges use an 85-unit scale. For example, 40 over a
-                        // bound of 80 gives 85 - 42 = 43.
-                        temp2.Height = 85 - 85 * int.Parse(tt1[6].ToString()) / int.Parse(tempuprange1);
-                        if (float.Parse(tt1[6].ToString()) < int.Parse(templowrang1) | float.Parse(tt1[6].ToString()) > int.Parse(tempuprange1))
-                        {
-                            temp2pic.BackColor = Color.Yellow;
-                            num3++;
-                        }
-                        Humidity2.Height = 85 - 85 * int.Parse(tt1[7].ToString()) / int.Parse(humidityuprange1);
-                        if (float.Parse(tt1[7].ToString()) < int.Parse(humiditylowrang1) | float.Parse(tt1[7].ToString()) > int.Parse(humidityuprange1))
-                        {
-                            humiditi2pic.BackColor = Color.Yellow;
-                            num3++;
-                        }
-                        if (q == "f")
-                        {
-                            label6.Text += String.Format("{0}°F \r\n", (int.Parse(tt1[6].ToString()) * 9 / 5 + 32).ToString());
-                        }
-                        else
-                        {
-                            label6.Text += String.Format("{0}°C \r\n", tt1[6]);
-                        }
-                        label7.Text = String.Format("{0}%\r\n", tt1[7]);
-                    }
-                    else if (devicetype1 != "N/A")
-                    {
-                        temp2pic.BackColor = Color.Green;
-                        humiditi2pic.BackColor = Color.Green;
-                        // Metering devices take the second sensor from the separate tempstmp and
-                        // humistmp readings, which must be integers for the height and Fahrenheit
-                        // math.
-                        temp2.Height = 85 - 85 * int.Parse(tempstmp) / int.Parse(tempuprange1);
-                        if (float.Parse(tempstmp) < int.Parse(templowrang1) | float.Parse(tempstmp) > int.Parse(tempuprange1))
-                        {
-                            temp2pic.BackColor = Color.Yellow;
-                            num3++;
-                        }
-                        Humidity2.Height = 85 - 85 * int.Parse(humistmp) / int.Parse(humidityuprange1);
-                        if (float.Parse(humistmp) < int.Parse(humiditylowrang1) | float.Parse(humistmp) > int.Parse(humidityuprange1))
-                        {
-                            humiditi2pic.BackColor = Color.Yellow;
-                            num3++;
-                        }
-                        if (q == "f")
-                        {
-                            label6.Text += String.Format("{0}°F \r\n", (int.Parse(tempstmp) * 9 / 5 + 32).ToString());
-                        }
-                        else
-                        {
-                            label6.Text += String.Format("{0}°C \r\n", tempstmp);
-                        }
-                        label7.Text = String.Format("{0}%\r\n", humistmp);
-                    }
-                    else
-                    {
-                        temp2.BackColor = Color.LightGray;
-                        Humidity2.BackColor = Color.LightGray;
-                        label6.Text = "N/A";
-                        label7.Text = "N/A";
-                    }
-                    //main line
-                    if (tt1[8].ToString() != "N/A")
-                    {
-                        // The main-line current is in hundredths here. For example, 1234 shows
-                        // 12.34 A. The phase 2 and 3 readings below are divided by 10.
-                        totalCurrent1.Text = (float.Parse(tt1[8].ToString()) / 100).ToString() + " A";
-                        if (pducurrent[0] != "N/A" & pducurrent[1] != "N/A")
-                        {
-                            // Current thresholds work the same way as the sensors: past the first
-                            // value the indicator turns yellow and one warning is counted. Past
-                            // the second it turns red and one critical is counted as well, so a
-                            // red reading adds to both counters. The thresholds are in tenths, so
-                            // they are taken times 10 to match the reading in hundredths.
-                            TotalCurrent1image.Height = 85 - 85 * int.Parse(tt1[8].ToString()) / (int.Parse(tt1[1].ToString()) * 10);
-                            if (float.Parse(tt1[8].ToString()) > int.Parse(tt1[0].ToString()) * 10)
-                            {
-                                pictureBox10.BackColor = Color.Yellow;
-                                num3++;
-                                if (float.Parse(tt1[8].ToString()) > int.Parse(tt1[1].ToString()) * 10)
-                                {
-                                    pictureBox10.BackColor = Color.Red;
-                                    num4++;
-                                }
-                            }
-                        }
-                        else
-                        {
-                            //ATS
-                            string nominalcurrent1 = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", e.Node.ToolTipText);
-                            string nominalcurrent2 = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", e.Node.ToolTipText);
-
-                            // A non-"N/A" second nominal current marks a single-input device, so
-                            // the phase 2 and 3 widgets are hidden.
-                            if (nominalcurrent2 != "N/A")
-                            {
-                                phase2.Visible = false;
-                                phase3.Visible = false;
-                                totalCurrent2.Visible = false;
-                                totalCurrent3.Visible = false;
-                                TotalCurrent2image.Visible = false;
-                                TotalCurrent3image.Visible = false;
-                                pictureBox11.Visible = false;
-                                pictureBox12.Visible = false;
-
-                                phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(nominalcurrent1) / 10).ToString(), (int.Parse(nominalcurrent2) / 10).ToString());
-                                // The expression evaluates left to right as
-                                // ((85*reading)/nominal2)/10. For reading 200 and nominal 160 that
-                                // is 17000/160 = 106, then 10, so the height is 75.
-                                TotalCurrent1image.Height = 85 - 85 * int.Parse(tt1[8].ToString()) / int.Parse(nominalcurrent2) / 10;
-                                // The nominal values are compared after multiplying by 10, so a
-                                // nominal of 16 is exceeded by a reading above 160.
-                                if (int.Parse(tt1[8].ToString()) > int.Parse(nominalcurrent1) * 10)
-                                {
-
-                                    pictureBox10.BackColor = Color.Yellow;
-                                    num3++;
-                                    if (int.Parse(tt1[8].ToString()) > int.Parse(nominalcurrent2) * 10)
-                                    {
-                                        pictureBox10.BackColor = Color.Red;
-                                        num4++;
-                                    }
-                                }
-                            }
-                            else if (kwcurrent != "N/A")
-                            {
-                                phase2.Visible = false;
-                                phase3.Visible = false;
-                                totalCurrent2.Visible = false;
-                                totalCurrent3.Visible = false;
-                                TotalCurrent2image.Visible = false;
-                                TotalCurrent3image.Visible = false;
-                                pictureBox11.Visible = false;
-                                pictureBox12.Visible = false;
-
-                                phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
-                                // When the outlet sum is used, the label shows the summed amps
-                                // instead of the device reading.
-                                totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                                // The sum is scaled back to tenths and rounded to an int.
-                                TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
-                                // The warning and critical thresholds are read in tenths. For
-                                // example, a sum of 12.5 A (125) passes a warning of 120.
-                                if (allstotalCurrent * 10 > int.Parse(kwcurrent))
-                                {
-                                    pictureBox10.BackColor = Color.Yellow;
-                                    num3++;
-                                    if (allstotalCurrent * 10 > int.Parse(kwcurrent1))
-                                    {
-                                        pictureBox10.BackColor = Color.Red;
-                                        num4++;
-                                    }
-                                }
-
-                            }
-                        }
-
-                    }
-                    else if (kwcurrent != "N/A")
-                    {
-                        phase2.Visible = false;
-                        phase3.Visible = false;
-                        totalCurrent2.Visible = false;
-                        totalCurrent3.Visible = false;
-                        TotalCurrent2image.Visible = false;
-                        TotalCurrent3image.Visible = false;
-                        pictureBox11.Visible = false;
-                        pictureBox12.Visible = false;
-                        phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
-                        totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                        TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
-                        if (allstotalCurrent * 10 > int.Parse(kwcurrent))
-                        {
-                            pictureBox10.BackColor = Color.Yellow;
-                            num3++;
-                            if (allstotalCurrent * 10 > int.Parse(kwcurrent1))
-                            {
-                                num4++;
-                                pictureBox10.BackColor = Color.Red;
-                            }
-                        }
-
-                    }
-                    else
-                    {
-                        totalCurrent1.Text = "N/A";
-                    }
-
-                    // phase 2
-                    if (tt1[9].ToString() != "N/A")
-                    {
-                        // Phase 2 and 3 currents are in tenths. For example, 123 shows 12.3 A.
-                        // They are compared raw against the raw thresholds, also in tenths.
-                        totalCurrent2.Text = (float.Parse(tt1[9].ToString()) / 10).ToString() + " A";
-                        // The phase 2 and 3 gauges divide by the raw critical threshold. An "N/A"
-                        // threshold there throws.
-                        TotalCurrent2image.Height = 85 - 85 * int.Parse(tt1[9].ToString()) / int.Parse(tt1[3].ToString());
-                        if (float.Parse(tt1[9].ToString()) > int.Parse(tt1[2].ToString()))
-                        {
-
-                            pictureBox11.BackColor = Color.Yellow;
-                            num3++;
-                            if (float.Parse(tt1[9].ToString()) > int.Parse(tt1[3].ToString()))
-                            {
-                                pictureBox11.BackColor = Color.Red;
-                                num4++;
-                            }
-                        }
-
-                    }
-                    else
-                    {
-                        totalCurrent2.Text = "N/A";
-                    }
-
-                    // phase 3
-                    if (tt1[10].ToString() != "N/A")
-                    {
-                        totalCurrent3.Text = (float.Parse(tt1[10].ToString()) / 10).ToString() + " A";
-                        TotalCurrent3image.Height = 85 - 85 * int.Parse(tt1[10].ToString()) / int.Parse(tt1[5].ToString());
-                        if (float.Parse(tt1[10].ToString()) > int.Parse(tt1[4].ToString()))
-                        {
-                            pictureBox12.BackColor = Color.Yellow;
-                            num3++;
-                            if (float.Parse(tt1[10].ToString()) > int.Parse(tt1[5].ToString()))
-                            {
-                                pictureBox12.BackColor = Color.Red;
-                                num4++;
-                            }
-                        }
-                    }
-                    else
-                    {
-                        totalCurrent3.Text = "N/A";
-                    }
-
-                    //ATS
-                    string atsmodel = pduadd(".1.3.6.1.4.1.17420.1.2.10.7.0", e.Node.ToolTipText);
-                    if (atsmodel != "N/A")
-                    {
-                        string atsmodelnumber = pduadd(".1.3.6.1.4.1.17420.1.2.10.8.0", e.Node.ToolTipText);
-                        phase2.Visible = false;
-                        phase3.Visible = false;
-                        totalCurrent2.Visible = false;
-                        totalCurrent3.Visible = false;
-                        TotalCurrent2image.Visible = false;
-                        TotalCurrent3image.Visible = false;
-                        pictureBox11.Visible = false;
-                        pictureBox12.Visible = false;
-                        label43.Visible = true;
-                        atsinfoname.Visible = true;
-                        atsinfo.Visible = true;
-                        pictureBox19.Visible = true;
-                        deviceinfo.Text = "";
-                        // Both nominal values are divided by 10 with integer division. For
-                        // example, 325 shows 32.
-                        phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.10.5.0", e.Node.ToolTipText)) / 10).ToString(), (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.10.6.0", e.Node.ToolTipText)) / 10).ToString());
-                        deviceinfo.Text = String.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}",
-                            atsmodel, atsmodelnumber.ToString(), newinfo[3].ToString(), newinfo[4].ToString(),
-                            newinfo[6], newinfo[5], newinfo[7]);
-                        string atsstatus = pduadd(".1.3.6.1.4.1.17420.1.2.10.1.0", e.Node.ToolTipText);
-                        // Only the third character of the status string decides which side is
-                        // active: '1' means A. A status shorter than three characters throws
-                        // IndexOutOfRange.
-                        char[] atsstate = atsstatus.ToCharArray();
-                        if (atsstate[2] == '1')
-                        {
-                            atsinfo.Text = String.Format(" {0}\n\n{1}", "ATS-A(Active)", "ATS-B(Standby)");
-                        }
-                        else
-                        {
-                            atsinfo.Text = String.Format(" {0}\n\n{1}", "ATS-A(Standby)", "ATS-B(Active)");
-                        }
-                    }
-                    // Kept in a field from tt1 entry 13. This is the same OID shown in the MAC
-                    // Address row.
-                    mac = tt1[13].ToString();
-                    ((UdpTransport)target).Dispose();
-                }
-                // The counters are written even when the probe failed, so an unreachable device
-                // shows the totals from earlier readings.
-                warninglable.Text = num3.ToString();
-                criticallable.Text = num4.ToString();
             }
-            //level 2 load
-            if (level == "2")
-            {
-                Cursor.Current = Cursors.WaitCursor;
-                OleDbConnection conn3 = new OleDbConnection();
-                conn3.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                conn3.Open();
-                try
-                {
-                    OleDbCommand cmd3 = new OleDbCommand();
-                    cmd3.CommandType = CommandType.Text;
-                    cmd3.Connection = conn3;
-                    cmd3.CommandText = "SELECT temperature FROM stmp";
-                    OleDbDataReader dr3 = cmd3.ExecuteReader();
-                    DataTable dt3 = new DataTable();
-                    int fileCount3 = dr3.FieldCount;
-                    for (int i = 0; i < fileCount3; i++)
-                    {
-                        string columnName3 = dr3.GetName(i);
-                        dt3.Columns.Add(columnName3);
-                    }
-                    while (dr3.Read())
-                    {
-                        string[] tmpArr3 = new string[fileCount3];
-                        q = dr3[0].ToString();
-                    }
-                    dr3.Close();
-                    cmd3.Dispose();
-                    conn3.Close();
-                }
                 catch (Exception ex)
                 {
-                    MessageBox.Show("3" + ex.Message);
-                }
-                // The load's own node text is kept in a field. Its address comes from the parent
-                // device node's tooltip.
-                lv3name = e.Node.Text;
-                e.Node.ContextMenuStrip = contextMenuStrip3;
-                deviceid = e.Node.Parent.ToolTipText;
-                if (tabControl1.SelectedIndex == 0)
-                {
-                    tabControl1.SelectedIndex = 1;
-                }
-                tabControl1_SelectedIndexChanged(sender, e);
-                // A parent without a tooltip has no address, so the SNMP block is skipped and the
-                // panels stay as they were.
-                if (e.Node.Parent.ToolTipText != "")
-                {
-                    string parentip = e.Node.Parent.ToolTipText;
-                    //SNMP community name
-                    OctetString community = new OctetString("public");
-                    AgentParameters param = new AgentParameters(community);
-                    param.Version = SnmpVersion.Ver1;
-                    IpAddress ipAddress = new IpAddress(parentip);
-                    UdpTarget target = new UdpTarget((IPAddress)ipAddress, 161, 1000, 0);
-                    float allstotalCurrent = 0;
-                    temp2.BackColor = Color.LightGray;
-                    Humidity2.BackColor = Color.LightGray;
-                    temp1.BackColor = Color.LightGray;
-                    Humidity1.BackColor = Color.LightGray;
-                    powerinfo.Text = "";
-                    powerinfoname.Text = "";
-                    label13.Text = "";
-                    label14.Text = "";
-                    label6.Text = "";
-                    label7.Text = "";
-                    phase1.Text = "Phase 1    ";
-                    phase2.Text = "Phase 2    ";
-                    phase3.Text = "Phase 3    ";
-                    label11.Text = "";
-                    label12.Text = "";
-                    label15.Text = "";
-                    label5.Text = "";
-                    pictureBox10.BackColor = Color.Green;
-                    pictureBox11.BackColor = Color.Green;
-                    pictureBox12.BackColor = Color.Green;
-                    phase1.Visible = true;
-                    phase2.Visible = true;
-                    phase3.Visible = true;
-                    totalCurrent1.Visible = true;
-                    totalCurrent2.Visible = true;
-                    totalCurrent3.Visible = true;
-                    TotalCurrent1image.Visible = true;
-                    TotalCurrent2image.Visible = true;
-                    TotalCurrent3image.Visible = true;
-                    pictureBox10.Visible = true;
-                    pictureBox11.Visible = true;
-                    pictureBox12.Visible = true;
-                    pictureBox11.BackColor = Color.Green;
-                    pictureBox12.BackColor = Color.Green;
-                    temp1pic.BackColor = Color.Green;
-                    temp2pic.BackColor = Color.Green;
-                    humiditi1pic.BackColor = Color.Green;
-                    humiditi2pic.BackColor = Color.Green;
-                    temp1.Height = 90;
-                    temp2.Height = 90;
-                    Humidity1.Height = 90;
-                    Humidity2.Height = 90;
-                    atsinfoname.Visible = false;
-                    atsinfo.Visible = false;
-                    pictureBox19.Visible = false;
-                    label43.Visible = false;
-                    DataGridViewRowCollection rows5 = dataGridView1.Rows;
-                    rows5.Clear();
-                    // The load-count OID is read twice. "N/A" and "iperror" both skip the whole
-                    // load view. Any other value is treated as a count.
-                    if (pduadd(".1.3.6.1.4.1.17420.1.2.5.0", parentip) != "N/A" & pduadd(".1.3.6.1.4.1.17420.1.2.5.0", parentip) != "iperror")
-                    {
-                        //Load the number of loads on the PDU
-                        Pdu pdu = new Pdu(PduType.Get);
-                        pdu.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
-                        SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);
-                        string load1 = (((SnmpPacket)result).Pdu.VbList[0].Value).ToString();
-                        string[] loadnumber = load1.Split(',');
-                        int load = int.Parse(loadnumber[0]);
-                        string devicetype1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", parentip);
-                        ArrayList newinfo = new ArrayList();
-                        // Tree index 0 maps to load OID index 1, so the Nth child node reads the
-                        // Nth load's name and model values.
-                        newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + (e.Node.Index + 1).ToString() + ".20.0", parentip));
-                        newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + (e.Node.Index + 1).ToString() + ".18.0", parentip));
-                        newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + (e.Node.Index + 1).ToString() + ".19.0", parentip));
-                        newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.4.0", parentip));
-                        newinfo.Add(pduadd(".1.3.6.1.4.1.17420.1.2.3.0", parentip));
-                        newinfo.Add(pduadd(".1.3.6.1.2.1.1.4.0", parentip));
-                        newinfo.Add(pduadd(".1.3.6.1.2.1.1.5.0", parentip));
-                        newinfo.Add(pduadd(".1.3.6.1.2.1.1.6.0", parentip));
-                        if (devicetype1 != "N/A")
-                        {
-                            dataGridView1.ColumnCount = 9;
-                            dataGridView1.Columns[0].HeaderText = "Load";
-                            dataGridView1.Columns[1].HeaderText = "Name";
-                            dataGridView1.Columns[2].HeaderText = "CT Number";
-                            dataGridView1.Columns[3].HeaderText = "kW";
-                            dataGridView1.Columns[4].HeaderText = "kWh";
-                            dataGridView1.Columns[5].HeaderText = "V";
-                            dataGridView1.Columns[6].HeaderText = "A";
-                            dataGridView1.Columns[7].HeaderText = "PF";
-                            dataGridView1.Columns[8].HeaderText = "Status";
-                            dataGridView1.Columns[0].Width = 20;
-                            dataGridView1.Columns[1].Width = 80;
-                            dataGridView1.Columns[2].Width = 50;
-                            dataGridView1.Columns[3].Width = 50;
-                            dataGridView1.Columns[4].Width = 60;
-                            dataGridView1.Columns[5].Width = 60;
-                            dataGridView1.Columns[6].Width = 40;
-                            dataGridView1.Columns[7].Width = 40;
-                            dataGridView1.Columns[8].Width = 90;
-                            string[] loadcount = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", parentip).Split(',');
-                            int loads = int.Parse(loadcount[0]);
-                            ArrayList load2 = new ArrayList();
-                            for (int a = 1; a <= loads; a++)
-                            {
-                                load2.Add(pduadd(".1.3.6.1.4.1.17420.2.2.9." + a, parentip));
-                                load2.Add(pduadd(".1.3.6.1.4.1.17420.2.1." + a, parentip));
-                                load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".5", parentip));
-                                load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".8", parentip));
-                                load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".1", parentip));
-                                load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".2", parentip));
-                                load2.Add(pduadd(".1.3.6.1.4.1.17420.2.3." + a + ".4", parentip));
-                            }
-                            for (int a = 1; a <= loads; a++)
-                            {
-                                string statues = "Normal";
-                                if (load2[a * 7 - 5].ToString() == "N/A")
-                                {
-                                    statues = "N/A";
-                                }
-                                string[] ctnumber = load2[a * 7 - 6].ToString().Split(' ');
-                                object[] device = new object[9];
-                                device[0] = a.ToString();
-                                device[1] = load2[a * 7 - 7];
-                                device[2] = Convert.ToInt32(ctnumber[0], 16).ToString() + "," + Convert.ToInt32(ctnumber[1], 16).ToString() + "," + Convert.ToInt32(ctnumber[2], 16).ToString();
-                                // kW and kWh are scaled as in the device view: raw/100000 and
-                                // raw/1000.
-                                device[3] = (float.Parse(load2[a * 7 - 5].ToString()) / 100000).ToString();
-                                device[4] = (float.Parse(load2[a * 7 - 4].ToString()) / 1000).ToString();
-                                device[5] = (float.Parse(load2[a * 7 - 3].ToString()) / 100).ToString();
-                                device[6] = (float.Parse(load2[a * 7 - 2].ToString()) / 100).ToString();
-                                //power factor
-                                device[7] = (float.Parse(load2[a * 7 - 1].ToString()) / 100).ToString();
-                                device[8] = statues;
-                                rows5.Add(device);
-                            }
-                            phase1.Visible = false;
-                            phase2.Visible = false;
-                            phase3.Visible = false;
-                            totalCurrent1.Visible = false;
-                            totalCurrent2.Visible = false;
-                            totalCurrent3.Visible = false;
-                            TotalCurrent1image.Visible = false;
-                            TotalCurrent2image.Visible = false;
-                            TotalCurrent3image.Visible = false;
-                            pictureBox10.Visible = false;
-                            pictureBox11.Visible = false;
-                            pictureBox12.Visible = false;
-                        }
-                        else
-                        {
-                            rows5.Clear();
-                            dataGridView1.ColumnCount = 6;
-                            dataGridView1.Columns[0].Width = 50;
-                            dataGridView1.Columns[1].Width = 190;
-                            dataGridView1.Columns[2].Width = 100;
-                            dataGridView1.Columns[3].Width = 50;
-                            dataGridView1.Columns[4].Width = 50;
-                            dataGridView1.Columns[5].Width = 50;
-                            dataGridView1.Columns[0].HeaderText = "ID";
-                            dataGridView1.Columns[1].HeaderText = "Name";
-                            dataGridView1.Columns[2].HeaderText = "Status";
-                            dataGridView1.Columns[3].HeaderText = "C";
-                            dataGridView1.Columns[4].HeaderText = "W";
-                            dataGridView1.Columns[5].HeaderText = "O";
-                            ArrayList devicename = new ArrayList();
-                            devicename.Add(pduadd("1.3.6.1.2.1.1.1.0", parentip));
-                            devicename.Add(pduadd("1.3.6.1.2.1.1.2.0", parentip));
-                            devicename.Add(pduadd("1.3.6.1.2.1.1.3.0", parentip));
-                            devicename.Add(pduadd("1.3.6.1.2.1.1.4.0", parentip));
-                            devicename.Add(pduadd("1.3.6.1.2.1.1.5.0", parentip));
-                            for (int a = 1; a <= load; a++)
-                            {
-                                devicename.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + a + ".20.0", parentip));
-                            }
-                            for (int a = 1; a <= load; a++)
-                            {
-                                devicename.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + a + ".15.0", parentip));
-                            }
-                            for (int a = 1; a <= load; a++)
-                            {
-                                devicename.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + a + ".16.0", parentip));
-                            }
-                            // Currents for all loads come from one comma-separated string. Element
-                            // i is the load at tree index i.
-                            string[] loadcurrent = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", parentip).Split(',');
-                            for (int a = 5; a <= load + 4; a++)
-                            {
-                                string name = "N/A";
-                                string current = "N/A";
-                                string power = "N/A";
-                                string other = "N/A";
-                                if (loadcurrent[a - 5].ToString() != "N/A")
-                                {
-                                    current = (float.Parse(loadcurrent[a - 5].ToString()) / 10).ToString();
-                                    allstotalCurrent += float.Parse(loadcurrent[a - 5].ToString()) / 10;
-                                }
-                                else
-                                {
-                                    current = loadcurrent[a - 5].ToString();
-                                }
-                                if (devicename[a].ToString() != "Null")
-                                {
-                                    name = devicename[a].ToString();
-                                }
-                                if (devicename[a + load].ToString() != "N/A")
-                                {
-                                    power = (float.Parse(devicename[a + load].ToString()) / 10).ToString();
-                                }
-                                else
-                                {
-                                    power = devicename[a + load].ToString();
-                                }
-                                if (devicename[a + load * 2].ToString() != "N/A")
-                                {
-                                    other = (float.Parse(devicename[a + load * 2].ToString()) / 10).ToString();
-                                }
-                                else
-                                {
-                                    other = devicename[a + load * 2].ToString();
-                                }
-                                rows5.Add(new string[] { (a - 4).ToString(), name, "Normal", current, power, other });
-                                // The sysName value is kept in a field, the same as in the device
-                                // view.
-                                pduname = devicename[4].ToString();
-                            }
-                        }
-                        ArrayList powervalue = new ArrayList();
-                        for (int a = 1; a <= 28; a++)
-                        {
-                            powervalue.Add(pduadd(".1.3.6.1.4.1.17420.1.3." + a + ".0", parentip));
-                        }
-                        ArrayList tt1 = new ArrayList();
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.1.7.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.2.7.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.1.8.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.2.8.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.1.9.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.12.2.9.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.7.1.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.8.1.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.3.7.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.3.17.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.3.27.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.7.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.8.0", parentip));
-                        tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.3.0", parentip));
-                        string tempstmp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", parentip);
-                        string humistmp = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", parentip);
-                        string[] units = new string[] { " V", " Hz", "", " W", " VA", " kWz", " kWz" };
-                        // This caption has a ninth row, PDU Current, filled by the eighth format
-                        // slot below.
-                        deviceinfoname.Text = "Model Name\n\nModelNumber\n\nFirmware Version\n\nIP Address\n\nMAC Address\n\nSystem Name       \n\nSystem Contact       \n\nSystem Location\n\n PDU Current";
-                        // The selected load's own current is picked by tree index and shown in
-                        // tenths, so "57" shows 5.7 as the extra PDU Current row.
-                        string[] loadcurrents = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", parentip).Split(',');
-                        deviceinfo.Text = String.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}\n\n{7}",
-                            newinfo[1].ToString(), newinfo[2].ToString(), newinfo[3].ToString(), newinfo[4].ToString(),
-                            newinfo[6].ToString(), newinfo[5].ToString(), newinfo[7].ToString(),
-                            (loadcurrents[e.Node.Index] != "N/A" ? (float.Parse(loadcurrents[e.Node.Index]) / 10).ToString() : "N/A"));
-                        linkLabel1.Text = parentip;
-                        powerinfoname.Text = "Voltage\n\nFrequency\n\nPowerFactor\n\nActivePower\n\nApparentPower\n\nMainEnergy\n\nAccuEnergy\n\n";
-                        for (int a = 1; a <= 5; a++)
-                        {
-                            string phasea = "N/A";
-                            string phaseb = "N/A";
-                            string phasec = "N/A";
-                            if (powervalue[a - 1].ToString() != "N/A")
-                            {
-                                phasea = (float.Parse(powervalue[a - 1].ToString()) / 100).ToString();
-                                powerinfo.Text += phasea;
-                            }
-                            else
-                            {
-                                powerinfo.Text += phasea;
-                            }
-                            if (powervalue[a + 9].ToString() != "N/A")
-                            {
-                                phaseb = (float.Parse(powervalue[a + 9].ToString()) / 100).ToString();
-                                powerinfo.Text += "/" + phaseb;
-                            }
-                            if (powervalue[a + 19].ToString() != "N/A")
-                            {
-                                phasec = (float.Parse(powervalue[a + 19].ToString()) / 100).ToString();
-                                powerinfo.Text += "/" + phasec;
-                            }
-                            powerinfo.Text += units[a - 1] + "\n\n";
-                        }
-                        string mainenergya = "N/A";
-                        string mainenergyb = "N/A";
-                        string mainenergyc = "N/A";
-                        string accuenergya = "N/A";
-                        string accuenergyb = "N/A";
-                        string accuenergyc = "N/A";
-                        if (powervalue[5].ToString() != "N/A")
-                        {
-                            mainenergya = (float.Parse(powervalue[5].ToString()) / 1000).ToString();
-                            powerinfo.Text += mainenergya;
-                        }
-                        else
-                        {
-                            powerinfo.Text += mainenergya;
-                        }
-                        if (powervalue[15].ToString() != "N/A")
-                        {
-                            mainenergyb = (float.Parse(powervalue[15].ToString()) / 1000).ToString();
-                            powerinfo.Text += "/" + mainenergyb;
-                        }
-                        if (powervalue[25].ToString() != "N/A")
-                        {
-                            mainenergyc = (float.Parse(powervalue[25].ToString()) / 1000).ToString();
-                            powerinfo.Text += "/" + mainenergyc;
-                        }
-                        powerinfo.Text += units[5] + "\n\n";
-                        if (powervalue[7].ToString() != "N/A")
-                        {
-                            accuenergya = (float.Parse(powervalue[7].ToString()) / 1000).ToString();
-                            powerinfo.Text += accuenergya;
-                        }
-                        else
-                        {
-                            powerinfo.Text += accuenergya;
-                        }
-                        if (powervalue[17].ToString() != "N/A")
-                        {
-                            accuenergyb = (float.Parse(powervalue[17].ToString()) / 1000).ToString();
-                            powerinfo.Text += "/" + accuenergyb;
-                        }
-                        if (powervalue[27].ToString() != "N/A")
-                        {
-                            accuenergyc = (float.Parse(powervalue[27].ToString()) / 1000).ToString();
-                            powerinfo.Text += "/" + accuenergyc;
-                        }
-                        powerinfo.Text += units[6] + "\n\n";
-                        string[] pducurrent = new string[8];
-                        for (int a = 0; a <= 7; a++)
-                        {
-                            pducurrent[a] = "N/A";
-                            if (tt1[a].ToString() != "N/A")
-                            {
-                                // Integer tenths, truncated. The pairs are warning then critical
-                                // per phase, as in the device view.
-                                pducurrent[a] = (int.Parse(tt1[a].ToString()) / 10).ToString();
-                            }
-                        }
-                        phase1.Text += String.Format("{0}/{1} \r\n", pducurrent[0], pducurrent[1]);
-                        phase2.Text += String.Format("{0}/{1} \r\n", pducurrent[2], pducurrent[3]);
-                        phase3.Text += String.Format("{0}/{1} \r\n", pducurrent[4], pducurrent[5]);
-                        string templowrang = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", parentip);
-                        string tempuprange = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", parentip);
-                        string humiditylowrang = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", parentip);
-                        string humidityuprange = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", parentip);
-                        string templowrang1 = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", parentip);
-                        string tempuprange1 = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", parentip);
-                        string humiditylowrang1 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", parentip);
-                        string humidityuprange1 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", parentip);
-                        string kwcurrent = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", parentip);
-                        string kwcurrent1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", parentip);
-                        label11.Text += String.Format("Temp.1   {0}/{1} \r\n", templowrang, tempuprange);
-                        label12.Text += String.Format("Humidity.1   {0}/{1} \r\n", humiditylowrang, humidityuprange);
-                        label15.Text += String.Format("Temp.2   {0}/{1} \r\n", templowrang1, tempuprange1);
-                        label5.Text += String.Format("Humidity.2   {0}/{1} \r\n", humiditylowrang1, humidityuprange1);
-                        // The presence rule and math match the device view. A first-sensor
-                        // humidity of "0" is treated as no sensor.
-                        if (tt1[12].ToString() != "0" & tt1[12].ToString() != "N/A")
-                        {
-                            temp1pic.BackColor = Color.Green;
-                            humiditi1pic.BackColor = Color.Green;
-                            temp1.Height = 90 - 90 * int.Parse(tt1[11].ToString()) / int.Parse(tempuprange);
-                            if (float.Parse(tt1[11].ToString()) < int.Parse(templowrang) | float.Parse(tt1[11].ToString()) > int.Parse(tempuprange))
-                            {
-                                temp1pic.BackColor = Color.Yellow;
-                                num3++;
-                            }
-                            Humidity1.Height = 90 - 90 * int.Parse(tt1[12].ToString()) / int.Parse(humidityuprange);
-                            if (float.Parse(tt1[12].ToString()) < int.Parse(humiditylowrang) | float.Parse(tt1[12].ToString()) > int.Parse(humidityuprange))
-                            {
-                                humiditi1pic.BackColor = Color.Yellow;
-                                num3++;
-                            }
-                            if (q == "f")
-                            {
-                                label13.Text += String.Format("{0}°F \r\n", (int.Parse(tt1[11].ToString()) * 9 / 5 + 32).ToString());
-                            }
-                            else
-                            {
-                                label13.Text += String.Format("{0}°C \r\n", tt1[11]);
-                            }
-                            label14.Text = String.Format("{0}%\r\n", tt1[12]);
-                        }
-                        else
-                        {
-                            temp1.BackColor = Color.LightGray;
-                            Humidity1.BackColor = Color.LightGray;
-                            label13.Text = "N/A";
-                            label14.Text = "N/A";
-                        }
-                        if (tt1[7].ToString() != "0" & tt1[7].ToString() != "N/A" & devicetype1 == "N/A")
-                        {
-                            temp2pic.BackColor = Color.Green;
-                            humiditi2pic.BackColor = Color.Green;
-                            temp2.Height = 85 - 85 * int.Parse(tt1[6].ToString()) / int.Parse(tempuprange1);
-                            if (float.Parse(tt1[6].ToString()) < int.Parse(templowrang1) | float.Parse(tt1[6].ToString()) > int.Parse(tempuprange1))
-                            {
-                                temp2pic.BackColor = Color.Yellow;
-                                num3++;
-                            }
-                            Humidity2.Height = 85 - 85 * int.Parse(tt1[7].ToString()) / int.Parse(humidityuprange1);
-                            if (float.Parse(tt1[7].ToString()) < int.Parse(humiditylowrang1) | float.Parse(tt1[7].ToString()) > int.Parse(humidityuprange1))
-                            {
-                                humiditi2pic.BackColor = Color.Yellow;
-                                num3++;
-                            }
-                            if (q == "f")
-                            {
-                                label6.Text += String.Format("{0}°F \r\n", (int.Parse(tt1[6].ToString()) * 9 / 5 + 32).ToString());
-                            }
-                            else
-                            {
-                                label6.Text += String.Format("{0}°C \r\n", tt1[6]);
-                            }
-                            label7.Text = String.Format("{0}%\r\n", tt1[7]);
-                        }
-                        else if (devicetype1 != "N/A")
-                        {
-                            temp2pic.BackColor = Color.Green;
-                            humiditi2pic.BackColor = Color.Green;
-                            temp2.Height = 85 - 85 * int.Parse(tempstmp) / int.Parse(tempuprange1);
-                            if (float.Parse(tempstmp) < int.Parse(templowrang1) | float.Parse(tempstmp) > int.Parse(tempuprange1))
-                            {
-                                temp2pic.BackColor = Color.Yellow;
-                                num3++;
-                            }
-                            Humidity2.Height = 85 - 85 * int.Parse(humistmp) / int.Parse(humidityuprange1);
-                            if (float.Parse(humistmp) < int.Parse(humiditylowrang1) | float.Parse(humistmp) > int.Parse(humidityuprange1))
-                            {
-                                humiditi2pic.BackColor = Color.Yellow;
-                                num3++;
-                            }
-                            if (q == "f")
-                            {
-                                label6.Text += String.Format("{0}°F \r\n", (int.Parse(tempstmp) * 9 / 5 + 32).ToString());
-                            }
-                            else
-                            {
-                                label6.Text += String.Format("{0}°C \r\n", tempstmp);
-                            }
-                            label7.Text = String.Format("{0}%\r\n", humistmp);
-                        }
-                        else
-                        {
-                            temp2.BackColor = Color.LightGray;
-                            Humidity2.BackColor = Color.LightGray;
-                            // On a load node, a missing second sensor clears the labels to empty
-                            // instead of showing "N/A".
-                            label6.Text = "";
-                            label7.Text = "";
-                        }
-                        //main line
-                        if (tt1[8].ToString() != "N/A")
-                        {
-                            totalCurrent1.Text = (float.Parse(tt1[8].ToString()) / 100).ToString() + " A";
-                            if (pducurrent[0] != "N/A" & pducurrent[1] != "N/A")
-                            {
-                                TotalCurrent1image.Height = 85 - 85 * int.Parse(tt1[8].ToString()) / (int.Parse(tt1[1].ToString()) * 10);
-                                // This check compares the raw reading against the raw tt1
-                                // thresholds times 10, not the truncated pducurrent values.
-                                // Reaching the threshold exactly already counts. For example, a
-                                // threshold of 16 is reached by a reading of 160.
-                                if (!(int.Parse(tt1[8].ToString()) < int.Parse(tt1[0].ToString()) * 10))
-                                {
-                                    pictureBox10.BackColor = Color.Yellow;
-                                    num3++;
-                                    if (!(int.Parse(tt1[8].ToString()) < int.Parse(tt1[1].ToString()) * 10))
-                                    {
-                                        num4++;
-                                        pictureBox10.BackColor = Color.Red;
-                                    }
-                                }
-                            }
-                            else
-                            {
-                                //ATS
-                                if (pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", parentip) != "N/A")
-                                {
-                                    phase2.Visible = false;
-                                    phase3.Visible = false;
-                                    totalCurrent2.Visible = false;
-                                    totalCurrent3.Visible = false;
-                                    TotalCurrent2image.Visible = false;
-                                    TotalCurrent3image.Visible = false;
-                                    pictureBox11.Visible = false;
-                                    pictureBox12.Visible = false;
-                                    phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", parentip)) / 10).ToString(), (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", parentip)) / 10).ToString());
-                                    // The same left-to-right integer scaling as in the device
-                                    // view. The nominal OID is fetched again on each use.
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(tt1[8].ToString()) / int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", parentip)) / 10;
-                                    if (int.Parse(tt1[8].ToString()) > int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", parentip)) * 10)
-                                    {
-                                        pictureBox10.BackColor = Color.Yellow;
-                                        num3++;
-                                        if (float.Parse(tt1[8].ToString()) > int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", parentip)) * 10)
-                                        {
-                                            pictureBox10.BackColor = Color.Red;
-                                            num4++;
-                                        }
-                                    }
-                                }
-                                else if (kwcurrent != "N/A")
-                                {
-                                    phase2.Visible = false;
-                                    phase3.Visible = false;
-                                    totalCurrent2.Visible = false;
-                                    totalCurrent3.Visible = false;
-                                    TotalCurrent2image.Visible = false;
-                                    TotalCurrent3image.Visible = false;
-                                    pictureBox11.Visible = false;
-                                    pictureBox12.Visible = false;
-                                    phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
-                                    totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
-                                    if (allstotalCurrent * 10 > int.Parse(kwcurrent))
-                                    {
-                                        pictureBox10.BackColor = Color.Yellow;
-                                        num3++;
-                                        if (allstotalCurrent * 10 > int.Parse(kwcurrent1))
-                                        {
-                                            pictureBox10.BackColor = Color.Red;
-                                            num4++;
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                        else if (kwcurrent != "N/A")
-                        {
-                            phase2.Visible = false;
-                            phase3.Visible = false;
-                            totalCurrent2.Visible = false;
-                            totalCurrent3.Visible = false;
-                            TotalCurrent2image.Visible = false;
-                            TotalCurrent3image.Visible = false;
-                            pictureBox11.Visible = false;
-                            pictureBox12.Visible = false;
-                            phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
-                            totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
-                            if (allstotalCurrent * 10 > int.Parse(kwcurrent))
-                            {
-                                pictureBox10.BackColor = Color.Yellow;
-                                num3++;
-                                if (allstotalCurrent * 10 > int.Parse(kwcurrent1))
-                                {
-                                    num4++;
-                                    pictureBox10.BackColor = Color.Red;
-                                }
-                            }
-                        }
-                        else
-                        {
-                            totalCurrent1.Text = "N/A";
-                        }
-                        // phase 2
-                        if (tt1[9].ToString() != "N/A")
-                        {
-                            totalCurrent2.Text = (float.Parse(tt1[9].ToString()) / 10).ToString() + " A";
-                            TotalCurrent2image.Height = 85 - 85 * int.Parse(tt1[9].ToString()) / int.Parse(tt1[3].ToString());
-                            if (float.Parse(tt1[9].ToString()) > int.Parse(tt1[2].ToString()))
-                            {
-                                pictureBox11.BackColor = Color.Yellow;
-                                num3++;
-                                if (float.Parse(tt1[9].ToString()) > int.Parse(tt1[3].ToString()))
-                                {
-                                    pictureBox11.BackColor = Color.Red;
-                                    num4++;
-                                }
-                            }
-                        }
-                        else
-                        {
-                            totalCurrent2.Text = "N/A";
-                        }
-                        // phase 3
-                        if (tt1[10].ToString() != "N/A")
-                        {
-                            totalCurrent3.Text = (float.Parse(tt1[10].ToString()) / 10).ToString() + " A";
-                            TotalCurrent3image.Height = 85 - 85 * int.Parse(tt1[10].ToString()) / int.Parse(tt1[5].ToString());
-                            if (float.Parse(tt1[10].ToString()) > int.Parse(tt1[4].ToString()))
-                            {
-                                pictureBox12.BackColor = Color.Yellow;
-                                num3++;
-                                if (float.Parse(tt1[10].ToString()) > int.Parse(tt1[5].ToString()))
-                                {
-                                    pictureBox12.BackColor = Color.Red;
-                                    num4++;
-                                }
-                            }
-                        }
-                        else
-                        {
-                            totalCurrent3.Text = "N/A";
-                        }
-                        //ATS
-                        string atsmodel = pduadd(".1.3.6.1.4.1.17420.1.2.10.7.0", parentip);
-                        if (atsmodel != "N/A")
-                        {
-                            string atsmodelnumber = pduadd(".1.3.6.1.4.1.17420.1.2.10.8.0", parentip);
-                            phase2.Visible = false;
-                            phase3.Visible = false;
-                            totalCurrent2.Visible = false;
-                            totalCurrent3.Visible = false;
-                            TotalCurrent2image.Visible = false;
-                            TotalCurrent3image.Visible = false;
-                            pictureBox11.Visible = false;
-                            pictureBox12.Visible = false;
-                            label43.Visible = true;
-                            atsinfoname.Visible = true;
-                            atsinfo.Visible = true;
-                            pictureBox19.Visible = true;
-                            deviceinfo.Text = "";
-                            phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.10.5.0", parentip)) / 10).ToString(), (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.10.6.0", parentip)) / 10).ToString());
-                            deviceinfo.Text = String.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}",
-                                atsmodel, atsmodelnumber, newinfo[3].ToString(), newinfo[4].ToString(),
-                                newinfo[6].ToString(), newinfo[5].ToString(), newinfo[7].ToString());
-                            string atsstatus = pduadd(".1.3.6.1.4.1.17420.1.2.10.1.0", parentip);
-                            char[] atsstate = atsstatus.ToCharArray();
-                            if (atsstate[2] == '1')
-                            {
-                                atsinfo.Text = String.Format(" {0}\n\n{1}", "ATS-A(Active)", "ATS-B(Standby)");
-                            }
-                            else
-                            {
-                                atsinfo.Text = String.Format(" {0}\n\n{1}", "ATS-A(Standby)", "ATS-B(Active)");
-                            }
-                        }
-                        // The same tt1 entry 13 as in the device view, stored for other handlers.
-                        mac = tt1[13].ToString();
-                        ((UdpTransport)target).Dispose();
-                        // Unlike the device view, these labels are refreshed only when the load
-                        // view was read successfully.
-                        warninglable.Text = num3.ToString();
-                        criticallable.Text = num4.ToString();
-                    }
-                }
-            }
-            }
-            catch(Exception ex)
-            {
-                // Every parse failure, bad index or SNMP exception in the method lands here, so
-                // the panels keep whatever was written before the failing step and the rest of the
-                // refresh is skipped for this selection.
+
+
+           
                 MessageBox.Show(ex.ToString());
             }
         }
-    }
 
+        private void timer1_Tick(object sender, EventArgs e)
+        {
+            string label = pduadd2("1.3.6.1.2.1.1.1.0", deviceid);
+            if (deviceid != ""&label!="N/A"&label!="iperror")
+            {
+                ParameterizedThreadStart paraStart = new ParameterizedThreadStart(pduinfothread);
+                threadpduinfo = new Thread(paraStart);
+                threadpduinfo.Start(deviceid);
+            }
+        }
+
+
+        private void addDeviceToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            timer1.Enabled = false;
+            timer2.Enabled = false;
+            deviceadddevice deviceadddevice = new deviceadddevice();
+            deviceadddevice.TopLevel = true;
+            deviceadddevice.Show();
+            deviceadddevice.FormClosed += new FormClosedEventHandler(form1_Load);
+        }
+
+        private void notifyIcon1_MouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            if (WindowState == FormWindowState.Minimized)
+            {
+                Show();
+                WindowState = FormWindowState.Normal;
+            }
+            Activate();
+            Focus();
+        }
+
+        private void exportDevicePowerInfoToolStripMenuItem_Click(object sender, EventArgs e)
+        { 
+
+            importpowerinfo importpowerinfo = new importpowerinfo();
+            importpowerinfo.TopLevel = true;
+            importpowerinfo.Show();
+               
+         
+        }
+
+
+        private void exportPerOutletDataLogToCSVToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            importdatalog importdatalog = new importdatalog();
+            importdatalog.TopLevel = true;
+            importdatalog.Show();
+
+        }
+
+        private void exportEventsToCSVToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            importevent importevent = new importevent();
+            importevent.TopLevel = true;
+            importevent.Show();
+
+        }
+
+        private void exportGroupCurrentSummaryToCSVToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            importgroupcurrent importgroupcurrent = new importgroupcurrent();
+            importgroupcurrent.TopLevel = true;
+            importgroupcurrent.Show();
+
+        }
+
+        private void removeDataLogRecordsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            removedlr removedlr = new removedlr();
+            removedlr.TopLevel = true;
+            removedlr.Show();
+
+        }
+
+        private void removeEventRecordsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            removeer removeer = new removeer();
+            removeer.TopLevel = true;
+            removeer.Show();
+
+        }
+
+        private void removeGroupCurrentSummaryToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            removegcs removegcs = new removegcs();
+            removegcs.TopLevel = true;
+            removegcs.Show();
+        }
+
+        private void userListToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            userlist userlist = new userlist();
+            userlist.TopLevel = true;
+            userlist.Show();
+        }
+
+        private void serviceControlToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            servicecontrol servicecontrol= new servicecontrol();
+            servicecontrol.TopLevel = true;
+            servicecontrol.Show();
+            servicecontrol.FormClosed += new FormClosedEventHandler(form1_Load);
+        }
+
+        private void databaseSettingToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            databassetting databassetting = new databassetting();
+            databassetting.TopLevel = true;
+            databassetting.Show();
+
+        }
+
+        private void scanSubnetToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            timer1.Enabled = false;
+            timer2.Enabled = false;
+            scansubnet scansubnet = new scansubnet();
+            scansubnet.TopLevel = true;
+            scansubnet.Show();
+            scansubnet.FormClosed += new FormClosedEventHandler(form1_Load);
+        }
+
+        private void generalSettingToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            generalsetting generalsetting = new generalsetting();
+            generalsetting.TopLevel = true;
+            generalsetting.Show();
+            generalsetting.FormClosed += new FormClosedEventHandler(form1_Load);
+        }
+    }
 }
