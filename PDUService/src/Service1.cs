@@ -131,15 +131,6 @@ namespace PDUService
 
                 System.Data.OleDb.OleDbDataReader dr = ecmd.ExecuteReader();
 
-                System.Data.DataTable st = new System.Data.DataTable();
-                int m = dr.FieldCount;
-
-                for (int j = 0; j < m; j++)
-                {
-                    string fieldname = dr.GetName(j);
-                    st.Columns.Add(fieldname);
-
-                }
                 while (dr.Read())
                 {
 
@@ -149,38 +140,35 @@ namespace PDUService
                     snmprefreshperiod = int.Parse(dr[0].ToString()) * 60000;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                Exception ea = e;
             }
 
             try
             {
                 // Only local variables refer to these timers. Nothing here keeps them after
                 // OnStart returns, and OnStop does not stop them.
-                System.Timers.Timer myTimer = new System.Timers.Timer();
-                myTimer.Elapsed += new ElapsedEventHandler(pdustar);
-                myTimer.Interval = snmprefreshperiod;
-                myTimer.Start();
+                System.Timers.Timer logtimer = new System.Timers.Timer();
+                logtimer.Elapsed += new ElapsedEventHandler(logtimer_Elapsed);
+                logtimer.Interval = snmprefreshperiod;
+                logtimer.Start();
             }
             catch (Exception e)
             {
-                Exception ea = e;
-                oLog.WriteEntry(ea.ToString());
+                oLog.WriteEntry(e.ToString());
             }
             try
             {
-                System.Timers.Timer myTimer2 = new System.Timers.Timer();
-                myTimer2.Elapsed += new ElapsedEventHandler(pdustar2);
+                System.Timers.Timer alarmtimer = new System.Timers.Timer();
+                alarmtimer.Elapsed += new ElapsedEventHandler(alarmtimer_Elapsed);
                 // The alert pass runs every 12000 ms, that is, 12 s, independent of the configured
                 // logging period.
-                myTimer2.Interval = 12000;
-                myTimer2.Start();
+                alarmtimer.Interval = 12000;
+                alarmtimer.Start();
             }
             catch (Exception e)
             {
-                Exception ea = e;
-                oLog.WriteEntry(ea.ToString());
+                oLog.WriteEntry(e.ToString());
             }
         }
 
@@ -188,7 +176,7 @@ namespace PDUService
         /// Runs on each logging-period tick. It starts the per-device loadapp threads and the
         /// group-total pass in parallel, and neither waits for the other.
         /// </summary>
-        private void pdustar(object sender, ElapsedEventArgs e)
+        private void logtimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             System.Threading.ThreadStart childref = new System.Threading.ThreadStart(loadallip);
             Thread childthread = new Thread(childref);
@@ -202,7 +190,7 @@ namespace PDUService
         /// Runs on each 12 s tick. It seeds the state maps for every device in active groups,
         /// probes each device, and hands it to its own sendemail thread.
         /// </summary>
-        private void pdustar2(object sender, ElapsedEventArgs e)
+        private void alarmtimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             int ll = 1;
             string groupname = "";
@@ -225,19 +213,9 @@ namespace PDUService
                 System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
 
 
-                System.Data.DataTable st = new System.Data.DataTable();
-                int m = dr.FieldCount;
-
-                for (int j = 0; j < m; j++)
-                {
-                    string fieldname = dr.GetName(j);
-                    st.Columns.Add(fieldname);
-
-                }
                 while (dr.Read())
                 {
 
-                    string[] s = new string[m];
 
 
                     groupname = dr[0].ToString();
@@ -257,7 +235,7 @@ namespace PDUService
                             // The device list is comma separated with no trimming, so spaces
                             // around commas stay part of the address that is passed to SNMP.
                             arraydevicename = stringdevicename.Split(',');
-                            int buyong = 0;
+                            int position = 0;
                             foreach (string strdevicename in arraydevicename)
                             {
                                 string ip = strdevicename;
@@ -334,15 +312,14 @@ namespace PDUService
                                     // The argument packs four comma-separated values: address,
                                     // group counter, position within the group, and running device
                                     // counter. sendemail uses only the first one.
-                                    thread.Start("" + ip + "," + mm + "," + buyong + "," + ll);
+                                    thread.Start("" + ip + "," + mm + "," + position + "," + ll);
                                 }
-                                catch (Exception ez)
+                                catch (Exception)
                                 {
-                                    Exception iss = ez;
                                 }
-                                // buyong restarts at 0 for each group row. ll keeps counting
+                                // position restarts at 0 for each group row. ll keeps counting
                                 // across all groups within one tick.
-                                buyong = buyong + 1;
+                                position = position + 1;
                                 ll = ll + 1;
 
                             }
@@ -357,9 +334,8 @@ namespace PDUService
                 cmd.Dispose();
                 conn.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                Exception ez = ex;
             }
         }
 
@@ -381,9 +357,9 @@ namespace PDUService
             string smtpmail1 = "";
             string smtpmail2 = "";
             string smtpmail3 = "";
-            string tempover = o.ToString();
-            string[] tempover1 = tempover.Split(',');
-            string ppdu = tempover1[0];
+            string argument = o.ToString();
+            string[] arguments = argument.Split(',');
+            string ppdu = arguments[0];
 
             // GET STMP SETTUP AND EMAIL 
             OleDbConnection conn = new OleDbConnection();
@@ -402,15 +378,6 @@ namespace PDUService
 
 
 
-                System.Data.DataTable st = new System.Data.DataTable();
-                int m = dr.FieldCount;
-
-                for (int j = 0; j < m; j++)
-                {
-                    string fieldname = dr.GetName(j);
-                    st.Columns.Add(fieldname);
-
-                }
 
                 // If several stmp rows have both a server and a sender, the last of them wins.
                 // Rows missing either value are ignored, and the settings stay empty, which
@@ -429,9 +396,8 @@ namespace PDUService
                     }
                 }
             }
-            catch (Exception ez)
+            catch (Exception)
             {
-                Exception iss = ez;
             }
             conn.Close();
 
@@ -459,51 +425,51 @@ namespace PDUService
                 string temperaturelow = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", ppdu);
                 string temperaturehigh = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", ppdu);
                 string Humiditylow = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", ppdu);
-                string Humiditihigh = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", ppdu);
-                string ACcurentlow = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", ppdu);
-                string ACcurenthigh = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", ppdu);
-                string DCcurentlow = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", ppdu);
-                string DCcurenthigh = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", ppdu);
-                string overload = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", ppdu);
-                string warning = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", ppdu);
+                string Humidityhigh = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", ppdu);
+                string temperature2low = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", ppdu);
+                string temperature2high = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", ppdu);
+                string humidity2low = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", ppdu);
+                string humidity2high = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", ppdu);
+                string warning = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", ppdu);
+                string overload = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", ppdu);
                 // The slots are indexed as follows. 0–5 hold six threshold readings that are later
-                // scaled into i_lowrr. 6–7 feed the second sensor block. 8–10 are compared against
-                // i_lowrr pairs. 11–12 feed the first temperature and humidity block.
-                string[] sssss = new string[13];
+                // scaled into scaledlimits. 6–7 feed the second sensor block. 8–10 are compared against
+                // scaledlimits pairs. 11–12 feed the first temperature and humidity block.
+                string[] readings = new string[13];
 
 
 
-                sssss[0] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.7.0", ppdu);
-                sssss[1] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.7.0", ppdu);
-                sssss[2] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.8.0", ppdu);
-                sssss[3] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.8.0", ppdu);
-                sssss[4] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.9.0", ppdu);
-                sssss[5] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.9.0", ppdu);
-                sssss[6] = pduadd(".1.3.6.1.4.1.17420.1.2.7.1.0", ppdu);
-                sssss[7] = pduadd(".1.3.6.1.4.1.17420.1.2.8.1.0", ppdu);
+                readings[0] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.7.0", ppdu);
+                readings[1] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.7.0", ppdu);
+                readings[2] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.8.0", ppdu);
+                readings[3] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.8.0", ppdu);
+                readings[4] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.9.0", ppdu);
+                readings[5] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.9.0", ppdu);
+                readings[6] = pduadd(".1.3.6.1.4.1.17420.1.2.7.1.0", ppdu);
+                readings[7] = pduadd(".1.3.6.1.4.1.17420.1.2.8.1.0", ppdu);
 
-                sssss[8] = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ppdu);
-                sssss[9] = pduadd(".1.3.6.1.4.1.17420.1.3.17.0", ppdu);
-                sssss[10] = pduadd(".1.3.6.1.4.1.17420.1.3.27.0", ppdu);
+                readings[8] = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ppdu);
+                readings[9] = pduadd(".1.3.6.1.4.1.17420.1.3.17.0", ppdu);
+                readings[10] = pduadd(".1.3.6.1.4.1.17420.1.3.27.0", ppdu);
 
-                sssss[11] = pduadd(".1.3.6.1.4.1.17420.1.2.7.0", ppdu);
-                sssss[12] = pduadd(".1.3.6.1.4.1.17420.1.2.8.0", ppdu);
+                readings[11] = pduadd(".1.3.6.1.4.1.17420.1.2.7.0", ppdu);
+                readings[12] = pduadd(".1.3.6.1.4.1.17420.1.2.8.0", ppdu);
 
-                string maxHumidity = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", ppdu);
-                string minHumidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", ppdu);
+                string temperature2 = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", ppdu);
+                string humidity2 = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", ppdu);
 
 
                 // Slot 12 decides whether the sensor is present. A value of "0" is treated like an
                 // absent sensor, so a real reading of exactly 0 skips these checks. Slot 11 and the
                 // four thresholds must be available too, or nothing is parsed.
-                if (sssss[12].ToString() != "0" & sssss[12].ToString() != "N/A" & sssss[12].ToString() != "iperror" & sssss[11].ToString() != "N/A" & sssss[11].ToString() != "iperror"
-                    & temperaturelow != "N/A" & temperaturelow != "iperror" & temperaturehigh != "N/A" & temperaturehigh != "iperror" & Humiditylow != "N/A" & Humiditylow != "iperror" & Humiditihigh != "N/A" & Humiditihigh != "iperror")
+                if (readings[12] != "0" & readings[12] != "N/A" & readings[12] != "iperror" & readings[11] != "N/A" & readings[11] != "iperror"
+                    & temperaturelow != "N/A" & temperaturelow != "iperror" & temperaturehigh != "N/A" & temperaturehigh != "iperror" & Humiditylow != "N/A" & Humiditylow != "iperror" & Humidityhigh != "N/A" & Humidityhigh != "iperror")
                 {
                     // The outer test is the union of the two inner tests. A value inside the range
                     // takes the else branch and may clear a previous alert.
-                    if (float.Parse(sssss[11].ToString()) < int.Parse(temperaturelow) | float.Parse(sssss[11].ToString()) > int.Parse(temperaturehigh))
+                    if (float.Parse(readings[11]) < int.Parse(temperaturelow) | float.Parse(readings[11]) > int.Parse(temperaturehigh))
                     {
-                        if (float.Parse(sssss[11].ToString()) < int.Parse(temperaturelow))
+                        if (float.Parse(readings[11]) < int.Parse(temperaturelow))
                         {
                             if (eventtemp[ppdu] != "lower")
                             {
@@ -512,7 +478,7 @@ namespace PDUService
                                 eventtemp[ppdu] = "lower";
                             }
                         }
-                        if (float.Parse(sssss[11].ToString()) > int.Parse(temperaturehigh))
+                        if (float.Parse(readings[11]) > int.Parse(temperaturehigh))
                         {
                             if (eventtemp[ppdu] != "upper")
                             {
@@ -534,10 +500,10 @@ namespace PDUService
                         }
                     }
 
-                    //Humudity
-                    if (float.Parse(sssss[12].ToString()) < int.Parse(Humiditylow) | float.Parse(sssss[12].ToString()) > int.Parse(Humiditihigh))
+                    // Humidity
+                    if (float.Parse(readings[12]) < int.Parse(Humiditylow) | float.Parse(readings[12]) > int.Parse(Humidityhigh))
                     {
-                        if (float.Parse(sssss[12].ToString()) < int.Parse(Humiditylow))
+                        if (float.Parse(readings[12]) < int.Parse(Humiditylow))
                         {
                             if (eventhumidity[ppdu] != "lower")
                             {
@@ -546,7 +512,7 @@ namespace PDUService
                                 eventhumidity[ppdu] = "lower";
                             }
                         }
-                        if (float.Parse(sssss[12].ToString()) > int.Parse(Humiditihigh))
+                        if (float.Parse(readings[12]) > int.Parse(Humidityhigh))
                         {
                             if (eventhumidity[ppdu] != "upper")
                             {
@@ -567,17 +533,17 @@ namespace PDUService
                     }
 
                 }
-                // This block is gated on minHumidity, and on maxHumidity and the four thresholds it
-                // parses. It shares eventtemp2 and eventhumidity2 with the sssss[6]/[7] block
+                // This block is gated on humidity2, and on temperature2 and the four thresholds it
+                // parses. It shares eventtemp2 and eventhumidity2 with the readings[6]/[7] block
                 // below. Whichever block runs later in the same call decides the stored state.
-                if (minHumidity != "N/A" & minHumidity != "0" & minHumidity != "iperror" & maxHumidity != "N/A" & maxHumidity != "iperror"
-                    & ACcurentlow != "N/A" & ACcurentlow != "iperror" & ACcurenthigh != "N/A" & ACcurenthigh != "iperror" & DCcurentlow != "N/A" & DCcurentlow != "iperror" & DCcurenthigh != "N/A" & DCcurenthigh != "iperror")
+                if (humidity2 != "N/A" & humidity2 != "0" & humidity2 != "iperror" & temperature2 != "N/A" & temperature2 != "iperror"
+                    & temperature2low != "N/A" & temperature2low != "iperror" & temperature2high != "N/A" & temperature2high != "iperror" & humidity2low != "N/A" & humidity2low != "iperror" & humidity2high != "N/A" & humidity2high != "iperror")
                 {
-                    // This block compares against the AC and DC current threshold strings, not the
-                    // temperature and humidity thresholds fetched above.
-                    if (float.Parse(maxHumidity) < int.Parse(ACcurentlow) | float.Parse(maxHumidity) > int.Parse(ACcurenthigh))
+                    // This block compares the second sensor's readings at their short OIDs with the
+                    // second sensor's thresholds, as the block below does at the full OIDs.
+                    if (float.Parse(temperature2) < int.Parse(temperature2low) | float.Parse(temperature2) > int.Parse(temperature2high))
                     {
-                        if (float.Parse(maxHumidity) < int.Parse(ACcurentlow))
+                        if (float.Parse(temperature2) < int.Parse(temperature2low))
                         {
                             if (eventtemp2[ppdu] != "lower")
                             {
@@ -586,7 +552,7 @@ namespace PDUService
                                 eventtemp2[ppdu] = "lower";
                             }
                         }
-                        if (float.Parse(maxHumidity) > int.Parse(ACcurenthigh))
+                        if (float.Parse(temperature2) > int.Parse(temperature2high))
                         {
                             if (eventtemp2[ppdu] != "upper")
                             {
@@ -606,10 +572,10 @@ namespace PDUService
                         }
                     }
 
-                    //Humudity
-                    if (float.Parse(minHumidity) < int.Parse(DCcurentlow) | float.Parse(minHumidity) > int.Parse(DCcurenthigh))
+                    // Humidity
+                    if (float.Parse(humidity2) < int.Parse(humidity2low) | float.Parse(humidity2) > int.Parse(humidity2high))
                     {
-                        if (float.Parse(minHumidity) < int.Parse(DCcurentlow))
+                        if (float.Parse(humidity2) < int.Parse(humidity2low))
                         {
                             if (eventhumidity2[ppdu] != "lower")
                             {
@@ -618,7 +584,7 @@ namespace PDUService
                                 eventhumidity2[ppdu] = "lower";
                             }
                         }
-                        if (float.Parse(minHumidity) > int.Parse(DCcurenthigh))
+                        if (float.Parse(humidity2) > int.Parse(humidity2high))
                         {
                             if (eventhumidity2[ppdu] != "upper")
                             {
@@ -642,12 +608,12 @@ namespace PDUService
 
                 // The second sensor block is gated on slot 7, slot 6 and the four thresholds it
                 // parses.
-                if (sssss[7].ToString() != "0" & sssss[7].ToString() != "N/A" & sssss[7].ToString() != "iperror" & sssss[6].ToString() != "N/A" & sssss[6].ToString() != "iperror"
-                    & ACcurentlow != "N/A" & ACcurentlow != "iperror" & ACcurenthigh != "N/A" & ACcurenthigh != "iperror" & DCcurentlow != "N/A" & DCcurentlow != "iperror" & DCcurenthigh != "N/A" & DCcurenthigh != "iperror")
+                if (readings[7] != "0" & readings[7] != "N/A" & readings[7] != "iperror" & readings[6] != "N/A" & readings[6] != "iperror"
+                    & temperature2low != "N/A" & temperature2low != "iperror" & temperature2high != "N/A" & temperature2high != "iperror" & humidity2low != "N/A" & humidity2low != "iperror" & humidity2high != "N/A" & humidity2high != "iperror")
                 {
-                    if (float.Parse(sssss[6].ToString()) < int.Parse(ACcurentlow) | float.Parse(sssss[6].ToString()) > int.Parse(ACcurenthigh))
+                    if (float.Parse(readings[6]) < int.Parse(temperature2low) | float.Parse(readings[6]) > int.Parse(temperature2high))
                     {
-                        if (float.Parse(sssss[6].ToString()) < int.Parse(ACcurentlow))
+                        if (float.Parse(readings[6]) < int.Parse(temperature2low))
                         {
                             if (eventtemp2[ppdu] != "lower")
                             {
@@ -656,7 +622,7 @@ namespace PDUService
                                 eventtemp2[ppdu] = "lower";
                             }
                         }
-                        if (float.Parse(sssss[6].ToString()) > int.Parse(ACcurenthigh))
+                        if (float.Parse(readings[6]) > int.Parse(temperature2high))
                         {
                             if (eventtemp2[ppdu] != "upper")
                             {
@@ -676,10 +642,10 @@ namespace PDUService
                         }
                     }
 
-                    //Humudity
-                    if (float.Parse(sssss[7].ToString()) < int.Parse(DCcurentlow) | float.Parse(sssss[7].ToString()) > int.Parse(DCcurenthigh))
+                    // Humidity
+                    if (float.Parse(readings[7]) < int.Parse(humidity2low) | float.Parse(readings[7]) > int.Parse(humidity2high))
                     {
-                        if (float.Parse(sssss[7].ToString()) < int.Parse(DCcurentlow))
+                        if (float.Parse(readings[7]) < int.Parse(humidity2low))
                         {
                             if (eventhumidity2[ppdu] != "lower")
                             {
@@ -688,7 +654,7 @@ namespace PDUService
                                 eventhumidity2[ppdu] = "lower";
                             }
                         }
-                        if (float.Parse(sssss[7].ToString()) > int.Parse(DCcurenthigh))
+                        if (float.Parse(readings[7]) > int.Parse(humidity2high))
                         {
                             if (eventhumidity2[ppdu] != "upper")
                             {
@@ -709,7 +675,7 @@ namespace PDUService
                     }
                 }
 
-                //ACcurent
+                // Phase currents
                 string curent = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ppdu);
                 float totalcurent = 0;
                 int overcurent = 0;
@@ -721,53 +687,53 @@ namespace PDUService
                 if (curent != "N/A" & curent != "iperror")
                 {
                     string[] iacphase = curent.Split(',');
-                    int ivalue = int.Parse(iacphase[0]);
-                    int[] ivalue2;
+                    int phases = int.Parse(iacphase[0]);
+                    int[] phasecurrents;
                     string[] acphase = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", ppdu).Split(',');
-                    ivalue = Math.Max(0, Math.Min(ivalue, acphase.Length));
-                    ivalue2 = new int[ivalue];
+                    phases = Math.Max(0, Math.Min(phases, acphase.Length));
+                    phasecurrents = new int[phases];
                     // y runs from 5 to count + 4, so y - 5 covers indices 0 through count - 1.
                     // Phase readings are in tenths. For example, "123,45" adds 12.3 + 4.5, giving
                     // a totalcurent of 16.8.
-                    for (int y = 5; y <= ivalue + 4; y++)
+                    for (int y = 5; y <= phases + 4; y++)
                     {
-                        // ivalue2 is an int array, so a skipped phase keeps its default 0. The
-                        // "N/A" and "iperror" tests on ivalue2[i] further down can never match.
-                        if (acphase[y - 5].ToString() != "N/A" & acphase[y - 5].ToString() != "iperror")
+                        // phasecurrents is an int array, so a skipped phase keeps its default 0. The
+                        // "N/A" and "iperror" tests on phasecurrents[i] further down can never match.
+                        if (acphase[y - 5] != "N/A" & acphase[y - 5] != "iperror")
                         {
-                            ivalue2[y - 5] = int.Parse(acphase[y - 5].ToString());
-                            totalcurent = totalcurent + float.Parse(acphase[y - 5].ToString()) / 10;
+                            phasecurrents[y - 5] = int.Parse(acphase[y - 5]);
+                            totalcurent = totalcurent + float.Parse(acphase[y - 5]) / 10;
                         }
                     }
                     overcurent = 0;
                     warncurent = 0;
                     normalcurent = 0;
-                    for (int i = 0; i < ivalue; i++)
+                    for (int i = 0; i < phases; i++)
                     {
                         // Per-phase threshold OIDs insert the 1-based phase number, for example
                         // .1.2.9.2.15.0 and .1.2.9.2.16.0 for the second phase.
-                        string i_overload = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1) + ".15.0", ppdu);
-                        string i_warning = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1) + ".16.0", ppdu);
+                        string i_warning = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1) + ".15.0", ppdu);
+                        string i_overload = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1) + ".16.0", ppdu);
 
-                        if (ivalue2[i].ToString() != "N/A" & ivalue2[i].ToString() != "iperror" & i_overload != "N/A" & i_warning != "N/A" & i_overload != "iperror" & i_warning != "iperror")
+                        if (phasecurrents[i].ToString() != "N/A" & phasecurrents[i].ToString() != "iperror" & i_warning != "N/A" & i_overload != "N/A" & i_warning != "iperror" & i_overload != "iperror")
                         {
 
                             // The .16 value is tested first. A phase above it counts toward
                             // overload, and a phase above only the .15 value counts toward
                             // warning.
-                            if (ivalue2[i] > int.Parse(i_warning))
+                            if (phasecurrents[i] > int.Parse(i_overload))
                             {
                                 overcurent = overcurent + 1;
                             }
-                            else if (ivalue2[i] > int.Parse(i_overload))
+                            else if (phasecurrents[i] > int.Parse(i_warning))
                             {
                                 warncurent = warncurent + 1;
                             }
                             else
                             {
                                 // A phase in range is counted only while the stored state is not
-                                // "normal". So normalcurent equals ivalue only during recovery,
-                                // and also when ivalue is 0.
+                                // "normal". So normalcurent equals phases only during recovery,
+                                // and also when phases is 0.
                                 if (eventpercurrent[ppdu] != "normal")
                                 {
                                     normalcurent = normalcurent + 1;
@@ -799,7 +765,7 @@ namespace PDUService
                             eventpercurrent[ppdu] = "warning";
                         }
                     }
-                    else if (normalcurent == ivalue)
+                    else if (normalcurent == phases)
                     {
                         if (eventpercurrent[ppdu] != "normal")
                         {
@@ -813,26 +779,26 @@ namespace PDUService
 
                 // Slots 0–7 are divided by 10 with integer division, which drops the fraction. For
                 // example, 157 becomes 15 and 9 becomes 0. Unavailable slots stay "N/A".
-                string[] i_lowrr = new string[8];
+                string[] scaledlimits = new string[8];
                 for (int i = 0; i <= 7; i++)
                 {
-                    i_lowrr[i] = "N/A";
-                    if (sssss[i].ToString() != "N/A" & sssss[i].ToString() != "iperror")
+                    scaledlimits[i] = "N/A";
+                    if (readings[i] != "N/A" & readings[i] != "iperror")
                     {
-                        i_lowrr[i] = (int.Parse(sssss[i].ToString()) / 10).ToString();
+                        scaledlimits[i] = (int.Parse(readings[i]) / 10).ToString();
                     }
                 }
 
-                if (sssss[8].ToString() != "N/A" & sssss[8].ToString() != "iperror")
+                if (readings[8] != "N/A" & readings[8] != "iperror")
                 {
-                    // Even slots of i_lowrr mark the warning limits and odd slots the overload
+                    // Even slots of scaledlimits mark the warning limits and odd slots the overload
                     // limits that answer; the pairs are 0/1 for slot 8, 2/3 for slot 9 and 4/5 for slot 10.
                     // Slot 8 is in hundredths and is compared with its raw limits in tenths times 10;
                     // slots 9 and 10 are in tenths like their raw limits.
-                    if (i_lowrr[0] != "N/A" & i_lowrr[0] != "iperror" & i_lowrr[1] != "N/A")
+                    if (scaledlimits[0] != "N/A" & scaledlimits[0] != "iperror" & scaledlimits[1] != "N/A")
                     {
 
-                        if (float.Parse(sssss[8].ToString()) > int.Parse(sssss[1].ToString()) * 10)
+                        if (float.Parse(readings[8]) > int.Parse(readings[1]) * 10)
                         {
                             if (eventcurrent[ppdu] != "overload")
                             {
@@ -842,7 +808,7 @@ namespace PDUService
                             }
 
                         }
-                        else if (float.Parse(sssss[8].ToString()) > int.Parse(sssss[0].ToString()) * 10)
+                        else if (float.Parse(readings[8]) > int.Parse(readings[0]) * 10)
                         {
                             if (eventcurrent[ppdu] != "warning")
                             {
@@ -863,16 +829,16 @@ namespace PDUService
                     }
                     else
                     {
-                        // This is the fallback when i_lowrr[0] is unavailable. The limits from
+                        // This is the fallback when scaledlimits[0] is unavailable. The limits from
                         // .12.x.10 are multiplied by 10 to match the tenths in slot 8, so a limit
                         // of 16 compares against a raw value of 160.
-                        string currentoverload = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", ppdu);
-                        string currentwarning = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", ppdu);
-                        if (currentwarning != "N/A" & currentwarning != "iperror" & currentoverload != "N/A" & currentoverload != "iperror")
+                        string currentwarning = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", ppdu);
+                        string currentoverload = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", ppdu);
+                        if (currentoverload != "N/A" & currentoverload != "iperror" & currentwarning != "N/A" & currentwarning != "iperror")
                         {
                             // The value from .12.2.10 is tested first and raises overload. The
                             // value from .12.1.10 raises warning.
-                            if (int.Parse(sssss[8].ToString()) > int.Parse(currentwarning) * 10)
+                            if (int.Parse(readings[8]) > int.Parse(currentoverload) * 10)
                             {
                                 if (eventcurrent[ppdu] != "overload")
                                 {
@@ -882,7 +848,7 @@ namespace PDUService
                                 }
 
                             }
-                            else if (int.Parse(sssss[8].ToString()) > int.Parse(currentoverload) * 10)
+                            else if (int.Parse(readings[8]) > int.Parse(currentwarning) * 10)
                             {
                                 if (eventcurrent[ppdu] != "warning")
                                 {
@@ -907,9 +873,9 @@ namespace PDUService
                             // 10 returns it to tenths. For example, 16.8 A becomes 168, which is
                             // compared against the .1.2.9.1.16.0 and .15.0 strings fetched at the
                             // top.
-                            if (overload != "N/A" & overload != "iperror" & warning != "N/A" & warning != "iperror")
+                            if (warning != "N/A" & warning != "iperror" & overload != "N/A" & overload != "iperror")
                             {
-                                if (totalcurent * 10 > int.Parse(warning))
+                                if (totalcurent * 10 > int.Parse(overload))
                                 {
                                     if (eventcurrent[ppdu] != "overload")
                                     {
@@ -919,7 +885,7 @@ namespace PDUService
                                     }
 
                                 }
-                                else if (totalcurent * 10 > int.Parse(overload))
+                                else if (totalcurent * 10 > int.Parse(warning))
                                 {
                                     if (eventcurrent[ppdu] != "warning")
                                     {
@@ -947,9 +913,9 @@ namespace PDUService
                 {
                     // When slot 8 is unavailable, the same total-current rule as above decides
                     // eventcurrent.
-                    if (overload != "N/A" & overload != "iperror" & warning != "N/A" & warning != "iperror")
+                    if (warning != "N/A" & warning != "iperror" & overload != "N/A" & overload != "iperror")
                     {
-                        if (totalcurent * 10 > int.Parse(warning))
+                        if (totalcurent * 10 > int.Parse(overload))
                         {
                             if (eventcurrent[ppdu] != "overload")
                             {
@@ -959,7 +925,7 @@ namespace PDUService
                             }
 
                         }
-                        else if (totalcurent * 10 > int.Parse(overload))
+                        else if (totalcurent * 10 > int.Parse(warning))
                         {
                             if (eventcurrent[ppdu] != "warning")
                             {
@@ -985,9 +951,9 @@ namespace PDUService
                 // Slots 8, 9 and 10 all write the single eventcurrent state in sequence. When they
                 // disagree, the last available one sets the stored state, and the others may each
                 // send a mail on the way.
-                if (sssss[9].ToString() != "N/A" & sssss[9].ToString() != "iperror" & i_lowrr[2] != "N/A" & i_lowrr[3] != "N/A")
+                if (readings[9] != "N/A" & readings[9] != "iperror" & scaledlimits[2] != "N/A" & scaledlimits[3] != "N/A")
                 {
-                    if (float.Parse(sssss[9].ToString()) > int.Parse(sssss[3].ToString()))
+                    if (float.Parse(readings[9]) > int.Parse(readings[3]))
                     {
                         if (eventcurrent[ppdu] != "overload")
                         {
@@ -997,7 +963,7 @@ namespace PDUService
                         }
 
                     }
-                    else if (float.Parse(sssss[9].ToString()) > int.Parse(sssss[2].ToString()))
+                    else if (float.Parse(readings[9]) > int.Parse(readings[2]))
                     {
                         if (eventcurrent[ppdu] != "warning")
                         {
@@ -1017,9 +983,9 @@ namespace PDUService
                         }
                     }
                 }
-                if (sssss[10].ToString() != "N/A" & sssss[10].ToString() != "iperror" & i_lowrr[4] != "N/A" & i_lowrr[5] != "N/A")
+                if (readings[10] != "N/A" & readings[10] != "iperror" & scaledlimits[4] != "N/A" & scaledlimits[5] != "N/A")
                 {
-                    if (float.Parse(sssss[10].ToString()) > int.Parse(sssss[5].ToString()))
+                    if (float.Parse(readings[10]) > int.Parse(readings[5]))
                     {
                         if (eventcurrent[ppdu] != "overload")
                         {
@@ -1029,7 +995,7 @@ namespace PDUService
                         }
 
                     }
-                    else if (float.Parse(sssss[10].ToString()) > int.Parse(sssss[4].ToString()))
+                    else if (float.Parse(readings[10]) > int.Parse(readings[4]))
                     {
                         if (eventcurrent[ppdu] != "warning")
                         {
@@ -1050,9 +1016,9 @@ namespace PDUService
                 }
 
 
-                int iiee = 0;
-                int jjff = 0;
-                int kkgg = 0;
+                int warninlets = 0;
+                int overinlets = 0;
+                int normalinlets = 0;
 
 
                 // Inlet checks run only when .2.2.9.1 answers. They probe inlets 1 to 12; the
@@ -1061,9 +1027,9 @@ namespace PDUService
 
                 if (spduinfo != "N/A" & spduinfo != "iperror")
                 {
-                    iiee = 0;
-                    jjff = 0;
-                    kkgg = 0;
+                    warninlets = 0;
+                    overinlets = 0;
+                    normalinlets = 0;
                     int inlets = 0;
 
                     for (int i = 1; i <= 12; i++)
@@ -1071,23 +1037,23 @@ namespace PDUService
 
                         string InletsCurrent = pduadd(".1.3.6.1.4.1.17420.2.3." + i.ToString() + ".2", ppdu);
 
-                        string InletsCurrenthighalarm = pduadd(".1.3.6.1.4.1.17420.2.2.10." + i.ToString(), ppdu);
+                        string InletsCurrentwarning = pduadd(".1.3.6.1.4.1.17420.2.2.10." + i.ToString(), ppdu);
 
-                        string InletsCurrentlowalarm = pduadd(".1.3.6.1.4.1.17420.2.2.11." + i.ToString(), ppdu);
-                        if (InletsCurrent != "N/A" & InletsCurrent != "iperror" & InletsCurrenthighalarm != "N/A" & InletsCurrentlowalarm != "N/A" & InletsCurrenthighalarm != "iperror" & InletsCurrentlowalarm != "iperror")
+                        string InletsCurrentoverload = pduadd(".1.3.6.1.4.1.17420.2.2.11." + i.ToString(), ppdu);
+                        if (InletsCurrent != "N/A" & InletsCurrent != "iperror" & InletsCurrentwarning != "N/A" & InletsCurrentoverload != "N/A" & InletsCurrentwarning != "iperror" & InletsCurrentoverload != "iperror")
                         {
                             inlets = inlets + 1;
 
                             // Readings are divided by 10 before comparison. The .2.2.11 value is
                             // tested first and counts toward overload, and the .2.2.10 value
                             // counts toward warning.
-                            if ((float.Parse(InletsCurrent) / 10) > int.Parse(InletsCurrentlowalarm))
+                            if ((float.Parse(InletsCurrent) / 10) > int.Parse(InletsCurrentoverload))
                             {
-                                jjff = jjff + 1;
+                                overinlets = overinlets + 1;
                             }
-                            else if ((float.Parse(InletsCurrent) / 10) > int.Parse(InletsCurrenthighalarm))
+                            else if ((float.Parse(InletsCurrent) / 10) > int.Parse(InletsCurrentwarning))
                             {
-                                iiee = iiee + 1;
+                                warninlets = warninlets + 1;
                             }
                             else
                             {
@@ -1095,7 +1061,7 @@ namespace PDUService
                                 // not "normal".
                                 if (eventpercurrent[ppdu] != "normal")
                                 {
-                                    kkgg = kkgg + 1;
+                                    normalinlets = normalinlets + 1;
                                 }
                             }
 
@@ -1106,7 +1072,7 @@ namespace PDUService
 
                     // These inlet results write eventpercurrent, the same state as the phase
                     // checks above, so the two checks can overwrite each other within one call.
-                    if (jjff != 0)
+                    if (overinlets != 0)
                     {
                         if (eventpercurrent[ppdu] != "overload")
                         {
@@ -1115,7 +1081,7 @@ namespace PDUService
                             eventpercurrent[ppdu] = "overload";
                         }
                     }
-                    else if (iiee != 0)
+                    else if (warninlets != 0)
                     {
                         if (eventpercurrent[ppdu] != "warning")
                         {
@@ -1124,7 +1090,7 @@ namespace PDUService
                             eventpercurrent[ppdu] = "warning";
                         }
                     }
-                    else if (kkgg == inlets)
+                    else if (normalinlets == inlets)
                     {
                         if (eventpercurrent[ppdu] != "normal")
                         {
@@ -1199,9 +1165,8 @@ namespace PDUService
                     // failed mail is not retried for the same state.
                     smtp.Send(message);
                 }
-                catch (Exception ez)
+                catch (Exception)
                 {
-                    Exception iss = ez;
                 }
             }
         }
@@ -1224,22 +1189,12 @@ namespace PDUService
                 cmd.CommandText = "SELECT groupname,devicename FROM userinfo where statu = '1'";
                 System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
 
-                System.Data.DataTable st = new System.Data.DataTable();
-                int m = dr.FieldCount;
-
-                for (int j = 0; j < m; j++)
-                {
-                    string fieldname = dr.GetName(j);
-                    st.Columns.Add(fieldname);
-
-                }
 
 
 
                 while (dr.Read())
                 {
 
-                    string[] s = new string[m];
 
 
 
@@ -1281,9 +1236,8 @@ namespace PDUService
                 cmd.Dispose();
                 conn.Close();
             }
-            catch (Exception ez)
+            catch (Exception)
             {
-                Exception ea = ez;
             }
         }
 
@@ -1305,19 +1259,10 @@ namespace PDUService
                 cmd.CommandText = "SELECT groupname,devicename FROM userinfo where statu = '1'";
                 System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
 
-                System.Data.DataTable st = new System.Data.DataTable();
-                int m = dr.FieldCount;
-
-                for (int j = 0; j < m; j++)
-                {
-                    string fieldname = dr.GetName(j);
-                    st.Columns.Add(fieldname);
-                }
 
                 while (dr.Read())
                 {
 
-                    string[] s = new string[m];
 
 
 
@@ -1354,47 +1299,45 @@ namespace PDUService
                                     if (pduadd(".1.3.6.1.4.1.17420.1.2.10.7.0", ip) == "N/A" & pduadd(".1.3.6.1.4.1.17420.2.2.9.1", ip) == "N/A")
                                     {
 
-                                        string[] acphaseqwe2 = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip).Split(',');
+                                        string[] countfields = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip).Split(',');
 
-                                        int acphasenumberqwe2 = int.Parse(acphaseqwe2[0]);
+                                        int count = int.Parse(countfields[0]);
 
 
                                         string[] acphase2 = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", ip).Split(',');
                                         // The phase count is clamped to the length of the .1.2.6.0
                                         // list, so the copy loop below stays in bounds.
-                                        acphasenumberqwe2 = Math.Max(0, Math.Min(acphasenumberqwe2, acphase2.Length));
+                                        count = Math.Max(0, Math.Min(count, acphase2.Length));
 
-                                        SnmpSharpNet.Pdu pdu = new SnmpSharpNet.Pdu(SnmpSharpNet.PduType.Get);
-                                        string[] strdevicename2 = new string[acphasenumberqwe2];
+                                        string[] currents = new string[count];
 
 
-                                        for (int ii = 0; ii <= acphasenumberqwe2 - 1; ii++)
+                                        for (int ii = 0; ii <= count - 1; ii++)
                                         {
-                                            strdevicename2[ii] = acphase2[ii];
+                                            currents[ii] = acphase2[ii];
                                         }
 
                                         accurrent = "0";
 
-                                        for (int ii = 1; ii <= acphasenumberqwe2; ii++)
+                                        for (int ii = 1; ii <= count; ii++)
                                         {
                                             // Phase readings are in tenths. For example, "80,75"
                                             // adds 8.0 + 7.5, giving 15.5.
-                                            allcurrent = allcurrent + float.Parse(strdevicename2[ii - 1].ToString()) / 10;
+                                            allcurrent = allcurrent + float.Parse(currents[ii - 1]) / 10;
                                         }
                                     }
                                     else
                                     {
                                         if(pduadd(".1.3.6.1.4.1.17420.2.2.9.1", ip) != "N/A")
                                         {
-                                            string[] acphaseqwe2 = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip).Split(',');
-                                            int acphasenumberqwe2 = int.Parse(acphaseqwe2[0]);
+                                            string[] countfields = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip).Split(',');
+                                            int count = int.Parse(countfields[0]);
                                             // The inlet path caps the count at 12, matching the
                                             // inlet range used in sendemail.
-                                            acphasenumberqwe2 = Math.Max(0, Math.Min(acphasenumberqwe2, 12));
-                                            SnmpSharpNet.Pdu pdu = new SnmpSharpNet.Pdu(SnmpSharpNet.PduType.Get);
-                                            string[] strdevicename2 = new string[acphasenumberqwe2];
+                                            count = Math.Max(0, Math.Min(count, 12));
+                                            string[] currents = new string[count];
                                             
-                                            for (int ii = 1; ii <=acphasenumberqwe2 ; ii++)
+                                            for (int ii = 1; ii <=count ; ii++)
                                             {
                                                 string incrementcurrentoid = ".1.3.6.1.4.1.17420.2.3."+ii+".2";
                                                 string increCurrent = "0"; 
@@ -1404,16 +1347,16 @@ namespace PDUService
                                                     increCurrent = incurrent;
                                                     
                                                 }
-                                                strdevicename2[ii-1] = increCurrent;
+                                                currents[ii-1] = increCurrent;
                                             }
                                             accurrent = "0";
 
-                                            for (int ii = 1; ii <= acphasenumberqwe2; ii++)
+                                            for (int ii = 1; ii <= count; ii++)
                                             {
                                                 // Inlet readings are divided by 100 here, while
                                                 // phases are divided by 10. For example, 1550 adds
                                                 // 15.5.
-                                                allcurrent = allcurrent + float.Parse(strdevicename2[ii - 1].ToString()) / 100;
+                                                allcurrent = allcurrent + float.Parse(currents[ii - 1]) / 100;
                                             }
                                         }else{
                                             accurrent = "0";
@@ -1440,9 +1383,8 @@ namespace PDUService
                 cmd.Dispose();
                 conn.Close();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                Exception ea = e;
             }
         }
 
@@ -1468,14 +1410,6 @@ namespace PDUService
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT * FROM databaseinfo ";
                 System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
-                System.Data.DataTable st = new System.Data.DataTable();
-                int m = dr.FieldCount;
-                for (int j = 0; j < m; j++)
-                {
-                    string fieldname = dr.GetName(j);
-                    st.Columns.Add(fieldname);
-
-                }
 
                 while (dr.Read())
                 {
@@ -1530,9 +1464,8 @@ namespace PDUService
 
                                     mysqlconn.Close();
                                 }
-                                catch (Exception ez)
+                                catch (Exception)
                                 {
-                                    Exception aa = ez;
                                 }
                             }
                         }
@@ -1564,10 +1497,9 @@ namespace PDUService
 
 
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
 
-                            Exception ez = ex;
                         }
                         finally
                         {
@@ -1580,9 +1512,8 @@ namespace PDUService
 
                 conn.Close();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                Exception ea = e;
             }
 
         }
@@ -1609,14 +1540,6 @@ namespace PDUService
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT * FROM databaseinfo ";
                 System.Data.OleDb.OleDbDataReader dr = cmd.ExecuteReader();
-                System.Data.DataTable st = new System.Data.DataTable();
-                int m = dr.FieldCount;
-                for (int j = 0; j < m; j++)
-                {
-                    string fieldname = dr.GetName(j);
-                    st.Columns.Add(fieldname);
-
-                }
 
                 while (dr.Read())
                 {
@@ -1648,9 +1571,8 @@ namespace PDUService
                                 }
                                 mysqlconn.Close();
                             }
-                            catch (Exception ez)
+                            catch (Exception)
                             {
-                                Exception aa = ez;
                             }
                         }else
                         {
@@ -1678,9 +1600,8 @@ namespace PDUService
                                     }
                                     mysqlconn.Close();
                                 }
-                                catch (Exception ez)
+                                catch (Exception)
                                 {
-                                    Exception aa = ez;
                                 }
                             }
                         }
@@ -1708,10 +1629,9 @@ namespace PDUService
 
                                 command.ExecuteNonQuery();
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
 
-                                Exception ez = ex;
                             }
                             finally
                             {
@@ -1720,18 +1640,16 @@ namespace PDUService
 
                             }
                         }
-                        catch (Exception ez)
+                        catch (Exception)
                         {
-                            Exception aa = ez;
                         }
                     }
                 }
 
                 
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                Exception ss = e;
             }
             conn.Close();
         }
