@@ -1555,10 +1555,8 @@ namespace WindowsFormsApplication2
                                         msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
-                                        // This local DateTime string hides the System.DateTime
-                                        // type inside this block. It holds only the "MM" text for
-                                        // the month query.
-                                        string DateTime = "";
+                                        // month holds only the "MM" text for the month query.
+                                        string month = "";
                                         
                                             if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", deviceid) != "N/A")
                                             {
@@ -1567,8 +1565,8 @@ namespace WindowsFormsApplication2
                                                 {
                                                     // This value feeds month(pdutime) directly, for
                                                     // example "07" compares as 7.
-                                                    DateTime = dateTimePicker7.Value.ToString("MM");
-                                                    SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + DateTime + " ORDER BY pdutime DESC";
+                                                    month = dateTimePicker7.Value.ToString("MM");
+                                                    SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + month + " ORDER BY pdutime DESC";
                                                 }
                                                 else
                                                 {
@@ -1604,8 +1602,8 @@ namespace WindowsFormsApplication2
                                                 string SelectCmd = "";
                                                 if (radioButton5.Checked)
                                                 {
-                                                    DateTime = dateTimePicker7.Value.ToString("MM");
-                                                    SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + DateTime + " ORDER BY pdutime DESC";
+                                                    month = dateTimePicker7.Value.ToString("MM");
+                                                    SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + month + " ORDER BY pdutime DESC";
                                                 }
                                                 else
                                                 {
@@ -1943,16 +1941,16 @@ namespace WindowsFormsApplication2
 
         private void button11_Click(object sender, EventArgs e)
         {
-            string month = "";
-            string date1 = "";
-            OleDbConnection sStringDB = new OleDbConnection();
-            sStringDB.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            string startOrMonth = "";
+            string endDate = "";
+            OleDbConnection configConnection = new OleDbConnection();
+            configConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
             try
             {
-                sStringDB.Open();
+                configConnection.Open();
                 OleDbCommand cmd = new OleDbCommand();
                 cmd.CommandType = CommandType.Text;
-                cmd.Connection = sStringDB;
+                cmd.Connection = configConnection;
                 cmd.CommandText = "SELECT * FROM databaseinfo ";
                 OleDbDataReader dr;
                 dr = cmd.ExecuteReader();
@@ -1977,7 +1975,7 @@ namespace WindowsFormsApplication2
                                     // Month mode matches the month number only, so events from
                                     // that month in every year are returned; "MM" gives e.g. "03",
                                     // which is parsed to 3 below.
-                                    month = dateTimePicker10.Value.ToString("MM");
+                                    startOrMonth = dateTimePicker10.Value.ToString("MM");
                                     showeventlog = "Select * from events where  month(eventtime) = @month ORDER BY eventtime DESC ";
                                 }
                                 else
@@ -1986,19 +1984,19 @@ namespace WindowsFormsApplication2
                                     // 2024/05/10 to 2024/05/12 the query uses 2024/05/10 to
                                     // 2024/05/13, so events on both picked days are included even
                                     // though a bare date compares as midnight.
-                                    month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
-                                    date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
+                                    startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
+                                    endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
                                 MySqlDataAdapter msda = new MySqlDataAdapter(showeventlog, objConn101);
                                 if (radioButton7.Checked)
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(month));
+                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(startOrMonth));
                                 }
                                 else
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@start", month);
-                                    msda.SelectCommand.Parameters.AddWithValue("@end", date1);
+                                    msda.SelectCommand.Parameters.AddWithValue("@start", startOrMonth);
+                                    msda.SelectCommand.Parameters.AddWithValue("@end", endDate);
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
@@ -2037,24 +2035,24 @@ namespace WindowsFormsApplication2
 
                                 if (radioButton7.Checked)
                                 {
-                                    month = dateTimePicker10.Value.ToString("MM");
+                                    startOrMonth = dateTimePicker10.Value.ToString("MM");
                                     showeventlog = "Select * from events where  month(eventtime) = @month ORDER BY eventtime DESC";
                                 }
                                 else
                                 {
-                                    month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
-                                    date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
+                                    startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
+                                    endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
                                 SqlDataAdapter msda = new SqlDataAdapter(showeventlog, objConn101);
                                 if (radioButton7.Checked)
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(month));
+                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(startOrMonth));
                                 }
                                 else
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@start", month);
-                                    msda.SelectCommand.Parameters.AddWithValue("@end", date1);
+                                    msda.SelectCommand.Parameters.AddWithValue("@start", startOrMonth);
+                                    msda.SelectCommand.Parameters.AddWithValue("@end", endDate);
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
@@ -2081,52 +2079,52 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        string databasename = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+                        string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                         string com1 = "";
                         if (radioButton7.Checked)
                         {
-                            month = dateTimePicker10.Value.ToString("MM");
+                            startOrMonth = dateTimePicker10.Value.ToString("MM");
                             com1 = "Select * from events where  month(eventtime) = ? ORDER BY eventtime DESC";
                         }
                         else
                         {
-                            month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
-                            date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
+                            startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
+                            endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                             com1 = "Select * from events where eventtime BETWEEN ? AND ? ORDER BY eventtime DESC";
                         }
-                        OleDbConnection AccessCon = new OleDbConnection(databasename);
+                        OleDbConnection AccessCon = new OleDbConnection(connectionString);
                         //创建SQL命令
                         OleDbCommand AccessCmd = new OleDbCommand(com1, AccessCon);
                         if (radioButton7.Checked)
                         {
                             // OleDb ignores parameter names and binds by position, so the two "?"
                             // values must be added in start then end order.
-                            AccessCmd.Parameters.AddWithValue("?", int.Parse(month));
+                            AccessCmd.Parameters.AddWithValue("?", int.Parse(startOrMonth));
                         }
                         else
                         {
-                            AccessCmd.Parameters.AddWithValue("?", month);
-                            AccessCmd.Parameters.AddWithValue("?", date1);
+                            AccessCmd.Parameters.AddWithValue("?", startOrMonth);
+                            AccessCmd.Parameters.AddWithValue("?", endDate);
                         }
                         AccessCon.Open();
                         AccessCmd.CommandType = CommandType.Text;
                         //创建数据适配器
                         OleDbDataAdapter AccessDataApt = new OleDbDataAdapter(AccessCmd);
                         //创建数据表
-                        DataTable dsPDU = new DataTable();
+                        DataTable dtevent = new DataTable();
                         //把查询的数据添加到table中
-                        AccessDataApt.Fill(dsPDU);
+                        AccessDataApt.Fill(dtevent);
                         AccessCon.Close();
 
-                        dataGridView5.DataSource = dsPDU;
+                        dataGridView5.DataSource = dtevent;
                     }
                 }
                 dr.Close();
-                sStringDB.Close();
+                configConnection.Close();
             }
             catch (Exception ex)
             {
-                sStringDB.Close();
+                configConnection.Close();
                 MessageBox.Show(ex.Message);
             }
         }

@@ -667,10 +667,8 @@ namespace WindowsFormsApplication2
                                         msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
-                                        // This local DateTime string hides the System.DateTime
-                                        // type inside this block. It holds only the "MM" text for
-                                        // the month query.
-                                        string DateTime = "";
+                                        // month holds only the "MM" text for the month query.
+                                        string month = "";
                                         
                                             if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", deviceid) != "N/A")
                                             {
@@ -679,8 +677,8 @@ namespace WindowsFormsApplication2
                                                 {
                                                     // This value feeds month(pdutime) directly, for
                                                     // example "07" compares as 7.
-                                                    DateTime = dateTimePicker7.Value.ToString("MM");
-                                                    SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + DateTime + " ORDER BY pdutime DESC";
+                                                    month = dateTimePicker7.Value.ToString("MM");
+                                                    SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + month + " ORDER BY pdutime DESC";
                                                 }
                                                 else
                                                 {
@@ -716,8 +714,8 @@ namespace WindowsFormsApplication2
                                                 string SelectCmd = "";
                                                 if (radioButton5.Checked)
                                                 {
-                                                    DateTime = dateTimePicker7.Value.ToString("MM");
-                                                    SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + DateTime + " ORDER BY pdutime DESC";
+                                                    month = dateTimePicker7.Value.ToString("MM");
+                                                    SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + month + " ORDER BY pdutime DESC";
                                                 }
                                                 else
                                                 {
