@@ -1201,12 +1201,12 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         // Only the message is shown here, without the stack trace. The failure may
                         // come from the Access lookup or from a local query.
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -1385,10 +1385,10 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -1746,12 +1746,12 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         // Reached for failures outside the per-server try blocks, such as the
                         // databaseinfo read, pduadd, or a local Access query.
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -1965,9 +1965,9 @@ namespace WindowsFormsApplication2
                         {
                             try
                             {
-                                string tmpStr101 = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
-                                MySqlConnection objConn101 = new MySqlConnection(tmpStr101);
-                                objConn101.Open();
+                                string connectionString = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
+                                MySqlConnection connection = new MySqlConnection(connectionString);
+                                connection.Open();
                                 string showeventlog = "";
 
                                 if (radioButton7.Checked)
@@ -1988,7 +1988,7 @@ namespace WindowsFormsApplication2
                                     endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
-                                MySqlDataAdapter msda = new MySqlDataAdapter(showeventlog, objConn101);
+                                MySqlDataAdapter msda = new MySqlDataAdapter(showeventlog, connection);
                                 if (radioButton7.Checked)
                                 {
                                     msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(startOrMonth));
@@ -2000,7 +2000,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                objConn101.Close();
+                                connection.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
@@ -2027,10 +2027,10 @@ namespace WindowsFormsApplication2
                             try
                             {
 
-                                string tmpStr101 = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
+                                string connectionString = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
 
-                                SqlConnection objConn101 = new SqlConnection(tmpStr101);
-                                objConn101.Open();
+                                SqlConnection connection = new SqlConnection(connectionString);
+                                connection.Open();
                                 string showeventlog = "";
 
                                 if (radioButton7.Checked)
@@ -2044,7 +2044,7 @@ namespace WindowsFormsApplication2
                                     endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
-                                SqlDataAdapter msda = new SqlDataAdapter(showeventlog, objConn101);
+                                SqlDataAdapter msda = new SqlDataAdapter(showeventlog, connection);
                                 if (radioButton7.Checked)
                                 {
                                     msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(startOrMonth));
@@ -2056,7 +2056,7 @@ namespace WindowsFormsApplication2
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                objConn101.Close();
+                                connection.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
@@ -2080,21 +2080,21 @@ namespace WindowsFormsApplication2
                     else
                     {
                         string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                        string com1 = "";
+                        string showeventlog = "";
                         if (radioButton7.Checked)
                         {
                             startOrMonth = dateTimePicker10.Value.ToString("MM");
-                            com1 = "Select * from events where  month(eventtime) = ? ORDER BY eventtime DESC";
+                            showeventlog = "Select * from events where  month(eventtime) = ? ORDER BY eventtime DESC";
                         }
                         else
                         {
                             startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
                             endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
-                            com1 = "Select * from events where eventtime BETWEEN ? AND ? ORDER BY eventtime DESC";
+                            showeventlog = "Select * from events where eventtime BETWEEN ? AND ? ORDER BY eventtime DESC";
                         }
                         OleDbConnection AccessCon = new OleDbConnection(connectionString);
                         //创建SQL命令
-                        OleDbCommand AccessCmd = new OleDbCommand(com1, AccessCon);
+                        OleDbCommand AccessCmd = new OleDbCommand(showeventlog, AccessCon);
                         if (radioButton7.Checked)
                         {
                             // OleDb ignores parameter names and binds by position, so the two "?"

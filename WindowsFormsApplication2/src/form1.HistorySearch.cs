@@ -313,12 +313,12 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         // Only the message is shown here, without the stack trace. The failure may
                         // come from the Access lookup or from a local query.
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -497,10 +497,10 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -858,12 +858,12 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         // Reached for failures outside the per-server try blocks, such as the
                         // databaseinfo read, pduadd, or a local Access query.
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
