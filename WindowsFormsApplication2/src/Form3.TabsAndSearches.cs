@@ -1775,10 +1775,10 @@ namespace WindowsFormsApplication2
             timer2.Enabled = false;
 
 
-            // h counts devices across all groups, and ff counts them within the current group.
-            // Both go to pduload, so a device's position depends on the order of rows and
+            // iprow counts devices across all groups, and indexrow counts them within the current
+            // group. Both go to pduload, so a device's position depends on the order of rows and
             // addresses.
-            int h = 0;
+            int iprow = 0;
             staracc = "0";
             string namedevice = "";
             treeView1.Nodes.Clear();
@@ -1792,9 +1792,9 @@ namespace WindowsFormsApplication2
             try
             {
                 con.Open();
-                // k is the tree index of the current group node. It starts at 1 because node 0 is
-                // "All Device".
-                int k = 1;
+                // rows is the tree index of the current group node. It starts at 1 because node 0
+                // is "All Device".
+                int rows = 1;
 
                 OleDbCommand cmd;
                 OleDbDataReader dr;
@@ -1814,12 +1814,11 @@ namespace WindowsFormsApplication2
                 while (dr.Read())
                 {
 
-                    string[] rows = new string[fields];
                     groupname = dr[0].ToString();               
                     devicename = groupname != "" ? dr[1].ToString() : devicename;
                
-                    // Rows with an empty group name add no node and leave k unchanged, which keeps
-                    // k in step with the nodes added.
+                    // Rows with an empty group name add no node and leave rows unchanged, which
+                    // keeps rows in step with the nodes added.
                     if (groupname != "")
                     {
                         treeView1.Nodes.Add(groupname);
@@ -1828,16 +1827,16 @@ namespace WindowsFormsApplication2
                         {
                             // The devicename column holds a comma-separated list of addresses. For
                             // example, "a,b" gives two devices in this group.
-                            string[] dname = devicename.Split(',');
-                            int ff = 0;
-                            foreach (string d in dname)
+                            string[] addresses = devicename.Split(',');
+                            int indexrow = 0;
+                            foreach (string address in addresses)
                             {
                                 // button6's text is a toggle, not a label. When it is "1", every
                                 // address is asked for its name over SNMP. It is flipped after the
                                 // loop, so names are fetched only on every other refresh.
                                 if (button6.Text == "1")
                                 {
-                                    ip = d;//part the symbol
+                                    ip = address;
                                     OctetString community = new OctetString("public");
 
                                     AgentParameters param = new AgentParameters(community);
@@ -1860,37 +1859,37 @@ namespace WindowsFormsApplication2
                                         namedevice = result.Pdu.VbList[0].Value.ToString();
                                         // Each device appears twice, under its own group and under
                                         // "All Device".
-                                        treeView1.Nodes[k].Nodes.Add(namedevice);
+                                        treeView1.Nodes[rows].Nodes.Add(namedevice);
                                         treeView1.Nodes[0].Nodes.Add(namedevice);
                                         // Details are loaded only when the name query succeeds. A
                                         // device that does not answer is listed by its address,
                                         // and its details are not loaded on this pass.
-                                        pduload(ip, k, ff, h);
+                                        pduload(ip, rows, indexrow, iprow);
 
                                     }
 
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     {
                                         
-                                        treeView1.Nodes[k].Nodes.Add(ip);
+                                        treeView1.Nodes[rows].Nodes.Add(ip);
                                         treeView1.Nodes[0].Nodes.Add(ip);
 
                                     }
 
                                     target.Dispose();
-                                    ff++;
-                                    h++;
+                                    indexrow++;
+                                    iprow++;
                                 }
                                 else
                                 {
                                     // On passes without SNMP, the address is used as the label and
                                     // details are always loaded.
-                                    ip = d;//part the symbol
+                                    ip = address;
                                     treeView1.Nodes[0].Nodes.Add(ip);
-                                    treeView1.Nodes[k].Nodes.Add(ip);
-                                    pduload(ip, k, ff, h);
-                                    ff++;
-                                    h++;
+                                    treeView1.Nodes[rows].Nodes.Add(ip);
+                                    pduload(ip, rows, indexrow, iprow);
+                                    indexrow++;
+                                    iprow++;
                                 }
 
                                 
@@ -1901,7 +1900,7 @@ namespace WindowsFormsApplication2
 
                         }
 
-                        k++;
+                        rows++;
                     }
 
                 }

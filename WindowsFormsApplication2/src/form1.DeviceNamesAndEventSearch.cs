@@ -69,16 +69,16 @@ namespace WindowsFormsApplication2
                         {
                             // The device column holds a comma separated list of IP addresses; each
                             // entry becomes one child under its group and one under "All Device".
-                            string[] arr111 = devicename.Split(',');
+                            string[] addresses = devicename.Split(',');
                             // indexrow counts units within the current group and restarts per
                             // group, while iprow counts units across all groups and is never reset
                             // in this call.
                             int indexrow = 0;
-                            foreach (string strarr111 in arr111)
+                            foreach (string address in addresses)
                             {
                                 if (button6.Text == "1")
                                 {
-                                    ip = strarr111;
+                                    ip = address;
                                     // SNMP v1 Get of the sysName object with community "public",
                                     // on port 161 with a 1000 ms timeout and no retries, so an
                                     // unreachable unit costs about one second on the UI thread.
@@ -116,7 +116,7 @@ namespace WindowsFormsApplication2
                                 }
                                 else
                                 {
-                                    ip = strarr111;
+                                    ip = address;
                                     treeView1.Nodes[0].Nodes.Add(ip);
                                     treeView1.Nodes[rows].Nodes.Add(ip);
                                     // In IP mode pduload runs for every unit, unlike name mode
