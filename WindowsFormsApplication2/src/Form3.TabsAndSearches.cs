@@ -1038,21 +1038,21 @@ namespace WindowsFormsApplication2
                                         msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
-                                        // a.ToString() includes the exception type and stack trace
+                                        // ex.ToString() includes the exception type and stack trace
                                         // ahead of the question. Yes opens the settings form
                                         // non-modally and the query is not retried. No closes this
                                         // form.
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1112,17 +1112,17 @@ namespace WindowsFormsApplication2
                                         dataGridView4.DataSource = my;
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1280,17 +1280,17 @@ namespace WindowsFormsApplication2
                                         msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1329,17 +1329,17 @@ namespace WindowsFormsApplication2
                                         dataGridView4.DataSource = my;
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1529,17 +1529,17 @@ namespace WindowsFormsApplication2
                                             dataGridView4.Columns[2].Width = 294;
                                         }
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1629,17 +1629,17 @@ namespace WindowsFormsApplication2
                                       
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -2007,14 +2007,14 @@ namespace WindowsFormsApplication2
                             {
                                 // On a connection or query failure the user either opens the
                                 // settings form or, on No, the main form is closed.
-                                DialogResult dr1 = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                if (dr1 == DialogResult.Yes)
+                                DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                if (result == DialogResult.Yes)
                                 {
                                     databassetting da = new databassetting();
                                     da.TopLevel = true;
                                     da.Show();
                                 }
-                                if (dr1 == DialogResult.No)
+                                if (result == DialogResult.No)
                                 {
                                     MessageBox.Show("Good bye");
                                     this.Close();
@@ -2061,14 +2061,14 @@ namespace WindowsFormsApplication2
                             }
                             catch (Exception ex)
                             {
-                                DialogResult dr1 = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                if (dr1 == DialogResult.Yes)
+                                DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                if (result == DialogResult.Yes)
                                 {
                                     databassetting da = new databassetting();
                                     da.TopLevel = true;
                                     da.Show();
                                 }
-                                if (dr1 == DialogResult.No)
+                                if (result == DialogResult.No)
                                 {
                                     MessageBox.Show("Good bye");
                                     this.Close();

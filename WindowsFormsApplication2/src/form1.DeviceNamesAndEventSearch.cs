@@ -240,14 +240,14 @@ namespace WindowsFormsApplication2
                             {
                                 // On a connection or query failure the user either opens the
                                 // settings form or, on No, the main form is closed.
-                                DialogResult dr1 = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                if (dr1 == DialogResult.Yes)
+                                DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                if (result == DialogResult.Yes)
                                 {
                                     databassetting da = new databassetting();
                                     da.TopLevel = true;
                                     da.Show();
                                 }
-                                if (dr1 == DialogResult.No)
+                                if (result == DialogResult.No)
                                 {
                                     MessageBox.Show("Good bye");
                                     this.Close();
@@ -294,14 +294,14 @@ namespace WindowsFormsApplication2
                             }
                             catch (Exception ex)
                             {
-                                DialogResult dr1 = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                if (dr1 == DialogResult.Yes)
+                                DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                if (result == DialogResult.Yes)
                                 {
                                     databassetting da = new databassetting();
                                     da.TopLevel = true;
                                     da.Show();
                                 }
-                                if (dr1 == DialogResult.No)
+                                if (result == DialogResult.No)
                                 {
                                     MessageBox.Show("Good bye");
                                     this.Close();

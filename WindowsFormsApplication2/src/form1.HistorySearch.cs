@@ -150,21 +150,21 @@ namespace WindowsFormsApplication2
                                         msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
-                                        // a.ToString() includes the exception type and stack trace
+                                        // ex.ToString() includes the exception type and stack trace
                                         // ahead of the question. Yes opens the settings form
                                         // non-modally and the query is not retried. No closes this
                                         // form.
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -224,17 +224,17 @@ namespace WindowsFormsApplication2
                                         dataGridView4.DataSource = my;
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -392,17 +392,17 @@ namespace WindowsFormsApplication2
                                         msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -441,17 +441,17 @@ namespace WindowsFormsApplication2
                                         dataGridView4.DataSource = my;
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -641,17 +641,17 @@ namespace WindowsFormsApplication2
                                             dataGridView4.Columns[2].Width = 294;
                                         }
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -741,17 +741,17 @@ namespace WindowsFormsApplication2
                                       
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
