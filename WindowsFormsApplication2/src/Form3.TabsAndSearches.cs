@@ -66,8 +66,7 @@ namespace WindowsFormsApplication2
                             // every branch below.
                             OleDbDataReader reader = cmd.ExecuteReader();
                             DataTable dt = new DataTable();
-                            int count = reader.FieldCount;
-                            for (int i = 0; i < count; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
                                 string fieldName = reader.GetName(i);
                                 dt.Columns.Add(fieldName);
@@ -298,8 +297,7 @@ namespace WindowsFormsApplication2
                             cmd.CommandText = "SELECT * FROM databaseinfo ";
                             OleDbDataReader reader = cmd.ExecuteReader();
                             DataTable dt = new DataTable();
-                            int count = reader.FieldCount;
-                            for (int i = 0; i < count; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
                                 string fieldName = reader.GetName(i);
                                 dt.Columns.Add(fieldName);
@@ -489,8 +487,7 @@ namespace WindowsFormsApplication2
                             cmd.CommandText = "SELECT * FROM databaseinfo ";
                             OleDbDataReader reader = cmd.ExecuteReader();
                             DataTable dt = new DataTable();
-                            int count = reader.FieldCount;
-                            for (int i = 0; i < count; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
                                 string fieldName = reader.GetName(i);
                                 dt.Columns.Add(fieldName);
@@ -755,8 +752,7 @@ namespace WindowsFormsApplication2
                     cmd.CommandText = "Select * from databaseinfo ";
                     OleDbDataReader reader = cmd.ExecuteReader();
                     DataTable dt = new DataTable();
-                    int count = reader.FieldCount;
-                    for (int i = 0; i < count; i++)
+                    for (int i = 0; i < reader.FieldCount; i++)
                     {
                         string fieldName = reader.GetName(i);
                         dt.Columns.Add(fieldName);
@@ -945,8 +941,7 @@ namespace WindowsFormsApplication2
                         // The column names are copied from the databaseinfo reader, but rows are
                         // never added to objTable. The loop below reads the values straight from
                         // the reader instead.
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -1233,8 +1228,7 @@ namespace WindowsFormsApplication2
 
                         DataTable objTable = new DataTable();
 
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -1416,8 +1410,7 @@ namespace WindowsFormsApplication2
 
                         DataTable objTable = new DataTable();
 
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -1805,8 +1798,7 @@ namespace WindowsFormsApplication2
 
                 dr = cmd.ExecuteReader();
                 DataTable table = new DataTable();
-                int fields = dr.FieldCount;
-                for (int i = 0; i < fields; i++)
+                for (int i = 0; i < dr.FieldCount; i++)
                 {
                     string name = dr.GetName(i);
                     table.Columns.Add(name);

@@ -57,8 +57,7 @@ namespace WindowsFormsApplication2
                         // The column names are copied from the databaseinfo reader, but rows are
                         // never added to objTable. The loop below reads the values straight from
                         // the reader instead.
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -345,8 +344,7 @@ namespace WindowsFormsApplication2
 
                         DataTable objTable = new DataTable();
 
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -528,8 +526,7 @@ namespace WindowsFormsApplication2
 
                         DataTable objTable = new DataTable();
 
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);

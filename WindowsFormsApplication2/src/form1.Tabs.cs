@@ -53,8 +53,7 @@ namespace WindowsFormsApplication2
                             // every branch below.
                             OleDbDataReader reader = cmd.ExecuteReader();
                             DataTable dt = new DataTable();
-                            int count = reader.FieldCount;
-                            for (int i = 0; i < count; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
                                 string fieldName = reader.GetName(i);
                                 dt.Columns.Add(fieldName);
@@ -285,8 +284,7 @@ namespace WindowsFormsApplication2
                             cmd.CommandText = "SELECT * FROM databaseinfo ";
                             OleDbDataReader reader = cmd.ExecuteReader();
                             DataTable dt = new DataTable();
-                            int count = reader.FieldCount;
-                            for (int i = 0; i < count; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
                                 string fieldName = reader.GetName(i);
                                 dt.Columns.Add(fieldName);
@@ -476,8 +474,7 @@ namespace WindowsFormsApplication2
                             cmd.CommandText = "SELECT * FROM databaseinfo ";
                             OleDbDataReader reader = cmd.ExecuteReader();
                             DataTable dt = new DataTable();
-                            int count = reader.FieldCount;
-                            for (int i = 0; i < count; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
                                 string fieldName = reader.GetName(i);
                                 dt.Columns.Add(fieldName);
@@ -742,8 +739,7 @@ namespace WindowsFormsApplication2
                     cmd.CommandText = "Select * from databaseinfo ";
                     OleDbDataReader reader = cmd.ExecuteReader();
                     DataTable dt = new DataTable();
-                    int count = reader.FieldCount;
-                    for (int i = 0; i < count; i++)
+                    for (int i = 0; i < reader.FieldCount; i++)
                     {
                         string fieldName = reader.GetName(i);
                         dt.Columns.Add(fieldName);
