@@ -66,8 +66,7 @@ namespace WindowsFormsApplication2
                             // every branch below.
                             OleDbDataReader reader = cmd.ExecuteReader();
                             DataTable dt = new DataTable();
-                            int count = reader.FieldCount;
-                            for (int i = 0; i < count; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
                                 string fieldName = reader.GetName(i);
                                 dt.Columns.Add(fieldName);
@@ -298,8 +297,7 @@ namespace WindowsFormsApplication2
                             cmd.CommandText = "SELECT * FROM databaseinfo ";
                             OleDbDataReader reader = cmd.ExecuteReader();
                             DataTable dt = new DataTable();
-                            int count = reader.FieldCount;
-                            for (int i = 0; i < count; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
                                 string fieldName = reader.GetName(i);
                                 dt.Columns.Add(fieldName);
@@ -489,8 +487,7 @@ namespace WindowsFormsApplication2
                             cmd.CommandText = "SELECT * FROM databaseinfo ";
                             OleDbDataReader reader = cmd.ExecuteReader();
                             DataTable dt = new DataTable();
-                            int count = reader.FieldCount;
-                            for (int i = 0; i < count; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
                                 string fieldName = reader.GetName(i);
                                 dt.Columns.Add(fieldName);
@@ -755,8 +752,7 @@ namespace WindowsFormsApplication2
                     cmd.CommandText = "Select * from databaseinfo ";
                     OleDbDataReader reader = cmd.ExecuteReader();
                     DataTable dt = new DataTable();
-                    int count = reader.FieldCount;
-                    for (int i = 0; i < count; i++)
+                    for (int i = 0; i < reader.FieldCount; i++)
                     {
                         string fieldName = reader.GetName(i);
                         dt.Columns.Add(fieldName);
@@ -945,8 +941,7 @@ namespace WindowsFormsApplication2
                         // The column names are copied from the databaseinfo reader, but rows are
                         // never added to objTable. The loop below reads the values straight from
                         // the reader instead.
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -1038,21 +1033,21 @@ namespace WindowsFormsApplication2
                                         msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
-                                        // a.ToString() includes the exception type and stack trace
+                                        // ex.ToString() includes the exception type and stack trace
                                         // ahead of the question. Yes opens the settings form
                                         // non-modally and the query is not retried. No closes this
                                         // form.
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1112,17 +1107,17 @@ namespace WindowsFormsApplication2
                                         dataGridView4.DataSource = my;
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1201,12 +1196,12 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         // Only the message is shown here, without the stack trace. The failure may
                         // come from the Access lookup or from a local query.
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -1233,8 +1228,7 @@ namespace WindowsFormsApplication2
 
                         DataTable objTable = new DataTable();
 
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -1280,17 +1274,17 @@ namespace WindowsFormsApplication2
                                         msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1329,17 +1323,17 @@ namespace WindowsFormsApplication2
                                         dataGridView4.DataSource = my;
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1385,10 +1379,10 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -1416,8 +1410,7 @@ namespace WindowsFormsApplication2
 
                         DataTable objTable = new DataTable();
 
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -1529,17 +1522,17 @@ namespace WindowsFormsApplication2
                                             dataGridView4.Columns[2].Width = 294;
                                         }
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1555,10 +1548,8 @@ namespace WindowsFormsApplication2
                                         msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
-                                        // This local DateTime string hides the System.DateTime
-                                        // type inside this block. It holds only the "MM" text for
-                                        // the month query.
-                                        string DateTime = "";
+                                        // month holds only the "MM" text for the month query.
+                                        string month = "";
                                         
                                             if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", deviceid) != "N/A")
                                             {
@@ -1567,8 +1558,8 @@ namespace WindowsFormsApplication2
                                                 {
                                                     // This value feeds month(pdutime) directly, for
                                                     // example "07" compares as 7.
-                                                    DateTime = dateTimePicker7.Value.ToString("MM");
-                                                    SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + DateTime + " ORDER BY pdutime DESC";
+                                                    month = dateTimePicker7.Value.ToString("MM");
+                                                    SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + month + " ORDER BY pdutime DESC";
                                                 }
                                                 else
                                                 {
@@ -1604,8 +1595,8 @@ namespace WindowsFormsApplication2
                                                 string SelectCmd = "";
                                                 if (radioButton5.Checked)
                                                 {
-                                                    DateTime = dateTimePicker7.Value.ToString("MM");
-                                                    SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + DateTime + " ORDER BY pdutime DESC";
+                                                    month = dateTimePicker7.Value.ToString("MM");
+                                                    SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + month + " ORDER BY pdutime DESC";
                                                 }
                                                 else
                                                 {
@@ -1631,17 +1622,17 @@ namespace WindowsFormsApplication2
                                       
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -1748,12 +1739,12 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         // Reached for failures outside the per-server try blocks, such as the
                         // databaseinfo read, pduadd, or a local Access query.
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -1777,10 +1768,10 @@ namespace WindowsFormsApplication2
             timer2.Enabled = false;
 
 
-            // h counts devices across all groups, and ff counts them within the current group.
-            // Both go to pduload, so a device's position depends on the order of rows and
+            // iprow counts devices across all groups, and indexrow counts them within the current
+            // group. Both go to pduload, so a device's position depends on the order of rows and
             // addresses.
-            int h = 0;
+            int iprow = 0;
             staracc = "0";
             string namedevice = "";
             treeView1.Nodes.Clear();
@@ -1794,9 +1785,9 @@ namespace WindowsFormsApplication2
             try
             {
                 con.Open();
-                // k is the tree index of the current group node. It starts at 1 because node 0 is
-                // "All Device".
-                int k = 1;
+                // rows is the tree index of the current group node. It starts at 1 because node 0
+                // is "All Device".
+                int rows = 1;
 
                 OleDbCommand cmd;
                 OleDbDataReader dr;
@@ -1807,8 +1798,7 @@ namespace WindowsFormsApplication2
 
                 dr = cmd.ExecuteReader();
                 DataTable table = new DataTable();
-                int fields = dr.FieldCount;
-                for (int i = 0; i < fields; i++)
+                for (int i = 0; i < dr.FieldCount; i++)
                 {
                     string name = dr.GetName(i);
                     table.Columns.Add(name);
@@ -1816,12 +1806,11 @@ namespace WindowsFormsApplication2
                 while (dr.Read())
                 {
 
-                    string[] rows = new string[fields];
                     groupname = dr[0].ToString();               
                     devicename = groupname != "" ? dr[1].ToString() : devicename;
                
-                    // Rows with an empty group name add no node and leave k unchanged, which keeps
-                    // k in step with the nodes added.
+                    // Rows with an empty group name add no node and leave rows unchanged, which
+                    // keeps rows in step with the nodes added.
                     if (groupname != "")
                     {
                         treeView1.Nodes.Add(groupname);
@@ -1830,16 +1819,16 @@ namespace WindowsFormsApplication2
                         {
                             // The devicename column holds a comma-separated list of addresses. For
                             // example, "a,b" gives two devices in this group.
-                            string[] dname = devicename.Split(',');
-                            int ff = 0;
-                            foreach (string d in dname)
+                            string[] addresses = devicename.Split(',');
+                            int indexrow = 0;
+                            foreach (string address in addresses)
                             {
                                 // button6's text is a toggle, not a label. When it is "1", every
                                 // address is asked for its name over SNMP. It is flipped after the
                                 // loop, so names are fetched only on every other refresh.
                                 if (button6.Text == "1")
                                 {
-                                    ip = d;//part the symbol
+                                    ip = address;
                                     OctetString community = new OctetString("public");
 
                                     AgentParameters param = new AgentParameters(community);
@@ -1862,37 +1851,37 @@ namespace WindowsFormsApplication2
                                         namedevice = result.Pdu.VbList[0].Value.ToString();
                                         // Each device appears twice, under its own group and under
                                         // "All Device".
-                                        treeView1.Nodes[k].Nodes.Add(namedevice);
+                                        treeView1.Nodes[rows].Nodes.Add(namedevice);
                                         treeView1.Nodes[0].Nodes.Add(namedevice);
                                         // Details are loaded only when the name query succeeds. A
                                         // device that does not answer is listed by its address,
                                         // and its details are not loaded on this pass.
-                                        pduload(ip, k, ff, h);
+                                        pduload(ip, rows, indexrow, iprow);
 
                                     }
 
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     {
                                         
-                                        treeView1.Nodes[k].Nodes.Add(ip);
+                                        treeView1.Nodes[rows].Nodes.Add(ip);
                                         treeView1.Nodes[0].Nodes.Add(ip);
 
                                     }
 
                                     target.Dispose();
-                                    ff++;
-                                    h++;
+                                    indexrow++;
+                                    iprow++;
                                 }
                                 else
                                 {
                                     // On passes without SNMP, the address is used as the label and
                                     // details are always loaded.
-                                    ip = d;//part the symbol
+                                    ip = address;
                                     treeView1.Nodes[0].Nodes.Add(ip);
-                                    treeView1.Nodes[k].Nodes.Add(ip);
-                                    pduload(ip, k, ff, h);
-                                    ff++;
-                                    h++;
+                                    treeView1.Nodes[rows].Nodes.Add(ip);
+                                    pduload(ip, rows, indexrow, iprow);
+                                    indexrow++;
+                                    iprow++;
                                 }
 
                                 
@@ -1903,7 +1892,7 @@ namespace WindowsFormsApplication2
 
                         }
 
-                        k++;
+                        rows++;
                     }
 
                 }
@@ -1943,16 +1932,16 @@ namespace WindowsFormsApplication2
 
         private void button11_Click(object sender, EventArgs e)
         {
-            string month = "";
-            string date1 = "";
-            OleDbConnection sStringDB = new OleDbConnection();
-            sStringDB.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            string startOrMonth = "";
+            string endDate = "";
+            OleDbConnection configConnection = new OleDbConnection();
+            configConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
             try
             {
-                sStringDB.Open();
+                configConnection.Open();
                 OleDbCommand cmd = new OleDbCommand();
                 cmd.CommandType = CommandType.Text;
-                cmd.Connection = sStringDB;
+                cmd.Connection = configConnection;
                 cmd.CommandText = "SELECT * FROM databaseinfo ";
                 OleDbDataReader dr;
                 dr = cmd.ExecuteReader();
@@ -1967,9 +1956,9 @@ namespace WindowsFormsApplication2
                         {
                             try
                             {
-                                string tmpStr101 = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
-                                MySqlConnection objConn101 = new MySqlConnection(tmpStr101);
-                                objConn101.Open();
+                                string connectionString = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
+                                MySqlConnection connection = new MySqlConnection(connectionString);
+                                connection.Open();
                                 string showeventlog = "";
 
                                 if (radioButton7.Checked)
@@ -1977,7 +1966,7 @@ namespace WindowsFormsApplication2
                                     // Month mode matches the month number only, so events from
                                     // that month in every year are returned; "MM" gives e.g. "03",
                                     // which is parsed to 3 below.
-                                    month = dateTimePicker10.Value.ToString("MM");
+                                    startOrMonth = dateTimePicker10.Value.ToString("MM");
                                     showeventlog = "Select * from events where  month(eventtime) = @month ORDER BY eventtime DESC ";
                                 }
                                 else
@@ -1986,23 +1975,23 @@ namespace WindowsFormsApplication2
                                     // 2024/05/10 to 2024/05/12 the query uses 2024/05/10 to
                                     // 2024/05/13, so events on both picked days are included even
                                     // though a bare date compares as midnight.
-                                    month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
-                                    date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
+                                    startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
+                                    endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
-                                MySqlDataAdapter msda = new MySqlDataAdapter(showeventlog, objConn101);
+                                MySqlDataAdapter msda = new MySqlDataAdapter(showeventlog, connection);
                                 if (radioButton7.Checked)
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(month));
+                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(startOrMonth));
                                 }
                                 else
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@start", month);
-                                    msda.SelectCommand.Parameters.AddWithValue("@end", date1);
+                                    msda.SelectCommand.Parameters.AddWithValue("@start", startOrMonth);
+                                    msda.SelectCommand.Parameters.AddWithValue("@end", endDate);
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                objConn101.Close();
+                                connection.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
@@ -2010,14 +1999,14 @@ namespace WindowsFormsApplication2
                             {
                                 // On a connection or query failure the user either opens the
                                 // settings form or, on No, the main form is closed.
-                                DialogResult dr1 = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                if (dr1 == DialogResult.Yes)
+                                DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                if (result == DialogResult.Yes)
                                 {
                                     databassetting da = new databassetting();
                                     da.TopLevel = true;
                                     da.Show();
                                 }
-                                if (dr1 == DialogResult.No)
+                                if (result == DialogResult.No)
                                 {
                                     MessageBox.Show("Good bye");
                                     this.Close();
@@ -2029,49 +2018,49 @@ namespace WindowsFormsApplication2
                             try
                             {
 
-                                string tmpStr101 = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
+                                string connectionString = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
 
-                                SqlConnection objConn101 = new SqlConnection(tmpStr101);
-                                objConn101.Open();
+                                SqlConnection connection = new SqlConnection(connectionString);
+                                connection.Open();
                                 string showeventlog = "";
 
                                 if (radioButton7.Checked)
                                 {
-                                    month = dateTimePicker10.Value.ToString("MM");
+                                    startOrMonth = dateTimePicker10.Value.ToString("MM");
                                     showeventlog = "Select * from events where  month(eventtime) = @month ORDER BY eventtime DESC";
                                 }
                                 else
                                 {
-                                    month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
-                                    date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
+                                    startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
+                                    endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
-                                SqlDataAdapter msda = new SqlDataAdapter(showeventlog, objConn101);
+                                SqlDataAdapter msda = new SqlDataAdapter(showeventlog, connection);
                                 if (radioButton7.Checked)
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(month));
+                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(startOrMonth));
                                 }
                                 else
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@start", month);
-                                    msda.SelectCommand.Parameters.AddWithValue("@end", date1);
+                                    msda.SelectCommand.Parameters.AddWithValue("@start", startOrMonth);
+                                    msda.SelectCommand.Parameters.AddWithValue("@end", endDate);
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                objConn101.Close();
+                                connection.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
                             catch (Exception ex)
                             {
-                                DialogResult dr1 = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                if (dr1 == DialogResult.Yes)
+                                DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                if (result == DialogResult.Yes)
                                 {
                                     databassetting da = new databassetting();
                                     da.TopLevel = true;
                                     da.Show();
                                 }
-                                if (dr1 == DialogResult.No)
+                                if (result == DialogResult.No)
                                 {
                                     MessageBox.Show("Good bye");
                                     this.Close();
@@ -2081,52 +2070,52 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        string databasename = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                        string com1 = "";
+                        string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+                        string showeventlog = "";
                         if (radioButton7.Checked)
                         {
-                            month = dateTimePicker10.Value.ToString("MM");
-                            com1 = "Select * from events where  month(eventtime) = ? ORDER BY eventtime DESC";
+                            startOrMonth = dateTimePicker10.Value.ToString("MM");
+                            showeventlog = "Select * from events where  month(eventtime) = ? ORDER BY eventtime DESC";
                         }
                         else
                         {
-                            month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
-                            date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
-                            com1 = "Select * from events where eventtime BETWEEN ? AND ? ORDER BY eventtime DESC";
+                            startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
+                            endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
+                            showeventlog = "Select * from events where eventtime BETWEEN ? AND ? ORDER BY eventtime DESC";
                         }
-                        OleDbConnection AccessCon = new OleDbConnection(databasename);
+                        OleDbConnection AccessCon = new OleDbConnection(connectionString);
                         //创建SQL命令
-                        OleDbCommand AccessCmd = new OleDbCommand(com1, AccessCon);
+                        OleDbCommand AccessCmd = new OleDbCommand(showeventlog, AccessCon);
                         if (radioButton7.Checked)
                         {
                             // OleDb ignores parameter names and binds by position, so the two "?"
                             // values must be added in start then end order.
-                            AccessCmd.Parameters.AddWithValue("?", int.Parse(month));
+                            AccessCmd.Parameters.AddWithValue("?", int.Parse(startOrMonth));
                         }
                         else
                         {
-                            AccessCmd.Parameters.AddWithValue("?", month);
-                            AccessCmd.Parameters.AddWithValue("?", date1);
+                            AccessCmd.Parameters.AddWithValue("?", startOrMonth);
+                            AccessCmd.Parameters.AddWithValue("?", endDate);
                         }
                         AccessCon.Open();
                         AccessCmd.CommandType = CommandType.Text;
                         //创建数据适配器
                         OleDbDataAdapter AccessDataApt = new OleDbDataAdapter(AccessCmd);
                         //创建数据表
-                        DataTable dsPDU = new DataTable();
+                        DataTable dtevent = new DataTable();
                         //把查询的数据添加到table中
-                        AccessDataApt.Fill(dsPDU);
+                        AccessDataApt.Fill(dtevent);
                         AccessCon.Close();
 
-                        dataGridView5.DataSource = dsPDU;
+                        dataGridView5.DataSource = dtevent;
                     }
                 }
                 dr.Close();
-                sStringDB.Close();
+                configConnection.Close();
             }
             catch (Exception ex)
             {
-                sStringDB.Close();
+                configConnection.Close();
                 MessageBox.Show(ex.Message);
             }
         }

@@ -69,16 +69,16 @@ namespace WindowsFormsApplication2
                         {
                             // The device column holds a comma separated list of IP addresses; each
                             // entry becomes one child under its group and one under "All Device".
-                            string[] arr111 = devicename.Split(',');
+                            string[] addresses = devicename.Split(',');
                             // indexrow counts units within the current group and restarts per
                             // group, while iprow counts units across all groups and is never reset
                             // in this call.
                             int indexrow = 0;
-                            foreach (string strarr111 in arr111)
+                            foreach (string address in addresses)
                             {
                                 if (button6.Text == "1")
                                 {
-                                    ip = strarr111;
+                                    ip = address;
                                     // SNMP v1 Get of the sysName object with community "public",
                                     // on port 161 with a 1000 ms timeout and no retries, so an
                                     // unreachable unit costs about one second on the UI thread.
@@ -116,7 +116,7 @@ namespace WindowsFormsApplication2
                                 }
                                 else
                                 {
-                                    ip = strarr111;
+                                    ip = address;
                                     treeView1.Nodes[0].Nodes.Add(ip);
                                     treeView1.Nodes[rows].Nodes.Add(ip);
                                     // In IP mode pduload runs for every unit, unlike name mode
@@ -173,16 +173,16 @@ namespace WindowsFormsApplication2
         /// </summary>
         private void button11_Click(object sender, EventArgs e)
         {
-            string month = "";
-            string date1 = "";
-            OleDbConnection sStringDB = new OleDbConnection();
-            sStringDB.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+            string startOrMonth = "";
+            string endDate = "";
+            OleDbConnection configConnection = new OleDbConnection();
+            configConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
             try
             {
-                sStringDB.Open();
+                configConnection.Open();
                 OleDbCommand cmd = new OleDbCommand();
                 cmd.CommandType = CommandType.Text;
-                cmd.Connection = sStringDB;
+                cmd.Connection = configConnection;
                 cmd.CommandText = "SELECT * FROM databaseinfo ";
                 OleDbDataReader dr;
                 dr = cmd.ExecuteReader();
@@ -197,9 +197,9 @@ namespace WindowsFormsApplication2
                         {
                             try
                             {
-                                string tmpStr101 = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
-                                MySqlConnection objConn101 = new MySqlConnection(tmpStr101);
-                                objConn101.Open();
+                                string connectionString = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
+                                MySqlConnection connection = new MySqlConnection(connectionString);
+                                connection.Open();
                                 string showeventlog = "";
 
                                 if (radioButton7.Checked)
@@ -207,7 +207,7 @@ namespace WindowsFormsApplication2
                                     // Month mode matches the month number only, so events from
                                     // that month in every year are returned; "MM" gives e.g. "03",
                                     // which is parsed to 3 below.
-                                    month = dateTimePicker10.Value.ToString("MM");
+                                    startOrMonth = dateTimePicker10.Value.ToString("MM");
                                     showeventlog = "Select * from events where  month(eventtime) = @month ORDER BY eventtime DESC ";
                                 }
                                 else
@@ -216,23 +216,23 @@ namespace WindowsFormsApplication2
                                     // 2024/05/10 to 2024/05/12 the query uses 2024/05/10 to
                                     // 2024/05/13, so events on both picked days are included even
                                     // though a bare date compares as midnight.
-                                    month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
-                                    date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
+                                    startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
+                                    endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
-                                MySqlDataAdapter msda = new MySqlDataAdapter(showeventlog, objConn101);
+                                MySqlDataAdapter msda = new MySqlDataAdapter(showeventlog, connection);
                                 if (radioButton7.Checked)
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(month));
+                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(startOrMonth));
                                 }
                                 else
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@start", month);
-                                    msda.SelectCommand.Parameters.AddWithValue("@end", date1);
+                                    msda.SelectCommand.Parameters.AddWithValue("@start", startOrMonth);
+                                    msda.SelectCommand.Parameters.AddWithValue("@end", endDate);
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                objConn101.Close();
+                                connection.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
@@ -240,14 +240,14 @@ namespace WindowsFormsApplication2
                             {
                                 // On a connection or query failure the user either opens the
                                 // settings form or, on No, the main form is closed.
-                                DialogResult dr1 = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                if (dr1 == DialogResult.Yes)
+                                DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                if (result == DialogResult.Yes)
                                 {
                                     databassetting da = new databassetting();
                                     da.TopLevel = true;
                                     da.Show();
                                 }
-                                if (dr1 == DialogResult.No)
+                                if (result == DialogResult.No)
                                 {
                                     MessageBox.Show("Good bye");
                                     this.Close();
@@ -259,49 +259,49 @@ namespace WindowsFormsApplication2
                             try
                             {
 
-                                string tmpStr101 = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
+                                string connectionString = "server=" + dr[1].ToString() + ";uid=" + dr[3].ToString() + ";pwd=" + dr[4].ToString() + ";database=" + dr[2].ToString();
 
-                                SqlConnection objConn101 = new SqlConnection(tmpStr101);
-                                objConn101.Open();
+                                SqlConnection connection = new SqlConnection(connectionString);
+                                connection.Open();
                                 string showeventlog = "";
 
                                 if (radioButton7.Checked)
                                 {
-                                    month = dateTimePicker10.Value.ToString("MM");
+                                    startOrMonth = dateTimePicker10.Value.ToString("MM");
                                     showeventlog = "Select * from events where  month(eventtime) = @month ORDER BY eventtime DESC";
                                 }
                                 else
                                 {
-                                    month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
-                                    date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
+                                    startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
+                                    endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
                                     showeventlog = "Select * from events where  eventtime BETWEEN @start AND @end ORDER BY eventtime DESC";
                                 }
-                                SqlDataAdapter msda = new SqlDataAdapter(showeventlog, objConn101);
+                                SqlDataAdapter msda = new SqlDataAdapter(showeventlog, connection);
                                 if (radioButton7.Checked)
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(month));
+                                    msda.SelectCommand.Parameters.AddWithValue("@month", int.Parse(startOrMonth));
                                 }
                                 else
                                 {
-                                    msda.SelectCommand.Parameters.AddWithValue("@start", month);
-                                    msda.SelectCommand.Parameters.AddWithValue("@end", date1);
+                                    msda.SelectCommand.Parameters.AddWithValue("@start", startOrMonth);
+                                    msda.SelectCommand.Parameters.AddWithValue("@end", endDate);
                                 }
                                 DataTable dtevent = new DataTable("log");
                                 msda.Fill(dtevent);
-                                objConn101.Close();
+                                connection.Close();
                                 dataGridView5.DataSource = dtevent;
 
                             }
                             catch (Exception ex)
                             {
-                                DialogResult dr1 = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                if (dr1 == DialogResult.Yes)
+                                DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                if (result == DialogResult.Yes)
                                 {
                                     databassetting da = new databassetting();
                                     da.TopLevel = true;
                                     da.Show();
                                 }
-                                if (dr1 == DialogResult.No)
+                                if (result == DialogResult.No)
                                 {
                                     MessageBox.Show("Good bye");
                                     this.Close();
@@ -311,52 +311,52 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        string databasename = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                        string com1 = "";
+                        string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+                        string showeventlog = "";
                         if (radioButton7.Checked)
                         {
-                            month = dateTimePicker10.Value.ToString("MM");
-                            com1 = "Select * from events where  month(eventtime) = ? ORDER BY eventtime DESC";
+                            startOrMonth = dateTimePicker10.Value.ToString("MM");
+                            showeventlog = "Select * from events where  month(eventtime) = ? ORDER BY eventtime DESC";
                         }
                         else
                         {
-                            month = dateTimePicker8.Value.ToString("yyyy/MM/dd");
-                            date1 = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
-                            com1 = "Select * from events where eventtime BETWEEN ? AND ? ORDER BY eventtime DESC";
+                            startOrMonth = dateTimePicker8.Value.ToString("yyyy/MM/dd");
+                            endDate = dateTimePicker9.Value.AddDays(1).ToString("yyyy/MM/dd");
+                            showeventlog = "Select * from events where eventtime BETWEEN ? AND ? ORDER BY eventtime DESC";
                         }
-                        OleDbConnection AccessCon = new OleDbConnection(databasename);
+                        OleDbConnection AccessCon = new OleDbConnection(connectionString);
                         //创建SQL命令
-                        OleDbCommand AccessCmd = new OleDbCommand(com1, AccessCon);
+                        OleDbCommand AccessCmd = new OleDbCommand(showeventlog, AccessCon);
                         if (radioButton7.Checked)
                         {
                             // OleDb ignores parameter names and binds by position, so the two "?"
                             // values must be added in start then end order.
-                            AccessCmd.Parameters.AddWithValue("?", int.Parse(month));
+                            AccessCmd.Parameters.AddWithValue("?", int.Parse(startOrMonth));
                         }
                         else
                         {
-                            AccessCmd.Parameters.AddWithValue("?", month);
-                            AccessCmd.Parameters.AddWithValue("?", date1);
+                            AccessCmd.Parameters.AddWithValue("?", startOrMonth);
+                            AccessCmd.Parameters.AddWithValue("?", endDate);
                         }
                         AccessCon.Open();
                         AccessCmd.CommandType = CommandType.Text;
                         //创建数据适配器
                         OleDbDataAdapter AccessDataApt = new OleDbDataAdapter(AccessCmd);
                         //创建数据表
-                        DataTable dsPDU = new DataTable();
+                        DataTable dtevent = new DataTable();
                         //把查询的数据添加到table中
-                        AccessDataApt.Fill(dsPDU);
+                        AccessDataApt.Fill(dtevent);
                         AccessCon.Close();
 
-                        dataGridView5.DataSource = dsPDU;
+                        dataGridView5.DataSource = dtevent;
                     }
                 }
                 dr.Close();
-                sStringDB.Close();
+                configConnection.Close();
             }
             catch (Exception ex)
             {
-                sStringDB.Close();
+                configConnection.Close();
                 MessageBox.Show(ex.Message);
             }
         }

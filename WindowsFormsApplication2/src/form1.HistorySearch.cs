@@ -57,8 +57,7 @@ namespace WindowsFormsApplication2
                         // The column names are copied from the databaseinfo reader, but rows are
                         // never added to objTable. The loop below reads the values straight from
                         // the reader instead.
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -150,21 +149,21 @@ namespace WindowsFormsApplication2
                                         msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
-                                        // a.ToString() includes the exception type and stack trace
+                                        // ex.ToString() includes the exception type and stack trace
                                         // ahead of the question. Yes opens the settings form
                                         // non-modally and the query is not retried. No closes this
                                         // form.
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -224,17 +223,17 @@ namespace WindowsFormsApplication2
                                         dataGridView4.DataSource = my;
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -313,12 +312,12 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         // Only the message is shown here, without the stack trace. The failure may
                         // come from the Access lookup or from a local query.
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -345,8 +344,7 @@ namespace WindowsFormsApplication2
 
                         DataTable objTable = new DataTable();
 
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -392,17 +390,17 @@ namespace WindowsFormsApplication2
                                         msconn.Close();
                                         dataGridView4.DataSource = my;
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -441,17 +439,17 @@ namespace WindowsFormsApplication2
                                         dataGridView4.DataSource = my;
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -497,10 +495,10 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
@@ -528,8 +526,7 @@ namespace WindowsFormsApplication2
 
                         DataTable objTable = new DataTable();
 
-                        int count = reader.FieldCount;
-                        for (int f = 0; f < count; f++)
+                        for (int f = 0; f < reader.FieldCount; f++)
                         {
 
                             string name = reader.GetName(f);
@@ -641,17 +638,17 @@ namespace WindowsFormsApplication2
                                             dataGridView4.Columns[2].Width = 294;
                                         }
                                     }
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -667,10 +664,8 @@ namespace WindowsFormsApplication2
                                         msconn.ConnectionString = connectionString;
                                         SqlCommand cmdd = msconn.CreateCommand();
                                         msconn.Open();
-                                        // This local DateTime string hides the System.DateTime
-                                        // type inside this block. It holds only the "MM" text for
-                                        // the month query.
-                                        string DateTime = "";
+                                        // month holds only the "MM" text for the month query.
+                                        string month = "";
                                         
                                             if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", deviceid) != "N/A")
                                             {
@@ -679,8 +674,8 @@ namespace WindowsFormsApplication2
                                                 {
                                                     // This value feeds month(pdutime) directly, for
                                                     // example "07" compares as 7.
-                                                    DateTime = dateTimePicker7.Value.ToString("MM");
-                                                    SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + DateTime + " ORDER BY pdutime DESC";
+                                                    month = dateTimePicker7.Value.ToString("MM");
+                                                    SelectCmd = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + month + " ORDER BY pdutime DESC";
                                                 }
                                                 else
                                                 {
@@ -716,8 +711,8 @@ namespace WindowsFormsApplication2
                                                 string SelectCmd = "";
                                                 if (radioButton5.Checked)
                                                 {
-                                                    DateTime = dateTimePicker7.Value.ToString("MM");
-                                                    SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + DateTime + " ORDER BY pdutime DESC";
+                                                    month = dateTimePicker7.Value.ToString("MM");
+                                                    SelectCmd = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip AND pduname=@pduname AND month(pdutime) =" + month + " ORDER BY pdutime DESC";
                                                 }
                                                 else
                                                 {
@@ -743,17 +738,17 @@ namespace WindowsFormsApplication2
                                       
                                     }
 
-                                    catch (Exception a)
+                                    catch (Exception ex)
                                     {
                                         msconn.Close();
-                                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                        if (picer == DialogResult.Yes)
+                                        DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        if (result == DialogResult.Yes)
                                         {
                                             databassetting databass = new databassetting();
                                             databass.TopLevel = true;
                                             databass.Show();
                                         }
-                                        if (picer == DialogResult.No)
+                                        if (result == DialogResult.No)
                                         {
                                             MessageBox.Show("Good bye");
                                             this.Close();
@@ -860,12 +855,12 @@ namespace WindowsFormsApplication2
                         objConnection.Close();
                     }
 
-                    catch (Exception eeeee)
+                    catch (Exception ex)
                     {
                         // Reached for failures outside the per-server try blocks, such as the
                         // databaseinfo read, pduadd, or a local Access query.
                         objConnection.Close();
-                        MessageBox.Show(eeeee.Message);
+                        MessageBox.Show(ex.Message);
                     }
 
                 }
