@@ -111,7 +111,7 @@ namespace WindowsFormsApplication2
             string deviceipstr="";
          
             string aaaaa;
-            string snmpCommunity;
+            string deviceInfo;
             int status = 1;
             // The request below is sent with the community typed in txtCommunity, which must not
             // be empty and is stored later.
@@ -142,14 +142,14 @@ namespace WindowsFormsApplication2
                     if (result != null)
                     {
                         // The second varbind is a comma-separated text whose first field is the
-                        // outlet count. For "4,...", counOID is 4 and four event rows are written
+                        // outlet count. For "4,...", outletCount is 4 and four event rows are written
                         // later, for outlets 1 to 4.
-                        snmpCommunity = result.Pdu.VbList[1].Value.ToString();
-                        string[] macAddressList = snmpCommunity.Split(',');
+                        deviceInfo = result.Pdu.VbList[1].Value.ToString();
+                        string[] deviceInfoFields = deviceInfo.Split(',');
 
                         // A non-numeric first field throws FormatException. The outer catch turns
                         // it into "Cannot get Mac address from", and nothing is written.
-                        int counOID = int.Parse(macAddressList[0]);
+                        int outletCount = int.Parse(deviceInfoFields[0]);
                         OleDbConnection myConnection = new OleDbConnection();
                         //Provide the ConnectionString property with a valid connect string 
                         myConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + "C:\\pdu.mdb";
@@ -373,9 +373,9 @@ namespace WindowsFormsApplication2
                                                 try
                                                 {
                                                     // The count is re-parsed from the same field as
-                                                    // counOID. Outlets are numbered from 1 and the bound
+                                                    // outletCount. Outlets are numbered from 1 and the bound
                                                     // is inclusive.
-                                                    for (int count = 1; count <= int.Parse(macAddressList[0]); count++)
+                                                    for (int count = 1; count <= int.Parse(deviceInfoFields[0]); count++)
                                                     {
                                                         DateTime date1 = DateTime.Now;
                                                         // Same statement every pass. Parameters are cleared
@@ -440,7 +440,7 @@ namespace WindowsFormsApplication2
                                                 conn.Open();
                                                 try
                                                 {
-                                                    for (int count = 1; count <= int.Parse(macAddressList[0]); count++)
+                                                    for (int count = 1; count <= int.Parse(deviceInfoFields[0]); count++)
                                                     {
                                                         DateTime date1 = DateTime.Now;
                                                         // Same statement and parameter names as the MySQL
@@ -488,7 +488,7 @@ namespace WindowsFormsApplication2
                                         // outlet does not stop the next.
                                         try
                                         {
-                                            for (int count = 1; count <= int.Parse(macAddressList[0]); count++)
+                                            for (int count = 1; count <= int.Parse(deviceInfoFields[0]); count++)
                                             {
                                                 DateTime date1 = DateTime.Now;
                                                 OleDbConnection ConnectionEVENT = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + "C:\\pdu.mdb");

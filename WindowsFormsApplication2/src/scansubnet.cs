@@ -146,11 +146,11 @@ namespace WindowsFormsApplication2
                 pdu.VbList.Add("1.3.6.1.2.1.1.1.0");
                 pdu.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
                 SnmpSharpNet.SnmpV1Packet result = (SnmpSharpNet.SnmpV1Packet)target.Request(pdu, param);
-                int counOID;
+                int outletCount;
                 if (result != null && result.Pdu.ErrorStatus == 0
-                    && int.TryParse(result.Pdu.VbList[1].Value.ToString().Split(',')[0], out counOID))
+                    && int.TryParse(result.Pdu.VbList[1].Value.ToString().Split(',')[0], out outletCount))
                 {
-                    found = new string[] { ip, ip, counOID.ToString() };
+                    found = new string[] { ip, ip, outletCount.ToString() };
                     Pdu pdu2 = new Pdu(PduType.Get);
                     pdu2.VbList.Add("1.3.6.1.2.1.1.5.0");
                     SnmpSharpNet.SnmpV1Packet result2 = (SnmpSharpNet.SnmpV1Packet)target.Request(pdu2, param);
