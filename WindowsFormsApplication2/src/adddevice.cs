@@ -110,7 +110,7 @@ namespace WindowsFormsApplication2
 
             string deviceipstr="";
          
-            string aaaaa;
+            string sql;
             string deviceInfo;
             int status = 1;
             // The request below is sent with the community typed in txtCommunity, which must not
@@ -279,7 +279,7 @@ namespace WindowsFormsApplication2
                  
                                 // Updates every userinfo row of the group to the same combined
                                 // list built above.
-                                aaaaa = "update userinfo set devicename=?"
+                                sql = "update userinfo set devicename=?"
                                     + "  where groupname=?";
 
                             try
@@ -287,7 +287,7 @@ namespace WindowsFormsApplication2
                                 //open Connection
                                 ConnectionAdd.Open();
                                 //Command
-                                OleDbCommand myCommandAdd = new OleDbCommand(aaaaa, ConnectionAdd);
+                                OleDbCommand myCommandAdd = new OleDbCommand(sql, ConnectionAdd);
                                 // OleDb binds "?" by position, so the order of these two
                                 // AddWithValue calls must match the order of the placeholders.
                                 myCommandAdd.Parameters.AddWithValue("?", deviceipstr);
@@ -306,14 +306,14 @@ namespace WindowsFormsApplication2
                                 ConnectionAdd.Close();
 
                                 // Stores the community text as typed in the box, one row per add.
-                                aaaaa = "insert into communitytype(ip,communityname) values (?,?)";
+                                sql = "insert into communitytype(ip,communityname) values (?,?)";
                                
                                 try
                                 {
                                     //open Connection
                                     ConnectionAdd.Open();
                                     //Command
-                                    OleDbCommand myCommandAdd = new OleDbCommand(aaaaa, ConnectionAdd);
+                                    OleDbCommand myCommandAdd = new OleDbCommand(sql, ConnectionAdd);
                                     myCommandAdd.Parameters.AddWithValue("?", txtIp.Text);
                                     myCommandAdd.Parameters.AddWithValue("?", txtCommunity.Text);
                                     //Execute the command
@@ -765,7 +765,7 @@ namespace WindowsFormsApplication2
         {
 
             string groupName = "";
-            string amount = "";
+            string lastId = "";
             string username = "";
             int status = 1;
             OleDbConnection myConnection = new OleDbConnection();
@@ -794,11 +794,11 @@ namespace WindowsFormsApplication2
                     String schemaName = myReader.GetName(i);
                     myTable.Columns.Add(schemaName);
                 }
-                // amount and username end up holding the last row the reader returns, not the
+                // lastId and username end up holding the last row the reader returns, not the
                 // maximum id.
                 while (myReader.Read())
                 {
-                    amount = (myReader[0]).ToString();
+                    lastId = (myReader[0]).ToString();
                     username = (myReader[1]).ToString();
 
                 }
@@ -870,14 +870,14 @@ namespace WindowsFormsApplication2
                 OleDbConnection ConnectionAdd = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + "C:\\pdu.mdb");
 
                 // The new id is the last read id plus one: a last id of 7 gives 8. With no rows,
-                // amount is "" and int.Parse throws outside any try.
-                string aaaaa = "insert into userinfo(id,userid,psw,groupname,devicename,statu,permission) values ('" + (int.Parse(amount) + 1).ToString() + "',?,'',?,'','1','1')";
+                // lastId is "" and int.Parse throws outside any try.
+                string sql = "insert into userinfo(id,userid,psw,groupname,devicename,statu,permission) values ('" + (int.Parse(lastId) + 1).ToString() + "',?,'',?,'','1','1')";
                 try
                 {
                     //open Connection
                     ConnectionAdd.Open();
                     //Command
-                    OleDbCommand myCommandAdd = new OleDbCommand(aaaaa, ConnectionAdd);
+                    OleDbCommand myCommandAdd = new OleDbCommand(sql, ConnectionAdd);
                     // Positional binding: userid first, then groupname, as in the VALUES list.
                     myCommandAdd.Parameters.AddWithValue("?", username);
                     myCommandAdd.Parameters.AddWithValue("?", groupName);
