@@ -1036,11 +1036,11 @@ namespace WindowsFormsApplication2
 
 
         //sub function to get all kind of snmp value
-        static string pduadd(string addpdu, string pduip)
+        static string pduadd(string oid, string pduip)
         {
             // "N/A" when the request throws (timeout or unreachable host) or the agent reports an
             // error, so callers see one failure value.
-            string temp1 = "N/A";
+            string reading = "N/A";
 
             // Reads always use the "public" community, not the one saved for the device.
             SnmpSharpNet.OctetString community = new SnmpSharpNet.OctetString("public");
@@ -1061,7 +1061,7 @@ namespace WindowsFormsApplication2
             Pdu pdu = new Pdu(PduType.Get);
 
 
-            pdu.VbList.Add(addpdu);
+            pdu.VbList.Add(oid);
 
 
             try
@@ -1071,12 +1071,12 @@ namespace WindowsFormsApplication2
                 if (result.Pdu.ErrorStatus != 0)
                 {
                     //  agent reported an error with the request
-                    temp1 = "N/A";
+                    reading = "N/A";
                 }
                 else
                 {
                     // Only the first binding is read, since exactly one OID is requested.
-                    temp1 = result.Pdu.VbList[0].Value.ToString();
+                    reading = result.Pdu.VbList[0].Value.ToString();
                 }
             }
 
@@ -1084,7 +1084,7 @@ namespace WindowsFormsApplication2
             {
             }
 
-            return temp1;
+            return reading;
 
         }
         //end of sub

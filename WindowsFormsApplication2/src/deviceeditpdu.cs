@@ -314,7 +314,7 @@ public class deviceeditpdu : Form
 
         //------------------Methods----------------------
         #region Methods      
-        private static string pduadd(string addpdu, string pduip)
+        private static string pduadd(string oid, string pduip)
         {
 
             string result = "";
@@ -328,20 +328,20 @@ public class deviceeditpdu : Form
 
             Pdu pdu = new Pdu(PduType.Get);
 
-            pdu.VbList.Add(addpdu);
+            pdu.VbList.Add(oid);
 
             try
             {
                 // A null reply makes the ErrorStatus access throw. The catch then turns that into
                 // "iperror", the same result as a timeout.
-                SnmpV1Packet SingleStatus = (SnmpV1Packet)target.Request(pdu, param);
-                if (SingleStatus.Pdu.ErrorStatus != 0)
+                SnmpV1Packet reply = (SnmpV1Packet)target.Request(pdu, param);
+                if (reply.Pdu.ErrorStatus != 0)
                 {
                     result = "N/A";
                 }
                 else
                 {
-                    result = SingleStatus.Pdu.VbList[0].Value.ToString();
+                    result = reply.Pdu.VbList[0].Value.ToString();
                 }
 
             }
