@@ -240,16 +240,16 @@ public class deviceeditpdu : Form
                 return;
             }
 
-            IpAddress departing = new IpAddress(hostname.Text);
+            IpAddress agent = new IpAddress(hostname.Text);
 
-            UdpTarget target = new UdpTarget((IPAddress)departing, 161, 2000, 1);
+            UdpTarget target = new UdpTarget((IPAddress)agent, 161, 2000, 1);
 
             Pdu pdu = new Pdu(PduType.Set);
 
             if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", hostname.Text) != "N/A" & pduadd(".1.3.6.1.4.1.17420.2.2.9.1", hostname.Text) != "iperror")
             {
 
-                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.2.2.9." + pduid.Text), new OctetString(textBox2.Text.ToString()));
+                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.2.2.9." + pduid.Text), new OctetString(textBox2.Text));
                 // This multiplies by 10 to undo the division done on load. Empty or non-numeric
                 // text was refused above, before any request.
                 pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.2.2.10." + pduid.Text), new Integer32((int)Math.Round(warning * 10)));
@@ -260,7 +260,7 @@ public class deviceeditpdu : Form
             {
                 // These are the same .20.0, .15.0 and .16.0 suffixes read on load, so the name and
                 // limits round-trip to the same variables.
-                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9." + pduid.Text + ".20.0"), new OctetString(textBox2.Text.ToString()));
+                pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9." + pduid.Text + ".20.0"), new OctetString(textBox2.Text));
                 pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9." + pduid.Text + ".15.0"), new Integer32((int)Math.Round(warning * 10)));
                 pdu.VbList.Add(new Oid(".1.3.6.1.4.1.17420.1.2.9." + pduid.Text + ".16.0"), new Integer32((int)Math.Round(overload * 10)));
             }
