@@ -1099,7 +1099,7 @@ namespace WindowsFormsApplication2
             // SelectedIndex is -1 when nothing is picked, and then the database step is skipped.
             if (listbox1.SelectedIndex.ToString() != "-1")
             {
-                string test_string1 = "";
+                string oldGroupDevices = "";
 
                 OleDbConnection objAccessConn = new OleDbConnection();
                 objAccessConn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
@@ -1119,7 +1119,7 @@ namespace WindowsFormsApplication2
 
                         // Reset for each row, so when several rows share the group name, only the
                         // last row's list survives.
-                        test_string1 = "";
+                        oldGroupDevices = "";
 
                         if (dr[0].ToString() != "")
                         {
@@ -1131,13 +1131,13 @@ namespace WindowsFormsApplication2
 
                                 if (word != devicename)
                                 {
-                                    if (test_string1 == "")
+                                    if (oldGroupDevices == "")
                                     {
-                                        test_string1 = word;
+                                        oldGroupDevices = word;
                                     }
                                     else
                                     {
-                                        test_string1 = test_string1 + "," + word;
+                                        oldGroupDevices = oldGroupDevices + "," + word;
                                     }
 
                                 }
@@ -1171,7 +1171,7 @@ namespace WindowsFormsApplication2
                     conn.Open();
 
                     OleDbCommand cmd = new OleDbCommand(SQL, conn);
-                    cmd.Parameters.AddWithValue("@devicename", test_string1);
+                    cmd.Parameters.AddWithValue("@devicename", oldGroupDevices);
                     cmd.Parameters.AddWithValue("@groupname", groupname);
                     // The removal is done before the append below. If the selected group is the
                     // current one, the device ends up listed once rather than twice.
@@ -1189,7 +1189,7 @@ namespace WindowsFormsApplication2
                 }
                 //---------------------------
 
-                string test_string = "";
+                string newGroupDevices = "";
 
                 objAccessConn.Open();
                 try
@@ -1206,12 +1206,12 @@ namespace WindowsFormsApplication2
                         {
                             // Appends without checking for an existing entry, so choosing a group
                             // that already lists the device adds a duplicate.
-                            test_string = dr[0].ToString() + "," + devicename;
+                            newGroupDevices = dr[0].ToString() + "," + devicename;
                         }
                         else
                         {
                             // An empty list becomes just the device name, with no leading comma.
-                            test_string = devicename;
+                            newGroupDevices = devicename;
                         }
 
                     }
@@ -1240,7 +1240,7 @@ namespace WindowsFormsApplication2
                     conn1.Open();
 
                     OleDbCommand cmd1 = new OleDbCommand(SQL1, conn1);
-                    cmd1.Parameters.AddWithValue("@devicename", test_string);
+                    cmd1.Parameters.AddWithValue("@devicename", newGroupDevices);
                     cmd1.Parameters.AddWithValue("@groupname", listbox1.SelectedItem.ToString());
                     cmd1.ExecuteNonQuery();
                 }
