@@ -238,10 +238,10 @@ namespace WindowsFormsApplication2
                             conn.Close();
                         }
                     }
-                    catch (Exception a)
+                    catch (Exception ex)
                     {
-                        DialogResult picer = MessageBox.Show(a.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                        if (picer == DialogResult.Yes)
+                        DialogResult answer = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                        if (answer == DialogResult.Yes)
                         {
                             databassetting frm = new databassetting();
                             frm.TopLevel = true;
