@@ -61,9 +61,8 @@ namespace WindowsFormsApplication2
                 OleDbDataReader myReader = myCommand.ExecuteReader();
                 DataTable myTable = new DataTable();
                 int i;
-                int fCount = myReader.FieldCount;
                 //Create a list to receive the returned result 
-                for (i = 0; i < fCount; i++)
+                for (i = 0; i < myReader.FieldCount; i++)
                 {
                     String schemaName = myReader.GetName(i);
                     myTable.Columns.Add(schemaName);
@@ -170,9 +169,8 @@ namespace WindowsFormsApplication2
                             OleDbDataReader myReader = myCommand.ExecuteReader();
                             DataTable myTable = new DataTable();
                             int i;
-                            int fCount = myReader.FieldCount;
                             //Create a list to receive the returned result 
-                            for (i = 0; i < fCount; i++)
+                            for (i = 0; i < myReader.FieldCount; i++)
                             {
                                 String schemaName = myReader.GetName(i);
                                 myTable.Columns.Add(schemaName);
@@ -228,9 +226,8 @@ namespace WindowsFormsApplication2
                             OleDbDataReader myReader = myCommand.ExecuteReader();
                             DataTable myTable = new DataTable();
                             int i;
-                            int fCount = myReader.FieldCount;
                             //Create a list to receive the returned result 
-                            for (i = 0; i < fCount; i++)
+                            for (i = 0; i < myReader.FieldCount; i++)
                             {
                                 String schemaName = myReader.GetName(i);
                                 myTable.Columns.Add(schemaName);
@@ -343,9 +340,8 @@ namespace WindowsFormsApplication2
                                 OleDbDataReader myReader = myCommand.ExecuteReader();
                                 DataTable myTable = new DataTable();
                                 int i;
-                                int fCount = myReader.FieldCount;
                                 //Create a list to receive the returned result 
-                                for (i = 0; i < fCount; i++)
+                                for (i = 0; i < myReader.FieldCount; i++)
                                 {
                                     String schemaName = myReader.GetName(i);
                                     myTable.Columns.Add(schemaName);
@@ -787,9 +783,8 @@ namespace WindowsFormsApplication2
                 OleDbDataReader myReader = myCommand.ExecuteReader();
                 DataTable myTable = new DataTable();
                 int i;
-                int fCount = myReader.FieldCount;
                 //Create a list to receive the returned result 
-                for (i = 0; i < fCount; i++)
+                for (i = 0; i < myReader.FieldCount; i++)
                 {
                     String schemaName = myReader.GetName(i);
                     myTable.Columns.Add(schemaName);
@@ -830,9 +825,8 @@ namespace WindowsFormsApplication2
                 OleDbDataReader myReader = myCommand.ExecuteReader();
                 DataTable myTable = new DataTable();
                 int i;
-                int fCount = myReader.FieldCount;
                 //Create a list to receive the returned result 
-                for (i = 0; i < fCount; i++)
+                for (i = 0; i < myReader.FieldCount; i++)
                 {
                     String schemaName = myReader.GetName(i);
                     myTable.Columns.Add(schemaName);

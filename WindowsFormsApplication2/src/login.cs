@@ -333,8 +333,7 @@ namespace WindowsFormsApplication2
                 OleDbDataReader dr = dbcommand.ExecuteReader();
                 DataTable dt = new DataTable();
                 //從DataReader內實例屬性FieldCount, 可知DataReader內欄位總數, 
-                int i = dr.FieldCount;
-                for (int cnter = 0; cnter < i; cnter++)
+                for (int cnter = 0; cnter < dr.FieldCount; cnter++)
                 {
                     String label = dr.GetName(cnter);
                     dt.Columns.Add(label);
