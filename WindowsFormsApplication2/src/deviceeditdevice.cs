@@ -897,36 +897,36 @@ namespace WindowsFormsApplication2
             }
             
             //********************************************
-            string[] obj = new string[19];
+            string[] readings = new string[19];
             // Slot 0 is never filled. Slots 1-18 keep the order that the checks below rely on.
-            obj[1] = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", devicename);
-            obj[2] = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", devicename);
-            obj[3] = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", devicename);
-            obj[4] = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", devicename);
-            obj[5] = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", devicename);
-            obj[6] = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", devicename);
-            obj[7] = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", devicename);
-            obj[8] = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", devicename);
-            obj[9] = pduadd(".1.3.6.1.4.1.17420.1.3.10.0", devicename);
-            obj[10] = pduadd(".1.3.6.1.4.1.17420.1.3.20.0", devicename);
-            obj[11] = pduadd(".1.3.6.1.4.1.17420.1.3.30.0", devicename);
-            obj[12] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", devicename);
-            obj[13] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", devicename);
-            obj[14] = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", devicename);
-            obj[15] = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", devicename);
-            obj[16] = pduadd(".1.3.6.1.2.1.1.5.0", devicename);
-            obj[17] = pduadd(".1.3.6.1.2.1.1.6.0", devicename);
-            obj[18] = pduadd(".1.3.6.1.2.1.1.4.0", devicename);
+            readings[1] = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", devicename);
+            readings[2] = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", devicename);
+            readings[3] = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", devicename);
+            readings[4] = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", devicename);
+            readings[5] = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", devicename);
+            readings[6] = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", devicename);
+            readings[7] = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", devicename);
+            readings[8] = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", devicename);
+            readings[9] = pduadd(".1.3.6.1.4.1.17420.1.3.10.0", devicename);
+            readings[10] = pduadd(".1.3.6.1.4.1.17420.1.3.20.0", devicename);
+            readings[11] = pduadd(".1.3.6.1.4.1.17420.1.3.30.0", devicename);
+            readings[12] = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", devicename);
+            readings[13] = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", devicename);
+            readings[14] = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", devicename);
+            readings[15] = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", devicename);
+            readings[16] = pduadd(".1.3.6.1.2.1.1.5.0", devicename);
+            readings[17] = pduadd(".1.3.6.1.2.1.1.6.0", devicename);
+            readings[18] = pduadd(".1.3.6.1.2.1.1.4.0", devicename);
             
 
             // Only the first value of each group is tested. The other three are shown even if they
             // failed on their own.
-            if (obj[1] != "N/A")
+            if (readings[1] != "N/A")
             {
-                templower1.Text = obj[1];
-                tempupper1.Text = obj[2];
-                humiditylower1.Text = obj[3];
-                humidityupper1.Text = obj[4];
+                templower1.Text = readings[1];
+                tempupper1.Text = readings[2];
+                humiditylower1.Text = readings[3];
+                humidityupper1.Text = readings[4];
             }
             else
             {
@@ -939,12 +939,12 @@ namespace WindowsFormsApplication2
             }
 
 
-            if (obj[5] != "N/A")
+            if (readings[5] != "N/A")
             {
-                templower2.Text = obj[5];
-                tempupper2.Text = obj[6];
-                humiditylower2.Text = obj[7];
-                humidityupper2.Text = obj[8];
+                templower2.Text = readings[5];
+                tempupper2.Text = readings[6];
+                humiditylower2.Text = readings[7];
+                humidityupper2.Text = readings[8];
             }
             else
             {
@@ -955,7 +955,7 @@ namespace WindowsFormsApplication2
             }
 
 
-            if (obj[9] == "N/A")
+            if (readings[9] == "N/A")
             {
                 carbon1.Enabled = false;
                 carbon1.Text = "N/A";
@@ -964,46 +964,46 @@ namespace WindowsFormsApplication2
             {
                 // The unit stores the rate in thousandths, for example 2500 becomes 2.5. No reply
                 // also gives "N/A".
-                carbon1.Text = (float.Parse(obj[9]) / 1000).ToString();
+                carbon1.Text = (float.Parse(readings[9]) / 1000).ToString();
             }
 
-            if (obj[10] == "N/A")
+            if (readings[10] == "N/A")
             {
                 carbon2.Enabled = false;
                 carbon2.Text = "N/A";
             }
             else
             {
-                carbon2.Text = (float.Parse(obj[10]) / 1000).ToString();
+                carbon2.Text = (float.Parse(readings[10]) / 1000).ToString();
             }
 
-            if (obj[11] == "N/A")
+            if (readings[11] == "N/A")
             {
                 carbon3.Enabled = false;
                 carbon3.Text = "N/A";
             }
             else
             {
-                carbon3.Text = (float.Parse(obj[11]) / 1000).ToString();
+                carbon3.Text = (float.Parse(readings[11]) / 1000).ToString();
             }
 
 
             // Current is stored in tenths and shown in amps: 125 becomes 12.5. The first OID pair is tried first. Otherwise the second family is queried again,
             // and a hit sets onlyonepdu so the write targets the same OIDs.
-            if (obj[12] != "N/A")
+            if (readings[12] != "N/A")
             {
-                warringcurrent.Text = (float.Parse(obj[12]) / 10).ToString();
+                warringcurrent.Text = (float.Parse(readings[12]) / 10).ToString();
 
-                criticalcurrent.Text = (float.Parse(obj[13]) / 10).ToString();
+                criticalcurrent.Text = (float.Parse(readings[13]) / 10).ToString();
             }
             else if (pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", textBox1.Text) != "N/A" & pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", textBox1.Text) != "iperror")
             {
                 // Read by button1_Click to choose which current OIDs to write.
                 onlyonepdu = "1";
 
-                warringcurrent.Text = (float.Parse(obj[14]) / 10).ToString();
+                warringcurrent.Text = (float.Parse(readings[14]) / 10).ToString();
 
-                criticalcurrent.Text = (float.Parse(obj[15]) / 10).ToString();
+                criticalcurrent.Text = (float.Parse(readings[15]) / 10).ToString();
             }
             else
             {
@@ -1013,22 +1013,22 @@ namespace WindowsFormsApplication2
                 criticalcurrent.Text = "N/A";
             }
 
-            if (obj[16] != "N/A")
+            if (readings[16] != "N/A")
             {
-                txtSysName.Text = obj[16];
+                txtSysName.Text = readings[16];
             }
 
 
-            if (obj[17] != "N/A")
+            if (readings[17] != "N/A")
             {
-                txtSysLoc.Text = obj[17];
+                txtSysLoc.Text = readings[17];
             }
 
 
 
-            if (obj[18] != "N/A")
+            if (readings[18] != "N/A")
             {
-                txtSysContact.Text = obj[18];
+                txtSysContact.Text = readings[18];
             }
 
 
