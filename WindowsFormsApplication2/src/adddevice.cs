@@ -182,8 +182,8 @@ namespace WindowsFormsApplication2
                             {                               
                                 deviceipstr = myReader[0].ToString();
                                 char[] charSeparators = new char[] { ',' };
-                                string[] result1 = myReader[0].ToString().Split(charSeparators);
-                                foreach (string r in result1)
+                                string[] deviceIps = myReader[0].ToString().Split(charSeparators);
+                                foreach (string r in deviceIps)
                                 {
                                     if (r == txtIp.Text)
                                     {
@@ -236,9 +236,9 @@ namespace WindowsFormsApplication2
                             {
                                 char[] charSeparators = new char[] { ',' };
 
-                                string[] result1 = myReader[0].ToString().Split(charSeparators);
+                                string[] deviceIps = myReader[0].ToString().Split(charSeparators);
 
-                                foreach (string r in result1)
+                                foreach (string r in deviceIps)
                                 {
                                     if (r == txtIp.Text)
                                     {
