@@ -385,7 +385,7 @@ namespace WindowsFormsApplication2
                                                         cmd.ExecuteNonQuery();
                                                     }
                                                 }
-                                                catch (System.Exception E)
+                                                catch (System.Exception)
                                                 {
                                                     // Errors while inserting events are swallowed. Rows
                                                     // written before the failure stay, and the dialog
@@ -449,7 +449,7 @@ namespace WindowsFormsApplication2
                                                         cmd.ExecuteNonQuery();
                                                     }
                                                 }
-                                                catch (System.Exception E)
+                                                catch (System.Exception)
                                                 {
                                                     ;
                                                 }
@@ -504,7 +504,7 @@ namespace WindowsFormsApplication2
                                                     //Execute the command
                                                     myCommandAdd.ExecuteNonQuery();
                                                 }
-                                                catch (System.Exception Msg)
+                                                catch (System.Exception)
                                                 {
                                                     ;
                                                 }
@@ -515,7 +515,7 @@ namespace WindowsFormsApplication2
 
                                             }
                                         }
-                                        catch (System.Exception E)
+                                        catch (System.Exception)
                                         {
                                             ;
                                         }
@@ -549,7 +549,7 @@ namespace WindowsFormsApplication2
                     }
                 }
               
-                catch (System.Exception Msg)
+                catch (System.Exception)
                 {
                     // Show error messages
                     MessageBox.Show("Cannot get Mac address from" + txtIp.Text);

@@ -81,7 +81,7 @@ namespace WindowsFormsApplication2
                     p.Start();      //檔案進行執行
                     p.WaitForExit();//等待它完成
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }
@@ -236,7 +236,7 @@ namespace WindowsFormsApplication2
                     OleDbCommand cmd2 = new OleDbCommand(insert, myConn);
                     cmd2.ExecuteNonQuery();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     
 
@@ -254,7 +254,7 @@ namespace WindowsFormsApplication2
                     OleDbCommand cmd2 = new OleDbCommand(insert, myConn);
                     cmd2.ExecuteNonQuery();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
 
@@ -291,7 +291,7 @@ namespace WindowsFormsApplication2
                     OleDbCommand cmd2 = new OleDbCommand(insert2, myConn);
                     cmd2.ExecuteNonQuery();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }
@@ -301,7 +301,7 @@ namespace WindowsFormsApplication2
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
