@@ -407,9 +407,9 @@ namespace WindowsFormsApplication2
                                                 // pdu.mdb writes are already done either way.
                                                 if (dr == DialogResult.Yes)
                                                 {
-                                                    databassetting form4 = new databassetting();
-                                                    form4.TopLevel = true;
-                                                    form4.Show();
+                                                    databassetting settings = new databassetting();
+                                                    settings.TopLevel = true;
+                                                    settings.Show();
                                                 }
 
                                                 if (dr == DialogResult.No)
@@ -464,9 +464,9 @@ namespace WindowsFormsApplication2
                                                 DialogResult dr = MessageBox.Show(Msg.ToString() + "Do you want to modify database settings?", "Open database failed", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                                                 if (dr == DialogResult.Yes)
                                                 {
-                                                    databassetting form4 = new databassetting();
-                                                    form4.TopLevel = true;
-                                                    form4.Show();
+                                                    databassetting settings = new databassetting();
+                                                    settings.TopLevel = true;
+                                                    settings.Show();
                                                 }
 
                                                 if (dr == DialogResult.No)

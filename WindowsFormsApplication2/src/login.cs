@@ -358,9 +358,9 @@ namespace WindowsFormsApplication2
                                 DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                 if (result == DialogResult.Yes)
                                 {
-                                    databassetting frm3 = new databassetting();
-                                    frm3.TopLevel = true;
-                                    frm3.Show();
+                                    databassetting settings = new databassetting();
+                                    settings.TopLevel = true;
+                                    settings.Show();
                                 }
                                 if (result == DialogResult.No)
                                 {
@@ -385,9 +385,9 @@ namespace WindowsFormsApplication2
                                 DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                 if (result == DialogResult.Yes)
                                 {
-                                    databassetting frm3 = new databassetting();
-                                    frm3.TopLevel = true;
-                                    frm3.Show();
+                                    databassetting settings = new databassetting();
+                                    settings.TopLevel = true;
+                                    settings.Show();
                                 }
                                 if (result == DialogResult.No)
                                 {

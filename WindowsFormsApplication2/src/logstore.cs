@@ -243,9 +243,9 @@ namespace WindowsFormsApplication2
                         DialogResult answer = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         if (answer == DialogResult.Yes)
                         {
-                            databassetting frm = new databassetting();
-                            frm.TopLevel = true;
-                            frm.Show();
+                            databassetting settings = new databassetting();
+                            settings.TopLevel = true;
+                            settings.Show();
                         }
                         return -1;
                     }
