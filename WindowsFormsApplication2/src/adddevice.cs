@@ -61,9 +61,8 @@ namespace WindowsFormsApplication2
                 OleDbDataReader myReader = myCommand.ExecuteReader();
                 DataTable myTable = new DataTable();
                 int i;
-                int fCount = myReader.FieldCount;
                 //Create a list to receive the returned result 
-                for (i = 0; i < fCount; i++)
+                for (i = 0; i < myReader.FieldCount; i++)
                 {
                     String schemaName = myReader.GetName(i);
                     myTable.Columns.Add(schemaName);
@@ -110,8 +109,8 @@ namespace WindowsFormsApplication2
 
             string deviceipstr="";
          
-            string aaaaa;
-            string snmpCommunity;
+            string sql;
+            string deviceInfo;
             int status = 1;
             // The request below is sent with the community typed in txtCommunity, which must not
             // be empty and is stored later.
@@ -142,14 +141,14 @@ namespace WindowsFormsApplication2
                     if (result != null)
                     {
                         // The second varbind is a comma-separated text whose first field is the
-                        // outlet count. For "4,...", counOID is 4 and four event rows are written
+                        // outlet count. For "4,...", outletCount is 4 and four event rows are written
                         // later, for outlets 1 to 4.
-                        snmpCommunity = result.Pdu.VbList[1].Value.ToString();
-                        string[] macAddressList = snmpCommunity.Split(',');
+                        deviceInfo = result.Pdu.VbList[1].Value.ToString();
+                        string[] deviceInfoFields = deviceInfo.Split(',');
 
                         // A non-numeric first field throws FormatException. The outer catch turns
                         // it into "Cannot get Mac address from", and nothing is written.
-                        int counOID = int.Parse(macAddressList[0]);
+                        int outletCount = int.Parse(deviceInfoFields[0]);
                         OleDbConnection myConnection = new OleDbConnection();
                         //Provide the ConnectionString property with a valid connect string 
                         myConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + "C:\\pdu.mdb";
@@ -170,9 +169,8 @@ namespace WindowsFormsApplication2
                             OleDbDataReader myReader = myCommand.ExecuteReader();
                             DataTable myTable = new DataTable();
                             int i;
-                            int fCount = myReader.FieldCount;
                             //Create a list to receive the returned result 
-                            for (i = 0; i < fCount; i++)
+                            for (i = 0; i < myReader.FieldCount; i++)
                             {
                                 String schemaName = myReader.GetName(i);
                                 myTable.Columns.Add(schemaName);
@@ -184,8 +182,8 @@ namespace WindowsFormsApplication2
                             {                               
                                 deviceipstr = myReader[0].ToString();
                                 char[] charSeparators = new char[] { ',' };
-                                string[] result1 = myReader[0].ToString().Split(charSeparators);
-                                foreach (string r in result1)
+                                string[] deviceIps = myReader[0].ToString().Split(charSeparators);
+                                foreach (string r in deviceIps)
                                 {
                                     if (r == txtIp.Text)
                                     {
@@ -228,9 +226,8 @@ namespace WindowsFormsApplication2
                             OleDbDataReader myReader = myCommand.ExecuteReader();
                             DataTable myTable = new DataTable();
                             int i;
-                            int fCount = myReader.FieldCount;
                             //Create a list to receive the returned result 
-                            for (i = 0; i < fCount; i++)
+                            for (i = 0; i < myReader.FieldCount; i++)
                             {
                                 String schemaName = myReader.GetName(i);
                                 myTable.Columns.Add(schemaName);
@@ -239,9 +236,9 @@ namespace WindowsFormsApplication2
                             {
                                 char[] charSeparators = new char[] { ',' };
 
-                                string[] result1 = myReader[0].ToString().Split(charSeparators);
+                                string[] deviceIps = myReader[0].ToString().Split(charSeparators);
 
-                                foreach (string r in result1)
+                                foreach (string r in deviceIps)
                                 {
                                     if (r == txtIp.Text)
                                     {
@@ -279,7 +276,7 @@ namespace WindowsFormsApplication2
                  
                                 // Updates every userinfo row of the group to the same combined
                                 // list built above.
-                                aaaaa = "update userinfo set devicename=?"
+                                sql = "update userinfo set devicename=?"
                                     + "  where groupname=?";
 
                             try
@@ -287,7 +284,7 @@ namespace WindowsFormsApplication2
                                 //open Connection
                                 ConnectionAdd.Open();
                                 //Command
-                                OleDbCommand myCommandAdd = new OleDbCommand(aaaaa, ConnectionAdd);
+                                OleDbCommand myCommandAdd = new OleDbCommand(sql, ConnectionAdd);
                                 // OleDb binds "?" by position, so the order of these two
                                 // AddWithValue calls must match the order of the placeholders.
                                 myCommandAdd.Parameters.AddWithValue("?", deviceipstr);
@@ -306,14 +303,14 @@ namespace WindowsFormsApplication2
                                 ConnectionAdd.Close();
 
                                 // Stores the community text as typed in the box, one row per add.
-                                aaaaa = "insert into communitytype(ip,communityname) values (?,?)";
+                                sql = "insert into communitytype(ip,communityname) values (?,?)";
                                
                                 try
                                 {
                                     //open Connection
                                     ConnectionAdd.Open();
                                     //Command
-                                    OleDbCommand myCommandAdd = new OleDbCommand(aaaaa, ConnectionAdd);
+                                    OleDbCommand myCommandAdd = new OleDbCommand(sql, ConnectionAdd);
                                     myCommandAdd.Parameters.AddWithValue("?", txtIp.Text);
                                     myCommandAdd.Parameters.AddWithValue("?", txtCommunity.Text);
                                     //Execute the command
@@ -343,9 +340,8 @@ namespace WindowsFormsApplication2
                                 OleDbDataReader myReader = myCommand.ExecuteReader();
                                 DataTable myTable = new DataTable();
                                 int i;
-                                int fCount = myReader.FieldCount;
                                 //Create a list to receive the returned result 
-                                for (i = 0; i < fCount; i++)
+                                for (i = 0; i < myReader.FieldCount; i++)
                                 {
                                     String schemaName = myReader.GetName(i);
                                     myTable.Columns.Add(schemaName);
@@ -373,9 +369,9 @@ namespace WindowsFormsApplication2
                                                 try
                                                 {
                                                     // The count is re-parsed from the same field as
-                                                    // counOID. Outlets are numbered from 1 and the bound
+                                                    // outletCount. Outlets are numbered from 1 and the bound
                                                     // is inclusive.
-                                                    for (int count = 1; count <= int.Parse(macAddressList[0]); count++)
+                                                    for (int count = 1; count <= int.Parse(deviceInfoFields[0]); count++)
                                                     {
                                                         DateTime date1 = DateTime.Now;
                                                         // Same statement every pass. Parameters are cleared
@@ -389,7 +385,7 @@ namespace WindowsFormsApplication2
                                                         cmd.ExecuteNonQuery();
                                                     }
                                                 }
-                                                catch (System.Exception E)
+                                                catch (System.Exception)
                                                 {
                                                     // Errors while inserting events are swallowed. Rows
                                                     // written before the failure stay, and the dialog
@@ -411,9 +407,9 @@ namespace WindowsFormsApplication2
                                                 // pdu.mdb writes are already done either way.
                                                 if (dr == DialogResult.Yes)
                                                 {
-                                                    databassetting form4 = new databassetting();
-                                                    form4.TopLevel = true;
-                                                    form4.Show();
+                                                    databassetting settings = new databassetting();
+                                                    settings.TopLevel = true;
+                                                    settings.Show();
                                                 }
 
                                                 if (dr == DialogResult.No)
@@ -440,7 +436,7 @@ namespace WindowsFormsApplication2
                                                 conn.Open();
                                                 try
                                                 {
-                                                    for (int count = 1; count <= int.Parse(macAddressList[0]); count++)
+                                                    for (int count = 1; count <= int.Parse(deviceInfoFields[0]); count++)
                                                     {
                                                         DateTime date1 = DateTime.Now;
                                                         // Same statement and parameter names as the MySQL
@@ -453,7 +449,7 @@ namespace WindowsFormsApplication2
                                                         cmd.ExecuteNonQuery();
                                                     }
                                                 }
-                                                catch (System.Exception E)
+                                                catch (System.Exception)
                                                 {
                                                     ;
                                                 }
@@ -468,9 +464,9 @@ namespace WindowsFormsApplication2
                                                 DialogResult dr = MessageBox.Show(Msg.ToString() + "Do you want to modify database settings?", "Open database failed", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                                                 if (dr == DialogResult.Yes)
                                                 {
-                                                    databassetting form4 = new databassetting();
-                                                    form4.TopLevel = true;
-                                                    form4.Show();
+                                                    databassetting settings = new databassetting();
+                                                    settings.TopLevel = true;
+                                                    settings.Show();
                                                 }
 
                                                 if (dr == DialogResult.No)
@@ -488,7 +484,7 @@ namespace WindowsFormsApplication2
                                         // outlet does not stop the next.
                                         try
                                         {
-                                            for (int count = 1; count <= int.Parse(macAddressList[0]); count++)
+                                            for (int count = 1; count <= int.Parse(deviceInfoFields[0]); count++)
                                             {
                                                 DateTime date1 = DateTime.Now;
                                                 OleDbConnection ConnectionEVENT = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + "C:\\pdu.mdb");
@@ -508,7 +504,7 @@ namespace WindowsFormsApplication2
                                                     //Execute the command
                                                     myCommandAdd.ExecuteNonQuery();
                                                 }
-                                                catch (System.Exception Msg)
+                                                catch (System.Exception)
                                                 {
                                                     ;
                                                 }
@@ -519,7 +515,7 @@ namespace WindowsFormsApplication2
 
                                             }
                                         }
-                                        catch (System.Exception E)
+                                        catch (System.Exception)
                                         {
                                             ;
                                         }
@@ -553,7 +549,7 @@ namespace WindowsFormsApplication2
                     }
                 }
               
-                catch (System.Exception Msg)
+                catch (System.Exception)
                 {
                     // Show error messages
                     MessageBox.Show("Cannot get Mac address from" + txtIp.Text);
@@ -765,7 +761,7 @@ namespace WindowsFormsApplication2
         {
 
             string groupName = "";
-            string amount = "";
+            string lastId = "";
             string username = "";
             int status = 1;
             OleDbConnection myConnection = new OleDbConnection();
@@ -787,18 +783,17 @@ namespace WindowsFormsApplication2
                 OleDbDataReader myReader = myCommand.ExecuteReader();
                 DataTable myTable = new DataTable();
                 int i;
-                int fCount = myReader.FieldCount;
                 //Create a list to receive the returned result 
-                for (i = 0; i < fCount; i++)
+                for (i = 0; i < myReader.FieldCount; i++)
                 {
                     String schemaName = myReader.GetName(i);
                     myTable.Columns.Add(schemaName);
                 }
-                // amount and username end up holding the last row the reader returns, not the
+                // lastId and username end up holding the last row the reader returns, not the
                 // maximum id.
                 while (myReader.Read())
                 {
-                    amount = (myReader[0]).ToString();
+                    lastId = (myReader[0]).ToString();
                     username = (myReader[1]).ToString();
 
                 }
@@ -830,9 +825,8 @@ namespace WindowsFormsApplication2
                 OleDbDataReader myReader = myCommand.ExecuteReader();
                 DataTable myTable = new DataTable();
                 int i;
-                int fCount = myReader.FieldCount;
                 //Create a list to receive the returned result 
-                for (i = 0; i < fCount; i++)
+                for (i = 0; i < myReader.FieldCount; i++)
                 {
                     String schemaName = myReader.GetName(i);
                     myTable.Columns.Add(schemaName);
@@ -870,14 +864,14 @@ namespace WindowsFormsApplication2
                 OleDbConnection ConnectionAdd = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + "C:\\pdu.mdb");
 
                 // The new id is the last read id plus one: a last id of 7 gives 8. With no rows,
-                // amount is "" and int.Parse throws outside any try.
-                string aaaaa = "insert into userinfo(id,userid,psw,groupname,devicename,statu,permission) values ('" + (int.Parse(amount) + 1).ToString() + "',?,'',?,'','1','1')";
+                // lastId is "" and int.Parse throws outside any try.
+                string sql = "insert into userinfo(id,userid,psw,groupname,devicename,statu,permission) values ('" + (int.Parse(lastId) + 1).ToString() + "',?,'',?,'','1','1')";
                 try
                 {
                     //open Connection
                     ConnectionAdd.Open();
                     //Command
-                    OleDbCommand myCommandAdd = new OleDbCommand(aaaaa, ConnectionAdd);
+                    OleDbCommand myCommandAdd = new OleDbCommand(sql, ConnectionAdd);
                     // Positional binding: userid first, then groupname, as in the VALUES list.
                     myCommandAdd.Parameters.AddWithValue("?", username);
                     myCommandAdd.Parameters.AddWithValue("?", groupName);

@@ -81,7 +81,7 @@ namespace WindowsFormsApplication2
                     p.Start();      //檔案進行執行
                     p.WaitForExit();//等待它完成
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }
@@ -236,7 +236,7 @@ namespace WindowsFormsApplication2
                     OleDbCommand cmd2 = new OleDbCommand(insert, myConn);
                     cmd2.ExecuteNonQuery();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     
 
@@ -254,7 +254,7 @@ namespace WindowsFormsApplication2
                     OleDbCommand cmd2 = new OleDbCommand(insert, myConn);
                     cmd2.ExecuteNonQuery();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
 
@@ -291,7 +291,7 @@ namespace WindowsFormsApplication2
                     OleDbCommand cmd2 = new OleDbCommand(insert2, myConn);
                     cmd2.ExecuteNonQuery();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }
@@ -301,7 +301,7 @@ namespace WindowsFormsApplication2
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -333,8 +333,7 @@ namespace WindowsFormsApplication2
                 OleDbDataReader dr = dbcommand.ExecuteReader();
                 DataTable dt = new DataTable();
                 //從DataReader內實例屬性FieldCount, 可知DataReader內欄位總數, 
-                int i = dr.FieldCount;
-                for (int cnter = 0; cnter < i; cnter++)
+                for (int cnter = 0; cnter < dr.FieldCount; cnter++)
                 {
                     String label = dr.GetName(cnter);
                     dt.Columns.Add(label);
@@ -359,9 +358,9 @@ namespace WindowsFormsApplication2
                                 DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                 if (result == DialogResult.Yes)
                                 {
-                                    databassetting frm3 = new databassetting();
-                                    frm3.TopLevel = true;
-                                    frm3.Show();
+                                    databassetting settings = new databassetting();
+                                    settings.TopLevel = true;
+                                    settings.Show();
                                 }
                                 if (result == DialogResult.No)
                                 {
@@ -386,9 +385,9 @@ namespace WindowsFormsApplication2
                                 DialogResult result = MessageBox.Show(ex.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                 if (result == DialogResult.Yes)
                                 {
-                                    databassetting frm3 = new databassetting();
-                                    frm3.TopLevel = true;
-                                    frm3.Show();
+                                    databassetting settings = new databassetting();
+                                    settings.TopLevel = true;
+                                    settings.Show();
                                 }
                                 if (result == DialogResult.No)
                                 {
