@@ -84,14 +84,14 @@ namespace WindowsFormsApplication2
 
                 // pduadd returns the reading as a string, or one of two sentinels: "iperror" or
                 // "N/A". Every value below is checked against both sentinels before it is parsed.
-                var temphigh = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", devicename); 
-                var templow = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", devicename); 
-                var humidityhigh = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", devicename);
-                var humitylow = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", devicename); 
-                var temp2high = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", devicename);
-                var temp2low = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", devicename); 
-                var humiditi2high = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", devicename); 
-                var humiditi2low = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", devicename);
+                var t1lowercompare = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", devicename); 
+                var t1upcompare = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", devicename); 
+                var h1lowercompare = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", devicename);
+                var h1upcompare = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", devicename); 
+                var t2lowercompare = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", devicename);
+                var t2upcompare = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", devicename); 
+                var h2lowercompare = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", devicename); 
+                var h2upcompare = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", devicename);
 
                 var panelhigh = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", devicename); ;
                 var panellow = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", devicename);
@@ -123,13 +123,13 @@ namespace WindowsFormsApplication2
                 // present. A humidity reading of exactly "0" is also excluded. The single &
                 // evaluates every operand, which is harmless here because each one is a plain
                 // string comparison.
-                if (AmbientTemp[11].ToString() != "N/A" & AmbientTemp[11].ToString() != "iperror" & AmbientTemp[12].ToString() != "0" & AmbientTemp[12].ToString() != "N/A" & AmbientTemp[12].ToString() != "iperror" & temphigh != "iperror" & temphigh != "N/A" & templow != "iperror" & templow != "N/A" & humidityhigh != "iperror" & humidityhigh != "N/A" & humitylow != "N/A" & humitylow != "iperror")
+                if (AmbientTemp[11].ToString() != "N/A" & AmbientTemp[11].ToString() != "iperror" & AmbientTemp[12].ToString() != "0" & AmbientTemp[12].ToString() != "N/A" & AmbientTemp[12].ToString() != "iperror" & t1lowercompare != "iperror" & t1lowercompare != "N/A" & t1upcompare != "iperror" & t1upcompare != "N/A" & h1lowercompare != "iperror" & h1lowercompare != "N/A" & h1upcompare != "N/A" & h1upcompare != "iperror")
                 {
                     // The outer test is the OR of the two inner tests. Both inner tests can be
                     // true in the same pass, and then the "upper" branch runs second and wins.
-                    if (float.Parse(AmbientTemp[11].ToString()) < int.Parse(temphigh) | float.Parse(AmbientTemp[11].ToString()) > int.Parse(templow))
+                    if (float.Parse(AmbientTemp[11].ToString()) < int.Parse(t1lowercompare) | float.Parse(AmbientTemp[11].ToString()) > int.Parse(t1upcompare))
                     {
-                        if (float.Parse(AmbientTemp[11].ToString()) < int.Parse(temphigh))
+                        if (float.Parse(AmbientTemp[11].ToString()) < int.Parse(t1lowercompare))
                         {
                             // The gauge and the state are written only on a change of state. A
                             // reading that stays in the same state leaves the gauge height from
@@ -145,7 +145,7 @@ namespace WindowsFormsApplication2
                                     // a limit of 60 gives 90 - 2700/60 = 90 - 45 = 45. int.Parse
                                     // accepts only whole numbers here, even though the comparison
                                     // above uses float.Parse.
-                                    temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(templow));
+                                    temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(t1upcompare));
                                     temp1pic.BackColor = Color.Yellow;
                                 }
                                 // Remove followed by Add replaces the value for the key. Remove on
@@ -157,13 +157,13 @@ namespace WindowsFormsApplication2
                             }
                             
                         }
-                        if(float.Parse(AmbientTemp[11].ToString()) > int.Parse(templow))
+                        if(float.Parse(AmbientTemp[11].ToString()) > int.Parse(t1upcompare))
                            {
                                   if (eventtemp[devicename] != "upper")
                                   {
                                       if (devicename == deviceid)
                                       {
-                                          temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(templow));
+                                          temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(t1upcompare));
                                           temp1pic.BackColor = Color.Yellow;
                                       }
 
@@ -180,7 +180,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(templow));
+                                temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(t1upcompare));
                                 temp1pic.BackColor = Color.Green;
                             }
                             eventtemp.Remove(devicename);
@@ -189,31 +189,31 @@ namespace WindowsFormsApplication2
                     }
 
                     // Uses the same two-sided pattern as the temperature block, this time with
-                    // humidityhigh and humitylow.
-                    if (float.Parse(AmbientTemp[12].ToString()) < int.Parse(humidityhigh) | float.Parse(AmbientTemp[12].ToString()) > int.Parse(humitylow))
+                    // h1lowercompare and h1upcompare.
+                    if (float.Parse(AmbientTemp[12].ToString()) < int.Parse(h1lowercompare) | float.Parse(AmbientTemp[12].ToString()) > int.Parse(h1upcompare))
                     {
-                        if (float.Parse(AmbientTemp[12].ToString()) < int.Parse(humidityhigh))
+                        if (float.Parse(AmbientTemp[12].ToString()) < int.Parse(h1lowercompare))
                         {
                             if (eventhumidity[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    // Same 90-pixel gauge formula, scaled by humitylow. For
+                                    // Same 90-pixel gauge formula, scaled by h1upcompare. For
                                     // example, 45 against 90 gives 90 - 45 = 45.
-                                    Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(humitylow));
+                                    Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(h1upcompare));
                                     humiditi1pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity.Remove(devicename);
                                 eventhumidity.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(AmbientTemp[12].ToString()) > int.Parse(humitylow))
+                        if (float.Parse(AmbientTemp[12].ToString()) > int.Parse(h1upcompare))
                         {
                                  if (eventhumidity[devicename] != "upper")
                                  {
                                       if (devicename == deviceid)
                                       {
-                                          Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(humitylow));
+                                          Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(h1upcompare));
                                           humiditi1pic.BackColor = Color.Yellow;
 
 
@@ -229,7 +229,7 @@ namespace WindowsFormsApplication2
                                 {
                                       if (devicename == deviceid)
                                      {
-                                         Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(humitylow));
+                                         Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(h1upcompare));
                                          humiditi1pic.BackColor = Color.Green;
 
 
@@ -245,34 +245,34 @@ namespace WindowsFormsApplication2
                 // This is the first source for the second sensor: temp2reading and
                 // humidityreading2. It uses the same guards as the first sensor, including
                 // excluding a humidity of "0".
-                if (humidityreading2 != "N/A" & humidityreading2 != "0" & humidityreading2 != "iperror" & temp2reading != "N/A" & temp2reading != "iperror" & temp2high != "N/A" & temp2high != "iperror" & temp2low != "N/A" & temp2low != "iperror" & humiditi2low != "N/A" & humiditi2high != "iperror" & humiditi2high != "N/A" & humiditi2low != "iperror")
+                if (humidityreading2 != "N/A" & humidityreading2 != "0" & humidityreading2 != "iperror" & temp2reading != "N/A" & temp2reading != "iperror" & t2lowercompare != "N/A" & t2lowercompare != "iperror" & t2upcompare != "N/A" & t2upcompare != "iperror" & h2upcompare != "N/A" & h2lowercompare != "iperror" & h2lowercompare != "N/A" & h2upcompare != "iperror")
                 {
                     // The comparison pattern is identical to the first sensor's, using the temp2
                     // limits.
-                    if (float.Parse(temp2reading) < int.Parse(temp2high) | float.Parse(temp2reading) > int.Parse(temp2low))
+                    if (float.Parse(temp2reading) < int.Parse(t2lowercompare) | float.Parse(temp2reading) > int.Parse(t2upcompare))
                     {
-                        if (float.Parse(temp2reading) < int.Parse(temp2high))
+                        if (float.Parse(temp2reading) < int.Parse(t2lowercompare))
                         {
                             if (eventtemp2[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    // The gauge formula scales by temp2low. For example, 20
+                                    // The gauge formula scales by t2upcompare. For example, 20
                                     // against 40 gives 90 - 45 = 45.
-                                    temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(temp2low));
+                                    temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(t2upcompare));
                                     temp2pic.BackColor = Color.Yellow;
                                 }    
                                 eventtemp2.Remove(devicename);
                                 eventtemp2.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(temp2reading) > int.Parse(temp2low))
+                        if (float.Parse(temp2reading) > int.Parse(t2upcompare))
                         {
                             if (eventtemp2[devicename] != "upper")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(temp2low));
+                                    temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(t2upcompare));
                                     temp2pic.BackColor = Color.Yellow;
                                 }
                                 eventtemp2.Remove(devicename);
@@ -286,7 +286,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(temp2low));
+                                temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(t2upcompare));
                                 temp2pic.BackColor = Color.Green;
                             }
                             eventtemp2.Remove(devicename);
@@ -295,28 +295,28 @@ namespace WindowsFormsApplication2
                     }
 
                     // The second humidity check writes eventhumidity2 and the Humidity2 gauge.
-                    if (float.Parse(humidityreading2) < int.Parse(humiditi2high) | float.Parse(humidityreading2) > int.Parse(humiditi2low))
+                    if (float.Parse(humidityreading2) < int.Parse(h2lowercompare) | float.Parse(humidityreading2) > int.Parse(h2upcompare))
                     {
-                        if (float.Parse(humidityreading2) < int.Parse(humiditi2high))
+                        if (float.Parse(humidityreading2) < int.Parse(h2lowercompare))
                         {
                             if (eventhumidity2[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(humiditi2low));
+                                    Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(h2upcompare));
                                     humiditi2pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity2.Remove(devicename);
                                 eventhumidity2.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(humidityreading2) > int.Parse(humiditi2low))
+                        if (float.Parse(humidityreading2) > int.Parse(h2upcompare))
                         {
                             if (eventhumidity2[devicename] != "upper")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(humiditi2low));
+                                    Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(h2upcompare));
                                     humiditi2pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity2.Remove(devicename);
@@ -330,7 +330,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(humiditi2low));
+                                Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(h2upcompare));
                                 humiditi2pic.BackColor = Color.Green;
                             }
                             eventhumidity2.Remove(devicename);
@@ -342,32 +342,32 @@ namespace WindowsFormsApplication2
                 // [7]. When both sources are present it runs after the first one, so its result is
                 // the one left in eventtemp2 and eventhumidity2 for this poll. Its guard checks
                 // only slot 7 and the limits, not slot 6.
-                if (AmbientTemp[7].ToString() != "0" & AmbientTemp[7].ToString() != "N/A" & AmbientTemp[7].ToString() != "iperror" & temp2high != "N/A" & temp2high != "iperror" & temp2low != "N/A" & temp2low != "iperror" & humiditi2low != "N/A" & humiditi2high != "iperror" & humiditi2high != "N/A" & humiditi2low != "iperror")
+                if (AmbientTemp[7].ToString() != "0" & AmbientTemp[7].ToString() != "N/A" & AmbientTemp[7].ToString() != "iperror" & t2lowercompare != "N/A" & t2lowercompare != "iperror" & t2upcompare != "N/A" & t2upcompare != "iperror" & h2upcompare != "N/A" & h2lowercompare != "iperror" & h2lowercompare != "N/A" & h2upcompare != "iperror")
                 {
                     // Slot 6 is parsed without its own sentinel check. The guard above does not
                     // cover it.
-                    if (float.Parse(AmbientTemp[6].ToString()) < int.Parse(temp2high) | float.Parse(AmbientTemp[6].ToString()) > int.Parse(temp2low))
+                    if (float.Parse(AmbientTemp[6].ToString()) < int.Parse(t2lowercompare) | float.Parse(AmbientTemp[6].ToString()) > int.Parse(t2upcompare))
                     {
-                        if (float.Parse(AmbientTemp[6].ToString()) < int.Parse(temp2high))
+                        if (float.Parse(AmbientTemp[6].ToString()) < int.Parse(t2lowercompare))
                         {
                             if (eventtemp2[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(temp2low));
+                                    temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(t2upcompare));
                                     temp2pic.BackColor = Color.Yellow;
                                 }
                                 eventtemp2.Remove(devicename);
                                 eventtemp2.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(AmbientTemp[6].ToString()) > int.Parse(temp2low))
+                        if (float.Parse(AmbientTemp[6].ToString()) > int.Parse(t2upcompare))
                         {
                             if (eventtemp2[devicename] != "upper")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(temp2low));
+                                    temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(t2upcompare));
                                     temp2pic.BackColor = Color.Yellow;
                                 }
                                 eventtemp2.Remove(devicename);
@@ -381,7 +381,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(temp2low));
+                                temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(t2upcompare));
                                 temp2pic.BackColor = Color.Green;
                             }
                             eventtemp2.Remove(devicename);
@@ -390,30 +390,30 @@ namespace WindowsFormsApplication2
                         }
                     }
 
-                    // Humidity from slot 7 is compared against the same humiditi2 limits as
+                    // Humidity from slot 7 is compared against the same h2 limits as
                     // humidityreading2.
-                    if (float.Parse(AmbientTemp[7].ToString()) < int.Parse(humiditi2high) | float.Parse(AmbientTemp[7].ToString()) > int.Parse(humiditi2low))
+                    if (float.Parse(AmbientTemp[7].ToString()) < int.Parse(h2lowercompare) | float.Parse(AmbientTemp[7].ToString()) > int.Parse(h2upcompare))
                     {
-                        if (float.Parse(AmbientTemp[7].ToString()) < int.Parse(humiditi2high))
+                        if (float.Parse(AmbientTemp[7].ToString()) < int.Parse(h2lowercompare))
                         {
                             if (eventhumidity2[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(humiditi2low));
+                                    Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(h2upcompare));
                                     humiditi2pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity2.Remove(devicename);
                                 eventhumidity2.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(AmbientTemp[7].ToString()) > int.Parse(humiditi2low))
+                        if (float.Parse(AmbientTemp[7].ToString()) > int.Parse(h2upcompare))
                         {
                             if (eventhumidity2[devicename] != "upper")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(humiditi2low));
+                                    Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(h2upcompare));
                                     humiditi2pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity2.Remove(devicename);
@@ -427,7 +427,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(humiditi2low));
+                                Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(h2upcompare));
                                 humiditi2pic.BackColor = Color.Green;
                             }
                             eventhumidity2.Remove(devicename);
