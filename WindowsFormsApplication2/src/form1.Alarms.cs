@@ -93,8 +93,8 @@ namespace WindowsFormsApplication2
                 var h2lowercompare = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", devicename); 
                 var h2upcompare = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", devicename);
 
-                var panelhigh = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", devicename); ;
-                var panellow = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", devicename);
+                var loadwarning = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", devicename);
+                var loadhighest = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", devicename);
                 // Slots 0 to 7 hold threshold pairs in tenths, divided down in the calc block
                 // further on. Slots 8 to 10 hold three current readings. Slots 6, 7, 11 and 12
                 // hold sensor readings.
@@ -707,13 +707,13 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            if (panellow != "N/A" & panellow != "iperror" & panelhigh != "N/A" & panelhigh != "iperror")
+                            if (loadhighest != "N/A" & loadhighest != "iperror" & loadwarning != "N/A" & loadwarning != "iperror")
                             {
                                 // currenttotal is multiplied by 10 to return to tenths before
                                 // comparing with the panel limits. For example, 12.3 becomes 123.
-                                // Here panellow, the 16.0 value, is the overload limit and
-                                // panelhigh is the warning limit.
-                                if (currenttotal * 10 > int.Parse(panellow))
+                                // Here loadhighest, the 16.0 value, is the overload limit and
+                                // loadwarning is the warning limit.
+                                if (currenttotal * 10 > int.Parse(loadhighest))
                                 {
                                     if (eventcurrent[devicename] != "overload")
                                     {
@@ -722,7 +722,7 @@ namespace WindowsFormsApplication2
                                             // int.Parse on the float's string form accepts only a
                                             // whole number. A total such as 12.35 × 10 = 123.5
                                             // would make it throw FormatException.
-                                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                             pictureBox10.BackColor = Color.Red;
                                         }
                                         eventcurrent.Remove(devicename);
@@ -731,13 +731,13 @@ namespace WindowsFormsApplication2
                                 }
                                 else
                                 {
-                                    if (currenttotal * 10 > int.Parse(panelhigh))
+                                    if (currenttotal * 10 > int.Parse(loadwarning))
                                     {
                                         if (eventcurrent[devicename] != "warning")
                                         {
                                             if (devicename == deviceid)
                                             {
-                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                                 pictureBox10.BackColor = Color.Yellow;
                                             }
                                             eventcurrent.Remove(devicename);
@@ -750,7 +750,7 @@ namespace WindowsFormsApplication2
                                         {
                                             if (devicename == deviceid)
                                             {
-                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                                 pictureBox10.BackColor = Color.Green;
                                             }
                                             eventcurrent.Remove(devicename);
@@ -766,15 +766,15 @@ namespace WindowsFormsApplication2
                 {
                     // This runs when slot 8 is missing, and uses the same panel comparison as the
                     // innermost fallback above.
-                    if (panellow != "N/A" & panellow != "iperror" & panelhigh != "N/A" & panelhigh != "iperror")
+                    if (loadhighest != "N/A" & loadhighest != "iperror" & loadwarning != "N/A" & loadwarning != "iperror")
                     {
-                        if (currenttotal * 10 > int.Parse(panellow))
+                        if (currenttotal * 10 > int.Parse(loadhighest))
                         {
                             if (eventcurrent[devicename] != "overload")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                     pictureBox10.BackColor = Color.Red;
                                 }
                                 eventcurrent.Remove(devicename);
@@ -783,13 +783,13 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            if (currenttotal * 10 > int.Parse(panelhigh))
+                            if (currenttotal * 10 > int.Parse(loadwarning))
                             {
                                 if (eventcurrent[devicename] != "warning")
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                         pictureBox10.BackColor = Color.Yellow;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -802,7 +802,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                         pictureBox10.BackColor = Color.Green;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -931,15 +931,15 @@ namespace WindowsFormsApplication2
                     // when an outlet is flagged.
                     for (int i = 1; i <= 12; i++)
                     {
-                        var recommendcurrent = pduadd(".1.3.6.1.4.1.17420.2.3." + i + ".2", devicename);
-                        var recommendcurrenth = pduadd(".1.3.6.1.4.1.17420.2.2.10." + i, devicename);
-                        var recommendcurrentl = pduadd(".1.3.6.1.4.1.17420.2.2.11." + i, devicename);
-                        if (recommendcurrent != "N/A" & recommendcurrent != "iperror" & recommendcurrenth != "N/A" & recommendcurrentl != "N/A" & recommendcurrenth != "iperror" & recommendcurrentl != "iperror")
+                        var outputcurrent = pduadd(".1.3.6.1.4.1.17420.2.3." + i + ".2", devicename);
+                        var outputwarn = pduadd(".1.3.6.1.4.1.17420.2.2.10." + i, devicename);
+                        var outputhigh = pduadd(".1.3.6.1.4.1.17420.2.2.11." + i, devicename);
+                        if (outputcurrent != "N/A" & outputcurrent != "iperror" & outputwarn != "N/A" & outputhigh != "N/A" & outputwarn != "iperror" & outputhigh != "iperror")
                         {
                             // The reading is in tenths and the limits are whole units. For
                             // example, a reading of 165 becomes 16.5 and is compared with a limit
                             // of 16. The .11 value is tested first as the overload limit.
-                            if (float.Parse(recommendcurrent) / 10 > int.Parse(recommendcurrentl))
+                            if (float.Parse(outputcurrent) / 10 > int.Parse(outputhigh))
                             {
                                 overload2 = overload2 + 1;
                                 treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].ImageIndex = 3;
@@ -955,7 +955,7 @@ namespace WindowsFormsApplication2
                             }
                             else
                             {
-                                if ((float.Parse(recommendcurrent) / 10 > int.Parse(recommendcurrenth)))
+                                if ((float.Parse(outputcurrent) / 10 > int.Parse(outputwarn)))
                                 {
                                     warning2 = warning2 + 1;
                                     treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].ImageIndex = 2;
