@@ -836,19 +836,17 @@ namespace WindowsFormsApplication2
                             }
                         }
                 }
-                // In this loop the counter names are swapped: warnoutput counts outputs over the
-                // high limit and overload counts outputs over the warning limit.
-                int overload = 0;
                 int warnoutput = 0;
+                int overloadoutput = 0;
                 int normaloutput = 0;
                 string outputload = this.pduadd(".1.3.6.1.4.1.17420.2.2.9.1", snmpServer);
                 // A reply of "iperror" still enters the loop, because this test compares against a
                 // different string.
                 if (outputload != "N/A" & outputload != "iperoor")
                 {
-                    overload = 0;
                     warnoutput = 0;
-                    warnoutput = 0;
+                    overloadoutput = 0;
+                    overloadoutput = 0;
                     // Twelve outputs are assumed, numbered from 1. i4 - 1 is the tree node and
                     // grid row index.
                     for (int i4 = 1; i4 <= 12; i4++)
@@ -862,7 +860,7 @@ namespace WindowsFormsApplication2
                             // For example, 85 gives 8.5, which is compared against the limit.
                             if (float.Parse(outputcurrent) / 10 > int.Parse(outputhigh))
                             {
-                                warnoutput++;
+                                overloadoutput++;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4 - 1].ImageIndex = 3;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4 - 1].SelectedImageIndex = 3;
                                 treeView1.Nodes[0].Nodes[int.Parse(int1[3])].Nodes[i4 - 1].ImageIndex = 3;
@@ -875,7 +873,7 @@ namespace WindowsFormsApplication2
                             }
                             else if (float.Parse(outputcurrent) / 10 > int.Parse(outputwarn))
                             {
-                                overload++;
+                                warnoutput++;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4 - 1].ImageIndex = 2;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4 - 1].SelectedImageIndex = 2;
                                 treeView1.Nodes[0].Nodes[int.Parse(int1[3])].Nodes[i4 - 1].ImageIndex = 2;
@@ -907,7 +905,7 @@ namespace WindowsFormsApplication2
                 }
                 // The output results overwrite the per-port state set above, with the same
                 // precedence of overload, then warning, then all 12 normal.
-                if (warnoutput != 0)
+                if (overloadoutput != 0)
                 {
                     if (eventpercurrent[snmpServer] != "overload")
                     {
@@ -915,7 +913,7 @@ namespace WindowsFormsApplication2
                         eventpercurrent.Add(snmpServer, "overload");
                     }
                 }
-                else if (overload != 0)
+                else if (warnoutput != 0)
                 {
                     if (eventpercurrent[snmpServer] != "warning")
                     {

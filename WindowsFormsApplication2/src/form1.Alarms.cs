@@ -915,17 +915,17 @@ namespace WindowsFormsApplication2
                 // This second per-outlet pass covers a fixed 12 outlets. It writes the same tree
                 // children and grid rows as the bank loop, but uses grid column 8 instead of
                 // column 2.
-                int overload2 = 0;
-                int warning2 = 0;
-                int normal2 = 0;
+                int overloadoutput = 0;
+                int warnoutput = 0;
+                int normaloutput = 0;
                 var pdunumber = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", devicename);
                 // The outlet count read here only gates the block. The loop always runs i from 1
                 // to 12.
                 if (pdunumber != "N/A" & pdunumber != "iperror")
                 {
-                    overload2 = 0;
-                    warning2 = 0;
-                    warning2 = 0;
+                    overloadoutput = 0;
+                    warnoutput = 0;
+                    warnoutput = 0;
                     // Outlet i maps to tree child i - 1 and grid row i - 1. A unit whose node or
                     // grid has fewer than 12 children or rows throws ArgumentOutOfRangeException
                     // when an outlet is flagged.
@@ -941,7 +941,7 @@ namespace WindowsFormsApplication2
                             // of 16. The .11 value is tested first as the overload limit.
                             if (float.Parse(outputcurrent) / 10 > int.Parse(outputhigh))
                             {
-                                overload2 = overload2 + 1;
+                                overloadoutput = overloadoutput + 1;
                                 treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].ImageIndex = 3;
                                 treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].SelectedImageIndex = 3;
                                 treeView1.Nodes[0].Nodes[int.Parse(value[3])].Nodes[i - 1].ImageIndex = 3;
@@ -957,7 +957,7 @@ namespace WindowsFormsApplication2
                             {
                                 if ((float.Parse(outputcurrent) / 10 > int.Parse(outputwarn)))
                                 {
-                                    warning2 = warning2 + 1;
+                                    warnoutput = warnoutput + 1;
                                     treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].ImageIndex = 2;
                                     treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].SelectedImageIndex = 2;
                                     treeView1.Nodes[0].Nodes[int.Parse(value[3])].Nodes[i - 1].ImageIndex = 2;
@@ -975,7 +975,7 @@ namespace WindowsFormsApplication2
                                     // counted only while the unit state is not already "normal".
                                     if (eventpercurrent[devicename] != "normal")
                                     {
-                                        normal2 = normal2 + 1;
+                                        normaloutput = normaloutput + 1;
                                         treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].ImageIndex = 0;
                                         treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].SelectedImageIndex = 0;
                                         treeView1.Nodes[0].Nodes[int.Parse(value[3])].Nodes[i - 1].ImageIndex = 0;
@@ -993,7 +993,7 @@ namespace WindowsFormsApplication2
 
                     // This overwrites eventpercurrent from the bank pass, using the same priority.
                     // Normal is set only when all 12 outlets were counted as normal.
-                    if (overload2 != 0)
+                    if (overloadoutput != 0)
                     {
                         if (eventpercurrent[devicename] != "overload")
                         {
@@ -1003,7 +1003,7 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        if (warning2 != 0)
+                        if (warnoutput != 0)
                         {
                             if (eventpercurrent[devicename] != "warning")
                             {
@@ -1015,7 +1015,7 @@ namespace WindowsFormsApplication2
                         else
                         {
 
-                            if (normal2 == 12)
+                            if (normaloutput == 12)
                             {
                                 if (eventpercurrent[devicename] != "normal")
                                 {
