@@ -459,16 +459,16 @@ namespace WindowsFormsApplication2
                     norcur = 0;
                     for (int i4 = 0; i4 < per; i4++)
                     {
-                        string warnoid = this.pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i4 + 1) + ".15.0", snmpServer);
-                        string highoid = this.pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i4 + 1) + ".16.0", snmpServer);
+                        string warnlimit = this.pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i4 + 1) + ".15.0", snmpServer);
+                        string highlimit = this.pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i4 + 1) + ".16.0", snmpServer);
                         // snmpLoad holds ints, so its ToString is never "N/A" or "iperror". Only
                         // the two limit strings actually gate this block.
-                        if (snmpLoad[i4].ToString() != "N/A" & snmpLoad[i4].ToString() != "iperror" & warnoid != "N/A" & highoid != "N/A" & warnoid != "iperror" & highoid != "iperror")
+                        if (snmpLoad[i4].ToString() != "N/A" & snmpLoad[i4].ToString() != "iperror" & warnlimit != "N/A" & highlimit != "N/A" & warnlimit != "iperror" & highlimit != "iperror")
                         {
                             // The high limit is tested before the warning limit, so a port over
                             // both counts as overload only. The image index in the tree is 3 for
                             // overload, 2 for warning, 0 for normal and 1 for unreachable.
-                            if (snmpLoad[i4] > int.Parse(highoid))
+                            if (snmpLoad[i4] > int.Parse(highlimit))
                             {
                                 curload2++;
                                 // The same port node exists under two parents: int1[1]/int1[2] and
@@ -485,7 +485,7 @@ namespace WindowsFormsApplication2
                                     dataGridView1.Rows[i4].Cells[2].Value = "Overload";
                                 }
                             }
-                            else if (snmpLoad[i4] > int.Parse(warnoid))
+                            else if (snmpLoad[i4] > int.Parse(warnlimit))
                             {
                                 curload1++;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].ImageIndex = 2;
@@ -610,32 +610,32 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        string totalOid1 = this.pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", snmpServer);
-                        string totalOid2 = this.pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", snmpServer);
-                        if (totalOid2 != "N/A" & totalOid2 != "iperror" & totalOid1 != "N/A" & totalOid1 != "iperror")
+                        string totalwarn = this.pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", snmpServer);
+                        string totalhigh = this.pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", snmpServer);
+                        if (totalhigh != "N/A" & totalhigh != "iperror" & totalwarn != "N/A" & totalwarn != "iperror")
                         {
                             // In this fallback the limits are multiplied by 10 to match the reading
                             // in hundredths, in the gauge below as well.
-                            if (int.Parse(deginfo[8].ToString()) > int.Parse(totalOid2) * 10)
+                            if (int.Parse(deginfo[8].ToString()) > int.Parse(totalhigh) * 10)
                             {
                                 if (eventcurrent[snmpServer] != "overload")
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalOid2) * 10);
+                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalhigh) * 10);
                                     pictureBox10.BackColor = System.Drawing.Color.Red;
                                 }
                                     eventcurrent.Remove(snmpServer);
                                     eventcurrent.Add(snmpServer, "overload");
                                 }
                             }
-                            else if (int.Parse(deginfo[8].ToString()) > int.Parse(totalOid1) * 10)
+                            else if (int.Parse(deginfo[8].ToString()) > int.Parse(totalwarn) * 10)
                             {
                                 if (eventcurrent[snmpServer] != "warning")
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalOid2) * 10);
+                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalhigh) * 10);
                                     pictureBox10.BackColor = System.Drawing.Color.Yellow;
                                 }
                                     eventcurrent.Remove(snmpServer);
@@ -648,7 +648,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalOid2) * 10);
+                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalhigh) * 10);
                                     pictureBox10.BackColor = System.Drawing.Color.Green;
                                 }
                                     eventcurrent.Remove(snmpServer);

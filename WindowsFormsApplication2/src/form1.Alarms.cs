@@ -474,17 +474,17 @@ namespace WindowsFormsApplication2
                     currentnormal = 0;
                     for (int i = 0; i < bankinfo; i++)
                     {
-                        var recommendedh = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1).ToString() + ".15.0", devicename);
-                        var recommendedl = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1).ToString() + ".16.0", devicename);
+                        var warnlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1).ToString() + ".15.0", devicename);
+                        var highlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1).ToString() + ".16.0", devicename);
                         // currentdata holds ints, so its string form is never a sentinel. Only the
                         // two limits actually gate this test.
-                        if (currentdata[i].ToString() != "N/A" & currentdata[i].ToString() != "iperror" & recommendedh != "N/A" & recommendedl != "N/A" & recommendedh != "iperror" & recommendedl != "iperror")
+                        if (currentdata[i].ToString() != "N/A" & currentdata[i].ToString() != "iperror" & warnlimit != "N/A" & highlimit != "N/A" & warnlimit != "iperror" & highlimit != "iperror")
                         {
-                            // recommendedl is tested first and recommendedh second. A bank over
+                            // highlimit is tested first and warnlimit second. A bank over
                             // the 16.0 value gets overload; otherwise a bank over the 15.0 value
                             // gets warning. Both values are compared to the reading as stored, in
                             // tenths.
-                            if (currentdata[i] > int.Parse(recommendedl))
+                            if (currentdata[i] > int.Parse(highlimit))
                             {
                                 overload = overload + 1;
                                 // Tree image index 3 goes with "Overload" and red rows, 2 with
@@ -504,7 +504,7 @@ namespace WindowsFormsApplication2
                             }
                             else
                             {
-                                 if ((currentdata[i] > int.Parse(recommendedh)))
+                                 if ((currentdata[i] > int.Parse(warnlimit)))
                                 {
                                     warning = warning + 1;
                                     treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i].ImageIndex = 2;
@@ -653,22 +653,22 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        var currentc1 = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", devicename);
-                        var currentc2 = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", devicename);
-                        if (currentc2 != "N/A" & currentc2 != "iperror" & currentc1 != "N/A" & currentc1 != "iperror")
+                        var totalwarn = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", devicename);
+                        var totalhigh = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", devicename);
+                        if (totalhigh != "N/A" & totalhigh != "iperror" & totalwarn != "N/A" & totalwarn != "iperror")
                         {
                             // Here the thresholds are multiplied by 10, not the reading divided. A
                             // limit of 16 becomes 160, which is compared against a reading of 160
                             // or more.
-                            if (int.Parse(AmbientTemp[8].ToString()) > int.Parse(currentc2) * 10)
+                            if (int.Parse(AmbientTemp[8].ToString()) > int.Parse(totalhigh) * 10)
                             {
                                 if (eventcurrent[devicename] != "overload")
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        // The gauge divides by currentc2 with the ×10 used in the
+                                        // The gauge divides by totalhigh with the ×10 used in the
                                         // comparison above.
-                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(currentc2) * 10));
+                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(totalhigh) * 10));
                                         pictureBox10.BackColor = Color.Red;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -677,13 +677,13 @@ namespace WindowsFormsApplication2
                             }
                             else
                             {
-                                if (int.Parse(AmbientTemp[8].ToString()) > int.Parse(currentc1) * 10)
+                                if (int.Parse(AmbientTemp[8].ToString()) > int.Parse(totalwarn) * 10)
                                 {
                                     if (eventcurrent[devicename] != "warning")
                                     {
                                         if (devicename == deviceid)
                                         {
-                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(currentc2) * 10));
+                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(totalhigh) * 10));
                                             pictureBox10.BackColor = Color.Yellow;
                                         }
                                         eventcurrent.Remove(devicename);
@@ -696,7 +696,7 @@ namespace WindowsFormsApplication2
                                     {
                                         if (devicename == deviceid)
                                         {
-                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(currentc2) * 10));
+                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(totalhigh) * 10));
                                             pictureBox10.BackColor = Color.Green;
                                         }
                                         eventcurrent.Remove(devicename);
