@@ -36,11 +36,10 @@ namespace WindowsFormsApplication2
           string email2 = "";
           string email3 = "";
           string ipaddr0 = o.ToString();
-          string index0 = ipaddr0;
           // Index 0 is the address. Index 1 is the top-level tree node, index 2 the device node
           // under it, and index 3 the device node under tree node 0. Fewer than four parts makes
           // the later int.Parse(int1[n]) calls throw.
-          string[] int1 = index0.Split(',');
+          string[] int1 = ipaddr0.Split(',');
           string snmpServer = int1[0];
           // The system name is read first as a reachability probe. Only the "iperror" result
           // counts as unreachable and goes to the else branch at the end; "N/A" still runs the
@@ -63,8 +62,7 @@ namespace WindowsFormsApplication2
                     // The schema table is built but never filled or read. Building it only costs
                     // the column-name reads.
                     DataTable tableSchema1 = new DataTable();
-                    int columns1 = columnValue1.FieldCount;
-                    for (int i3 = 0; i3 < columns1; i3++)
+                    for (int i3 = 0; i3 < columnValue1.FieldCount; i3++)
                     {
                         string columnName1 = columnValue1.GetName(i3);
                         tableSchema1.Columns.Add(columnName1);
@@ -85,7 +83,7 @@ namespace WindowsFormsApplication2
                         }
                     }
                 }
-                catch (Exception ex) 
+                catch (Exception) 
                 {
                 }
                 // Close runs after the try, so an exception thrown before the try, such as a
@@ -426,8 +424,7 @@ namespace WindowsFormsApplication2
                 int norcur = 0;
                 if (pformula != "N/A" & pformula != "iperror")
                 {
-                    string i9 = pformula;
-                    string[] arrepformula = i9.Split(',');
+                    string[] arrepformula = pformula.Split(',');
                     int per = int.Parse(arrepformula[0]);
                     string ppperinfo = this.pduadd(".1.3.6.1.4.1.17420.1.2.6.0", snmpServer);
                     string[] arrppperinfo = ppperinfo.Split(',');

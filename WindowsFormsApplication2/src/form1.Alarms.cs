@@ -50,9 +50,8 @@ namespace WindowsFormsApplication2
                     DataTable objDataTable = new DataTable();
 
                     int intCounter;
-                    int intColCount = dr1.FieldCount;
                     // Copies only the column names into objDataTable. No rows are loaded into it.
-                    for (intCounter = 0; intCounter < intColCount; ++intCounter)
+                    for (intCounter = 0; intCounter < dr1.FieldCount; ++intCounter)
                     {
                         string strColName = dr1.GetName(intCounter);
                         objDataTable.Columns.Add(strColName);
@@ -77,7 +76,7 @@ namespace WindowsFormsApplication2
                           
                      }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 { }
                 // Runs whether or not the read succeeded, because the catch does not rethrow.
                 MyConnection1.Close();
@@ -1033,7 +1032,6 @@ namespace WindowsFormsApplication2
                 // states reach at most warning.
                 if (eventcurrent[devicename] == "overload" | eventpercurrent[devicename] == "overload")
                 {
-                    DataGridViewRowCollection dataGridViewRows = dataGridView3.Rows;
                     foreach (DataGridViewRow dataGridViewRow in dataGridView3.Rows)
                     {
 
@@ -1059,7 +1057,6 @@ namespace WindowsFormsApplication2
                 }
                 else if (eventpercurrent[devicename] == "warning" | eventcurrent[devicename] == "warning" | eventtemp[devicename] == "upper" | eventtemp2[devicename] == "upper" | eventtemp[devicename] == "lower" | eventtemp2[devicename] == "lower" | eventhumidity[devicename] == "upper" | eventhumidity2[devicename] == "upper" | eventhumidity[devicename] == "lower" | eventhumidity2[devicename] == "lower")
                 {
-                    DataGridViewRowCollection dataGridViewRows = dataGridView3.Rows;
                     foreach (DataGridViewRow dataGridViewRow in dataGridView3.Rows)
                     {
 
@@ -1090,7 +1087,6 @@ namespace WindowsFormsApplication2
                 }
                 else if (eventpercurrent[devicename] == "normal" | eventcurrent[devicename] == "normal" | eventtemp[devicename] == "normal" | eventtemp2[devicename] == "normal" | eventhumidity[devicename] == "normal" | eventhumidity2[devicename] == "normal")
                 {
-                    DataGridViewRowCollection dataGridViewRows = dataGridView3.Rows;
                     foreach (DataGridViewRow dataGridViewRow in dataGridView3.Rows)
                     {
 
@@ -1121,7 +1117,6 @@ namespace WindowsFormsApplication2
             {
                 // This is the unreachable path. The grid row gets the unreachable image, but its
                 // text and colour are left as they were.
-                DataGridViewRowCollection dataGridViewRows = dataGridView3.Rows;
                 foreach (DataGridViewRow dataGridViewRow in dataGridView3.Rows)
                 {
 
