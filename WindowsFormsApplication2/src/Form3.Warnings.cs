@@ -48,7 +48,7 @@ namespace WindowsFormsApplication2
 
                         // The body is attached as a text/html alternate view, so clients render it
                         // as HTML even though it holds plain text.
-                        AlternateView plainTextView = AlternateView.CreateAlternateViewFromString(msgBody, null, "text/html"); message.AlternateViews.Add(plainTextView);
+                        AlternateView htmlView = AlternateView.CreateAlternateViewFromString(msgBody, null, "text/html"); message.AlternateViews.Add(htmlView);
                         // Send failures are shown to the user and not rethrown, so callers cannot
                         // tell whether the mail went out.
                         try
@@ -86,8 +86,7 @@ namespace WindowsFormsApplication2
                         // The table gets the reader's column names but is never filled; the rows
                         // are read directly from the reader.
                         System.Data.DataTable myDataTable = new System.Data.DataTable();
-                        int fCount = myOleDbDataReader.FieldCount;
-                        for (int i = 0; i < fCount; i++)
+                        for (int i = 0; i < myOleDbDataReader.FieldCount; i++)
                         {
                             String fName = myOleDbDataReader.GetName(i);
                             myDataTable.Columns.Add(fName);
@@ -225,7 +224,7 @@ namespace WindowsFormsApplication2
                                            conn.Close();
                                         }
                                     }
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     {
                                     }
                             }

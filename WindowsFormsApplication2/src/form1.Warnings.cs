@@ -28,11 +28,11 @@ namespace WindowsFormsApplication2
                     {
                        
                       
-                        SmtpClient SmtpServer = new SmtpClient(smtpserver);
+                        SmtpClient smtpClient = new SmtpClient(smtpserver);
                         // The non-short-circuit & still evaluates both comparisons, which gives
                         // the same result here because both operands are plain bools.
                         if (smtpuser != "" & smtppassword != "")
-                        {  SmtpServer.Credentials = new System.Net.NetworkCredential(smtpuser, smtppassword);   }
+                        {  smtpClient.Credentials = new System.Net.NetworkCredential(smtpuser, smtppassword);   }
                         string htmlString = @"PDU IP: "+ pduip ;
                         MailMessage mail = new MailMessage();
                         mail.From = new MailAddress(smtpsender);
@@ -51,9 +51,9 @@ namespace WindowsFormsApplication2
                         {
                             // A send failure is shown to the user in a message box and is not
                             // thrown again to the caller.
-                            SmtpServer.Send(mail);
+                            smtpClient.Send(mail);
                         }
-                        catch (Exception httpwebrequest) {MessageBox.Show(httpwebrequest.Message); }
+                        catch (Exception ex) {MessageBox.Show(ex.Message); }
                     }
                     }
             finally { }
@@ -74,8 +74,7 @@ namespace WindowsFormsApplication2
                 cmd.Connection = myOn;
                 OleDbDataReader rd = cmd.ExecuteReader();
                 DataTable dt = new DataTable();
-                int fieldCount = rd.FieldCount;
-                for (int i = 0; i < fieldCount; i ++)
+                for (int i = 0; i < rd.FieldCount; i ++)
                 {
                     string name = rd.GetName(i);
                     dt.Columns.Add(name);
