@@ -419,9 +419,9 @@ namespace WindowsFormsApplication2
                 // come comma-separated from the next OID.
                 string pformula = this.pduadd(".1.3.6.1.4.1.17420.1.2.5.0", snmpServer);
                 float totalCurrent = 0;
-                int curload1 = 0;
-                int curload2 = 0;
-                int norcur = 0;
+                int warning = 0;
+                int overload = 0;
+                int currentnormal = 0;
                 if (pformula != "N/A" & pformula != "iperror")
                 {
                     string[] arrepformula = pformula.Split(',');
@@ -451,9 +451,9 @@ namespace WindowsFormsApplication2
                             totalCurrent = totalCurrent + float.Parse(arrppperinfo[j - 5].ToString()) / 10;
                         }
                     }
-                    curload1 = 0;
-                    curload2 = 0;
-                    norcur = 0;
+                    warning = 0;
+                    overload = 0;
+                    currentnormal = 0;
                     for (int i4 = 0; i4 < per; i4++)
                     {
                         string warnlimit = this.pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i4 + 1) + ".15.0", snmpServer);
@@ -467,7 +467,7 @@ namespace WindowsFormsApplication2
                             // overload, 2 for warning, 0 for normal and 1 for unreachable.
                             if (snmpLoad[i4] > int.Parse(highlimit))
                             {
-                                curload2++;
+                                overload++;
                                 // The same port node exists under two parents: int1[1]/int1[2] and
                                 // node 0/int1[3]. Both are kept in step.
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].ImageIndex = 3;
@@ -484,7 +484,7 @@ namespace WindowsFormsApplication2
                             }
                             else if (snmpLoad[i4] > int.Parse(warnlimit))
                             {
-                                curload1++;
+                                warning++;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].ImageIndex = 2;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].SelectedImageIndex = 2;
                                 treeView1.Nodes[0].Nodes[int.Parse(int1[3])].Nodes[i4].ImageIndex = 2;
@@ -498,10 +498,10 @@ namespace WindowsFormsApplication2
                             else
                             {
                                 // Normal ports are repainted only while the device-level state is
-                                // not already normal. norcur counts them only in that case.
+                                // not already normal. currentnormal counts them only in that case.
                                 if (eventpercurrent[snmpServer] != "normal")
                                 {
-                                    norcur = norcur + 1;
+                                    currentnormal = currentnormal + 1;
                                     treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].ImageIndex = 0;
                                     treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].SelectedImageIndex = 0;
                                     treeView1.Nodes[0].Nodes[int.Parse(int1[3])].Nodes[i4].ImageIndex = 0;
@@ -517,7 +517,7 @@ namespace WindowsFormsApplication2
                     }
                     // Overload beats warning. Normal is set only when every port was counted
                     // normal, so a port skipped for missing limits keeps the previous state.
-                    if (curload2 != 0)
+                    if (overload != 0)
                     {
                         if (eventpercurrent[snmpServer] != "overload")
                         {
@@ -525,7 +525,7 @@ namespace WindowsFormsApplication2
                             eventpercurrent.Add(snmpServer, "overload");
                         }
                     }
-                    else if (curload1 != 0)
+                    else if (warning != 0)
                     {
                         if (eventpercurrent[snmpServer] != "warning")
                         {
@@ -533,7 +533,7 @@ namespace WindowsFormsApplication2
                             eventpercurrent.Add(snmpServer, "warning");
                         }
                     }
-                    else if (norcur == per)
+                    else if (currentnormal == per)
                     {
                         if (eventpercurrent[snmpServer] != "normal")
                         {
