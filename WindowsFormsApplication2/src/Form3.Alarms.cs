@@ -36,11 +36,10 @@ namespace WindowsFormsApplication2
           string email2 = "";
           string email3 = "";
           string ipaddr0 = o.ToString();
-          string index0 = ipaddr0;
           // Index 0 is the address. Index 1 is the top-level tree node, index 2 the device node
           // under it, and index 3 the device node under tree node 0. Fewer than four parts makes
           // the later int.Parse(int1[n]) calls throw.
-          string[] int1 = index0.Split(',');
+          string[] int1 = ipaddr0.Split(',');
           string snmpServer = int1[0];
           // The system name is read first as a reachability probe. Only the "iperror" result
           // counts as unreachable and goes to the else branch at the end; "N/A" still runs the
@@ -63,8 +62,7 @@ namespace WindowsFormsApplication2
                     // The schema table is built but never filled or read. Building it only costs
                     // the column-name reads.
                     DataTable tableSchema1 = new DataTable();
-                    int columns1 = columnValue1.FieldCount;
-                    for (int i3 = 0; i3 < columns1; i3++)
+                    for (int i3 = 0; i3 < columnValue1.FieldCount; i3++)
                     {
                         string columnName1 = columnValue1.GetName(i3);
                         tableSchema1.Columns.Add(columnName1);
@@ -85,7 +83,7 @@ namespace WindowsFormsApplication2
                         }
                     }
                 }
-                catch (Exception ex) 
+                catch (Exception) 
                 {
                 }
                 // Close runs after the try, so an exception thrown before the try, such as a
@@ -421,13 +419,12 @@ namespace WindowsFormsApplication2
                 // come comma-separated from the next OID.
                 string pformula = this.pduadd(".1.3.6.1.4.1.17420.1.2.5.0", snmpServer);
                 float totalCurrent = 0;
-                int curload1 = 0;
-                int curload2 = 0;
-                int norcur = 0;
+                int warning = 0;
+                int overload = 0;
+                int currentnormal = 0;
                 if (pformula != "N/A" & pformula != "iperror")
                 {
-                    string i9 = pformula;
-                    string[] arrepformula = i9.Split(',');
+                    string[] arrepformula = pformula.Split(',');
                     int per = int.Parse(arrepformula[0]);
                     string ppperinfo = this.pduadd(".1.3.6.1.4.1.17420.1.2.6.0", snmpServer);
                     string[] arrppperinfo = ppperinfo.Split(',');
@@ -454,23 +451,23 @@ namespace WindowsFormsApplication2
                             totalCurrent = totalCurrent + float.Parse(arrppperinfo[j - 5].ToString()) / 10;
                         }
                     }
-                    curload1 = 0;
-                    curload2 = 0;
-                    norcur = 0;
+                    warning = 0;
+                    overload = 0;
+                    currentnormal = 0;
                     for (int i4 = 0; i4 < per; i4++)
                     {
-                        string warnoid = this.pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i4 + 1) + ".15.0", snmpServer);
-                        string highoid = this.pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i4 + 1) + ".16.0", snmpServer);
+                        string warnlimit = this.pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i4 + 1) + ".15.0", snmpServer);
+                        string highlimit = this.pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i4 + 1) + ".16.0", snmpServer);
                         // snmpLoad holds ints, so its ToString is never "N/A" or "iperror". Only
                         // the two limit strings actually gate this block.
-                        if (snmpLoad[i4].ToString() != "N/A" & snmpLoad[i4].ToString() != "iperror" & warnoid != "N/A" & highoid != "N/A" & warnoid != "iperror" & highoid != "iperror")
+                        if (snmpLoad[i4].ToString() != "N/A" & snmpLoad[i4].ToString() != "iperror" & warnlimit != "N/A" & highlimit != "N/A" & warnlimit != "iperror" & highlimit != "iperror")
                         {
                             // The high limit is tested before the warning limit, so a port over
                             // both counts as overload only. The image index in the tree is 3 for
                             // overload, 2 for warning, 0 for normal and 1 for unreachable.
-                            if (snmpLoad[i4] > int.Parse(highoid))
+                            if (snmpLoad[i4] > int.Parse(highlimit))
                             {
-                                curload2++;
+                                overload++;
                                 // The same port node exists under two parents: int1[1]/int1[2] and
                                 // node 0/int1[3]. Both are kept in step.
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].ImageIndex = 3;
@@ -485,9 +482,9 @@ namespace WindowsFormsApplication2
                                     dataGridView1.Rows[i4].Cells[2].Value = "Overload";
                                 }
                             }
-                            else if (snmpLoad[i4] > int.Parse(warnoid))
+                            else if (snmpLoad[i4] > int.Parse(warnlimit))
                             {
-                                curload1++;
+                                warning++;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].ImageIndex = 2;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].SelectedImageIndex = 2;
                                 treeView1.Nodes[0].Nodes[int.Parse(int1[3])].Nodes[i4].ImageIndex = 2;
@@ -501,10 +498,10 @@ namespace WindowsFormsApplication2
                             else
                             {
                                 // Normal ports are repainted only while the device-level state is
-                                // not already normal. norcur counts them only in that case.
+                                // not already normal. currentnormal counts them only in that case.
                                 if (eventpercurrent[snmpServer] != "normal")
                                 {
-                                    norcur = norcur + 1;
+                                    currentnormal = currentnormal + 1;
                                     treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].ImageIndex = 0;
                                     treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4].SelectedImageIndex = 0;
                                     treeView1.Nodes[0].Nodes[int.Parse(int1[3])].Nodes[i4].ImageIndex = 0;
@@ -520,7 +517,7 @@ namespace WindowsFormsApplication2
                     }
                     // Overload beats warning. Normal is set only when every port was counted
                     // normal, so a port skipped for missing limits keeps the previous state.
-                    if (curload2 != 0)
+                    if (overload != 0)
                     {
                         if (eventpercurrent[snmpServer] != "overload")
                         {
@@ -528,7 +525,7 @@ namespace WindowsFormsApplication2
                             eventpercurrent.Add(snmpServer, "overload");
                         }
                     }
-                    else if (curload1 != 0)
+                    else if (warning != 0)
                     {
                         if (eventpercurrent[snmpServer] != "warning")
                         {
@@ -536,7 +533,7 @@ namespace WindowsFormsApplication2
                             eventpercurrent.Add(snmpServer, "warning");
                         }
                     }
-                    else if (norcur == per)
+                    else if (currentnormal == per)
                     {
                         if (eventpercurrent[snmpServer] != "normal")
                         {
@@ -610,32 +607,32 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        string totalOid1 = this.pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", snmpServer);
-                        string totalOid2 = this.pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", snmpServer);
-                        if (totalOid2 != "N/A" & totalOid2 != "iperror" & totalOid1 != "N/A" & totalOid1 != "iperror")
+                        string totalwarn = this.pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", snmpServer);
+                        string totalhigh = this.pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", snmpServer);
+                        if (totalhigh != "N/A" & totalhigh != "iperror" & totalwarn != "N/A" & totalwarn != "iperror")
                         {
                             // In this fallback the limits are multiplied by 10 to match the reading
                             // in hundredths, in the gauge below as well.
-                            if (int.Parse(deginfo[8].ToString()) > int.Parse(totalOid2) * 10)
+                            if (int.Parse(deginfo[8].ToString()) > int.Parse(totalhigh) * 10)
                             {
                                 if (eventcurrent[snmpServer] != "overload")
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalOid2) * 10);
+                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalhigh) * 10);
                                     pictureBox10.BackColor = System.Drawing.Color.Red;
                                 }
                                     eventcurrent.Remove(snmpServer);
                                     eventcurrent.Add(snmpServer, "overload");
                                 }
                             }
-                            else if (int.Parse(deginfo[8].ToString()) > int.Parse(totalOid1) * 10)
+                            else if (int.Parse(deginfo[8].ToString()) > int.Parse(totalwarn) * 10)
                             {
                                 if (eventcurrent[snmpServer] != "warning")
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalOid2) * 10);
+                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalhigh) * 10);
                                     pictureBox10.BackColor = System.Drawing.Color.Yellow;
                                 }
                                     eventcurrent.Remove(snmpServer);
@@ -648,7 +645,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (snmpServer ==deviceid)
                             {
-                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalOid2) * 10);
+                                    TotalCurrent1image.Height = 85 - 85 * int.Parse(deginfo[8].ToString()) / (int.Parse(totalhigh) * 10);
                                     pictureBox10.BackColor = System.Drawing.Color.Green;
                                 }
                                     eventcurrent.Remove(snmpServer);
@@ -836,19 +833,17 @@ namespace WindowsFormsApplication2
                             }
                         }
                 }
-                // In this loop the counter names are swapped: warnoutput counts outputs over the
-                // high limit and overload counts outputs over the warning limit.
-                int overload = 0;
                 int warnoutput = 0;
+                int overloadoutput = 0;
                 int normaloutput = 0;
                 string outputload = this.pduadd(".1.3.6.1.4.1.17420.2.2.9.1", snmpServer);
                 // A reply of "iperror" still enters the loop, because this test compares against a
                 // different string.
                 if (outputload != "N/A" & outputload != "iperoor")
                 {
-                    overload = 0;
                     warnoutput = 0;
-                    warnoutput = 0;
+                    overloadoutput = 0;
+                    overloadoutput = 0;
                     // Twelve outputs are assumed, numbered from 1. i4 - 1 is the tree node and
                     // grid row index.
                     for (int i4 = 1; i4 <= 12; i4++)
@@ -862,7 +857,7 @@ namespace WindowsFormsApplication2
                             // For example, 85 gives 8.5, which is compared against the limit.
                             if (float.Parse(outputcurrent) / 10 > int.Parse(outputhigh))
                             {
-                                warnoutput++;
+                                overloadoutput++;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4 - 1].ImageIndex = 3;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4 - 1].SelectedImageIndex = 3;
                                 treeView1.Nodes[0].Nodes[int.Parse(int1[3])].Nodes[i4 - 1].ImageIndex = 3;
@@ -875,7 +870,7 @@ namespace WindowsFormsApplication2
                             }
                             else if (float.Parse(outputcurrent) / 10 > int.Parse(outputwarn))
                             {
-                                overload++;
+                                warnoutput++;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4 - 1].ImageIndex = 2;
                                 treeView1.Nodes[int.Parse(int1[1])].Nodes[int.Parse(int1[2])].Nodes[i4 - 1].SelectedImageIndex = 2;
                                 treeView1.Nodes[0].Nodes[int.Parse(int1[3])].Nodes[i4 - 1].ImageIndex = 2;
@@ -907,7 +902,7 @@ namespace WindowsFormsApplication2
                 }
                 // The output results overwrite the per-port state set above, with the same
                 // precedence of overload, then warning, then all 12 normal.
-                if (warnoutput != 0)
+                if (overloadoutput != 0)
                 {
                     if (eventpercurrent[snmpServer] != "overload")
                     {
@@ -915,7 +910,7 @@ namespace WindowsFormsApplication2
                         eventpercurrent.Add(snmpServer, "overload");
                     }
                 }
-                else if (overload != 0)
+                else if (warnoutput != 0)
                 {
                     if (eventpercurrent[snmpServer] != "warning")
                     {

@@ -50,9 +50,8 @@ namespace WindowsFormsApplication2
                     DataTable objDataTable = new DataTable();
 
                     int intCounter;
-                    int intColCount = dr1.FieldCount;
                     // Copies only the column names into objDataTable. No rows are loaded into it.
-                    for (intCounter = 0; intCounter < intColCount; ++intCounter)
+                    for (intCounter = 0; intCounter < dr1.FieldCount; ++intCounter)
                     {
                         string strColName = dr1.GetName(intCounter);
                         objDataTable.Columns.Add(strColName);
@@ -77,24 +76,24 @@ namespace WindowsFormsApplication2
                           
                      }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 { }
                 // Runs whether or not the read succeeded, because the catch does not rethrow.
                 MyConnection1.Close();
 
                 // pduadd returns the reading as a string, or one of two sentinels: "iperror" or
                 // "N/A". Every value below is checked against both sentinels before it is parsed.
-                var temphigh = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", devicename); 
-                var templow = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", devicename); 
-                var humidityhigh = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", devicename);
-                var humitylow = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", devicename); 
-                var temp2high = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", devicename);
-                var temp2low = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", devicename); 
-                var humiditi2high = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", devicename); 
-                var humiditi2low = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", devicename);
+                var t1lowercompare = pduadd(".1.3.6.1.4.1.17420.1.4.42.0", devicename); 
+                var t1upcompare = pduadd(".1.3.6.1.4.1.17420.1.4.43.0", devicename); 
+                var h1lowercompare = pduadd(".1.3.6.1.4.1.17420.1.4.44.0", devicename);
+                var h1upcompare = pduadd(".1.3.6.1.4.1.17420.1.4.45.0", devicename); 
+                var t2lowercompare = pduadd(".1.3.6.1.4.1.17420.1.4.46.0", devicename);
+                var t2upcompare = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", devicename); 
+                var h2lowercompare = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", devicename); 
+                var h2upcompare = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", devicename);
 
-                var panelhigh = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", devicename); ;
-                var panellow = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", devicename);
+                var loadwarning = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", devicename);
+                var loadhighest = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", devicename);
                 // Slots 0 to 7 hold threshold pairs in tenths, divided down in the calc block
                 // further on. Slots 8 to 10 hold three current readings. Slots 6, 7, 11 and 12
                 // hold sensor readings.
@@ -123,13 +122,13 @@ namespace WindowsFormsApplication2
                 // present. A humidity reading of exactly "0" is also excluded. The single &
                 // evaluates every operand, which is harmless here because each one is a plain
                 // string comparison.
-                if (AmbientTemp[11].ToString() != "N/A" & AmbientTemp[11].ToString() != "iperror" & AmbientTemp[12].ToString() != "0" & AmbientTemp[12].ToString() != "N/A" & AmbientTemp[12].ToString() != "iperror" & temphigh != "iperror" & temphigh != "N/A" & templow != "iperror" & templow != "N/A" & humidityhigh != "iperror" & humidityhigh != "N/A" & humitylow != "N/A" & humitylow != "iperror")
+                if (AmbientTemp[11].ToString() != "N/A" & AmbientTemp[11].ToString() != "iperror" & AmbientTemp[12].ToString() != "0" & AmbientTemp[12].ToString() != "N/A" & AmbientTemp[12].ToString() != "iperror" & t1lowercompare != "iperror" & t1lowercompare != "N/A" & t1upcompare != "iperror" & t1upcompare != "N/A" & h1lowercompare != "iperror" & h1lowercompare != "N/A" & h1upcompare != "N/A" & h1upcompare != "iperror")
                 {
                     // The outer test is the OR of the two inner tests. Both inner tests can be
                     // true in the same pass, and then the "upper" branch runs second and wins.
-                    if (float.Parse(AmbientTemp[11].ToString()) < int.Parse(temphigh) | float.Parse(AmbientTemp[11].ToString()) > int.Parse(templow))
+                    if (float.Parse(AmbientTemp[11].ToString()) < int.Parse(t1lowercompare) | float.Parse(AmbientTemp[11].ToString()) > int.Parse(t1upcompare))
                     {
-                        if (float.Parse(AmbientTemp[11].ToString()) < int.Parse(temphigh))
+                        if (float.Parse(AmbientTemp[11].ToString()) < int.Parse(t1lowercompare))
                         {
                             // The gauge and the state are written only on a change of state. A
                             // reading that stays in the same state leaves the gauge height from
@@ -145,7 +144,7 @@ namespace WindowsFormsApplication2
                                     // a limit of 60 gives 90 - 2700/60 = 90 - 45 = 45. int.Parse
                                     // accepts only whole numbers here, even though the comparison
                                     // above uses float.Parse.
-                                    temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(templow));
+                                    temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(t1upcompare));
                                     temp1pic.BackColor = Color.Yellow;
                                 }
                                 // Remove followed by Add replaces the value for the key. Remove on
@@ -157,13 +156,13 @@ namespace WindowsFormsApplication2
                             }
                             
                         }
-                        if(float.Parse(AmbientTemp[11].ToString()) > int.Parse(templow))
+                        if(float.Parse(AmbientTemp[11].ToString()) > int.Parse(t1upcompare))
                            {
                                   if (eventtemp[devicename] != "upper")
                                   {
                                       if (devicename == deviceid)
                                       {
-                                          temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(templow));
+                                          temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(t1upcompare));
                                           temp1pic.BackColor = Color.Yellow;
                                       }
 
@@ -180,7 +179,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(templow));
+                                temp1.Height = 90 - (90 * int.Parse(AmbientTemp[11].ToString()) / int.Parse(t1upcompare));
                                 temp1pic.BackColor = Color.Green;
                             }
                             eventtemp.Remove(devicename);
@@ -189,31 +188,31 @@ namespace WindowsFormsApplication2
                     }
 
                     // Uses the same two-sided pattern as the temperature block, this time with
-                    // humidityhigh and humitylow.
-                    if (float.Parse(AmbientTemp[12].ToString()) < int.Parse(humidityhigh) | float.Parse(AmbientTemp[12].ToString()) > int.Parse(humitylow))
+                    // h1lowercompare and h1upcompare.
+                    if (float.Parse(AmbientTemp[12].ToString()) < int.Parse(h1lowercompare) | float.Parse(AmbientTemp[12].ToString()) > int.Parse(h1upcompare))
                     {
-                        if (float.Parse(AmbientTemp[12].ToString()) < int.Parse(humidityhigh))
+                        if (float.Parse(AmbientTemp[12].ToString()) < int.Parse(h1lowercompare))
                         {
                             if (eventhumidity[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    // Same 90-pixel gauge formula, scaled by humitylow. For
+                                    // Same 90-pixel gauge formula, scaled by h1upcompare. For
                                     // example, 45 against 90 gives 90 - 45 = 45.
-                                    Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(humitylow));
+                                    Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(h1upcompare));
                                     humiditi1pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity.Remove(devicename);
                                 eventhumidity.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(AmbientTemp[12].ToString()) > int.Parse(humitylow))
+                        if (float.Parse(AmbientTemp[12].ToString()) > int.Parse(h1upcompare))
                         {
                                  if (eventhumidity[devicename] != "upper")
                                  {
                                       if (devicename == deviceid)
                                       {
-                                          Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(humitylow));
+                                          Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(h1upcompare));
                                           humiditi1pic.BackColor = Color.Yellow;
 
 
@@ -229,7 +228,7 @@ namespace WindowsFormsApplication2
                                 {
                                       if (devicename == deviceid)
                                      {
-                                         Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(humitylow));
+                                         Humidity1.Height = 90 - (90 * int.Parse(AmbientTemp[12].ToString()) / int.Parse(h1upcompare));
                                          humiditi1pic.BackColor = Color.Green;
 
 
@@ -245,34 +244,34 @@ namespace WindowsFormsApplication2
                 // This is the first source for the second sensor: temp2reading and
                 // humidityreading2. It uses the same guards as the first sensor, including
                 // excluding a humidity of "0".
-                if (humidityreading2 != "N/A" & humidityreading2 != "0" & humidityreading2 != "iperror" & temp2reading != "N/A" & temp2reading != "iperror" & temp2high != "N/A" & temp2high != "iperror" & temp2low != "N/A" & temp2low != "iperror" & humiditi2low != "N/A" & humiditi2high != "iperror" & humiditi2high != "N/A" & humiditi2low != "iperror")
+                if (humidityreading2 != "N/A" & humidityreading2 != "0" & humidityreading2 != "iperror" & temp2reading != "N/A" & temp2reading != "iperror" & t2lowercompare != "N/A" & t2lowercompare != "iperror" & t2upcompare != "N/A" & t2upcompare != "iperror" & h2upcompare != "N/A" & h2lowercompare != "iperror" & h2lowercompare != "N/A" & h2upcompare != "iperror")
                 {
                     // The comparison pattern is identical to the first sensor's, using the temp2
                     // limits.
-                    if (float.Parse(temp2reading) < int.Parse(temp2high) | float.Parse(temp2reading) > int.Parse(temp2low))
+                    if (float.Parse(temp2reading) < int.Parse(t2lowercompare) | float.Parse(temp2reading) > int.Parse(t2upcompare))
                     {
-                        if (float.Parse(temp2reading) < int.Parse(temp2high))
+                        if (float.Parse(temp2reading) < int.Parse(t2lowercompare))
                         {
                             if (eventtemp2[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    // The gauge formula scales by temp2low. For example, 20
+                                    // The gauge formula scales by t2upcompare. For example, 20
                                     // against 40 gives 90 - 45 = 45.
-                                    temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(temp2low));
+                                    temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(t2upcompare));
                                     temp2pic.BackColor = Color.Yellow;
                                 }    
                                 eventtemp2.Remove(devicename);
                                 eventtemp2.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(temp2reading) > int.Parse(temp2low))
+                        if (float.Parse(temp2reading) > int.Parse(t2upcompare))
                         {
                             if (eventtemp2[devicename] != "upper")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(temp2low));
+                                    temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(t2upcompare));
                                     temp2pic.BackColor = Color.Yellow;
                                 }
                                 eventtemp2.Remove(devicename);
@@ -286,7 +285,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(temp2low));
+                                temp2.Height = 90 - (90 * int.Parse(temp2reading) / int.Parse(t2upcompare));
                                 temp2pic.BackColor = Color.Green;
                             }
                             eventtemp2.Remove(devicename);
@@ -295,28 +294,28 @@ namespace WindowsFormsApplication2
                     }
 
                     // The second humidity check writes eventhumidity2 and the Humidity2 gauge.
-                    if (float.Parse(humidityreading2) < int.Parse(humiditi2high) | float.Parse(humidityreading2) > int.Parse(humiditi2low))
+                    if (float.Parse(humidityreading2) < int.Parse(h2lowercompare) | float.Parse(humidityreading2) > int.Parse(h2upcompare))
                     {
-                        if (float.Parse(humidityreading2) < int.Parse(humiditi2high))
+                        if (float.Parse(humidityreading2) < int.Parse(h2lowercompare))
                         {
                             if (eventhumidity2[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(humiditi2low));
+                                    Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(h2upcompare));
                                     humiditi2pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity2.Remove(devicename);
                                 eventhumidity2.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(humidityreading2) > int.Parse(humiditi2low))
+                        if (float.Parse(humidityreading2) > int.Parse(h2upcompare))
                         {
                             if (eventhumidity2[devicename] != "upper")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(humiditi2low));
+                                    Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(h2upcompare));
                                     humiditi2pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity2.Remove(devicename);
@@ -330,7 +329,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(humiditi2low));
+                                Humidity2.Height = 90 - (90 * int.Parse(humidityreading2) / int.Parse(h2upcompare));
                                 humiditi2pic.BackColor = Color.Green;
                             }
                             eventhumidity2.Remove(devicename);
@@ -342,32 +341,32 @@ namespace WindowsFormsApplication2
                 // [7]. When both sources are present it runs after the first one, so its result is
                 // the one left in eventtemp2 and eventhumidity2 for this poll. Its guard checks
                 // only slot 7 and the limits, not slot 6.
-                if (AmbientTemp[7].ToString() != "0" & AmbientTemp[7].ToString() != "N/A" & AmbientTemp[7].ToString() != "iperror" & temp2high != "N/A" & temp2high != "iperror" & temp2low != "N/A" & temp2low != "iperror" & humiditi2low != "N/A" & humiditi2high != "iperror" & humiditi2high != "N/A" & humiditi2low != "iperror")
+                if (AmbientTemp[7].ToString() != "0" & AmbientTemp[7].ToString() != "N/A" & AmbientTemp[7].ToString() != "iperror" & t2lowercompare != "N/A" & t2lowercompare != "iperror" & t2upcompare != "N/A" & t2upcompare != "iperror" & h2upcompare != "N/A" & h2lowercompare != "iperror" & h2lowercompare != "N/A" & h2upcompare != "iperror")
                 {
                     // Slot 6 is parsed without its own sentinel check. The guard above does not
                     // cover it.
-                    if (float.Parse(AmbientTemp[6].ToString()) < int.Parse(temp2high) | float.Parse(AmbientTemp[6].ToString()) > int.Parse(temp2low))
+                    if (float.Parse(AmbientTemp[6].ToString()) < int.Parse(t2lowercompare) | float.Parse(AmbientTemp[6].ToString()) > int.Parse(t2upcompare))
                     {
-                        if (float.Parse(AmbientTemp[6].ToString()) < int.Parse(temp2high))
+                        if (float.Parse(AmbientTemp[6].ToString()) < int.Parse(t2lowercompare))
                         {
                             if (eventtemp2[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(temp2low));
+                                    temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(t2upcompare));
                                     temp2pic.BackColor = Color.Yellow;
                                 }
                                 eventtemp2.Remove(devicename);
                                 eventtemp2.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(AmbientTemp[6].ToString()) > int.Parse(temp2low))
+                        if (float.Parse(AmbientTemp[6].ToString()) > int.Parse(t2upcompare))
                         {
                             if (eventtemp2[devicename] != "upper")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(temp2low));
+                                    temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(t2upcompare));
                                     temp2pic.BackColor = Color.Yellow;
                                 }
                                 eventtemp2.Remove(devicename);
@@ -381,7 +380,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(temp2low));
+                                temp2.Height = 90 - (90 * int.Parse(AmbientTemp[6].ToString()) / int.Parse(t2upcompare));
                                 temp2pic.BackColor = Color.Green;
                             }
                             eventtemp2.Remove(devicename);
@@ -390,30 +389,30 @@ namespace WindowsFormsApplication2
                         }
                     }
 
-                    // Humidity from slot 7 is compared against the same humiditi2 limits as
+                    // Humidity from slot 7 is compared against the same h2 limits as
                     // humidityreading2.
-                    if (float.Parse(AmbientTemp[7].ToString()) < int.Parse(humiditi2high) | float.Parse(AmbientTemp[7].ToString()) > int.Parse(humiditi2low))
+                    if (float.Parse(AmbientTemp[7].ToString()) < int.Parse(h2lowercompare) | float.Parse(AmbientTemp[7].ToString()) > int.Parse(h2upcompare))
                     {
-                        if (float.Parse(AmbientTemp[7].ToString()) < int.Parse(humiditi2high))
+                        if (float.Parse(AmbientTemp[7].ToString()) < int.Parse(h2lowercompare))
                         {
                             if (eventhumidity2[devicename] != "lower")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(humiditi2low));
+                                    Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(h2upcompare));
                                     humiditi2pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity2.Remove(devicename);
                                 eventhumidity2.Add(devicename, "lower");
                             }
                         }
-                        if (float.Parse(AmbientTemp[7].ToString()) > int.Parse(humiditi2low))
+                        if (float.Parse(AmbientTemp[7].ToString()) > int.Parse(h2upcompare))
                         {
                             if (eventhumidity2[devicename] != "upper")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(humiditi2low));
+                                    Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(h2upcompare));
                                     humiditi2pic.BackColor = Color.Yellow;
                                 }
                                 eventhumidity2.Remove(devicename);
@@ -427,7 +426,7 @@ namespace WindowsFormsApplication2
                         {
                             if (devicename == deviceid)
                             {
-                                Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(humiditi2low));
+                                Humidity2.Height = 90 - (90 * int.Parse(AmbientTemp[7].ToString()) / int.Parse(h2upcompare));
                                 humiditi2pic.BackColor = Color.Green;
                             }
                             eventhumidity2.Remove(devicename);
@@ -474,17 +473,17 @@ namespace WindowsFormsApplication2
                     currentnormal = 0;
                     for (int i = 0; i < bankinfo; i++)
                     {
-                        var recommendedh = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1).ToString() + ".15.0", devicename);
-                        var recommendedl = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1).ToString() + ".16.0", devicename);
+                        var warnlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1).ToString() + ".15.0", devicename);
+                        var highlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9." + (i + 1).ToString() + ".16.0", devicename);
                         // currentdata holds ints, so its string form is never a sentinel. Only the
                         // two limits actually gate this test.
-                        if (currentdata[i].ToString() != "N/A" & currentdata[i].ToString() != "iperror" & recommendedh != "N/A" & recommendedl != "N/A" & recommendedh != "iperror" & recommendedl != "iperror")
+                        if (currentdata[i].ToString() != "N/A" & currentdata[i].ToString() != "iperror" & warnlimit != "N/A" & highlimit != "N/A" & warnlimit != "iperror" & highlimit != "iperror")
                         {
-                            // recommendedl is tested first and recommendedh second. A bank over
+                            // highlimit is tested first and warnlimit second. A bank over
                             // the 16.0 value gets overload; otherwise a bank over the 15.0 value
                             // gets warning. Both values are compared to the reading as stored, in
                             // tenths.
-                            if (currentdata[i] > int.Parse(recommendedl))
+                            if (currentdata[i] > int.Parse(highlimit))
                             {
                                 overload = overload + 1;
                                 // Tree image index 3 goes with "Overload" and red rows, 2 with
@@ -504,7 +503,7 @@ namespace WindowsFormsApplication2
                             }
                             else
                             {
-                                 if ((currentdata[i] > int.Parse(recommendedh)))
+                                 if ((currentdata[i] > int.Parse(warnlimit)))
                                 {
                                     warning = warning + 1;
                                     treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i].ImageIndex = 2;
@@ -653,22 +652,22 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        var currentc1 = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", devicename);
-                        var currentc2 = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", devicename);
-                        if (currentc2 != "N/A" & currentc2 != "iperror" & currentc1 != "N/A" & currentc1 != "iperror")
+                        var totalwarn = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", devicename);
+                        var totalhigh = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", devicename);
+                        if (totalhigh != "N/A" & totalhigh != "iperror" & totalwarn != "N/A" & totalwarn != "iperror")
                         {
                             // Here the thresholds are multiplied by 10, not the reading divided. A
                             // limit of 16 becomes 160, which is compared against a reading of 160
                             // or more.
-                            if (int.Parse(AmbientTemp[8].ToString()) > int.Parse(currentc2) * 10)
+                            if (int.Parse(AmbientTemp[8].ToString()) > int.Parse(totalhigh) * 10)
                             {
                                 if (eventcurrent[devicename] != "overload")
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        // The gauge divides by currentc2 with the ×10 used in the
+                                        // The gauge divides by totalhigh with the ×10 used in the
                                         // comparison above.
-                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(currentc2) * 10));
+                                        TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(totalhigh) * 10));
                                         pictureBox10.BackColor = Color.Red;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -677,13 +676,13 @@ namespace WindowsFormsApplication2
                             }
                             else
                             {
-                                if (int.Parse(AmbientTemp[8].ToString()) > int.Parse(currentc1) * 10)
+                                if (int.Parse(AmbientTemp[8].ToString()) > int.Parse(totalwarn) * 10)
                                 {
                                     if (eventcurrent[devicename] != "warning")
                                     {
                                         if (devicename == deviceid)
                                         {
-                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(currentc2) * 10));
+                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(totalhigh) * 10));
                                             pictureBox10.BackColor = Color.Yellow;
                                         }
                                         eventcurrent.Remove(devicename);
@@ -696,7 +695,7 @@ namespace WindowsFormsApplication2
                                     {
                                         if (devicename == deviceid)
                                         {
-                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(currentc2) * 10));
+                                            TotalCurrent1image.Height = 85 - (85 * int.Parse(AmbientTemp[8].ToString()) / (int.Parse(totalhigh) * 10));
                                             pictureBox10.BackColor = Color.Green;
                                         }
                                         eventcurrent.Remove(devicename);
@@ -707,13 +706,13 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            if (panellow != "N/A" & panellow != "iperror" & panelhigh != "N/A" & panelhigh != "iperror")
+                            if (loadhighest != "N/A" & loadhighest != "iperror" & loadwarning != "N/A" & loadwarning != "iperror")
                             {
                                 // currenttotal is multiplied by 10 to return to tenths before
                                 // comparing with the panel limits. For example, 12.3 becomes 123.
-                                // Here panellow, the 16.0 value, is the overload limit and
-                                // panelhigh is the warning limit.
-                                if (currenttotal * 10 > int.Parse(panellow))
+                                // Here loadhighest, the 16.0 value, is the overload limit and
+                                // loadwarning is the warning limit.
+                                if (currenttotal * 10 > int.Parse(loadhighest))
                                 {
                                     if (eventcurrent[devicename] != "overload")
                                     {
@@ -722,7 +721,7 @@ namespace WindowsFormsApplication2
                                             // int.Parse on the float's string form accepts only a
                                             // whole number. A total such as 12.35 × 10 = 123.5
                                             // would make it throw FormatException.
-                                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                             pictureBox10.BackColor = Color.Red;
                                         }
                                         eventcurrent.Remove(devicename);
@@ -731,13 +730,13 @@ namespace WindowsFormsApplication2
                                 }
                                 else
                                 {
-                                    if (currenttotal * 10 > int.Parse(panelhigh))
+                                    if (currenttotal * 10 > int.Parse(loadwarning))
                                     {
                                         if (eventcurrent[devicename] != "warning")
                                         {
                                             if (devicename == deviceid)
                                             {
-                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                                 pictureBox10.BackColor = Color.Yellow;
                                             }
                                             eventcurrent.Remove(devicename);
@@ -750,7 +749,7 @@ namespace WindowsFormsApplication2
                                         {
                                             if (devicename == deviceid)
                                             {
-                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                                 pictureBox10.BackColor = Color.Green;
                                             }
                                             eventcurrent.Remove(devicename);
@@ -766,15 +765,15 @@ namespace WindowsFormsApplication2
                 {
                     // This runs when slot 8 is missing, and uses the same panel comparison as the
                     // innermost fallback above.
-                    if (panellow != "N/A" & panellow != "iperror" & panelhigh != "N/A" & panelhigh != "iperror")
+                    if (loadhighest != "N/A" & loadhighest != "iperror" & loadwarning != "N/A" & loadwarning != "iperror")
                     {
-                        if (currenttotal * 10 > int.Parse(panellow))
+                        if (currenttotal * 10 > int.Parse(loadhighest))
                         {
                             if (eventcurrent[devicename] != "overload")
                             {
                                 if (devicename == deviceid)
                                 {
-                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                     pictureBox10.BackColor = Color.Red;
                                 }
                                 eventcurrent.Remove(devicename);
@@ -783,13 +782,13 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            if (currenttotal * 10 > int.Parse(panelhigh))
+                            if (currenttotal * 10 > int.Parse(loadwarning))
                             {
                                 if (eventcurrent[devicename] != "warning")
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                         pictureBox10.BackColor = Color.Yellow;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -802,7 +801,7 @@ namespace WindowsFormsApplication2
                                 {
                                     if (devicename == deviceid)
                                     {
-                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(panellow));
+                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(currenttotal * 10) / int.Parse(loadhighest));
                                         pictureBox10.BackColor = Color.Green;
                                     }
                                     eventcurrent.Remove(devicename);
@@ -915,33 +914,33 @@ namespace WindowsFormsApplication2
                 // This second per-outlet pass covers a fixed 12 outlets. It writes the same tree
                 // children and grid rows as the bank loop, but uses grid column 8 instead of
                 // column 2.
-                int overload2 = 0;
-                int warning2 = 0;
-                int normal2 = 0;
+                int overloadoutput = 0;
+                int warnoutput = 0;
+                int normaloutput = 0;
                 var pdunumber = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", devicename);
                 // The outlet count read here only gates the block. The loop always runs i from 1
                 // to 12.
                 if (pdunumber != "N/A" & pdunumber != "iperror")
                 {
-                    overload2 = 0;
-                    warning2 = 0;
-                    warning2 = 0;
+                    overloadoutput = 0;
+                    warnoutput = 0;
+                    warnoutput = 0;
                     // Outlet i maps to tree child i - 1 and grid row i - 1. A unit whose node or
                     // grid has fewer than 12 children or rows throws ArgumentOutOfRangeException
                     // when an outlet is flagged.
                     for (int i = 1; i <= 12; i++)
                     {
-                        var recommendcurrent = pduadd(".1.3.6.1.4.1.17420.2.3." + i + ".2", devicename);
-                        var recommendcurrenth = pduadd(".1.3.6.1.4.1.17420.2.2.10." + i, devicename);
-                        var recommendcurrentl = pduadd(".1.3.6.1.4.1.17420.2.2.11." + i, devicename);
-                        if (recommendcurrent != "N/A" & recommendcurrent != "iperror" & recommendcurrenth != "N/A" & recommendcurrentl != "N/A" & recommendcurrenth != "iperror" & recommendcurrentl != "iperror")
+                        var outputcurrent = pduadd(".1.3.6.1.4.1.17420.2.3." + i + ".2", devicename);
+                        var outputwarn = pduadd(".1.3.6.1.4.1.17420.2.2.10." + i, devicename);
+                        var outputhigh = pduadd(".1.3.6.1.4.1.17420.2.2.11." + i, devicename);
+                        if (outputcurrent != "N/A" & outputcurrent != "iperror" & outputwarn != "N/A" & outputhigh != "N/A" & outputwarn != "iperror" & outputhigh != "iperror")
                         {
                             // The reading is in tenths and the limits are whole units. For
                             // example, a reading of 165 becomes 16.5 and is compared with a limit
                             // of 16. The .11 value is tested first as the overload limit.
-                            if (float.Parse(recommendcurrent) / 10 > int.Parse(recommendcurrentl))
+                            if (float.Parse(outputcurrent) / 10 > int.Parse(outputhigh))
                             {
-                                overload2 = overload2 + 1;
+                                overloadoutput = overloadoutput + 1;
                                 treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].ImageIndex = 3;
                                 treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].SelectedImageIndex = 3;
                                 treeView1.Nodes[0].Nodes[int.Parse(value[3])].Nodes[i - 1].ImageIndex = 3;
@@ -955,9 +954,9 @@ namespace WindowsFormsApplication2
                             }
                             else
                             {
-                                if ((float.Parse(recommendcurrent) / 10 > int.Parse(recommendcurrenth)))
+                                if ((float.Parse(outputcurrent) / 10 > int.Parse(outputwarn)))
                                 {
-                                    warning2 = warning2 + 1;
+                                    warnoutput = warnoutput + 1;
                                     treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].ImageIndex = 2;
                                     treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].SelectedImageIndex = 2;
                                     treeView1.Nodes[0].Nodes[int.Parse(value[3])].Nodes[i - 1].ImageIndex = 2;
@@ -975,7 +974,7 @@ namespace WindowsFormsApplication2
                                     // counted only while the unit state is not already "normal".
                                     if (eventpercurrent[devicename] != "normal")
                                     {
-                                        normal2 = normal2 + 1;
+                                        normaloutput = normaloutput + 1;
                                         treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].ImageIndex = 0;
                                         treeView1.Nodes[int.Parse(value[1])].Nodes[int.Parse(value[2])].Nodes[i - 1].SelectedImageIndex = 0;
                                         treeView1.Nodes[0].Nodes[int.Parse(value[3])].Nodes[i - 1].ImageIndex = 0;
@@ -993,7 +992,7 @@ namespace WindowsFormsApplication2
 
                     // This overwrites eventpercurrent from the bank pass, using the same priority.
                     // Normal is set only when all 12 outlets were counted as normal.
-                    if (overload2 != 0)
+                    if (overloadoutput != 0)
                     {
                         if (eventpercurrent[devicename] != "overload")
                         {
@@ -1003,7 +1002,7 @@ namespace WindowsFormsApplication2
                     }
                     else
                     {
-                        if (warning2 != 0)
+                        if (warnoutput != 0)
                         {
                             if (eventpercurrent[devicename] != "warning")
                             {
@@ -1015,7 +1014,7 @@ namespace WindowsFormsApplication2
                         else
                         {
 
-                            if (normal2 == 12)
+                            if (normaloutput == 12)
                             {
                                 if (eventpercurrent[devicename] != "normal")
                                 {
@@ -1033,7 +1032,6 @@ namespace WindowsFormsApplication2
                 // states reach at most warning.
                 if (eventcurrent[devicename] == "overload" | eventpercurrent[devicename] == "overload")
                 {
-                    DataGridViewRowCollection dataGridViewRows = dataGridView3.Rows;
                     foreach (DataGridViewRow dataGridViewRow in dataGridView3.Rows)
                     {
 
@@ -1059,7 +1057,6 @@ namespace WindowsFormsApplication2
                 }
                 else if (eventpercurrent[devicename] == "warning" | eventcurrent[devicename] == "warning" | eventtemp[devicename] == "upper" | eventtemp2[devicename] == "upper" | eventtemp[devicename] == "lower" | eventtemp2[devicename] == "lower" | eventhumidity[devicename] == "upper" | eventhumidity2[devicename] == "upper" | eventhumidity[devicename] == "lower" | eventhumidity2[devicename] == "lower")
                 {
-                    DataGridViewRowCollection dataGridViewRows = dataGridView3.Rows;
                     foreach (DataGridViewRow dataGridViewRow in dataGridView3.Rows)
                     {
 
@@ -1090,7 +1087,6 @@ namespace WindowsFormsApplication2
                 }
                 else if (eventpercurrent[devicename] == "normal" | eventcurrent[devicename] == "normal" | eventtemp[devicename] == "normal" | eventtemp2[devicename] == "normal" | eventhumidity[devicename] == "normal" | eventhumidity2[devicename] == "normal")
                 {
-                    DataGridViewRowCollection dataGridViewRows = dataGridView3.Rows;
                     foreach (DataGridViewRow dataGridViewRow in dataGridView3.Rows)
                     {
 
@@ -1121,7 +1117,6 @@ namespace WindowsFormsApplication2
             {
                 // This is the unreachable path. The grid row gets the unreachable image, but its
                 // text and colour are left as they were.
-                DataGridViewRowCollection dataGridViewRows = dataGridView3.Rows;
                 foreach (DataGridViewRow dataGridViewRow in dataGridView3.Rows)
                 {
 
