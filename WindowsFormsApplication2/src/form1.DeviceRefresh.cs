@@ -425,10 +425,10 @@ namespace WindowsFormsApplication2
                 string hum_min2 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", deviceid);
                 string hum_max2 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", deviceid);
                 //internal temp value
-                string INTempMin = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", deviceid);
-                string INTempMax = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", deviceid);
-                string INHumidity = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", deviceid);
-                string INHumidity2 = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", deviceid);
+                string warninglimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", deviceid);
+                string overloadlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", deviceid);
+                string sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", deviceid);
+                string sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", deviceid);
 
                 label11.Text = label11.Text + string.Format("Temp.1   {0}/{1} \r\n", tem_min1, tem_max1);
                 label12.Text = label12.Text + string.Format("Humidity.1   {0}/{1} \r\n", hum_min1, hum_max1);
@@ -519,21 +519,21 @@ namespace WindowsFormsApplication2
                     label7.Text = string.Format("{0}%\r\n", apower[7]);
                 }
 
-                else if (phaseConfig != "N/A" & INHumidity2 != "0" & INHumidity2 != "N/A")
+                else if (phaseConfig != "N/A" & sensor2humidity != "0" & sensor2humidity != "N/A")
                 {
                     temp2pic.BackColor = Color.Green;
                     humiditi2pic.BackColor = Color.Green;
 
-                    temp2.Height = 85 - 85 * int.Parse(INHumidity) / int.Parse(tem_max2);
-                    if ((float.Parse(INHumidity.ToString()) < int.Parse(tem_min2)) | (float.Parse(INHumidity.ToString()) > int.Parse(tem_max2)))
+                    temp2.Height = 85 - 85 * int.Parse(sensor2temp) / int.Parse(tem_max2);
+                    if ((float.Parse(sensor2temp.ToString()) < int.Parse(tem_min2)) | (float.Parse(sensor2temp.ToString()) > int.Parse(tem_max2)))
                     {
                         temp2pic.BackColor = Color.Yellow;
                         num3++;
                     }
 
-                    Humidity2.Height = 85 - 85 * int.Parse(INHumidity2.ToString()) / int.Parse(hum_max2);
+                    Humidity2.Height = 85 - 85 * int.Parse(sensor2humidity.ToString()) / int.Parse(hum_max2);
 
-                    if ((float.Parse(INHumidity2.ToString()) < int.Parse(hum_min2)) | (float.Parse(INHumidity2) > int.Parse(hum_max2)))
+                    if ((float.Parse(sensor2humidity.ToString()) < int.Parse(hum_min2)) | (float.Parse(sensor2humidity) > int.Parse(hum_max2)))
                     {
                         humiditi2pic.BackColor = Color.Yellow;
                         num3++;
@@ -541,13 +541,13 @@ namespace WindowsFormsApplication2
 
                     if (type == "f")
                     {
-                        label6.Text = label6.Text + string.Format("{0}°F \r\n", (int.Parse(INHumidity.ToString()) * 9 / 5 + 32).ToString());
+                        label6.Text = label6.Text + string.Format("{0}°F \r\n", (int.Parse(sensor2temp.ToString()) * 9 / 5 + 32).ToString());
                     }
                     else
                     {
-                        label6.Text = label6.Text + string.Format("{0}°C \r\n", INHumidity);
+                        label6.Text = label6.Text + string.Format("{0}°C \r\n", sensor2temp);
                     }
-                    label7.Text = string.Format("{0}%\r\n", INHumidity2);
+                    label7.Text = string.Format("{0}%\r\n", sensor2humidity);
                 }
                 else
                 {
@@ -586,7 +586,7 @@ namespace WindowsFormsApplication2
                     else
                     {
                         // Without per-phase limits, the device-wide limits are tried next. If
-                        // those are absent the INTempMin/INTempMax pair is used, and either way
+                        // those are absent the warninglimit/overloadlimit pair is used, and either way
                         // the gauge collapses to one "Device" row.
                         string m33 = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", deviceid);
                         string m35 = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", deviceid);
@@ -617,7 +617,7 @@ namespace WindowsFormsApplication2
                                 }
                             }
                         }
-                        else if (INTempMin != "N/A")
+                        else if (warninglimit != "N/A")
                         {
                             phase2.Visible = false;
                             phase3.Visible = false;
@@ -627,18 +627,18 @@ namespace WindowsFormsApplication2
                             TotalCurrent3image.Visible = false;
                             pictureBox11.Visible = false;
                             pictureBox12.Visible = false;
-                            phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(INTempMin) / 10).ToString(), (int.Parse(INTempMax) / 10).ToString());
+                            phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
 
                             // totalphase is the sum of the outlet values in whole units. Times 10
-                            // puts it back in tenths for comparison with INTempMin/INTempMax.
+                            // puts it back in tenths for comparison with warninglimit/overloadlimit.
                             // The product is rounded, as float sums of tenths are not exact.
                             totalCurrent1.Text = totalphase.ToString() + " A";
-                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(INTempMax);
-                            if ((totalphase * 10) > int.Parse(INTempMin))
+                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(overloadlimit);
+                            if ((totalphase * 10) > int.Parse(warninglimit))
                             {
                                 pictureBox10.BackColor = Color.Yellow;
                                 num3++;
-                                if ((totalphase * 10) > int.Parse(INTempMax))
+                                if ((totalphase * 10) > int.Parse(overloadlimit))
                                 {
 
                                     pictureBox10.BackColor = Color.Red;
@@ -648,7 +648,7 @@ namespace WindowsFormsApplication2
                         }
                     }
                 }
-                else if (INTempMin != "N/A")
+                else if (warninglimit != "N/A")
                 {
                     phase2.Visible = false;
                     phase3.Visible = false;
@@ -658,15 +658,15 @@ namespace WindowsFormsApplication2
                     TotalCurrent3image.Visible = false;
                     pictureBox11.Visible = false;
                     pictureBox12.Visible = false;
-                    phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(INTempMin) / 10).ToString(), (int.Parse(INTempMax) / 10).ToString());
+                    phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
 
                     totalCurrent1.Text = totalphase.ToString() + " A";
-                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(INTempMax);
-                    if ((totalphase * 10) > int.Parse(INTempMin))
+                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(overloadlimit);
+                    if ((totalphase * 10) > int.Parse(warninglimit))
                     {
                         pictureBox10.BackColor = Color.Yellow;
                         num3++;
-                        if ((totalphase * 10) > int.Parse(INTempMax))
+                        if ((totalphase * 10) > int.Parse(overloadlimit))
                         {
                             num4++;
                             pictureBox10.BackColor = Color.Red;
