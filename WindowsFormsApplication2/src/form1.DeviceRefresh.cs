@@ -160,8 +160,8 @@ namespace WindowsFormsApplication2
                     rows.Add(pduadd("1.3.6.1.2.1.1.3.0", deviceid));
                     rows.Add(pduadd("1.3.6.1.2.1.1.4.0", deviceid));
                     rows.Add(pduadd("1.3.6.1.2.1.1.5.0", deviceid));
-                    string[] outletsname;
-                    outletsname = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", deviceid).Split(',');
+                    string[] loadcurrent;
+                    loadcurrent = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", deviceid).Split(',');
 
                     for (int count = 1; count <= number; count++)
                     {
@@ -183,53 +183,53 @@ namespace WindowsFormsApplication2
                     for (int count = 5; count <= number + 4; count++)
                     {
 
-                        string outletname = "N/A";
-                        string outletname2 = "N/A";
-                        string outletname3 = "N/A";
-                        string outletname4 = "N/A";
+                        string name = "N/A";
+                        string current = "N/A";
+                        string warning = "N/A";
+                        string overload = "N/A";
 
-                        if (outletsname[count - 5].ToString() != "N/A")
+                        if (loadcurrent[count - 5].ToString() != "N/A")
                         {
                             // Outlet values are in tenths, e.g. "57" shows 5.7. The same tenths
                             // feed totalphase, the summed current used later when the device
                             // reports no phase current.
-                            outletname2 = (float.Parse(outletsname[count - 5].ToString()) / 10).ToString();
-                            totalphase = totalphase + (float.Parse(outletsname[count - 5].ToString()) / 10);
+                            current = (float.Parse(loadcurrent[count - 5].ToString()) / 10).ToString();
+                            totalphase = totalphase + (float.Parse(loadcurrent[count - 5].ToString()) / 10);
                         }
                         else
                         {
-                            outletname2 = outletsname[count - 5].ToString();
+                            current = loadcurrent[count - 5].ToString();
                         }
 
 
                         // This block alone tests for "Null" rather than "N/A".
                         if (rows[count].ToString() != "Null")
                         {
-                            outletname = rows[count].ToString();
+                            name = rows[count].ToString();
                         }
 
                         if (rows[count + number].ToString() != "N/A")
                         {
-                            outletname3 = (float.Parse(rows[count + number].ToString()) / 10).ToString();
+                            warning = (float.Parse(rows[count + number].ToString()) / 10).ToString();
                         }
                         else
                         {
-                            outletname3 = rows[count + number].ToString();
+                            warning = rows[count + number].ToString();
                         }
 
                         if (rows[count + number * 2].ToString() != "N/A")
                         {
-                            outletname4 = (float.Parse(rows[count + number * 2].ToString()) / 10).ToString();
+                            overload = (float.Parse(rows[count + number * 2].ToString()) / 10).ToString();
                         }
                         else
                         {
-                            outletname4 = rows[count + number * 2].ToString();
+                            overload = rows[count + number * 2].ToString();
                         }
 
                        
-                        // Only outletname2 reaches the grid. outletname, outletname3 and
-                        // outletname4 are computed but not written here.
-                        dataGridView1.Rows[count - 5].Cells[3].Value = outletname2;
+                        // Only current reaches the grid. name, warning and
+                        // overload are computed but not written here.
+                        dataGridView1.Rows[count - 5].Cells[3].Value = current;
                         // rows[4] is the fifth system value fetched above. It is reassigned on
                         // every pass with the same value.
                         pduname = rows[4].ToString();
@@ -251,8 +251,8 @@ namespace WindowsFormsApplication2
                 // shown in tenths, or as "N/A" when it reads so.
                 if (level == "2")
                 { 
-                    string[] outletstype;
-                    outletstype = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", deviceid).Split(',');
+                    string[] loadcurrents;
+                    loadcurrents = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", deviceid).Split(',');
 
                     // sinfo[6] is printed before sinfo[5]. The extra blank lines after the third
                     // item group the first three values apart from the rest.
@@ -264,7 +264,7 @@ namespace WindowsFormsApplication2
                                                               sinfo[6].ToString(),
                                                               sinfo[5].ToString(),
                                                               sinfo[7].ToString(),
-                                                              outletstype[treeView1.SelectedNode.Index] != "N/A" ? (float.Parse(outletstype[treeView1.SelectedNode.Index]) / 10).ToString() : "N/A");
+                                                              loadcurrents[treeView1.SelectedNode.Index] != "N/A" ? (float.Parse(loadcurrents[treeView1.SelectedNode.Index]) / 10).ToString() : "N/A");
                 }
 
                 // apower index map: 0-5 are the low/high limit pairs for phases 1-3, 6 and 7 are
@@ -287,11 +287,11 @@ namespace WindowsFormsApplication2
                 apower.Add(pduadd(".1.3.6.1.4.1.17420.1.2.3.0", deviceid));//mac
 
 
-                ArrayList alarmSetting = new ArrayList();
-                // alarmSetting[i] holds sub-identifier i + 1, so indexes run 0-27 for 1-28.
+                ArrayList powervalue = new ArrayList();
+                // powervalue[i] holds sub-identifier i + 1, so indexes run 0-27 for 1-28.
                 for (int count = 1; count <= 28; count++)
                 {
-                    alarmSetting.Add(pduadd(".1.3.6.1.4.1.17420.1.3." + count + ".0", deviceid));
+                    powervalue.Add(pduadd(".1.3.6.1.4.1.17420.1.3." + count + ".0", deviceid));
                 }
 
                 string[] label = new string[7];
@@ -313,9 +313,9 @@ namespace WindowsFormsApplication2
                     string powerCoef2 = "N/A";
                     string powerCoef3 = "N/A";
 
-                    if (alarmSetting[count - 1].ToString() != "N/A")
+                    if (powervalue[count - 1].ToString() != "N/A")
                     {
-                        powerCoef1 = (float.Parse(alarmSetting[count - 1].ToString()) / 100).ToString();
+                        powerCoef1 = (float.Parse(powervalue[count - 1].ToString()) / 100).ToString();
                         powerinfo.Text = powerinfo.Text + powerCoef1;
                     }
                     else
@@ -324,15 +324,15 @@ namespace WindowsFormsApplication2
                     }
 
 
-                    if (alarmSetting[count + 9].ToString() != "N/A")
+                    if (powervalue[count + 9].ToString() != "N/A")
                     {
-                        powerCoef2 = (float.Parse(alarmSetting[count + 9].ToString()) / 100).ToString();
+                        powerCoef2 = (float.Parse(powervalue[count + 9].ToString()) / 100).ToString();
                         powerinfo.Text = powerinfo.Text + "/" + powerCoef2;
                     }
 
-                    if (alarmSetting[count + 19].ToString() != "N/A")
+                    if (powervalue[count + 19].ToString() != "N/A")
                     {
-                        powerCoef3 = (float.Parse(alarmSetting[count + 19].ToString()) / 100).ToString();
+                        powerCoef3 = (float.Parse(powervalue[count + 19].ToString()) / 100).ToString();
                         powerinfo.Text = powerinfo.Text + "/" + powerCoef3;
                     }
 
@@ -347,9 +347,9 @@ namespace WindowsFormsApplication2
                 string powerCoef1_2 = "N/A"; string powerCoef2_2 = "N/A"; string powerCoef3_2 = "N/A";
 
 
-                if (alarmSetting[5].ToString() != "N/A")
+                if (powervalue[5].ToString() != "N/A")
                 {
-                    powerCoef1_1 = (float.Parse(alarmSetting[5].ToString()) / 1000).ToString();
+                    powerCoef1_1 = (float.Parse(powervalue[5].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + powerCoef1_1;
                 }
                 else
@@ -358,24 +358,24 @@ namespace WindowsFormsApplication2
                 }
 
 
-                if (alarmSetting[15].ToString() != "N/A")
+                if (powervalue[15].ToString() != "N/A")
                 {
-                    powerCoef2_1 = (float.Parse(alarmSetting[15].ToString()) / 1000).ToString();
+                    powerCoef2_1 = (float.Parse(powervalue[15].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + "/" + powerCoef2_1;
                 }
 
-                if (alarmSetting[25].ToString() != "N/A")
+                if (powervalue[25].ToString() != "N/A")
                 {
-                    powerCoef3_1 = (float.Parse(alarmSetting[25].ToString()) / 1000).ToString();
+                    powerCoef3_1 = (float.Parse(powervalue[25].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + "/" + powerCoef3_1;
                 }
 
                 powerinfo.Text = powerinfo.Text + label[5] + "\n\n";
 
 
-                if (alarmSetting[7].ToString() != "N/A")
+                if (powervalue[7].ToString() != "N/A")
                 {
-                    powerCoef1_2 = (float.Parse(alarmSetting[7].ToString()) / 1000).ToString();
+                    powerCoef1_2 = (float.Parse(powervalue[7].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + powerCoef1_2;
                 }
                 else
@@ -384,15 +384,15 @@ namespace WindowsFormsApplication2
                 }
 
 
-                if (alarmSetting[17].ToString() != "N/A")
+                if (powervalue[17].ToString() != "N/A")
                 {
-                    powerCoef2_2 = (float.Parse(alarmSetting[17].ToString()) / 1000).ToString();
+                    powerCoef2_2 = (float.Parse(powervalue[17].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + "/" + powerCoef2_2;
                 }
 
-                if (alarmSetting[27].ToString() != "N/A")
+                if (powervalue[27].ToString() != "N/A")
                 {
-                    powerCoef3_2 = (float.Parse(alarmSetting[27].ToString()) / 1000).ToString();
+                    powerCoef3_2 = (float.Parse(powervalue[27].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + "/" + powerCoef3_2;
                 }
 
