@@ -731,13 +731,13 @@ namespace WindowsFormsApplication2
 
 
                 //if this device has atsinfo
-                string atsstatus = pduadd(".1.3.6.1.4.1.17420.1.2.10.7.0", deviceid);
+                string atsmodel = pduadd(".1.3.6.1.4.1.17420.1.2.10.7.0", deviceid);
                 // A transfer-switch device overrides the earlier layout. Phases 2 and 3 are
                 // hidden, phase1 shows the switch limits in tenths, and deviceinfo is rebuilt from
                 // the switch status.
-                if (atsstatus != "N/A")
+                if (atsmodel != "N/A")
                 {
-                    string atsstatus2 = pduadd(".1.3.6.1.4.1.17420.1.2.10.8.0", deviceid);
+                    string atsmodelnumber = pduadd(".1.3.6.1.4.1.17420.1.2.10.8.0", deviceid);
                     phase2.Visible = false;
                     phase3.Visible = false;
                     totalCurrent2.Visible = false;
@@ -755,19 +755,19 @@ namespace WindowsFormsApplication2
                     phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.10.5.0", deviceid)) / 10).ToString(),
                                                                                   (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.10.6.0", deviceid)) / 10).ToString());
                     this.deviceinfo.Text = string.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}",
-                                                              atsstatus,
-                                                              atsstatus2.ToString(),
+                                                              atsmodel,
+                                                              atsmodelnumber.ToString(),
                                                               sinfo[3].ToString(),
                                                               sinfo[4].ToString(),
                                                               sinfo[6],
                                                               sinfo[5],
                                                               sinfo[7]);
-                    string ff = pduadd(".1.3.6.1.4.1.17420.1.2.10.1.0", deviceid);
+                    string atsstatus = pduadd(".1.3.6.1.4.1.17420.1.2.10.1.0", deviceid);
 
-                    char[] temp88 = ff.ToCharArray();
+                    char[] atsstate = atsstatus.ToCharArray();
                     // The third character of this value decides which input is labelled active.
                     // The string must be at least three characters long, or indexing throws.
-                    if (temp88[2] == '1')
+                    if (atsstate[2] == '1')
                     {
                         atsinfo.Text = string.Format(" {0}\n\n{1}", "ATS-A(Active)", "ATS-B(Standby)");
                     }
