@@ -188,17 +188,17 @@ namespace WindowsFormsApplication2
                         string warning = "N/A";
                         string overload = "N/A";
 
-                        if (loadcurrent[count - 5].ToString() != "N/A")
+                        if (loadcurrent[count - 5] != "N/A")
                         {
                             // Outlet values are in tenths, e.g. "57" shows 5.7. The same tenths
                             // feed totalphase, the summed current used later when the device
                             // reports no phase current.
-                            current = (float.Parse(loadcurrent[count - 5].ToString()) / 10).ToString();
-                            totalphase = totalphase + (float.Parse(loadcurrent[count - 5].ToString()) / 10);
+                            current = (float.Parse(loadcurrent[count - 5]) / 10).ToString();
+                            totalphase = totalphase + (float.Parse(loadcurrent[count - 5]) / 10);
                         }
                         else
                         {
-                            current = loadcurrent[count - 5].ToString();
+                            current = loadcurrent[count - 5];
                         }
 
 
@@ -525,15 +525,15 @@ namespace WindowsFormsApplication2
                     humiditi2pic.BackColor = Color.Green;
 
                     temp2.Height = 85 - 85 * int.Parse(sensor2temp) / int.Parse(tem_max2);
-                    if ((float.Parse(sensor2temp.ToString()) < int.Parse(tem_min2)) | (float.Parse(sensor2temp.ToString()) > int.Parse(tem_max2)))
+                    if ((float.Parse(sensor2temp) < int.Parse(tem_min2)) | (float.Parse(sensor2temp) > int.Parse(tem_max2)))
                     {
                         temp2pic.BackColor = Color.Yellow;
                         num3++;
                     }
 
-                    Humidity2.Height = 85 - 85 * int.Parse(sensor2humidity.ToString()) / int.Parse(hum_max2);
+                    Humidity2.Height = 85 - 85 * int.Parse(sensor2humidity) / int.Parse(hum_max2);
 
-                    if ((float.Parse(sensor2humidity.ToString()) < int.Parse(hum_min2)) | (float.Parse(sensor2humidity) > int.Parse(hum_max2)))
+                    if ((float.Parse(sensor2humidity) < int.Parse(hum_min2)) | (float.Parse(sensor2humidity) > int.Parse(hum_max2)))
                     {
                         humiditi2pic.BackColor = Color.Yellow;
                         num3++;
@@ -541,7 +541,7 @@ namespace WindowsFormsApplication2
 
                     if (type == "f")
                     {
-                        label6.Text = label6.Text + string.Format("{0}°F \r\n", (int.Parse(sensor2temp.ToString()) * 9 / 5 + 32).ToString());
+                        label6.Text = label6.Text + string.Format("{0}°F \r\n", (int.Parse(sensor2temp) * 9 / 5 + 32).ToString());
                     }
                     else
                     {
@@ -756,7 +756,7 @@ namespace WindowsFormsApplication2
                                                                                   (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.10.6.0", deviceid)) / 10).ToString());
                     this.deviceinfo.Text = string.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}",
                                                               atsmodel,
-                                                              atsmodelnumber.ToString(),
+                                                              atsmodelnumber,
                                                               sinfo[3].ToString(),
                                                               sinfo[4].ToString(),
                                                               sinfo[6],
