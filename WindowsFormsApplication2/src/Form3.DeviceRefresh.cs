@@ -381,8 +381,8 @@ namespace WindowsFormsApplication2
             var humidityH2 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", deviceid);
             var phaseL = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", deviceid);
             var phaseH = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", deviceid);
-            var phaseLAser = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", deviceid);
-            var phaseHAser = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", deviceid);
+            var sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", deviceid);
+            var sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", deviceid);
             label11.Text += string.Format("Temp.1   {0}/{1} \r\n", tmpL, tmpH);
             label12.Text += string.Format("Humidity.1   {0}/{1} \r\n", humidityL, humidityH);
             label15.Text += string.Format("Temp.2   {0}/{1} \r\n", tmpL2, tmpH2);
@@ -430,7 +430,7 @@ namespace WindowsFormsApplication2
                 label14.Text = "N/A";
             }
             // The second sensor is read from vList3 only in the per-port layout, when pdustatus is
-            // "N/A". The other layout takes it from phaseLAser/phaseHAser below, when that humidity
+            // "N/A". The other layout takes it from sensor2temp/sensor2humidity below, when that humidity
             // is neither "0" nor "N/A".
             if ((vList3[7].ToString() != "0" & vList3[7].ToString() != "N/A") & pdustatus == "N/A")
             {
@@ -458,33 +458,33 @@ namespace WindowsFormsApplication2
                 }
                 label7.Text = string.Format("{0}%\r\n", vList3[7]);
             }
-            else if (pdustatus != "N/A" & phaseHAser != "0" & phaseHAser != "N/A")
+            else if (pdustatus != "N/A" & sensor2humidity != "0" & sensor2humidity != "N/A")
             {
                 temp2pic.BackColor = Color.Green;
                 humiditi2pic.BackColor = Color.Green;
-                // In this layout the gauge uses the phaseLAser/phaseHAser readings as temperature
+                // In this layout the gauge uses the sensor2temp/sensor2humidity readings as temperature
                 // and humidity against the second sensor's thresholds.
-                temp2.Height = 85 - (85 * int.Parse(phaseLAser) / int.Parse(tmpH2));
-                if ((float.Parse(phaseLAser.ToString()) < int.Parse(tmpL2)) || (float.Parse(phaseLAser.ToString()) > int.Parse(tmpH2)))
+                temp2.Height = 85 - (85 * int.Parse(sensor2temp) / int.Parse(tmpH2));
+                if ((float.Parse(sensor2temp.ToString()) < int.Parse(tmpL2)) || (float.Parse(sensor2temp.ToString()) > int.Parse(tmpH2)))
                 {
                     temp2pic.BackColor = Color.Yellow;
                     num3 += 1;
                 }
-                Humidity2.Height = 85 - (85 * int.Parse(phaseHAser.ToString()) / int.Parse(humidityH2));
-                if ((float.Parse(phaseHAser.ToString()) < int.Parse(humidityL2)) || (float.Parse(phaseHAser) > int.Parse(humidityH2)))
+                Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity.ToString()) / int.Parse(humidityH2));
+                if ((float.Parse(sensor2humidity.ToString()) < int.Parse(humidityL2)) || (float.Parse(sensor2humidity) > int.Parse(humidityH2)))
                 {
                     humiditi2pic.BackColor = Color.Yellow;
                     num3 += 1;
                 }
                 if (t == "f")
                 {
-                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(phaseLAser.ToString()) * 9 / 5 + 32).ToString());
+                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp.ToString()) * 9 / 5 + 32).ToString());
                 }
                 else
                 {
-                    label6.Text += string.Format("{0}°C \r\n", phaseLAser);
+                    label6.Text += string.Format("{0}°C \r\n", sensor2temp);
                 }
-                label7.Text = string.Format("{0}%\r\n", phaseHAser);
+                label7.Text = string.Format("{0}%\r\n", sensor2humidity);
             }
             else
             {
