@@ -630,8 +630,8 @@ namespace WindowsFormsApplication2
                         string tempphase1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.ToolTipText);
 
                         string tempphase2 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.ToolTipText);
-                        string tempphase11 = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.ToolTipText);
-                        string humiditytempphase2 = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.ToolTipText);
+                        string sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.ToolTipText);
+                        string sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.ToolTipText);
                         label11.Text += string.Format("Temp.1   {0}/{1} \r\n", tempmin1, tempmax1);
                         label12.Text += string.Format("Humidity.1   {0}/{1} \r\n", humiditymin1, humiditymax1);
                         label15.Text += string.Format("Temp.2   {0}/{1} \r\n", tempmin2, tempmax2);
@@ -684,7 +684,7 @@ namespace WindowsFormsApplication2
 
 
                         // Sensor 2 comes from slots 6/7 only in outlet layout. In metering layout
-                        // it is read from the separate tempphase11/humiditytempphase2 values
+                        // it is read from the separate sensor2temp/sensor2humidity values
                         // instead.
                         if ((ash3devicelist2[7].ToString() != "0" & ash3devicelist2[7].ToString() != "N/A") & count1 == "N/A")
                         {
@@ -717,27 +717,27 @@ namespace WindowsFormsApplication2
                         {
                             temp2pic.BackColor = Color.Green;
                             humiditi2pic.BackColor = Color.Green;
-                            temp2.Height = 85 - (85 * int.Parse(tempphase11) / int.Parse(tempmax2));
-                            if (float.Parse(tempphase11.ToString()) < int.Parse(tempmin2) | float.Parse(tempphase11.ToString()) > int.Parse(tempmax2))
+                            temp2.Height = 85 - (85 * int.Parse(sensor2temp) / int.Parse(tempmax2));
+                            if (float.Parse(sensor2temp.ToString()) < int.Parse(tempmin2) | float.Parse(sensor2temp.ToString()) > int.Parse(tempmax2))
                             {
                                 temp2pic.BackColor = Color.Yellow;
                                 num3++;
                             }
-                            Humidity2.Height = 85 - (85 * int.Parse(humiditytempphase2.ToString()) / int.Parse(humiditymax2));
-                            if (float.Parse(humiditytempphase2.ToString()) < int.Parse(humiditymin2) | float.Parse(humiditytempphase2) > int.Parse(humiditymax2))
+                            Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity.ToString()) / int.Parse(humiditymax2));
+                            if (float.Parse(sensor2humidity.ToString()) < int.Parse(humiditymin2) | float.Parse(sensor2humidity) > int.Parse(humiditymax2))
                             {
                                 humiditi2pic.BackColor = Color.Yellow;
                                 num3++;
                             }
                             if (isT == "f")
                             {
-                                label6.Text += string.Format("{0}°F \r\n", (int.Parse(tempphase11.ToString()) * 9 / 5 + 32).ToString());
+                                label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp.ToString()) * 9 / 5 + 32).ToString());
                             }
                             else
                             {
-                                label6.Text += string.Format("{0}°C \r\n", tempphase11);
+                                label6.Text += string.Format("{0}°C \r\n", sensor2temp);
                             }
-                            label7.Text = string.Format("{0}%\r\n", humiditytempphase2);
+                            label7.Text = string.Format("{0}%\r\n", sensor2humidity);
                         }
                         else
                         {
@@ -1241,8 +1241,8 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             ash3devicelist2.Add(pduadd(".1.3.6.1.4.1.17420.1.2.7.0", e.Node.Parent.ToolTipText));
                             ash3devicelist2.Add(pduadd(".1.3.6.1.4.1.17420.1.2.8.0", e.Node.Parent.ToolTipText));
                             ash3devicelist2.Add(pduadd(".1.3.6.1.4.1.17420.1.2.3.0", e.Node.Parent.ToolTipText));
-                            string tempphase21 = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.Parent.ToolTipText);
-                            string humiditytempphase = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.Parent.ToolTipText);
+                            string sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.Parent.ToolTipText);
+                            string sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.Parent.ToolTipText);
 
                             string[] units = { " V", " Hz", "", " W", " VA", " kWz", " kWz" };
                             deviceinfoname.Text = "Model Name\n\nModelNumber\n\nFirmware Version\n\nIP Address\n\nMAC Address\n\nSystem Name       \n\nSystem Contact       \n\nSystem Location\n\n PDU Current";
@@ -1420,27 +1420,27 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             {
                                 temp2pic.BackColor = Color.Green;
                                 humiditi2pic.BackColor = Color.Green;
-                                temp2.Height = 85 - (85 * int.Parse(tempphase21) / int.Parse(tempmax2));
-                                if (float.Parse(tempphase21.ToString()) < int.Parse(tempmin2) | float.Parse(tempphase21.ToString()) > int.Parse(tempmax2))
+                                temp2.Height = 85 - (85 * int.Parse(sensor2temp) / int.Parse(tempmax2));
+                                if (float.Parse(sensor2temp.ToString()) < int.Parse(tempmin2) | float.Parse(sensor2temp.ToString()) > int.Parse(tempmax2))
                                 {
                                     temp2pic.BackColor = Color.Yellow;
                                     num3++;
                                 }
-                                Humidity2.Height = 85 - (85 * int.Parse(humiditytempphase.ToString()) / int.Parse(humiditymax2));
-                                if (float.Parse(humiditytempphase.ToString()) < int.Parse(humiditymin2) | float.Parse(humiditytempphase) > int.Parse(humiditymax2))
+                                Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity.ToString()) / int.Parse(humiditymax2));
+                                if (float.Parse(sensor2humidity.ToString()) < int.Parse(humiditymin2) | float.Parse(sensor2humidity) > int.Parse(humiditymax2))
                                 {
                                     humiditi2pic.BackColor = Color.Yellow;
                                     num3++;
                                 }
                                 if (isT == "f")
                                 {
-                                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(tempphase21.ToString()) * 9 / 5 + 32).ToString());
+                                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp.ToString()) * 9 / 5 + 32).ToString());
                                 }
                                 else
                                 {
-                                    label6.Text += string.Format("{0}°C \r\n", tempphase21);
+                                    label6.Text += string.Format("{0}°C \r\n", sensor2temp);
                                 }
-                                label7.Text = string.Format("{0}%\r\n", humiditytempphase);
+                                label7.Text = string.Format("{0}%\r\n", sensor2humidity);
                             }
                             else
                             {
