@@ -627,9 +627,9 @@ namespace WindowsFormsApplication2
                         string tempmax2 = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", e.Node.ToolTipText);
                         string humiditymin2 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", e.Node.ToolTipText);
                         string humiditymax2 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", e.Node.ToolTipText);
-                        string tempphase1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.ToolTipText);
+                        string warninglimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.ToolTipText);
 
-                        string tempphase2 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.ToolTipText);
+                        string overloadlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.ToolTipText);
                         string sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.ToolTipText);
                         string sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.ToolTipText);
                         label11.Text += string.Format("Temp.1   {0}/{1} \r\n", tempmin1, tempmax1);
@@ -801,7 +801,7 @@ namespace WindowsFormsApplication2
                                         }
                                     }
                                 }
-                                else if (tempphase1 != "N/A")
+                                else if (warninglimit != "N/A")
                                 {
                                     phase2.Visible = false;
                                     phase3.Visible = false;
@@ -811,15 +811,15 @@ namespace WindowsFormsApplication2
                                     TotalCurrent3image.Visible = false;
                                     pictureBox11.Visible = false;
                                     pictureBox12.Visible = false;
-                                    phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
+                                    phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                                     totalCurrent1.Text = pduload.ToString() + " A";
                                     // pduload*10 is rounded back to whole tenths.
-                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
-                                    if (pduload * 10 > int.Parse(tempphase1))
+                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(overloadlimit);
+                                    if (pduload * 10 > int.Parse(warninglimit))
                                     {
                                         pictureBox10.BackColor = Color.Yellow;
                                         num3++;
-                                        if (pduload * 10 > int.Parse(tempphase2))
+                                        if (pduload * 10 > int.Parse(overloadlimit))
                                         {
                                             pictureBox10.BackColor = Color.Red;
                                             num4++;
@@ -828,7 +828,7 @@ namespace WindowsFormsApplication2
                                 }
                             }
                         }
-                        else if (tempphase1 != "N/A")
+                        else if (warninglimit != "N/A")
                         {
                             phase2.Visible = false;
                             phase3.Visible = false;
@@ -838,14 +838,14 @@ namespace WindowsFormsApplication2
                             TotalCurrent3image.Visible = false;
                             pictureBox11.Visible = false;
                             pictureBox12.Visible = false;
-                            phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
+                            phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                             totalCurrent1.Text = pduload.ToString() + " A";
-                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
-                            if (pduload * 10 > int.Parse(tempphase1))
+                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(overloadlimit);
+                            if (pduload * 10 > int.Parse(warninglimit))
                             {
                                 pictureBox10.BackColor = Color.Yellow;
                                 num3++;
-                                if (pduload * 10 > int.Parse(tempphase2))
+                                if (pduload * 10 > int.Parse(overloadlimit))
                                 {
                                     num4++;
                                     pictureBox10.BackColor = Color.Red;
@@ -1347,8 +1347,8 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             string tempmax2 = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", e.Node.Parent.ToolTipText);
                             string humiditymin2 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", e.Node.Parent.ToolTipText);
                             string humiditymax2 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", e.Node.Parent.ToolTipText);
-                            string tempphase1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.Parent.ToolTipText);
-                            string tempphase2 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.Parent.ToolTipText);
+                            string warninglimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.Parent.ToolTipText);
+                            string overloadlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.Parent.ToolTipText);
                             label11.Text += string.Format("Temp.1   {0}/{1} \r\n", tempmin1, tempmax1);
                             label12.Text += string.Format("Humidity.1   {0}/{1} \r\n", humiditymin1, humiditymax1);
                             label15.Text += string.Format("Temp.2   {0}/{1} \r\n", tempmin2, tempmax2);
@@ -1496,7 +1496,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                             }
                                         }
                                     }
-                                    else if (tempphase1 != "N/A")
+                                    else if (warninglimit != "N/A")
                                     {
                                         phase2.Visible = false;
                                         phase3.Visible = false;
@@ -1506,14 +1506,14 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                         TotalCurrent3image.Visible = false;
                                         pictureBox11.Visible = false;
                                         pictureBox12.Visible = false;
-                                        phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
+                                        phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                                         totalCurrent1.Text = pduload.ToString() + " A";
-                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
-                                        if (pduload * 10 > int.Parse(tempphase1))
+                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(overloadlimit);
+                                        if (pduload * 10 > int.Parse(warninglimit))
                                         {
                                             pictureBox10.BackColor = Color.Yellow;
                                             num3++;
-                                            if (pduload * 10 > int.Parse(tempphase2))
+                                            if (pduload * 10 > int.Parse(overloadlimit))
                                             {
                                                 pictureBox10.BackColor = Color.Red;
                                                 num4++;
@@ -1522,7 +1522,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                     }
                                 }
                             }
-                            else if (tempphase1 != "N/A")
+                            else if (warninglimit != "N/A")
                             {
                                 phase2.Visible = false;
                                 phase3.Visible = false;
@@ -1532,14 +1532,14 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 TotalCurrent3image.Visible = false;
                                 pictureBox11.Visible = false;
                                 pictureBox12.Visible = false;
-                                phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
+                                phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                                 totalCurrent1.Text = pduload.ToString() + " A";
-                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
-                                if (pduload * 10 > int.Parse(tempphase1))
+                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(overloadlimit);
+                                if (pduload * 10 > int.Parse(warninglimit))
                                 {
                                     pictureBox10.BackColor = Color.Yellow;
                                     num3++;
-                                    if (pduload * 10 > int.Parse(tempphase2))
+                                    if (pduload * 10 > int.Parse(overloadlimit))
                                     {
                                         num4++;
                                         pictureBox10.BackColor = Color.Red;
