@@ -303,8 +303,8 @@ namespace WindowsFormsApplication2
                         // The answer here tells the two table layouts apart. A value other than
                         // "N/A" selects the 9-column per-load metering layout; "N/A" selects the
                         // 6-column outlet layout.
-                        string count1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", e.Node.ToolTipText);
-                        if (count1 != "N/A")
+                        string devicetype1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", e.Node.ToolTipText);
+                        if (devicetype1 != "N/A")
                         {
                             dataGridView1.ColumnCount = 9;
                             dataGridView1.Columns[0].HeaderText = "Load";
@@ -428,29 +428,29 @@ namespace WindowsFormsApplication2
                             // This reply is one comma-separated list of outlet currents in tenths
                             // of an amp. Element k belongs to outlet k+1, e.g. "15,0,32" -> 1.5,
                             // 0, 3.2 A.
-                            string[] devicestatus = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.ToolTipText).Split(',');
+                            string[] loadcurrent = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.ToolTipText).Split(',');
                             for (int i = 5; i <= pducount + 4; i++)
                             {
-                                string devicelocation = "N/A";
+                                string name = "N/A";
                                 string C = "N/A";
                                 string W = "N/A";
                                 string O = "N/A";
-                                if (devicestatus[i - 5].ToString() != "N/A")
+                                if (loadcurrent[i - 5].ToString() != "N/A")
                                 {
-                                    C = (float.Parse(devicestatus[i - 5].ToString()) / 10f).ToString();
+                                    C = (float.Parse(loadcurrent[i - 5].ToString()) / 10f).ToString();
                                     // Each outlet current that is present adds to pduload. Outlets
                                     // with "N/A" add nothing.
-                                    pduload += float.Parse(devicestatus[i - 5].ToString()) / 10f;
+                                    pduload += float.Parse(loadcurrent[i - 5].ToString()) / 10f;
                                 }
                                 else
                                 {
-                                    C = devicestatus[i - 5].ToString();
+                                    C = loadcurrent[i - 5].ToString();
                                 }
                                 // Names that come back as the text "Null" keep the default "N/A"
                                 // instead.
                                 if (ash3devicelist3[i].ToString() != "Null")
                                 {
-                                    devicelocation = ash3devicelist3[i].ToString();
+                                    name = ash3devicelist3[i].ToString();
                                 }
                                 if (ash3devicelist3[i + pducount].ToString() != "N/A")
                                 {
@@ -468,7 +468,7 @@ namespace WindowsFormsApplication2
                                 {
                                     O = ash3devicelist3[i + (pducount * 2)].ToString();
                                 }
-                                rows.Add((i - 4).ToString(), devicelocation, "Normal", C.ToString(), W.ToString(), O.ToString());
+                                rows.Add((i - 4).ToString(), name, "Normal", C.ToString(), W.ToString(), O.ToString());
                                 // Index 4 is the fifth system-group read, taken as the unit's
                                 // name.
                                 pduname = ash3devicelist3[4].ToString();
@@ -686,7 +686,7 @@ namespace WindowsFormsApplication2
                         // Sensor 2 comes from slots 6/7 only in outlet layout. In metering layout
                         // it is read from the separate sensor2temp/sensor2humidity values
                         // instead.
-                        if ((ash3devicelist2[7].ToString() != "0" & ash3devicelist2[7].ToString() != "N/A") & count1 == "N/A")
+                        if ((ash3devicelist2[7].ToString() != "0" & ash3devicelist2[7].ToString() != "N/A") & devicetype1 == "N/A")
                         {
                             temp2pic.BackColor = Color.Green;
                             humiditi2pic.BackColor = Color.Green;
@@ -713,7 +713,7 @@ namespace WindowsFormsApplication2
                             label7.Text = string.Format("{0}%\r\n", ash3devicelist2[7]);
 
                         }
-                        else if (count1 != "N/A")
+                        else if (devicetype1 != "N/A")
                         {
                             temp2pic.BackColor = Color.Green;
                             humiditi2pic.BackColor = Color.Green;
@@ -1071,7 +1071,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             string xa1 = result.Pdu.VbList[0].Value.ToString();
                             string[] z1 = xa1.Split(',');
                             int pducount = int.Parse(z1[0]);
-                            string count1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", e.Node.Parent.ToolTipText);
+                            string devicetype1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", e.Node.Parent.ToolTipText);
 
                             ArrayList ash3devicelist = new System.Collections.ArrayList();
                             // Model fields come from this outlet's own entry (Index+1), while
@@ -1084,7 +1084,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             ash3devicelist.Add(pduadd(".1.3.6.1.2.1.1.4.0", e.Node.Parent.ToolTipText));
                             ash3devicelist.Add(pduadd(".1.3.6.1.2.1.1.5.0", e.Node.Parent.ToolTipText));
                             ash3devicelist.Add(pduadd(".1.3.6.1.2.1.1.6.0", e.Node.Parent.ToolTipText));
-                            if (count1 != "N/A")
+                            if (devicetype1 != "N/A")
                             {
                                 dataGridView1.ColumnCount = 9;
                                 dataGridView1.Columns[0].HeaderText = "Load";
@@ -1179,25 +1179,25 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 }
                                 // Same comma-separated current list as 372, but fetched through
                                 // pduadd2.
-                                string[] devicestatus1 = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.Parent.ToolTipText).Split(',');
+                                string[] loadcurrent = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.Parent.ToolTipText).Split(',');
                                 for (int i = 5; i <= pducount + 4; i++)
                                 {
-                                    string devicelocation = "N/A";
+                                    string name = "N/A";
                                     string C = "N/A";
                                     string W = "N/A";
                                     string O = "N/A";
-                                    if (devicestatus1[i - 5].ToString() != "N/A")
+                                    if (loadcurrent[i - 5].ToString() != "N/A")
                                     {
-                                        C = (float.Parse(devicestatus1[i - 5].ToString()) / 10f).ToString();
-                                        pduload += float.Parse(devicestatus1[i - 5].ToString()) / 10f;
+                                        C = (float.Parse(loadcurrent[i - 5].ToString()) / 10f).ToString();
+                                        pduload += float.Parse(loadcurrent[i - 5].ToString()) / 10f;
                                     }
                                     else
                                     {
-                                        C = devicestatus1[i - 5].ToString();
+                                        C = loadcurrent[i - 5].ToString();
                                     }
                                     if (ash3devicelist3[i].ToString() != "Null")
                                     {
-                                        devicelocation = ash3devicelist3[i].ToString();
+                                        name = ash3devicelist3[i].ToString();
                                     }
                                     if (ash3devicelist3[i + pducount].ToString() != "N/A")
                                     {
@@ -1215,7 +1215,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                     {
                                         O = ash3devicelist3[i + (pducount * 2)].ToString();
                                     }
-                                    rows.Add((i - 4).ToString(), devicelocation, "Normal", C.ToString(), W.ToString(), O.ToString());
+                                    rows.Add((i - 4).ToString(), name, "Normal", C.ToString(), W.ToString(), O.ToString());
                                     pduname = ash3devicelist3[4].ToString();
                                 }
                             }
@@ -1389,7 +1389,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             }
 
 
-                            if ((ash3devicelist2[7].ToString() != "0" & ash3devicelist2[7].ToString() != "N/A") & count1 == "N/A")
+                            if ((ash3devicelist2[7].ToString() != "0" & ash3devicelist2[7].ToString() != "N/A") & devicetype1 == "N/A")
                             {
                                 temp2pic.BackColor = Color.Green;
                                 humiditi2pic.BackColor = Color.Green;
@@ -1416,7 +1416,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 label7.Text = string.Format("{0}%\r\n", ash3devicelist2[7]);
 
                             }
-                            else if (count1 != "N/A")
+                            else if (devicetype1 != "N/A")
                             {
                                 temp2pic.BackColor = Color.Green;
                                 humiditi2pic.BackColor = Color.Green;
