@@ -1177,7 +1177,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 {
                                     ash3devicelist3.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + i + ".16.0", e.Node.Parent.ToolTipText));
                                 }
-                                // Same comma-separated current list as 372, but fetched through
+                                // Same comma-separated current list as in the unit view, but fetched through
                                 // pduadd2.
                                 string[] loadcurrent = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.Parent.ToolTipText).Split(',');
                                 for (int i = 5; i <= pducount + 4; i++)
