@@ -465,20 +465,20 @@ namespace WindowsFormsApplication2
                 // In this layout the gauge uses the sensor2temp/sensor2humidity readings as temperature
                 // and humidity against the second sensor's thresholds.
                 temp2.Height = 85 - (85 * int.Parse(sensor2temp) / int.Parse(tmpH2));
-                if ((float.Parse(sensor2temp.ToString()) < int.Parse(tmpL2)) || (float.Parse(sensor2temp.ToString()) > int.Parse(tmpH2)))
+                if ((float.Parse(sensor2temp) < int.Parse(tmpL2)) || (float.Parse(sensor2temp) > int.Parse(tmpH2)))
                 {
                     temp2pic.BackColor = Color.Yellow;
                     num3 += 1;
                 }
-                Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity.ToString()) / int.Parse(humidityH2));
-                if ((float.Parse(sensor2humidity.ToString()) < int.Parse(humidityL2)) || (float.Parse(sensor2humidity) > int.Parse(humidityH2)))
+                Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity) / int.Parse(humidityH2));
+                if ((float.Parse(sensor2humidity) < int.Parse(humidityL2)) || (float.Parse(sensor2humidity) > int.Parse(humidityH2)))
                 {
                     humiditi2pic.BackColor = Color.Yellow;
                     num3 += 1;
                 }
                 if (t == "f")
                 {
-                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp.ToString()) * 9 / 5 + 32).ToString());
+                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp) * 9 / 5 + 32).ToString());
                 }
                 else
                 {

@@ -435,16 +435,16 @@ namespace WindowsFormsApplication2
                                 string C = "N/A";
                                 string W = "N/A";
                                 string O = "N/A";
-                                if (loadcurrent[i - 5].ToString() != "N/A")
+                                if (loadcurrent[i - 5] != "N/A")
                                 {
-                                    C = (float.Parse(loadcurrent[i - 5].ToString()) / 10f).ToString();
+                                    C = (float.Parse(loadcurrent[i - 5]) / 10f).ToString();
                                     // Each outlet current that is present adds to pduload. Outlets
                                     // with "N/A" add nothing.
-                                    pduload += float.Parse(loadcurrent[i - 5].ToString()) / 10f;
+                                    pduload += float.Parse(loadcurrent[i - 5]) / 10f;
                                 }
                                 else
                                 {
-                                    C = loadcurrent[i - 5].ToString();
+                                    C = loadcurrent[i - 5];
                                 }
                                 // Names that come back as the text "Null" keep the default "N/A"
                                 // instead.
@@ -468,7 +468,7 @@ namespace WindowsFormsApplication2
                                 {
                                     O = ash3devicelist3[i + (pducount * 2)].ToString();
                                 }
-                                rows.Add((i - 4).ToString(), name, "Normal", C.ToString(), W.ToString(), O.ToString());
+                                rows.Add((i - 4).ToString(), name, "Normal", C, W, O);
                                 // Index 4 is the fifth system-group read, taken as the unit's
                                 // name.
                                 pduname = ash3devicelist3[4].ToString();
@@ -718,20 +718,20 @@ namespace WindowsFormsApplication2
                             temp2pic.BackColor = Color.Green;
                             humiditi2pic.BackColor = Color.Green;
                             temp2.Height = 85 - (85 * int.Parse(sensor2temp) / int.Parse(tempmax2));
-                            if (float.Parse(sensor2temp.ToString()) < int.Parse(tempmin2) | float.Parse(sensor2temp.ToString()) > int.Parse(tempmax2))
+                            if (float.Parse(sensor2temp) < int.Parse(tempmin2) | float.Parse(sensor2temp) > int.Parse(tempmax2))
                             {
                                 temp2pic.BackColor = Color.Yellow;
                                 num3++;
                             }
-                            Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity.ToString()) / int.Parse(humiditymax2));
-                            if (float.Parse(sensor2humidity.ToString()) < int.Parse(humiditymin2) | float.Parse(sensor2humidity) > int.Parse(humiditymax2))
+                            Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity) / int.Parse(humiditymax2));
+                            if (float.Parse(sensor2humidity) < int.Parse(humiditymin2) | float.Parse(sensor2humidity) > int.Parse(humiditymax2))
                             {
                                 humiditi2pic.BackColor = Color.Yellow;
                                 num3++;
                             }
                             if (isT == "f")
                             {
-                                label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp.ToString()) * 9 / 5 + 32).ToString());
+                                label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp) * 9 / 5 + 32).ToString());
                             }
                             else
                             {
@@ -1186,14 +1186,14 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                     string C = "N/A";
                                     string W = "N/A";
                                     string O = "N/A";
-                                    if (loadcurrent[i - 5].ToString() != "N/A")
+                                    if (loadcurrent[i - 5] != "N/A")
                                     {
-                                        C = (float.Parse(loadcurrent[i - 5].ToString()) / 10f).ToString();
-                                        pduload += float.Parse(loadcurrent[i - 5].ToString()) / 10f;
+                                        C = (float.Parse(loadcurrent[i - 5]) / 10f).ToString();
+                                        pduload += float.Parse(loadcurrent[i - 5]) / 10f;
                                     }
                                     else
                                     {
-                                        C = loadcurrent[i - 5].ToString();
+                                        C = loadcurrent[i - 5];
                                     }
                                     if (ash3devicelist3[i].ToString() != "Null")
                                     {
@@ -1215,7 +1215,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                     {
                                         O = ash3devicelist3[i + (pducount * 2)].ToString();
                                     }
-                                    rows.Add((i - 4).ToString(), name, "Normal", C.ToString(), W.ToString(), O.ToString());
+                                    rows.Add((i - 4).ToString(), name, "Normal", C, W, O);
                                     pduname = ash3devicelist3[4].ToString();
                                 }
                             }
@@ -1421,20 +1421,20 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 temp2pic.BackColor = Color.Green;
                                 humiditi2pic.BackColor = Color.Green;
                                 temp2.Height = 85 - (85 * int.Parse(sensor2temp) / int.Parse(tempmax2));
-                                if (float.Parse(sensor2temp.ToString()) < int.Parse(tempmin2) | float.Parse(sensor2temp.ToString()) > int.Parse(tempmax2))
+                                if (float.Parse(sensor2temp) < int.Parse(tempmin2) | float.Parse(sensor2temp) > int.Parse(tempmax2))
                                 {
                                     temp2pic.BackColor = Color.Yellow;
                                     num3++;
                                 }
-                                Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity.ToString()) / int.Parse(humiditymax2));
-                                if (float.Parse(sensor2humidity.ToString()) < int.Parse(humiditymin2) | float.Parse(sensor2humidity) > int.Parse(humiditymax2))
+                                Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity) / int.Parse(humiditymax2));
+                                if (float.Parse(sensor2humidity) < int.Parse(humiditymin2) | float.Parse(sensor2humidity) > int.Parse(humiditymax2))
                                 {
                                     humiditi2pic.BackColor = Color.Yellow;
                                     num3++;
                                 }
                                 if (isT == "f")
                                 {
-                                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp.ToString()) * 9 / 5 + 32).ToString());
+                                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp) * 9 / 5 + 32).ToString());
                                 }
                                 else
                                 {
