@@ -276,7 +276,7 @@ namespace WindowsFormsApplication2
                 vList4.Add(pduadd(".1.3.6.1.4.1.17420.1.3." + i + ".0", deviceid));
             }
             // Units for each output line. Index 2 is empty, so that line shows no unit.
-            var pduNumber = new String[] { " V", " Hz", "", " W", " VA", " kWz", " kWz" };
+            var units = new String[] { " V", " Hz", "", " W", " VA", " kWz", " kWz" };
             // Each line joins up to three readings ten slots apart (indices i-1, i+9, i+19) with
             // "/". Values are in hundredths: 23012 shows as 230.12.
             for (int i = 1; i <= 5; i++)
@@ -303,7 +303,7 @@ namespace WindowsFormsApplication2
                     p2 = ((float.Parse(vList4[i + 19].ToString())) / 100).ToString();
                     powerinfo.Text += ("/" + p2);
                 }
-                powerinfo.Text += (pduNumber[i - 1] + "\n\n");
+                powerinfo.Text += (units[i - 1] + "\n\n");
             }
             var powerInKWh = "N/A";
             var powerInKWh1 = "N/A";
@@ -331,7 +331,7 @@ namespace WindowsFormsApplication2
                 powerInKWh2 = ((float.Parse(vList4[25].ToString()) / 1000)).ToString();
                 powerinfo.Text += ("/" + powerInKWh2);
             }
-            powerinfo.Text += pduNumber[5] + "\n\n";
+            powerinfo.Text += units[5] + "\n\n";
             // Indices 7, 17 and 27 are the third group ten apart, scaled by 1000 like the energy
             // line.
             if (vList4[7].ToString() != "N/A")
@@ -353,7 +353,7 @@ namespace WindowsFormsApplication2
                 t3 = ((float.Parse(vList4[27].ToString()) / 1000)).ToString();
                 powerinfo.Text += ("/" + t3);
             }
-            powerinfo.Text += pduNumber[6] + "\n\n";
+            powerinfo.Text += units[6] + "\n\n";
             // vList3 indices 0-5 hold low/high pairs for phases 1-3, and 6-7 the second sensor
             // pair. All eight are converted here.
             var pduPhase = new String[8];
