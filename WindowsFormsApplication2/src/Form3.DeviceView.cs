@@ -303,8 +303,8 @@ namespace WindowsFormsApplication2
                         // The answer here tells the two table layouts apart. A value other than
                         // "N/A" selects the 9-column per-load metering layout; "N/A" selects the
                         // 6-column outlet layout.
-                        string count1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", e.Node.ToolTipText);
-                        if (count1 != "N/A")
+                        string devicetype1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", e.Node.ToolTipText);
+                        if (devicetype1 != "N/A")
                         {
                             dataGridView1.ColumnCount = 9;
                             dataGridView1.Columns[0].HeaderText = "Load";
@@ -428,29 +428,29 @@ namespace WindowsFormsApplication2
                             // This reply is one comma-separated list of outlet currents in tenths
                             // of an amp. Element k belongs to outlet k+1, e.g. "15,0,32" -> 1.5,
                             // 0, 3.2 A.
-                            string[] devicestatus = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.ToolTipText).Split(',');
+                            string[] loadcurrent = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.ToolTipText).Split(',');
                             for (int i = 5; i <= pducount + 4; i++)
                             {
-                                string devicelocation = "N/A";
+                                string name = "N/A";
                                 string C = "N/A";
                                 string W = "N/A";
                                 string O = "N/A";
-                                if (devicestatus[i - 5].ToString() != "N/A")
+                                if (loadcurrent[i - 5] != "N/A")
                                 {
-                                    C = (float.Parse(devicestatus[i - 5].ToString()) / 10f).ToString();
+                                    C = (float.Parse(loadcurrent[i - 5]) / 10f).ToString();
                                     // Each outlet current that is present adds to pduload. Outlets
                                     // with "N/A" add nothing.
-                                    pduload += float.Parse(devicestatus[i - 5].ToString()) / 10f;
+                                    pduload += float.Parse(loadcurrent[i - 5]) / 10f;
                                 }
                                 else
                                 {
-                                    C = devicestatus[i - 5].ToString();
+                                    C = loadcurrent[i - 5];
                                 }
                                 // Names that come back as the text "Null" keep the default "N/A"
                                 // instead.
                                 if (ash3devicelist3[i].ToString() != "Null")
                                 {
-                                    devicelocation = ash3devicelist3[i].ToString();
+                                    name = ash3devicelist3[i].ToString();
                                 }
                                 if (ash3devicelist3[i + pducount].ToString() != "N/A")
                                 {
@@ -468,7 +468,7 @@ namespace WindowsFormsApplication2
                                 {
                                     O = ash3devicelist3[i + (pducount * 2)].ToString();
                                 }
-                                rows.Add((i - 4).ToString(), devicelocation, "Normal", C.ToString(), W.ToString(), O.ToString());
+                                rows.Add((i - 4).ToString(), name, "Normal", C, W, O);
                                 // Index 4 is the fifth system-group read, taken as the unit's
                                 // name.
                                 pduname = ash3devicelist3[4].ToString();
@@ -627,11 +627,11 @@ namespace WindowsFormsApplication2
                         string tempmax2 = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", e.Node.ToolTipText);
                         string humiditymin2 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", e.Node.ToolTipText);
                         string humiditymax2 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", e.Node.ToolTipText);
-                        string tempphase1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.ToolTipText);
+                        string warninglimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.ToolTipText);
 
-                        string tempphase2 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.ToolTipText);
-                        string tempphase11 = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.ToolTipText);
-                        string humiditytempphase2 = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.ToolTipText);
+                        string overloadlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.ToolTipText);
+                        string sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.ToolTipText);
+                        string sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.ToolTipText);
                         label11.Text += string.Format("Temp.1   {0}/{1} \r\n", tempmin1, tempmax1);
                         label12.Text += string.Format("Humidity.1   {0}/{1} \r\n", humiditymin1, humiditymax1);
                         label15.Text += string.Format("Temp.2   {0}/{1} \r\n", tempmin2, tempmax2);
@@ -684,9 +684,9 @@ namespace WindowsFormsApplication2
 
 
                         // Sensor 2 comes from slots 6/7 only in outlet layout. In metering layout
-                        // it is read from the separate tempphase11/humiditytempphase2 values
+                        // it is read from the separate sensor2temp/sensor2humidity values
                         // instead.
-                        if ((ash3devicelist2[7].ToString() != "0" & ash3devicelist2[7].ToString() != "N/A") & count1 == "N/A")
+                        if ((ash3devicelist2[7].ToString() != "0" & ash3devicelist2[7].ToString() != "N/A") & devicetype1 == "N/A")
                         {
                             temp2pic.BackColor = Color.Green;
                             humiditi2pic.BackColor = Color.Green;
@@ -713,31 +713,31 @@ namespace WindowsFormsApplication2
                             label7.Text = string.Format("{0}%\r\n", ash3devicelist2[7]);
 
                         }
-                        else if (count1 != "N/A")
+                        else if (devicetype1 != "N/A")
                         {
                             temp2pic.BackColor = Color.Green;
                             humiditi2pic.BackColor = Color.Green;
-                            temp2.Height = 85 - (85 * int.Parse(tempphase11) / int.Parse(tempmax2));
-                            if (float.Parse(tempphase11.ToString()) < int.Parse(tempmin2) | float.Parse(tempphase11.ToString()) > int.Parse(tempmax2))
+                            temp2.Height = 85 - (85 * int.Parse(sensor2temp) / int.Parse(tempmax2));
+                            if (float.Parse(sensor2temp) < int.Parse(tempmin2) | float.Parse(sensor2temp) > int.Parse(tempmax2))
                             {
                                 temp2pic.BackColor = Color.Yellow;
                                 num3++;
                             }
-                            Humidity2.Height = 85 - (85 * int.Parse(humiditytempphase2.ToString()) / int.Parse(humiditymax2));
-                            if (float.Parse(humiditytempphase2.ToString()) < int.Parse(humiditymin2) | float.Parse(humiditytempphase2) > int.Parse(humiditymax2))
+                            Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity) / int.Parse(humiditymax2));
+                            if (float.Parse(sensor2humidity) < int.Parse(humiditymin2) | float.Parse(sensor2humidity) > int.Parse(humiditymax2))
                             {
                                 humiditi2pic.BackColor = Color.Yellow;
                                 num3++;
                             }
                             if (isT == "f")
                             {
-                                label6.Text += string.Format("{0}°F \r\n", (int.Parse(tempphase11.ToString()) * 9 / 5 + 32).ToString());
+                                label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp) * 9 / 5 + 32).ToString());
                             }
                             else
                             {
-                                label6.Text += string.Format("{0}°C \r\n", tempphase11);
+                                label6.Text += string.Format("{0}°C \r\n", sensor2temp);
                             }
-                            label7.Text = string.Format("{0}%\r\n", humiditytempphase2);
+                            label7.Text = string.Format("{0}%\r\n", sensor2humidity);
                         }
                         else
                         {
@@ -801,7 +801,7 @@ namespace WindowsFormsApplication2
                                         }
                                     }
                                 }
-                                else if (tempphase1 != "N/A")
+                                else if (warninglimit != "N/A")
                                 {
                                     phase2.Visible = false;
                                     phase3.Visible = false;
@@ -811,15 +811,15 @@ namespace WindowsFormsApplication2
                                     TotalCurrent3image.Visible = false;
                                     pictureBox11.Visible = false;
                                     pictureBox12.Visible = false;
-                                    phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
+                                    phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                                     totalCurrent1.Text = pduload.ToString() + " A";
                                     // pduload*10 is rounded back to whole tenths.
-                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
-                                    if (pduload * 10 > int.Parse(tempphase1))
+                                    TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(overloadlimit);
+                                    if (pduload * 10 > int.Parse(warninglimit))
                                     {
                                         pictureBox10.BackColor = Color.Yellow;
                                         num3++;
-                                        if (pduload * 10 > int.Parse(tempphase2))
+                                        if (pduload * 10 > int.Parse(overloadlimit))
                                         {
                                             pictureBox10.BackColor = Color.Red;
                                             num4++;
@@ -828,7 +828,7 @@ namespace WindowsFormsApplication2
                                 }
                             }
                         }
-                        else if (tempphase1 != "N/A")
+                        else if (warninglimit != "N/A")
                         {
                             phase2.Visible = false;
                             phase3.Visible = false;
@@ -838,14 +838,14 @@ namespace WindowsFormsApplication2
                             TotalCurrent3image.Visible = false;
                             pictureBox11.Visible = false;
                             pictureBox12.Visible = false;
-                            phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
+                            phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                             totalCurrent1.Text = pduload.ToString() + " A";
-                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
-                            if (pduload * 10 > int.Parse(tempphase1))
+                            TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(overloadlimit);
+                            if (pduload * 10 > int.Parse(warninglimit))
                             {
                                 pictureBox10.BackColor = Color.Yellow;
                                 num3++;
-                                if (pduload * 10 > int.Parse(tempphase2))
+                                if (pduload * 10 > int.Parse(overloadlimit))
                                 {
                                     num4++;
                                     pictureBox10.BackColor = Color.Red;
@@ -1071,7 +1071,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             string xa1 = result.Pdu.VbList[0].Value.ToString();
                             string[] z1 = xa1.Split(',');
                             int pducount = int.Parse(z1[0]);
-                            string count1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", e.Node.Parent.ToolTipText);
+                            string devicetype1 = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", e.Node.Parent.ToolTipText);
 
                             ArrayList ash3devicelist = new System.Collections.ArrayList();
                             // Model fields come from this outlet's own entry (Index+1), while
@@ -1084,7 +1084,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             ash3devicelist.Add(pduadd(".1.3.6.1.2.1.1.4.0", e.Node.Parent.ToolTipText));
                             ash3devicelist.Add(pduadd(".1.3.6.1.2.1.1.5.0", e.Node.Parent.ToolTipText));
                             ash3devicelist.Add(pduadd(".1.3.6.1.2.1.1.6.0", e.Node.Parent.ToolTipText));
-                            if (count1 != "N/A")
+                            if (devicetype1 != "N/A")
                             {
                                 dataGridView1.ColumnCount = 9;
                                 dataGridView1.Columns[0].HeaderText = "Load";
@@ -1177,27 +1177,27 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 {
                                     ash3devicelist3.Add(pduadd(".1.3.6.1.4.1.17420.1.2.9." + i + ".16.0", e.Node.Parent.ToolTipText));
                                 }
-                                // Same comma-separated current list as 372, but fetched through
+                                // Same comma-separated current list as in the unit view, but fetched through
                                 // pduadd2.
-                                string[] devicestatus1 = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.Parent.ToolTipText).Split(',');
+                                string[] loadcurrent = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", e.Node.Parent.ToolTipText).Split(',');
                                 for (int i = 5; i <= pducount + 4; i++)
                                 {
-                                    string devicelocation = "N/A";
+                                    string name = "N/A";
                                     string C = "N/A";
                                     string W = "N/A";
                                     string O = "N/A";
-                                    if (devicestatus1[i - 5].ToString() != "N/A")
+                                    if (loadcurrent[i - 5] != "N/A")
                                     {
-                                        C = (float.Parse(devicestatus1[i - 5].ToString()) / 10f).ToString();
-                                        pduload += float.Parse(devicestatus1[i - 5].ToString()) / 10f;
+                                        C = (float.Parse(loadcurrent[i - 5]) / 10f).ToString();
+                                        pduload += float.Parse(loadcurrent[i - 5]) / 10f;
                                     }
                                     else
                                     {
-                                        C = devicestatus1[i - 5].ToString();
+                                        C = loadcurrent[i - 5];
                                     }
                                     if (ash3devicelist3[i].ToString() != "Null")
                                     {
-                                        devicelocation = ash3devicelist3[i].ToString();
+                                        name = ash3devicelist3[i].ToString();
                                     }
                                     if (ash3devicelist3[i + pducount].ToString() != "N/A")
                                     {
@@ -1215,7 +1215,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                     {
                                         O = ash3devicelist3[i + (pducount * 2)].ToString();
                                     }
-                                    rows.Add((i - 4).ToString(), devicelocation, "Normal", C.ToString(), W.ToString(), O.ToString());
+                                    rows.Add((i - 4).ToString(), name, "Normal", C, W, O);
                                     pduname = ash3devicelist3[4].ToString();
                                 }
                             }
@@ -1241,8 +1241,8 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             ash3devicelist2.Add(pduadd(".1.3.6.1.4.1.17420.1.2.7.0", e.Node.Parent.ToolTipText));
                             ash3devicelist2.Add(pduadd(".1.3.6.1.4.1.17420.1.2.8.0", e.Node.Parent.ToolTipText));
                             ash3devicelist2.Add(pduadd(".1.3.6.1.4.1.17420.1.2.3.0", e.Node.Parent.ToolTipText));
-                            string tempphase21 = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.Parent.ToolTipText);
-                            string humiditytempphase = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.Parent.ToolTipText);
+                            string sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.Parent.ToolTipText);
+                            string sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.Parent.ToolTipText);
 
                             string[] units = { " V", " Hz", "", " W", " VA", " kWz", " kWz" };
                             deviceinfoname.Text = "Model Name\n\nModelNumber\n\nFirmware Version\n\nIP Address\n\nMAC Address\n\nSystem Name       \n\nSystem Contact       \n\nSystem Location\n\n PDU Current";
@@ -1347,8 +1347,8 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             string tempmax2 = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", e.Node.Parent.ToolTipText);
                             string humiditymin2 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", e.Node.Parent.ToolTipText);
                             string humiditymax2 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", e.Node.Parent.ToolTipText);
-                            string tempphase1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.Parent.ToolTipText);
-                            string tempphase2 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.Parent.ToolTipText);
+                            string warninglimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.Parent.ToolTipText);
+                            string overloadlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.Parent.ToolTipText);
                             label11.Text += string.Format("Temp.1   {0}/{1} \r\n", tempmin1, tempmax1);
                             label12.Text += string.Format("Humidity.1   {0}/{1} \r\n", humiditymin1, humiditymax1);
                             label15.Text += string.Format("Temp.2   {0}/{1} \r\n", tempmin2, tempmax2);
@@ -1389,7 +1389,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                             }
 
 
-                            if ((ash3devicelist2[7].ToString() != "0" & ash3devicelist2[7].ToString() != "N/A") & count1 == "N/A")
+                            if ((ash3devicelist2[7].ToString() != "0" & ash3devicelist2[7].ToString() != "N/A") & devicetype1 == "N/A")
                             {
                                 temp2pic.BackColor = Color.Green;
                                 humiditi2pic.BackColor = Color.Green;
@@ -1416,31 +1416,31 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 label7.Text = string.Format("{0}%\r\n", ash3devicelist2[7]);
 
                             }
-                            else if (count1 != "N/A")
+                            else if (devicetype1 != "N/A")
                             {
                                 temp2pic.BackColor = Color.Green;
                                 humiditi2pic.BackColor = Color.Green;
-                                temp2.Height = 85 - (85 * int.Parse(tempphase21) / int.Parse(tempmax2));
-                                if (float.Parse(tempphase21.ToString()) < int.Parse(tempmin2) | float.Parse(tempphase21.ToString()) > int.Parse(tempmax2))
+                                temp2.Height = 85 - (85 * int.Parse(sensor2temp) / int.Parse(tempmax2));
+                                if (float.Parse(sensor2temp) < int.Parse(tempmin2) | float.Parse(sensor2temp) > int.Parse(tempmax2))
                                 {
                                     temp2pic.BackColor = Color.Yellow;
                                     num3++;
                                 }
-                                Humidity2.Height = 85 - (85 * int.Parse(humiditytempphase.ToString()) / int.Parse(humiditymax2));
-                                if (float.Parse(humiditytempphase.ToString()) < int.Parse(humiditymin2) | float.Parse(humiditytempphase) > int.Parse(humiditymax2))
+                                Humidity2.Height = 85 - (85 * int.Parse(sensor2humidity) / int.Parse(humiditymax2));
+                                if (float.Parse(sensor2humidity) < int.Parse(humiditymin2) | float.Parse(sensor2humidity) > int.Parse(humiditymax2))
                                 {
                                     humiditi2pic.BackColor = Color.Yellow;
                                     num3++;
                                 }
                                 if (isT == "f")
                                 {
-                                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(tempphase21.ToString()) * 9 / 5 + 32).ToString());
+                                    label6.Text += string.Format("{0}°F \r\n", (int.Parse(sensor2temp) * 9 / 5 + 32).ToString());
                                 }
                                 else
                                 {
-                                    label6.Text += string.Format("{0}°C \r\n", tempphase21);
+                                    label6.Text += string.Format("{0}°C \r\n", sensor2temp);
                                 }
-                                label7.Text = string.Format("{0}%\r\n", humiditytempphase);
+                                label7.Text = string.Format("{0}%\r\n", sensor2humidity);
                             }
                             else
                             {
@@ -1496,7 +1496,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                             }
                                         }
                                     }
-                                    else if (tempphase1 != "N/A")
+                                    else if (warninglimit != "N/A")
                                     {
                                         phase2.Visible = false;
                                         phase3.Visible = false;
@@ -1506,14 +1506,14 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                         TotalCurrent3image.Visible = false;
                                         pictureBox11.Visible = false;
                                         pictureBox12.Visible = false;
-                                        phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
+                                        phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                                         totalCurrent1.Text = pduload.ToString() + " A";
-                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
-                                        if (pduload * 10 > int.Parse(tempphase1))
+                                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(overloadlimit);
+                                        if (pduload * 10 > int.Parse(warninglimit))
                                         {
                                             pictureBox10.BackColor = Color.Yellow;
                                             num3++;
-                                            if (pduload * 10 > int.Parse(tempphase2))
+                                            if (pduload * 10 > int.Parse(overloadlimit))
                                             {
                                                 pictureBox10.BackColor = Color.Red;
                                                 num4++;
@@ -1522,7 +1522,7 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                     }
                                 }
                             }
-                            else if (tempphase1 != "N/A")
+                            else if (warninglimit != "N/A")
                             {
                                 phase2.Visible = false;
                                 phase3.Visible = false;
@@ -1532,14 +1532,14 @@ atsinfo2, atsinfo1.ToString(), devicemessage[3].ToString(), devicemessage[4].ToS
                                 TotalCurrent3image.Visible = false;
                                 pictureBox11.Visible = false;
                                 pictureBox12.Visible = false;
-                                phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(tempphase1) / 10).ToString(), (int.Parse(tempphase2) / 10).ToString());
+                                phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                                 totalCurrent1.Text = pduload.ToString() + " A";
-                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(tempphase2);
-                                if (pduload * 10 > int.Parse(tempphase1))
+                                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(pduload * 10)) / int.Parse(overloadlimit);
+                                if (pduload * 10 > int.Parse(warninglimit))
                                 {
                                     pictureBox10.BackColor = Color.Yellow;
                                     num3++;
-                                    if (pduload * 10 > int.Parse(tempphase2))
+                                    if (pduload * 10 > int.Parse(overloadlimit))
                                     {
                                         num4++;
                                         pictureBox10.BackColor = Color.Red;

@@ -160,8 +160,8 @@ namespace WindowsFormsApplication2
                     rows.Add(pduadd("1.3.6.1.2.1.1.3.0", deviceid));
                     rows.Add(pduadd("1.3.6.1.2.1.1.4.0", deviceid));
                     rows.Add(pduadd("1.3.6.1.2.1.1.5.0", deviceid));
-                    string[] outletsname;
-                    outletsname = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", deviceid).Split(',');
+                    string[] loadcurrent;
+                    loadcurrent = pduadd(".1.3.6.1.4.1.17420.1.2.6.0", deviceid).Split(',');
 
                     for (int count = 1; count <= number; count++)
                     {
@@ -183,53 +183,53 @@ namespace WindowsFormsApplication2
                     for (int count = 5; count <= number + 4; count++)
                     {
 
-                        string outletname = "N/A";
-                        string outletname2 = "N/A";
-                        string outletname3 = "N/A";
-                        string outletname4 = "N/A";
+                        string name = "N/A";
+                        string current = "N/A";
+                        string warning = "N/A";
+                        string overload = "N/A";
 
-                        if (outletsname[count - 5].ToString() != "N/A")
+                        if (loadcurrent[count - 5] != "N/A")
                         {
                             // Outlet values are in tenths, e.g. "57" shows 5.7. The same tenths
                             // feed totalphase, the summed current used later when the device
                             // reports no phase current.
-                            outletname2 = (float.Parse(outletsname[count - 5].ToString()) / 10).ToString();
-                            totalphase = totalphase + (float.Parse(outletsname[count - 5].ToString()) / 10);
+                            current = (float.Parse(loadcurrent[count - 5]) / 10).ToString();
+                            totalphase = totalphase + (float.Parse(loadcurrent[count - 5]) / 10);
                         }
                         else
                         {
-                            outletname2 = outletsname[count - 5].ToString();
+                            current = loadcurrent[count - 5];
                         }
 
 
                         // This block alone tests for "Null" rather than "N/A".
                         if (rows[count].ToString() != "Null")
                         {
-                            outletname = rows[count].ToString();
+                            name = rows[count].ToString();
                         }
 
                         if (rows[count + number].ToString() != "N/A")
                         {
-                            outletname3 = (float.Parse(rows[count + number].ToString()) / 10).ToString();
+                            warning = (float.Parse(rows[count + number].ToString()) / 10).ToString();
                         }
                         else
                         {
-                            outletname3 = rows[count + number].ToString();
+                            warning = rows[count + number].ToString();
                         }
 
                         if (rows[count + number * 2].ToString() != "N/A")
                         {
-                            outletname4 = (float.Parse(rows[count + number * 2].ToString()) / 10).ToString();
+                            overload = (float.Parse(rows[count + number * 2].ToString()) / 10).ToString();
                         }
                         else
                         {
-                            outletname4 = rows[count + number * 2].ToString();
+                            overload = rows[count + number * 2].ToString();
                         }
 
                        
-                        // Only outletname2 reaches the grid. outletname, outletname3 and
-                        // outletname4 are computed but not written here.
-                        dataGridView1.Rows[count - 5].Cells[3].Value = outletname2;
+                        // Only current reaches the grid. name, warning and
+                        // overload are computed but not written here.
+                        dataGridView1.Rows[count - 5].Cells[3].Value = current;
                         // rows[4] is the fifth system value fetched above. It is reassigned on
                         // every pass with the same value.
                         pduname = rows[4].ToString();
@@ -251,8 +251,8 @@ namespace WindowsFormsApplication2
                 // shown in tenths, or as "N/A" when it reads so.
                 if (level == "2")
                 { 
-                    string[] outletstype;
-                    outletstype = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", deviceid).Split(',');
+                    string[] loadcurrents;
+                    loadcurrents = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", deviceid).Split(',');
 
                     // sinfo[6] is printed before sinfo[5]. The extra blank lines after the third
                     // item group the first three values apart from the rest.
@@ -264,7 +264,7 @@ namespace WindowsFormsApplication2
                                                               sinfo[6].ToString(),
                                                               sinfo[5].ToString(),
                                                               sinfo[7].ToString(),
-                                                              outletstype[treeView1.SelectedNode.Index] != "N/A" ? (float.Parse(outletstype[treeView1.SelectedNode.Index]) / 10).ToString() : "N/A");
+                                                              loadcurrents[treeView1.SelectedNode.Index] != "N/A" ? (float.Parse(loadcurrents[treeView1.SelectedNode.Index]) / 10).ToString() : "N/A");
                 }
 
                 // apower index map: 0-5 are the low/high limit pairs for phases 1-3, 6 and 7 are
@@ -287,11 +287,11 @@ namespace WindowsFormsApplication2
                 apower.Add(pduadd(".1.3.6.1.4.1.17420.1.2.3.0", deviceid));//mac
 
 
-                ArrayList alarmSetting = new ArrayList();
-                // alarmSetting[i] holds sub-identifier i + 1, so indexes run 0-27 for 1-28.
+                ArrayList powervalue = new ArrayList();
+                // powervalue[i] holds sub-identifier i + 1, so indexes run 0-27 for 1-28.
                 for (int count = 1; count <= 28; count++)
                 {
-                    alarmSetting.Add(pduadd(".1.3.6.1.4.1.17420.1.3." + count + ".0", deviceid));
+                    powervalue.Add(pduadd(".1.3.6.1.4.1.17420.1.3." + count + ".0", deviceid));
                 }
 
                 string[] label = new string[7];
@@ -313,9 +313,9 @@ namespace WindowsFormsApplication2
                     string powerCoef2 = "N/A";
                     string powerCoef3 = "N/A";
 
-                    if (alarmSetting[count - 1].ToString() != "N/A")
+                    if (powervalue[count - 1].ToString() != "N/A")
                     {
-                        powerCoef1 = (float.Parse(alarmSetting[count - 1].ToString()) / 100).ToString();
+                        powerCoef1 = (float.Parse(powervalue[count - 1].ToString()) / 100).ToString();
                         powerinfo.Text = powerinfo.Text + powerCoef1;
                     }
                     else
@@ -324,15 +324,15 @@ namespace WindowsFormsApplication2
                     }
 
 
-                    if (alarmSetting[count + 9].ToString() != "N/A")
+                    if (powervalue[count + 9].ToString() != "N/A")
                     {
-                        powerCoef2 = (float.Parse(alarmSetting[count + 9].ToString()) / 100).ToString();
+                        powerCoef2 = (float.Parse(powervalue[count + 9].ToString()) / 100).ToString();
                         powerinfo.Text = powerinfo.Text + "/" + powerCoef2;
                     }
 
-                    if (alarmSetting[count + 19].ToString() != "N/A")
+                    if (powervalue[count + 19].ToString() != "N/A")
                     {
-                        powerCoef3 = (float.Parse(alarmSetting[count + 19].ToString()) / 100).ToString();
+                        powerCoef3 = (float.Parse(powervalue[count + 19].ToString()) / 100).ToString();
                         powerinfo.Text = powerinfo.Text + "/" + powerCoef3;
                     }
 
@@ -347,9 +347,9 @@ namespace WindowsFormsApplication2
                 string powerCoef1_2 = "N/A"; string powerCoef2_2 = "N/A"; string powerCoef3_2 = "N/A";
 
 
-                if (alarmSetting[5].ToString() != "N/A")
+                if (powervalue[5].ToString() != "N/A")
                 {
-                    powerCoef1_1 = (float.Parse(alarmSetting[5].ToString()) / 1000).ToString();
+                    powerCoef1_1 = (float.Parse(powervalue[5].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + powerCoef1_1;
                 }
                 else
@@ -358,24 +358,24 @@ namespace WindowsFormsApplication2
                 }
 
 
-                if (alarmSetting[15].ToString() != "N/A")
+                if (powervalue[15].ToString() != "N/A")
                 {
-                    powerCoef2_1 = (float.Parse(alarmSetting[15].ToString()) / 1000).ToString();
+                    powerCoef2_1 = (float.Parse(powervalue[15].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + "/" + powerCoef2_1;
                 }
 
-                if (alarmSetting[25].ToString() != "N/A")
+                if (powervalue[25].ToString() != "N/A")
                 {
-                    powerCoef3_1 = (float.Parse(alarmSetting[25].ToString()) / 1000).ToString();
+                    powerCoef3_1 = (float.Parse(powervalue[25].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + "/" + powerCoef3_1;
                 }
 
                 powerinfo.Text = powerinfo.Text + label[5] + "\n\n";
 
 
-                if (alarmSetting[7].ToString() != "N/A")
+                if (powervalue[7].ToString() != "N/A")
                 {
-                    powerCoef1_2 = (float.Parse(alarmSetting[7].ToString()) / 1000).ToString();
+                    powerCoef1_2 = (float.Parse(powervalue[7].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + powerCoef1_2;
                 }
                 else
@@ -384,15 +384,15 @@ namespace WindowsFormsApplication2
                 }
 
 
-                if (alarmSetting[17].ToString() != "N/A")
+                if (powervalue[17].ToString() != "N/A")
                 {
-                    powerCoef2_2 = (float.Parse(alarmSetting[17].ToString()) / 1000).ToString();
+                    powerCoef2_2 = (float.Parse(powervalue[17].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + "/" + powerCoef2_2;
                 }
 
-                if (alarmSetting[27].ToString() != "N/A")
+                if (powervalue[27].ToString() != "N/A")
                 {
-                    powerCoef3_2 = (float.Parse(alarmSetting[27].ToString()) / 1000).ToString();
+                    powerCoef3_2 = (float.Parse(powervalue[27].ToString()) / 1000).ToString();
                     powerinfo.Text = powerinfo.Text + "/" + powerCoef3_2;
                 }
 
@@ -425,10 +425,10 @@ namespace WindowsFormsApplication2
                 string hum_min2 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", deviceid);
                 string hum_max2 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", deviceid);
                 //internal temp value
-                string INTempMin = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", deviceid);
-                string INTempMax = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", deviceid);
-                string INHumidity = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", deviceid);
-                string INHumidity2 = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", deviceid);
+                string warninglimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", deviceid);
+                string overloadlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", deviceid);
+                string sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", deviceid);
+                string sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", deviceid);
 
                 label11.Text = label11.Text + string.Format("Temp.1   {0}/{1} \r\n", tem_min1, tem_max1);
                 label12.Text = label12.Text + string.Format("Humidity.1   {0}/{1} \r\n", hum_min1, hum_max1);
@@ -519,21 +519,21 @@ namespace WindowsFormsApplication2
                     label7.Text = string.Format("{0}%\r\n", apower[7]);
                 }
 
-                else if (phaseConfig != "N/A" & INHumidity2 != "0" & INHumidity2 != "N/A")
+                else if (phaseConfig != "N/A" & sensor2humidity != "0" & sensor2humidity != "N/A")
                 {
                     temp2pic.BackColor = Color.Green;
                     humiditi2pic.BackColor = Color.Green;
 
-                    temp2.Height = 85 - 85 * int.Parse(INHumidity) / int.Parse(tem_max2);
-                    if ((float.Parse(INHumidity.ToString()) < int.Parse(tem_min2)) | (float.Parse(INHumidity.ToString()) > int.Parse(tem_max2)))
+                    temp2.Height = 85 - 85 * int.Parse(sensor2temp) / int.Parse(tem_max2);
+                    if ((float.Parse(sensor2temp) < int.Parse(tem_min2)) | (float.Parse(sensor2temp) > int.Parse(tem_max2)))
                     {
                         temp2pic.BackColor = Color.Yellow;
                         num3++;
                     }
 
-                    Humidity2.Height = 85 - 85 * int.Parse(INHumidity2.ToString()) / int.Parse(hum_max2);
+                    Humidity2.Height = 85 - 85 * int.Parse(sensor2humidity) / int.Parse(hum_max2);
 
-                    if ((float.Parse(INHumidity2.ToString()) < int.Parse(hum_min2)) | (float.Parse(INHumidity2) > int.Parse(hum_max2)))
+                    if ((float.Parse(sensor2humidity) < int.Parse(hum_min2)) | (float.Parse(sensor2humidity) > int.Parse(hum_max2)))
                     {
                         humiditi2pic.BackColor = Color.Yellow;
                         num3++;
@@ -541,13 +541,13 @@ namespace WindowsFormsApplication2
 
                     if (type == "f")
                     {
-                        label6.Text = label6.Text + string.Format("{0}°F \r\n", (int.Parse(INHumidity.ToString()) * 9 / 5 + 32).ToString());
+                        label6.Text = label6.Text + string.Format("{0}°F \r\n", (int.Parse(sensor2temp) * 9 / 5 + 32).ToString());
                     }
                     else
                     {
-                        label6.Text = label6.Text + string.Format("{0}°C \r\n", INHumidity);
+                        label6.Text = label6.Text + string.Format("{0}°C \r\n", sensor2temp);
                     }
-                    label7.Text = string.Format("{0}%\r\n", INHumidity2);
+                    label7.Text = string.Format("{0}%\r\n", sensor2humidity);
                 }
                 else
                 {
@@ -586,7 +586,7 @@ namespace WindowsFormsApplication2
                     else
                     {
                         // Without per-phase limits, the device-wide limits are tried next. If
-                        // those are absent the INTempMin/INTempMax pair is used, and either way
+                        // those are absent the warninglimit/overloadlimit pair is used, and either way
                         // the gauge collapses to one "Device" row.
                         string m33 = pduadd(".1.3.6.1.4.1.17420.1.2.12.1.10.0", deviceid);
                         string m35 = pduadd(".1.3.6.1.4.1.17420.1.2.12.2.10.0", deviceid);
@@ -617,7 +617,7 @@ namespace WindowsFormsApplication2
                                 }
                             }
                         }
-                        else if (INTempMin != "N/A")
+                        else if (warninglimit != "N/A")
                         {
                             phase2.Visible = false;
                             phase3.Visible = false;
@@ -627,18 +627,18 @@ namespace WindowsFormsApplication2
                             TotalCurrent3image.Visible = false;
                             pictureBox11.Visible = false;
                             pictureBox12.Visible = false;
-                            phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(INTempMin) / 10).ToString(), (int.Parse(INTempMax) / 10).ToString());
+                            phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
 
                             // totalphase is the sum of the outlet values in whole units. Times 10
-                            // puts it back in tenths for comparison with INTempMin/INTempMax.
+                            // puts it back in tenths for comparison with warninglimit/overloadlimit.
                             // The product is rounded, as float sums of tenths are not exact.
                             totalCurrent1.Text = totalphase.ToString() + " A";
-                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(INTempMax);
-                            if ((totalphase * 10) > int.Parse(INTempMin))
+                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(overloadlimit);
+                            if ((totalphase * 10) > int.Parse(warninglimit))
                             {
                                 pictureBox10.BackColor = Color.Yellow;
                                 num3++;
-                                if ((totalphase * 10) > int.Parse(INTempMax))
+                                if ((totalphase * 10) > int.Parse(overloadlimit))
                                 {
 
                                     pictureBox10.BackColor = Color.Red;
@@ -648,7 +648,7 @@ namespace WindowsFormsApplication2
                         }
                     }
                 }
-                else if (INTempMin != "N/A")
+                else if (warninglimit != "N/A")
                 {
                     phase2.Visible = false;
                     phase3.Visible = false;
@@ -658,15 +658,15 @@ namespace WindowsFormsApplication2
                     TotalCurrent3image.Visible = false;
                     pictureBox11.Visible = false;
                     pictureBox12.Visible = false;
-                    phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(INTempMin) / 10).ToString(), (int.Parse(INTempMax) / 10).ToString());
+                    phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
 
                     totalCurrent1.Text = totalphase.ToString() + " A";
-                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(INTempMax);
-                    if ((totalphase * 10) > int.Parse(INTempMin))
+                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(totalphase * 10) / int.Parse(overloadlimit);
+                    if ((totalphase * 10) > int.Parse(warninglimit))
                     {
                         pictureBox10.BackColor = Color.Yellow;
                         num3++;
-                        if ((totalphase * 10) > int.Parse(INTempMax))
+                        if ((totalphase * 10) > int.Parse(overloadlimit))
                         {
                             num4++;
                             pictureBox10.BackColor = Color.Red;
@@ -731,13 +731,13 @@ namespace WindowsFormsApplication2
 
 
                 //if this device has atsinfo
-                string atsstatus = pduadd(".1.3.6.1.4.1.17420.1.2.10.7.0", deviceid);
+                string atsmodel = pduadd(".1.3.6.1.4.1.17420.1.2.10.7.0", deviceid);
                 // A transfer-switch device overrides the earlier layout. Phases 2 and 3 are
                 // hidden, phase1 shows the switch limits in tenths, and deviceinfo is rebuilt from
                 // the switch status.
-                if (atsstatus != "N/A")
+                if (atsmodel != "N/A")
                 {
-                    string atsstatus2 = pduadd(".1.3.6.1.4.1.17420.1.2.10.8.0", deviceid);
+                    string atsmodelnumber = pduadd(".1.3.6.1.4.1.17420.1.2.10.8.0", deviceid);
                     phase2.Visible = false;
                     phase3.Visible = false;
                     totalCurrent2.Visible = false;
@@ -755,19 +755,19 @@ namespace WindowsFormsApplication2
                     phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.10.5.0", deviceid)) / 10).ToString(),
                                                                                   (int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.10.6.0", deviceid)) / 10).ToString());
                     this.deviceinfo.Text = string.Format("{0}\n\n{1}\n\n{2}\n\n\n\n{3}\n\n{4}\n\n{5}\n\n{6}",
-                                                              atsstatus,
-                                                              atsstatus2.ToString(),
+                                                              atsmodel,
+                                                              atsmodelnumber,
                                                               sinfo[3].ToString(),
                                                               sinfo[4].ToString(),
                                                               sinfo[6],
                                                               sinfo[5],
                                                               sinfo[7]);
-                    string ff = pduadd(".1.3.6.1.4.1.17420.1.2.10.1.0", deviceid);
+                    string atsstatus = pduadd(".1.3.6.1.4.1.17420.1.2.10.1.0", deviceid);
 
-                    char[] temp88 = ff.ToCharArray();
+                    char[] atsstate = atsstatus.ToCharArray();
                     // The third character of this value decides which input is labelled active.
                     // The string must be at least three characters long, or indexing throws.
-                    if (temp88[2] == '1')
+                    if (atsstate[2] == '1')
                     {
                         atsinfo.Text = string.Format(" {0}\n\n{1}", "ATS-A(Active)", "ATS-B(Standby)");
                     }
