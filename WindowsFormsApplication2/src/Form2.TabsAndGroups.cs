@@ -766,7 +766,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private static string pduadd(string addpdu, string pduip)
         {
-            string get = "";
+            string reply = "";
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
 
@@ -791,7 +791,7 @@ namespace WindowsFormsApplication2
 
                 if (result.Pdu.ErrorStatus != 0)
                 {
-                    get = "N/A";
+                    reply = "N/A";
                     
                 }
                 else
@@ -799,16 +799,16 @@ namespace WindowsFormsApplication2
 
                     // Only the first varbind is read, because exactly one OID is added to the
                     // request.
-                    get = result.Pdu.VbList[0].Value.ToString();
+                    reply = result.Pdu.VbList[0].Value.ToString();
                     
                 }
             }
             catch (Exception)
             {
-                get = "iperror";
+                reply = "iperror";
                 
             }
-            return get;
+            return reply;
 
         }
         /// <summary>

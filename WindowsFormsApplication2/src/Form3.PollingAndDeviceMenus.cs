@@ -30,7 +30,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private static string pduadd2(string addpdu, string pduip)
         {
-            string str = "";
+            string reply = "";
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
@@ -47,20 +47,20 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet packet = (SnmpV1Packet)target.Request(pdu, param);
                 if (packet.Pdu.ErrorStatus != 0)
                 {
-                    str = "N/A";
+                    reply = "N/A";
                 }
                 else
                 {
-                    str = packet.Pdu.VbList[0].Value.ToString();
+                    reply = packet.Pdu.VbList[0].Value.ToString();
                 }
             }
             catch (Exception)
             {
-                str = "iperror";
+                reply = "iperror";
             }
             // The target is disposed on every path because the catch block does not rethrow.
             target.Dispose();
-            return str;
+            return reply;
         }
         /// <summary>
         /// Same contract as pduadd2 ("N/A" on an agent error status, "iperror" on an exception) but
@@ -69,7 +69,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private string pduadd(string addpdu, string pduip)
         {
-            string str = "";
+            string reply = "";
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
@@ -83,19 +83,19 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet packet = (SnmpV1Packet)target.Request(pdu, param);
                 if (packet.Pdu.ErrorStatus != 0)
                 {
-                    str = "N/A";
+                    reply = "N/A";
                 }
                 else
                 {
-                    str = packet.Pdu.VbList[0].Value.ToString();
+                    reply = packet.Pdu.VbList[0].Value.ToString();
                 }
             }
             catch (Exception)
             {
-                str = "iperror";
+                reply = "iperror";
             }
             target.Dispose();
-            return str;
+            return reply;
         }
         /// <summary>
         /// Adds one child node per outlet (or a single "ATS PDU" node) under two tree nodes:

@@ -670,11 +670,11 @@ namespace WindowsFormsApplication2
         /// </summary>
         private void timer1_Tick(object sender, EventArgs e)
         {
-            string label = pduadd2("1.3.6.1.2.1.1.1.0", deviceid);
+            string reply = pduadd2("1.3.6.1.2.1.1.1.0", deviceid);
             // The single & is a non-short-circuit bool AND, so all three comparisons are always
             // evaluated. Because they are plain string comparisons, the result is the same as with
             // &&.
-            if (deviceid != ""&label!="N/A"&label!="iperror")
+            if (deviceid != ""&reply!="N/A"&reply!="iperror")
             {
                 ParameterizedThreadStart paraStart = new ParameterizedThreadStart(pduinfothread);
                 // Each qualifying tick overwrites threadpduinfo with a new thread. An earlier

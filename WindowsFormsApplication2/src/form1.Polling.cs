@@ -131,7 +131,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private static string pduadd2(string addpdu,string pduip)
         {
-            string pdutime = "";            
+            string reply = "";            
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
@@ -144,19 +144,19 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);
                 if (result.Pdu.ErrorStatus != 0)
                 {
-                    pdutime = "N/A";
+                    reply = "N/A";
                 }
                 else
                 {                     
-                    pdutime = result.Pdu.VbList[0].Value.ToString();
+                    reply = result.Pdu.VbList[0].Value.ToString();
                 }
             }
             catch (Exception er)
             {
-                pdutime = "iperror";
+                reply = "iperror";
             }
             target.Dispose();
-            return pdutime;
+            return reply;
         }
         /// <summary>
         /// Same contract as pduadd2, but with a 2000 ms timeout and one retry. An unreachable
@@ -165,7 +165,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private string pduadd(string addpdu, string pduip)
         {
-            string pdutime = "";
+            string reply = "";
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
@@ -178,19 +178,19 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);
                 if (result.Pdu.ErrorStatus != 0)
                 {
-                    pdutime = "N/A";
+                    reply = "N/A";
                 }
                 else
                 {                
-                    pdutime = result.Pdu.VbList[0].Value.ToString();
+                    reply = result.Pdu.VbList[0].Value.ToString();
                 }
             }
             catch (Exception er)
             {
-                pdutime = "iperror";
+                reply = "iperror";
             }
             target.Dispose();
-            return pdutime;
+            return reply;
         }
         /// <summary>
         /// Reads the device's outlet count, which is the first comma-separated field of the

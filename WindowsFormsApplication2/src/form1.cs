@@ -529,8 +529,8 @@ namespace WindowsFormsApplication2
 
         private void timer1_Tick(object sender, EventArgs e)
         {
-            string label = pduadd2("1.3.6.1.2.1.1.1.0", deviceid);
-            if (deviceid != ""&label!="N/A"&label!="iperror")
+            string reply = pduadd2("1.3.6.1.2.1.1.1.0", deviceid);
+            if (deviceid != ""&reply!="N/A"&reply!="iperror")
             {
                 ParameterizedThreadStart paraStart = new ParameterizedThreadStart(pduinfothread);
                 threadpduinfo = new Thread(paraStart);
