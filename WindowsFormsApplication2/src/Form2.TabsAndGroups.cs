@@ -546,50 +546,51 @@ namespace WindowsFormsApplication2
             {
                 // The same value is requested a second time here. The count below comes from this
                 // second answer, not from the one tested above.
-                string lineCountr = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip);
-                char[] delimiterCharsr = { ',' };
-                string[] wordsr = lineCountr.Split(delimiterCharsr);
+                string totaloutlets = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip);
+                char[] separator = { ',' };
+                string[] countFields = totaloutlets.Split(separator);
                 // Only the first comma-separated field is read, and it sets the outlet count. If
                 // the agent answered with an error status, pduadd returns "N/A", which counts as 0
                 // outlets. A count of 0 leaves the loops empty, so the row and the insert below
                 // still happen with a current of "0".
-                int frr = wordsr[0] != "N/A" && wordsr[0] != "iperror" ? int.Parse(wordsr[0]) : 0;
+                int outletCount = countFields[0] != "N/A" && countFields[0] != "iperror" ? int.Parse(countFields[0]) : 0;
                 //Pdu
                 Pdu pdusr = new Pdu(PduType.Get);
 
-                string[] counts = new string[frr];
+                string[] currents = new string[outletCount];
 
 
                 {
-                    for (int jasr = 1; jasr <= frr; jasr++)
+                    for (int i = 1; i <= outletCount; i++)
                     {
-                        // Outlet indexes in the OID are 1-based, while counts is 0-based, so
-                        // outlet n lands in counts[n - 1]. A failure ("iperror" or "N/A") counts
+                        // Outlet indexes in the OID are 1-based, while currents is 0-based, so
+                        // outlet n lands in currents[n - 1]. A failure ("iperror" or "N/A") counts
                         // as "0".
-                        counts[jasr - 1] = pduadd(".1.3.6.1.4.1.17420.1.2.9." + jasr + ".11.0", ip);
-                        if (counts[jasr - 1] == "N/A" || counts[jasr - 1] == "iperror")
+                        currents[i - 1] = pduadd(".1.3.6.1.4.1.17420.1.2.9." + i + ".11.0", ip);
+                        if (currents[i - 1] == "N/A" || currents[i - 1] == "iperror")
                         {
-                            counts[jasr - 1] = "0";
+                            currents[i - 1] = "0";
                         }
                     }
                 }
 
                 DataGridViewRowCollection rows = dataGridView3.Rows;
-                string gcur="0";
-                for (int jasr = 1; jasr <= frr; jasr++)
+                string unitCurrent="0";
+                for (int i = 1; i <= outletCount; i++)
                 {
                     // Each outlet reading is divided by 10 before it is added, so raw values "125"
                     // and "80" add 12.5 + 8 = 20.5. label19 is never reset here: it keeps a
                     // running total across every call, so it must already hold text that
                     // float.Parse accepts, such as "0".
-                    label19.Text = (float.Parse(label19.Text) + float.Parse(counts[jasr - 1].ToString()) / 10).ToString();
-                    // gcur starts at "0" on each call, so it holds only this device's sum. label19
-                    // holds the total across calls. With the readings above, gcur becomes "20.5".
-                    gcur = (float.Parse(gcur) + float.Parse(counts[jasr - 1].ToString()) / 10).ToString();
+                    label19.Text = (float.Parse(label19.Text) + float.Parse(currents[i - 1]) / 10).ToString();
+                    // unitCurrent starts at "0" on each call, so it holds only this device's sum.
+                    // label19 holds the total across calls. With the readings above, unitCurrent
+                    // becomes "20.5".
+                    unitCurrent = (float.Parse(unitCurrent) + float.Parse(currents[i - 1]) / 10).ToString();
                 }
                 // The status column always gets " Normal", whatever the readings were. The row
                 // order is blank, blank, ip, status, current.
-                rows.Add("", "", ip, " Normal", gcur);
+                rows.Add("", "", ip, " Normal", unitCurrent);
 
                 DateTime dt = DateTime.Now;
 
@@ -646,7 +647,7 @@ namespace WindowsFormsApplication2
                                         // "HH" writes the hour on a 24-hour clock.
                                         cmd.Parameters.AddWithValue("@grouptime", dt.ToString("yyyy/MM/dd HH:mm:ss"));
                                         // The stored current is label19, the running total across
-                                        // calls, not gcur for this device alone.
+                                        // calls, not unitCurrent for this device alone.
                                         cmd.Parameters.AddWithValue("@curent", label19.Text);
                                         cmd.ExecuteNonQuery();
                                     }

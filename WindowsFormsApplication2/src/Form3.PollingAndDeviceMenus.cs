@@ -824,89 +824,89 @@ namespace WindowsFormsApplication2
         /// </summary>
         private void groupload(string ip)
         {
-            string str = "0";
+            string unitCurrent = "0";
             // This uses the 300 ms variant for the probes, but the description and the
             // second-layout reads below go through the 1000 ms pduadd.
-            string str2 = pduadd2(".1.3.6.1.4.1.17420.1.2.5.0", ip);
-            if (str2 != "iperror")
+            string totaloutlets = pduadd2(".1.3.6.1.4.1.17420.1.2.5.0", ip);
+            if (totaloutlets != "iperror")
             {
                 if ((pduadd2(".1.3.6.1.4.1.17420.1.2.10.7.0", ip) == "N/A") & (pduadd2(".1.3.6.1.4.1.17420.2.2.9.1", ip) == "N/A"))
                 {
-                    string[] strArray = str2.Split(new char[] { ',' });
-                    int num = int.Parse(strArray[0]);
+                    string[] countFields = totaloutlets.Split(new char[] { ',' });
+                    int outletCount = int.Parse(countFields[0]);
                     // Per-outlet readings come as one comma list. The first count entries are
                     // used, and a list shorter than the count throws IndexOutOfRange.
-                    string[] strArray2 = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", ip).Split(new char[] { ',' });
+                    string[] currentFields = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", ip).Split(new char[] { ',' });
                     Pdu pdu = new Pdu(PduType.Get);
-                    string[] strArray3 = new string[num];
+                    string[] currents = new string[outletCount];
                     int num2 = 0;
-                    while (num2 <= (num - 1))
+                    while (num2 <= (outletCount - 1))
                     {
-                        strArray3[num2] = strArray2[num2];
+                        currents[num2] = currentFields[num2];
                         num2++;
                     }
                     DataGridViewRowCollection rows = this.dataGridView3.Rows;
-                    str = "0";
+                    unitCurrent = "0";
                     num2 = 1;
-                    while (num2 <= num)
+                    while (num2 <= outletCount)
                     {
                         // Readings are in tenths, as in savegroupdata. Values 12 and 8 add 1.2 +
                         // 0.8 = 2.0.
-                        this.label19.Text = (float.Parse(this.label19.Text) + (float.Parse(strArray3[num2 - 1]) / 10f)).ToString();
-                        // str repeats the per-device sum, kept separate from the label19 running
-                        // total.
-                        str = (float.Parse(str) + (float.Parse(strArray3[num2 - 1]) / 10f)).ToString();
+                        this.label19.Text = (float.Parse(this.label19.Text) + (float.Parse(currents[num2 - 1]) / 10f)).ToString();
+                        // unitCurrent repeats the per-device sum, kept separate from the label19
+                        // running total.
+                        unitCurrent = (float.Parse(unitCurrent) + (float.Parse(currents[num2 - 1]) / 10f)).ToString();
                         num2++;
                     }
                     DataGridViewRowCollection rows2 = rows;
                     // The row's columns are the status icon, the description, the IP, the status
                     // text and the current. The status text is always " Normal".
-                    object[] objArray1 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", str };
+                    object[] objArray1 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", unitCurrent };
                     rows2.Add(objArray1);
                 }
                 else if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", ip) != "N/A")
                 {
-                    string[] strArray4 = str2.Split(new char[] { ',' });
-                    int num3 = int.Parse(strArray4[0]);
+                    string[] countFields = totaloutlets.Split(new char[] { ',' });
+                    int outletCount = int.Parse(countFields[0]);
                     Pdu pdu2 = new Pdu(PduType.Get);
-                    string[] strArray5 = new string[num3];
+                    string[] currents = new string[outletCount];
                     int num4 = 1;
-                    while (num4 <= num3)
+                    while (num4 <= outletCount)
                     {
-                        string str4 = "0";
+                        string current = "0";
                         // An outlet that returns "N/A" stays at "0", so the row is still added.
-                        string str5 = pduadd(".1.3.6.1.4.1.17420.2.3." + num4 + ".2", ip);
+                        string reading = pduadd(".1.3.6.1.4.1.17420.2.3." + num4 + ".2", ip);
            
-                        if (str5 != "N/A")
+                        if (reading != "N/A")
                         {
-                            str4 = str5;
+                            current = reading;
                         }
-                        strArray5[num4 - 1] = str4;
+                        currents[num4 - 1] = current;
                         num4++;
                     }
                     DataGridViewRowCollection rows3 = this.dataGridView3.Rows;
-                    str = "0";
+                    unitCurrent = "0";
                     num4 = 1;
-                    while (num4 <= num3)
+                    while (num4 <= outletCount)
                     {
                         // Readings are in hundredths here: a raw 250 becomes 2.5.
-                        this.label19.Text = (float.Parse(this.label19.Text) + (float.Parse(strArray5[num4 - 1]) / 100f)).ToString();
-                        str = (float.Parse(str) + (float.Parse(strArray5[num4 - 1]) / 100f)).ToString();
+                        this.label19.Text = (float.Parse(this.label19.Text) + (float.Parse(currents[num4 - 1]) / 100f)).ToString();
+                        unitCurrent = (float.Parse(unitCurrent) + (float.Parse(currents[num4 - 1]) / 100f)).ToString();
                         num4++;
                     }
                     DataGridViewRowCollection rows4 = rows3;
-                    object[] objArray2 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", str };
+                    object[] objArray2 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", unitCurrent };
                     rows4.Add(objArray2);
                 }
                 else
                 {
-                    str = "0";
+                    unitCurrent = "0";
                     DataGridViewRowCollection rows5 = this.dataGridView3.Rows;
                     // The unit reports one total in hundredths, so 345 shows as 3.45.
-                    str = (float.Parse(pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip)) / 100f).ToString();
-                    this.label19.Text = (float.Parse(this.label19.Text) + float.Parse(str)).ToString();
+                    unitCurrent = (float.Parse(pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip)) / 100f).ToString();
+                    this.label19.Text = (float.Parse(this.label19.Text) + float.Parse(unitCurrent)).ToString();
                     DataGridViewRowCollection rows6 = rows5;
-                    object[] objArray3 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", str };
+                    object[] objArray3 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", unitCurrent };
                     rows6.Add(objArray3);
                 }
             }

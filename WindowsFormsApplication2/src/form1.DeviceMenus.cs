@@ -342,7 +342,7 @@ namespace WindowsFormsApplication2
         private void groupload(string ip)
         {
 
-            string emintes11 = "0";
+            string unitCurrent = "0";
 
             // "iperror" from this query is the only test for an unreachable unit. Otherwise the
             // first comma-separated field is taken as the outlet count.
@@ -357,35 +357,35 @@ namespace WindowsFormsApplication2
                 {
 
 
-                    string[] outletcurrents = totaloutlets.Split(',');
-                    int outletcurrent = int.Parse(outletcurrents[0]);
-                    string[] outlets2 = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", ip).Split(',');
+                    string[] countFields = totaloutlets.Split(',');
+                    int outletCount = int.Parse(countFields[0]);
+                    string[] currentFields = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", ip).Split(',');
 
                     Pdu pdu = new Pdu(PduType.Get);
-                    string[] outlets = new string[outletcurrent];
-                    // Copies only the first outletcurrent fields. If the reply has fewer fields
+                    string[] currents = new string[outletCount];
+                    // Copies only the first outletCount fields. If the reply has fewer fields
                     // than the count, the index goes out of range.
-                    for (int i = 0; i <= outletcurrent - 1; i++)
+                    for (int i = 0; i <= outletCount - 1; i++)
                     {
-                        outlets[i] = outlets2[i];
+                        currents[i] = currentFields[i];
 
                     }
 
                     DataGridViewRowCollection tableRow = dataGridView3.Rows;
-                    emintes11 = "0";
-                    for (int i = 1; i <= outletcurrent; i++)
+                    unitCurrent = "0";
+                    for (int i = 1; i <= outletCount; i++)
                     {
                         // Readings are in tenths, so "12,5" with a count of 2 adds 1.2 + 0.5 = 1.7
                         // to the label and to this row.
-                        label19.Text = (float.Parse(label19.Text) + (float.Parse(outlets[i - 1].ToString()) / 10)).ToString();
-                        // emintes11 holds only this unit's sum, while label19 keeps the total over
-                        // every call. The float goes through a string on each step, so it is
+                        label19.Text = (float.Parse(label19.Text) + (float.Parse(currents[i - 1]) / 10)).ToString();
+                        // unitCurrent holds only this unit's sum, while label19 keeps the total
+                        // over every call. The float goes through a string on each step, so it is
                         // formatted with the current culture.
-                        emintes11 = (float.Parse(emintes11) + (float.Parse(outlets[i - 1].ToString()) / 10)).ToString();
+                        unitCurrent = (float.Parse(unitCurrent) + (float.Parse(currents[i - 1]) / 10)).ToString();
                     }
 
 
-                    tableRow.Add(WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", emintes11);
+                    tableRow.Add(WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", unitCurrent);
 
 
 
@@ -393,22 +393,22 @@ namespace WindowsFormsApplication2
 
                 else if (pduadd2(".1.3.6.1.4.1.17420.2.2.9.1", ip) != "N/A" & pduadd2(".1.3.6.1.4.1.17420.2.2.9.1", ip) != "iperror")
                 {
-                    string[] outletcurrent = totaloutlets.Split(',');
+                    string[] countFields = totaloutlets.Split(',');
 
-                    int outletcurrent2 = int.Parse(outletcurrent[0]);
+                    int outletCount = int.Parse(countFields[0]);
                     Pdu pdu = new Pdu(PduType.Get);
-                    string[] currents = new string[outletcurrent2];
+                    string[] currents = new string[outletCount];
                     // This layout has one OID per outlet, numbered from 1, so outlet 3 reads
                     // .1.3.6.1.4.1.17420.2.3.3.2. An outlet that answers "N/A" counts as 0 rather
                     // than stopping the sum.
-                    for (int i = 1; i <= outletcurrent2; i++)
+                    for (int i = 1; i <= outletCount; i++)
                     {
                         string current = "0";
 
-                        string currenttem = pduadd(".1.3.6.1.4.1.17420.2.3." + i + ".2", ip);
-                        if (currenttem != "N/A")
+                        string reading = pduadd(".1.3.6.1.4.1.17420.2.3." + i + ".2", ip);
+                        if (reading != "N/A")
                         {
-                            current = currenttem;
+                            current = reading;
                         }
 
                         currents[i - 1] = current;
@@ -416,29 +416,29 @@ namespace WindowsFormsApplication2
                     }
 
                     DataGridViewRowCollection tableRow = dataGridView3.Rows;
-                    emintes11 = "0";
-                    for (int i = 1; i <= outletcurrent2; i++)
+                    unitCurrent = "0";
+                    for (int i = 1; i <= outletCount; i++)
                     {
                         // These readings are in hundredths, so 150 and 75 add 1.5 + 0.75 = 2.25.
-                        label19.Text = (float.Parse(label19.Text) + (float.Parse(currents[i - 1].ToString()) / 100)).ToString();
-                        emintes11 = (float.Parse(emintes11) + (float.Parse(currents[i - 1].ToString()) / 100)).ToString();
+                        label19.Text = (float.Parse(label19.Text) + (float.Parse(currents[i - 1]) / 100)).ToString();
+                        unitCurrent = (float.Parse(unitCurrent) + (float.Parse(currents[i - 1]) / 100)).ToString();
                     }
 
 
-                    tableRow.Add(WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", emintes11);
+                    tableRow.Add(WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", unitCurrent);
                 }
 
                 else
                 {
-                    emintes11 = "0";
+                    unitCurrent = "0";
                     DataGridViewRowCollection tableRow = dataGridView3.Rows;
                     // Here the unit reports one total in hundredths, so 345 shows as 3.45. A reply
                     // that is not numeric, such as "N/A", throws in float.Parse, and nothing in
                     // this method catches it.
-                    emintes11 = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip);
-                    tableRow.Add(WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", (float.Parse(emintes11) / 100).ToString());
+                    unitCurrent = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip);
+                    tableRow.Add(WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", (float.Parse(unitCurrent) / 100).ToString());
 
-                    label19.Text = (float.Parse(label19.Text) + (float.Parse(emintes11) / 100)).ToString();
+                    label19.Text = (float.Parse(label19.Text) + (float.Parse(unitCurrent) / 100)).ToString();
 
                 }
 
