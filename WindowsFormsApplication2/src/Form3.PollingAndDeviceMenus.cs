@@ -303,7 +303,7 @@ namespace WindowsFormsApplication2
                     {
                         // The total is reset per group row, so each group's total covers only its
                         // own devices.
-                        float groupcurent = 0f;
+                        float groupCurrent = 0f;
                         if (myReader[1].ToString() != "")
                         {
                             string[] strArray3 = myReader[1].ToString().Split(new char[] { ',' });
@@ -333,31 +333,31 @@ namespace WindowsFormsApplication2
                                         // The first comma field is the outlet count, and it sizes
                                         // both loops. A non-numeric reply throws and aborts all
                                         // remaining groups through the outer catch.
-                                        int num2 = int.Parse(strArray[0]);
+                                        int outletCount = int.Parse(strArray[0]);
                                         Pdu pdu2 = new Pdu(PduType.Get);
-                                        string[] strArray2 = new string[num2];
+                                        string[] currents = new string[outletCount];
                                         int num3 = 1;
-                                        while (num3 <= num2)
+                                        while (num3 <= outletCount)
                                         {
 
                                             string addpdu = ".1.3.6.1.4.1.17420.1.2.9." + num3 + ".11.0";
                                             // Every reading is fetched first and summed
                                             // afterwards, so a slow device delays the whole sum
                                             // rather than leaving a partial total.
-                                            strArray2[num3 - 1] = pduadd(addpdu, this.ip);
+                                            currents[num3 - 1] = pduadd(addpdu, this.ip);
                                             num3++;
                                         }
 
                                         str3 = "0";
                                         num3 = 1;
-                                        while (num3 <= num2)
+                                        while (num3 <= outletCount)
                                         {
                                             // Readings in this layout are in tenths. A raw "23"
                                             // adds 2.3 to the total. A reply of "N/A" or "iperror"
                                             // adds nothing.
-                                            if (strArray2[num3 - 1] != "N/A" && strArray2[num3 - 1] != "iperror")
+                                            if (currents[num3 - 1] != "N/A" && currents[num3 - 1] != "iperror")
                                             {
-                                                groupcurent += float.Parse(strArray2[num3 - 1].ToString()) / 10f;
+                                                groupCurrent += float.Parse(currents[num3 - 1]) / 10f;
                                             }
                                             num3++;
                                         }
@@ -367,30 +367,30 @@ namespace WindowsFormsApplication2
                                         string str7 = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", this.ip);
                                         char[] chArray4 = new char[] { ',' };
                                         string[] strArray4 = str7.Split(chArray4);
-                                        int num4 = int.Parse(strArray4[0]);
+                                        int outletCount = int.Parse(strArray4[0]);
                                         Pdu pdu3 = new Pdu(PduType.Get);
-                                        string[] strArray5 = new string[num4];
+                                        string[] currents = new string[outletCount];
                                         int num5 = 1;
-                                        while (num5 <= num4)
+                                        while (num5 <= outletCount)
                                         {
-                                            string str5 = "0";
+                                            string current = "0";
                                             // Outlets that return "N/A" are counted as "0", so a
                                             // missing reading does not stop the sum.
-                                            string str8 = pduadd(".1.3.6.1.4.1.17420.2.3." + num5 + ".2", this.ip);
-                                            if (str8 != "N/A" && str8 != "iperror")
+                                            string reading = pduadd(".1.3.6.1.4.1.17420.2.3." + num5 + ".2", this.ip);
+                                            if (reading != "N/A" && reading != "iperror")
                                             {
-                                                str5 = str8;
+                                                current = reading;
                                             }
-                                            strArray5[num5 - 1] = str5;
+                                            currents[num5 - 1] = current;
                                             num5++;
                                         }
                                         str3 = "0";
                                         num5 = 1;
-                                        while (num5 <= num4)
+                                        while (num5 <= outletCount)
                                         {
                                             // Readings in this layout are in hundredths. A raw
                                             // "123" adds 1.23.
-                                            groupcurent += float.Parse(strArray5[num5 - 1].ToString()) / 100f;
+                                            groupCurrent += float.Parse(currents[num5 - 1]) / 100f;
                                             num5++;
                                         }
                                     }
@@ -398,14 +398,14 @@ namespace WindowsFormsApplication2
                                     {
                                         str6 = "0";
                                         // In this branch the value is read into str6 and does not
-                                        // reach groupcurent.
+                                        // reach groupCurrent.
                                         str6 = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", this.ip);
                                     }
                                 }
                             }
                         }
                         // The total is saved as text using the current culture's float format.
-                        this.savegroupdatabase(myReader[0].ToString(), groupcurent.ToString());
+                        this.savegroupdatabase(myReader[0].ToString(), groupCurrent.ToString());
                     }
                 }
                 myReader.Close();

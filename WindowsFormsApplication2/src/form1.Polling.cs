@@ -373,7 +373,7 @@ namespace WindowsFormsApplication2
                     string[] valueRow = new string[count];
                     if (sdr[0].ToString() != "")
                     {
-                        float nosrate = 0.0f;
+                        float groupCurrent = 0.0f;
                         if (sdr[1].ToString() != "")
                         {
                             string[] IP = sdr[1].ToString().Split(',');
@@ -401,24 +401,24 @@ namespace WindowsFormsApplication2
                                       string result = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip);
                                       char[] split = new Char[] { ',' };
                                       string[] values = result.Split(split);
-                                      int count1 = int.Parse(values[0]);
+                                      int outletCount = int.Parse(values[0]);
                                       Pdu pdu = new Pdu(PduType.Get);
-                                      string[] rsinfo = new string[count1];
+                                      string[] currents = new string[outletCount];
                                       int aaa = 1;
-                                      while (aaa <= count1)
+                                      while (aaa <= outletCount)
                                       {
-                                          rsinfo[aaa - 1] = pduadd(".1.3.6.1.4.1.17420.1.2.9." + aaa + ".11.0", ip);
+                                          currents[aaa - 1] = pduadd(".1.3.6.1.4.1.17420.1.2.9." + aaa + ".11.0", ip);
                                           aaa = aaa + 1;
                                       }
 
                                       pduinfo = "0";
                                       aaa = 1;
-                                      while (aaa <= count1)
+                                      while (aaa <= outletCount)
                                       {
                                           // An outlet that answers "N/A" or "iperror" adds nothing.
-                                          if (rsinfo[aaa - 1] != "N/A" && rsinfo[aaa - 1] != "iperror")
+                                          if (currents[aaa - 1] != "N/A" && currents[aaa - 1] != "iperror")
                                           {
-                                              nosrate = nosrate + float.Parse(rsinfo[aaa - 1].ToString()) / 10;
+                                              groupCurrent = groupCurrent + float.Parse(currents[aaa - 1]) / 10;
                                           }
                                           aaa++;
                                       }
@@ -428,26 +428,26 @@ namespace WindowsFormsApplication2
                                       string result = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip);
                                       char[] split = new Char[] { ',' };
                                       string[] values = result.Split(split);
-                                      int count1 = int.Parse(values[0]);
+                                      int outletCount = int.Parse(values[0]);
                                       Pdu pdu = new Pdu(PduType.Get);
-                                      string[] rsinfo = new string[count1];
+                                      string[] currents = new string[outletCount];
                                       int aaa = 1;
-                                      while (aaa <= count1)
+                                      while (aaa <= outletCount)
                                       {
-                                          string sss = "0";
-                                          string squit = pduadd(".1.3.6.1.4.1.17420.2.3." + aaa + ".2", ip);
-                                          if (squit != "N/A" && squit != "iperror")
+                                          string current = "0";
+                                          string reading = pduadd(".1.3.6.1.4.1.17420.2.3." + aaa + ".2", ip);
+                                          if (reading != "N/A" && reading != "iperror")
                                           {
-                                              sss = squit;
+                                              current = reading;
                                           }
-                                          rsinfo[aaa - 1] = sss;
+                                          currents[aaa - 1] = current;
                                           aaa = aaa + 1;
                                       }
                                       pduinfo = "0";
                                       aaa = 1;
-                                      while (aaa <= count1)
+                                      while (aaa <= outletCount)
                                       {
-                                          nosrate = nosrate + float.Parse(rsinfo[aaa - 1].ToString()) / 100;
+                                          groupCurrent = groupCurrent + float.Parse(currents[aaa - 1]) / 100;
                                           aaa++;
                                       }                                     
                                   }
@@ -460,9 +460,9 @@ namespace WindowsFormsApplication2
                                 target.Dispose();
                             }
                         }
-                        // nosrate is reset for each group, so every row holds one group's total,
-                        // formatted with the current culture's decimal separator.
-                        savegroupdatabase(sdr[0].ToString(), nosrate.ToString());
+                        // groupCurrent is reset for each group, so every row holds one group's
+                        // total, formatted with the current culture's decimal separator.
+                        savegroupdatabase(sdr[0].ToString(), groupCurrent.ToString());
 
 
                     }
