@@ -22,12 +22,12 @@ namespace WindowsFormsApplication2
             {
                 // The outlet count is the first comma-separated field; "iperror" or "N/A" makes
                 // int.Parse throw and the device gets no outlet nodes.
-                int snum = int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.5.0", pduip).Split(',')[0]);
+                int outletCount = int.Parse(pduadd(".1.3.6.1.4.1.17420.1.2.5.0", pduip).Split(',')[0]);
                 // Units that answer .2.2.9.1 keep outlet names at .2.2.9.n, others at .1.2.9.n.20.0.
                 bool named = pduadd(".1.3.6.1.4.1.17420.2.2.9.1", pduip) != "N/A";
-                for (int aaa = 1; aaa <= snum; aaa++)
+                for (int outlet = 1; outlet <= outletCount; outlet++)
                 {
-                    string name = pduadd(named ? ".1.3.6.1.4.1.17420.2.2.9." + aaa : ".1.3.6.1.4.1.17420.1.2.9." + aaa + ".20.0", pduip);
+                    string name = pduadd(named ? ".1.3.6.1.4.1.17420.2.2.9." + outlet : ".1.3.6.1.4.1.17420.1.2.9." + outlet + ".20.0", pduip);
                     foreach (TreeNode node in nodes)
                     {
                         node.Nodes.Add(name);

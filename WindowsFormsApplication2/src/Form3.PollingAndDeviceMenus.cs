@@ -105,19 +105,18 @@ namespace WindowsFormsApplication2
         private void pduload(string pduip, int ii, int jj, int alljj)
         {
             label41.Text = "0";
-            int inttabnum = 0;
+            int outletCount = 0;
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
             IpAddress agent = new IpAddress(pduip);
             UdpTarget target = new UdpTarget((System.Net.IPAddress)agent, 161, 1000, 0);
-            float load = 0f;
             Pdu pdu = new Pdu(PduType.Get);
             pdu.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
             SnmpV1Packet packet;
             string str;
             string[] strArray;
-            int num2;
+            int outlet;
             Pdu pdu2;
             SnmpV1Packet packet2;
             DateTime time;
@@ -146,19 +145,19 @@ namespace WindowsFormsApplication2
                     str = packet.Pdu.VbList[0].Value.ToString();
                     char[] separator = new char[] { ',' };
                     // The reply is a comma-separated list whose first field is the outlet count.
-                    // For example, "3,..." gives inttabnum = 3 and outlets 1..3 are queried.
+                    // For example, "3,..." gives outletCount = 3 and outlets 1..3 are queried.
                     strArray = str.Split(separator);
-                    inttabnum = int.Parse(strArray[0]);
+                    outletCount = int.Parse(strArray[0]);
                     // The loop is 1-based because the outlet number is appended directly to the
                     // OID.
-                    for (num2 = 1; num2 <= inttabnum; num2++)
+                    for (outlet = 1; outlet <= outletCount; outlet++)
                     {
                         // This probe is repeated on every pass and decides which OID layout is
                         // used for the outlet name.
                         if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", pduip) != "N/A")
                         {
                             pdu2 = new Pdu(PduType.Get);
-                            pdu2.VbList.Add(".1.3.6.1.4.1.17420.2.2.9." + num2);
+                            pdu2.VbList.Add(".1.3.6.1.4.1.17420.2.2.9." + outlet);
                             packet2 = (SnmpV1Packet)target.Request(pdu2, param);
                             // The same label is added under both parent nodes so the two tree
                             // views stay in step.
@@ -170,7 +169,7 @@ namespace WindowsFormsApplication2
                         else
                         {
                             pdu2 = new Pdu(PduType.Get);
-                            pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.9." + num2 + ".20.0");
+                            pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.9." + outlet + ".20.0");
                             packet2 = (SnmpV1Packet)target.Request(pdu2, param);
                             this.treeView1.Nodes[0].Nodes[alljj].Nodes.Add(packet2.Pdu.VbList[0].Value.ToString());
                             this.treeView1.Nodes[0].Nodes[alljj].ToolTipText = pduip;

@@ -202,13 +202,12 @@ namespace WindowsFormsApplication2
         private void pduload(string pduip, int ii, int jj,int alljj)
         {
             label41.Text = "0";
-            int snum = 0;
+            int outletCount = 0;
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
             IpAddress agent = new IpAddress(pduip);
             UdpTarget target = new UdpTarget((IPAddress)agent, 161, 1000, 0);
-            float nosrate = 0.0f;
             Pdu pdu = new Pdu(PduType.Get);
             pdu.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
             try
@@ -219,9 +218,9 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);                
                 string value = result.Pdu.VbList[0].Value.ToString();
                 string[] split = value.Split(',');
-                snum = int.Parse(split[0]);
-                int aaa = 1;
-                while (aaa <= snum)
+                outletCount = int.Parse(split[0]);
+                int outlet = 1;
+                while (outlet <= outletCount)
                 {
                     // This probe of the .2.2.9.1 object decides which OID layout to use. If it
                     // answers, outlet names come from .2.2.9.n; otherwise they come from
@@ -230,7 +229,7 @@ namespace WindowsFormsApplication2
                     if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", pduip) != "N/A")
                     {
                         Pdu pdu2 = new Pdu(PduType.Get);
-                        pdu2.VbList.Add(".1.3.6.1.4.1.17420.2.2.9." + aaa);
+                        pdu2.VbList.Add(".1.3.6.1.4.1.17420.2.2.9." + outlet);
                         SnmpV1Packet result2 = (SnmpV1Packet)target.Request(pdu2, param);
                         treeView1.Nodes[0].Nodes[alljj].Nodes.Add(result2.Pdu.VbList[0].Value.ToString());
                         treeView1.Nodes[0].Nodes[alljj].ToolTipText = pduip;
@@ -240,7 +239,7 @@ namespace WindowsFormsApplication2
                     else
                     {
                         Pdu pdu2 = new Pdu(PduType.Get);
-                        pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.9." + aaa + ".20.0");
+                        pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.9." + outlet + ".20.0");
                         SnmpV1Packet result2 = (SnmpV1Packet)target.Request(pdu2, param);
                         treeView1.Nodes[0].Nodes[alljj].Nodes.Add(result2.Pdu.VbList[0].Value.ToString());
                         treeView1.Nodes[0].Nodes[alljj].ToolTipText = pduip;
@@ -250,7 +249,7 @@ namespace WindowsFormsApplication2
 
                     }
                     
-                    aaa = aaa + 1;
+                    outlet = outlet + 1;
                 }
               
 
