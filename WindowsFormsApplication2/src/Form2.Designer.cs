@@ -18,7 +18,7 @@ namespace WindowsFormsApplication2
                 if (level == "1")
                 {
 
-                    DialogResult result3 = MessageBox.Show("Do you really wnat to delete :" + treeView1.SelectedNode.Text.ToString(), "Device Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                    DialogResult result3 = MessageBox.Show("Do you really wnat to delete :" + treeView1.SelectedNode.Text, "Device Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (result3 == DialogResult.Yes)
                     {
                         String leftdevice = "";
@@ -31,7 +31,7 @@ namespace WindowsFormsApplication2
                             cmd.CommandType = System.Data.CommandType.Text;
                             cmd.Connection = mycon;
                             cmd.CommandText = "SELECT devicename FROM userinfo where statu='1' AND groupname= ?";
-                            cmd.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Parent.Text.ToString());
+                            cmd.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Parent.Text);
                             OleDbDataReader sqlreader = cmd.ExecuteReader();
                             DataTable mytable = new DataTable();
 
@@ -51,7 +51,7 @@ namespace WindowsFormsApplication2
                                     string[] devicename = sqlreader[0].ToString().Split(',');
                                     foreach (var ip in devicename)
                                     {
-                                        if (ip != treeView1.SelectedNode.Text.ToString())
+                                        if (ip != treeView1.SelectedNode.Text)
                                         {
                                             if (leftdevice == "")
                                             {
@@ -87,7 +87,7 @@ namespace WindowsFormsApplication2
                             connection6.Open();
                             OleDbCommand command6 = new OleDbCommand(query6, connection6);
                             command6.Parameters.AddWithValue("@devicename", leftdevice);
-                            command6.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Parent.Text.ToString());
+                            command6.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Parent.Text);
                             command6.ExecuteNonQuery();
 
                         }
@@ -125,7 +125,7 @@ namespace WindowsFormsApplication2
                 if (level == "2")
                 {
                     deviceeditpdu f5 = new deviceeditpdu();
-                    f5.TextBoxMsg = treeView1.SelectedNode.Parent.Text.ToString();
+                    f5.TextBoxMsg = treeView1.SelectedNode.Parent.Text;
                     f5.TextBoxMsg2 = (treeView1.SelectedNode.Index + 1).ToString();
                     if (f5.ShowDialog() == DialogResult.OK)
                     {

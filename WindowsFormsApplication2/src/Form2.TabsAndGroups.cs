@@ -845,7 +845,7 @@ namespace WindowsFormsApplication2
                     // The edit form receives "device,group", taken from the selected node and its
                     // parent. This needs a selected node that has a parent, which level "1" is
                     // expected to guarantee.
-                    form2.TextBoxMsg = treeView1.SelectedNode.Text.ToString() + "," + treeView1.SelectedNode.Parent.Text.ToString();
+                    form2.TextBoxMsg = treeView1.SelectedNode.Text + "," + treeView1.SelectedNode.Parent.Text;
                     form2.FormClosed += new FormClosedEventHandler(Form2_Load);
                     if (form2.ShowDialog() == DialogResult.OK)
                     {

@@ -597,7 +597,7 @@ namespace WindowsFormsApplication2
                     db2.TopLevel = true;
                     // This assumes SelectedNode and its Parent are non-null, which the level check
                     // is relied on to ensure.
-                    db2.TextBoxMsg = this.treeView1.SelectedNode.ToolTipText.ToString() + "," + this.treeView1.SelectedNode.Parent.Text.ToString();
+                    db2.TextBoxMsg = this.treeView1.SelectedNode.ToolTipText.ToString() + "," + this.treeView1.SelectedNode.Parent.Text;
                     db2.Show();
                     // The handler is attached after Show, which works because Show does not block.
                     db2.FormClosed += new FormClosedEventHandler(form1_Load);
@@ -624,7 +624,7 @@ namespace WindowsFormsApplication2
             {
                 if (this.level == "1")
                 {
-                    DialogResult dr = MessageBox.Show("Do you really wnat to delete :" + this.treeView1.SelectedNode.Text.ToString(), "Device Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                    DialogResult dr = MessageBox.Show("Do you really wnat to delete :" + this.treeView1.SelectedNode.Text, "Device Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (dr == DialogResult.Yes)
                     {
 
@@ -642,7 +642,7 @@ namespace WindowsFormsApplication2
                             myCommand.CommandType = CommandType.Text;
                             myCommand.Connection = Conn;
                             myCommand.CommandText = "SELECT devicename FROM userinfo where statu='1' AND groupname= ?";
-                            myCommand.Parameters.AddWithValue("@groupname", this.treeView1.SelectedNode.Parent.Text.ToString());
+                            myCommand.Parameters.AddWithValue("@groupname", this.treeView1.SelectedNode.Parent.Text);
                             OleDbDataReader myReader = myCommand.ExecuteReader();
                             DataTable myTable = new DataTable();
 
@@ -700,7 +700,7 @@ namespace WindowsFormsApplication2
                                 conn.Open();
                                 OleDbCommand command = new OleDbCommand(selectsql, conn);
                                 command.Parameters.AddWithValue("@devicename", str);
-                                command.Parameters.AddWithValue("@groupname", this.treeView1.SelectedNode.Parent.Text.ToString());
+                                command.Parameters.AddWithValue("@groupname", this.treeView1.SelectedNode.Parent.Text);
                                 command.ExecuteNonQuery();
                             }
                             catch (Exception exception2)

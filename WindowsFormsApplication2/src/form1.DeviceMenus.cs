@@ -23,7 +23,7 @@ namespace WindowsFormsApplication2
 
                    // level "1" marks a device node, so its parent node is the group whose device
                    // list gets rewritten.
-                   DialogResult result = MessageBox.Show("Do you really wnat to delete :" + treeView1.SelectedNode.Text.ToString(), "Device Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                   DialogResult result = MessageBox.Show("Do you really wnat to delete :" + treeView1.SelectedNode.Text, "Device Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (result == DialogResult.Yes)
                 {
 
@@ -51,7 +51,7 @@ namespace WindowsFormsApplication2
                         // A group row keeps its devices as one comma-separated string in
                         // devicename. Removing a device means rebuilding that string without it.
                         cmd.CommandText = "SELECT devicename FROM userinfo where  groupname= ?";
-                        cmd.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Parent.Text.ToString());
+                        cmd.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Parent.Text);
                         OleDbDataReader dr = cmd.ExecuteReader();
                         System.Data.DataTable dt2 = new System.Data.DataTable();
 
@@ -124,7 +124,7 @@ namespace WindowsFormsApplication2
                         cn.Open();
                         OleDbCommand insertCommand = new OleDbCommand(cm, cn);
                         insertCommand.Parameters.AddWithValue("@devicename", devicegroup);
-                        insertCommand.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Parent.Text.ToString());
+                        insertCommand.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Parent.Text);
 
                         insertCommand.ExecuteNonQuery();
                     }
@@ -198,12 +198,12 @@ namespace WindowsFormsApplication2
                 this.timer1.Enabled = false;
                 this.timer2.Enabled = false;
                 // "All Device" is matched by its text and is never handed to the group editor.
-                if (treeView1.SelectedNode.Text.ToString() != "All Device")
+                if (treeView1.SelectedNode.Text != "All Device")
                 {
                     
                     deviceeditgroup form = new deviceeditgroup();
                     form.TopLevel = true;
-                    form.TextBoxMsg = treeView1.SelectedNode.Text.ToString();
+                    form.TextBoxMsg = treeView1.SelectedNode.Text;
                     
                     form.Show();
                     form.FormClosed += new FormClosedEventHandler(form1_Load);
@@ -223,7 +223,7 @@ namespace WindowsFormsApplication2
             if (level == "0")
             {
 
-                    DialogResult result = MessageBox.Show("Do you really want to delet “Group” including all PDU " + treeView1.SelectedNode.Text.ToString(), " Group Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                    DialogResult result = MessageBox.Show("Do you really want to delet “Group” including all PDU " + treeView1.SelectedNode.Text, " Group Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (result == DialogResult.Yes)
                 {
                     if (threadpduinfo != null && threadpduinfo.IsAlive)
@@ -242,7 +242,7 @@ namespace WindowsFormsApplication2
                     {
                         cn.Open();
                         OleDbCommand insertCommand = new OleDbCommand(cm, cn);
-                        insertCommand.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Text.ToString());
+                        insertCommand.Parameters.AddWithValue("@groupname", treeView1.SelectedNode.Text);
 
                         insertCommand.ExecuteNonQuery();
                     }

@@ -112,7 +112,7 @@ namespace WindowsFormsApplication2
             deviceeditdevicexx.TopLevel = true;
             // The dialog receives "device address,parent text" as one comma-joined string; the
             // address is the node's tooltip, as its label may be the device's name.
-            deviceeditdevicexx.TextBoxMsg = treeView1.SelectedNode.ToolTipText.ToString()+ "," + treeView1.SelectedNode.Parent.Text.ToString(); 
+            deviceeditdevicexx.TextBoxMsg = treeView1.SelectedNode.ToolTipText.ToString()+ "," + treeView1.SelectedNode.Parent.Text; 
             deviceeditdevicexx.Show();
             deviceeditdevicexx.FormClosed += new FormClosedEventHandler(form1_Load);
         }
