@@ -48,8 +48,8 @@ namespace WindowsFormsApplication2
 
                                 if (sqlreader[0].ToString() != "")
                                 {
-                                    string[] devicename = sqlreader[0].ToString().Split(',');
-                                    foreach (var ip in devicename)
+                                    string[] ips = sqlreader[0].ToString().Split(',');
+                                    foreach (var ip in ips)
                                     {
                                         if (ip != treeView1.SelectedNode.Text)
                                         {

@@ -820,12 +820,12 @@ namespace WindowsFormsApplication2
         {
             if (label1.Text == "1")
             { 
-            deviceadddevice form22 = new deviceadddevice();
-            form22.TopLevel = true;
-            form22.Show();
+            deviceadddevice addForm = new deviceadddevice();
+            addForm.TopLevel = true;
+            addForm.Show();
             // Form2_Load runs again after the add window closes, so the tree and grids reflect the
             // new device.
-            form22.FormClosed += new FormClosedEventHandler(Form2_Load);
+            addForm.FormClosed += new FormClosedEventHandler(Form2_Load);
             }
           else
                 {
@@ -841,13 +841,13 @@ namespace WindowsFormsApplication2
                 // rejected even though the readings tab accepts them.
                 if (level == "1")
                 {
-                    deviceeditdevice form2 = new deviceeditdevice();
+                    deviceeditdevice editForm = new deviceeditdevice();
                     // The edit form receives "device,group", taken from the selected node and its
                     // parent. This needs a selected node that has a parent, which level "1" is
                     // expected to guarantee.
-                    form2.TextBoxMsg = treeView1.SelectedNode.Text + "," + treeView1.SelectedNode.Parent.Text;
-                    form2.FormClosed += new FormClosedEventHandler(Form2_Load);
-                    if (form2.ShowDialog() == DialogResult.OK)
+                    editForm.TextBoxMsg = treeView1.SelectedNode.Text + "," + treeView1.SelectedNode.Parent.Text;
+                    editForm.FormClosed += new FormClosedEventHandler(Form2_Load);
+                    if (editForm.ShowDialog() == DialogResult.OK)
                     {
                     }
                 }
