@@ -30,7 +30,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private static string pduadd2(string addpdu, string pduip)
         {
-            string str = "";
+            string reply = "";
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
@@ -47,20 +47,20 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet packet = (SnmpV1Packet)target.Request(pdu, param);
                 if (packet.Pdu.ErrorStatus != 0)
                 {
-                    str = "N/A";
+                    reply = "N/A";
                 }
                 else
                 {
-                    str = packet.Pdu.VbList[0].Value.ToString();
+                    reply = packet.Pdu.VbList[0].Value.ToString();
                 }
             }
             catch (Exception)
             {
-                str = "iperror";
+                reply = "iperror";
             }
             // The target is disposed on every path because the catch block does not rethrow.
             target.Dispose();
-            return str;
+            return reply;
         }
         /// <summary>
         /// Same contract as pduadd2 ("N/A" on an agent error status, "iperror" on an exception) but
@@ -69,7 +69,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private string pduadd(string addpdu, string pduip)
         {
-            string str = "";
+            string reply = "";
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
@@ -83,19 +83,19 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet packet = (SnmpV1Packet)target.Request(pdu, param);
                 if (packet.Pdu.ErrorStatus != 0)
                 {
-                    str = "N/A";
+                    reply = "N/A";
                 }
                 else
                 {
-                    str = packet.Pdu.VbList[0].Value.ToString();
+                    reply = packet.Pdu.VbList[0].Value.ToString();
                 }
             }
             catch (Exception)
             {
-                str = "iperror";
+                reply = "iperror";
             }
             target.Dispose();
-            return str;
+            return reply;
         }
         /// <summary>
         /// Adds one child node per outlet (or a single "ATS PDU" node) under two tree nodes:
@@ -105,19 +105,18 @@ namespace WindowsFormsApplication2
         private void pduload(string pduip, int ii, int jj, int alljj)
         {
             label41.Text = "0";
-            int inttabnum = 0;
+            int outletCount = 0;
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
             IpAddress agent = new IpAddress(pduip);
             UdpTarget target = new UdpTarget((System.Net.IPAddress)agent, 161, 1000, 0);
-            float load = 0f;
             Pdu pdu = new Pdu(PduType.Get);
             pdu.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
             SnmpV1Packet packet;
             string str;
             string[] strArray;
-            int num2;
+            int outlet;
             Pdu pdu2;
             SnmpV1Packet packet2;
             DateTime time;
@@ -146,19 +145,19 @@ namespace WindowsFormsApplication2
                     str = packet.Pdu.VbList[0].Value.ToString();
                     char[] separator = new char[] { ',' };
                     // The reply is a comma-separated list whose first field is the outlet count.
-                    // For example, "3,..." gives inttabnum = 3 and outlets 1..3 are queried.
+                    // For example, "3,..." gives outletCount = 3 and outlets 1..3 are queried.
                     strArray = str.Split(separator);
-                    inttabnum = int.Parse(strArray[0]);
+                    outletCount = int.Parse(strArray[0]);
                     // The loop is 1-based because the outlet number is appended directly to the
                     // OID.
-                    for (num2 = 1; num2 <= inttabnum; num2++)
+                    for (outlet = 1; outlet <= outletCount; outlet++)
                     {
                         // This probe is repeated on every pass and decides which OID layout is
                         // used for the outlet name.
                         if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", pduip) != "N/A")
                         {
                             pdu2 = new Pdu(PduType.Get);
-                            pdu2.VbList.Add(".1.3.6.1.4.1.17420.2.2.9." + num2);
+                            pdu2.VbList.Add(".1.3.6.1.4.1.17420.2.2.9." + outlet);
                             packet2 = (SnmpV1Packet)target.Request(pdu2, param);
                             // The same label is added under both parent nodes so the two tree
                             // views stay in step.
@@ -170,7 +169,7 @@ namespace WindowsFormsApplication2
                         else
                         {
                             pdu2 = new Pdu(PduType.Get);
-                            pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.9." + num2 + ".20.0");
+                            pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.9." + outlet + ".20.0");
                             packet2 = (SnmpV1Packet)target.Request(pdu2, param);
                             this.treeView1.Nodes[0].Nodes[alljj].Nodes.Add(packet2.Pdu.VbList[0].Value.ToString());
                             this.treeView1.Nodes[0].Nodes[alljj].ToolTipText = pduip;
@@ -303,7 +302,7 @@ namespace WindowsFormsApplication2
                     {
                         // The total is reset per group row, so each group's total covers only its
                         // own devices.
-                        float groupcurent = 0f;
+                        float groupCurrent = 0f;
                         if (myReader[1].ToString() != "")
                         {
                             string[] strArray3 = myReader[1].ToString().Split(new char[] { ',' });
@@ -333,31 +332,31 @@ namespace WindowsFormsApplication2
                                         // The first comma field is the outlet count, and it sizes
                                         // both loops. A non-numeric reply throws and aborts all
                                         // remaining groups through the outer catch.
-                                        int num2 = int.Parse(strArray[0]);
+                                        int outletCount = int.Parse(strArray[0]);
                                         Pdu pdu2 = new Pdu(PduType.Get);
-                                        string[] strArray2 = new string[num2];
+                                        string[] currents = new string[outletCount];
                                         int num3 = 1;
-                                        while (num3 <= num2)
+                                        while (num3 <= outletCount)
                                         {
 
                                             string addpdu = ".1.3.6.1.4.1.17420.1.2.9." + num3 + ".11.0";
                                             // Every reading is fetched first and summed
                                             // afterwards, so a slow device delays the whole sum
                                             // rather than leaving a partial total.
-                                            strArray2[num3 - 1] = pduadd(addpdu, this.ip);
+                                            currents[num3 - 1] = pduadd(addpdu, this.ip);
                                             num3++;
                                         }
 
                                         str3 = "0";
                                         num3 = 1;
-                                        while (num3 <= num2)
+                                        while (num3 <= outletCount)
                                         {
                                             // Readings in this layout are in tenths. A raw "23"
                                             // adds 2.3 to the total. A reply of "N/A" or "iperror"
                                             // adds nothing.
-                                            if (strArray2[num3 - 1] != "N/A" && strArray2[num3 - 1] != "iperror")
+                                            if (currents[num3 - 1] != "N/A" && currents[num3 - 1] != "iperror")
                                             {
-                                                groupcurent += float.Parse(strArray2[num3 - 1].ToString()) / 10f;
+                                                groupCurrent += float.Parse(currents[num3 - 1]) / 10f;
                                             }
                                             num3++;
                                         }
@@ -367,30 +366,30 @@ namespace WindowsFormsApplication2
                                         string str7 = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", this.ip);
                                         char[] chArray4 = new char[] { ',' };
                                         string[] strArray4 = str7.Split(chArray4);
-                                        int num4 = int.Parse(strArray4[0]);
+                                        int outletCount = int.Parse(strArray4[0]);
                                         Pdu pdu3 = new Pdu(PduType.Get);
-                                        string[] strArray5 = new string[num4];
+                                        string[] currents = new string[outletCount];
                                         int num5 = 1;
-                                        while (num5 <= num4)
+                                        while (num5 <= outletCount)
                                         {
-                                            string str5 = "0";
+                                            string current = "0";
                                             // Outlets that return "N/A" are counted as "0", so a
                                             // missing reading does not stop the sum.
-                                            string str8 = pduadd(".1.3.6.1.4.1.17420.2.3." + num5 + ".2", this.ip);
-                                            if (str8 != "N/A" && str8 != "iperror")
+                                            string reading = pduadd(".1.3.6.1.4.1.17420.2.3." + num5 + ".2", this.ip);
+                                            if (reading != "N/A" && reading != "iperror")
                                             {
-                                                str5 = str8;
+                                                current = reading;
                                             }
-                                            strArray5[num5 - 1] = str5;
+                                            currents[num5 - 1] = current;
                                             num5++;
                                         }
                                         str3 = "0";
                                         num5 = 1;
-                                        while (num5 <= num4)
+                                        while (num5 <= outletCount)
                                         {
                                             // Readings in this layout are in hundredths. A raw
                                             // "123" adds 1.23.
-                                            groupcurent += float.Parse(strArray5[num5 - 1].ToString()) / 100f;
+                                            groupCurrent += float.Parse(currents[num5 - 1]) / 100f;
                                             num5++;
                                         }
                                     }
@@ -398,14 +397,14 @@ namespace WindowsFormsApplication2
                                     {
                                         str6 = "0";
                                         // In this branch the value is read into str6 and does not
-                                        // reach groupcurent.
+                                        // reach groupCurrent.
                                         str6 = pduadd(".1.3.6.1.4.1.17420.1.3.7.0", this.ip);
                                     }
                                 }
                             }
                         }
                         // The total is saved as text using the current culture's float format.
-                        this.savegroupdatabase(myReader[0].ToString(), groupcurent.ToString());
+                        this.savegroupdatabase(myReader[0].ToString(), groupCurrent.ToString());
                     }
                 }
                 myReader.Close();
@@ -598,7 +597,7 @@ namespace WindowsFormsApplication2
                     db2.TopLevel = true;
                     // This assumes SelectedNode and its Parent are non-null, which the level check
                     // is relied on to ensure.
-                    db2.TextBoxMsg = this.treeView1.SelectedNode.ToolTipText.ToString() + "," + this.treeView1.SelectedNode.Parent.Text.ToString();
+                    db2.TextBoxMsg = this.treeView1.SelectedNode.ToolTipText.ToString() + "," + this.treeView1.SelectedNode.Parent.Text;
                     db2.Show();
                     // The handler is attached after Show, which works because Show does not block.
                     db2.FormClosed += new FormClosedEventHandler(form1_Load);
@@ -625,7 +624,7 @@ namespace WindowsFormsApplication2
             {
                 if (this.level == "1")
                 {
-                    DialogResult dr = MessageBox.Show("Do you really wnat to delete :" + this.treeView1.SelectedNode.Text.ToString(), "Device Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                    DialogResult dr = MessageBox.Show("Do you really wnat to delete :" + this.treeView1.SelectedNode.Text, "Device Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (dr == DialogResult.Yes)
                     {
 
@@ -643,7 +642,7 @@ namespace WindowsFormsApplication2
                             myCommand.CommandType = CommandType.Text;
                             myCommand.Connection = Conn;
                             myCommand.CommandText = "SELECT devicename FROM userinfo where statu='1' AND groupname= ?";
-                            myCommand.Parameters.AddWithValue("@groupname", this.treeView1.SelectedNode.Parent.Text.ToString());
+                            myCommand.Parameters.AddWithValue("@groupname", this.treeView1.SelectedNode.Parent.Text);
                             OleDbDataReader myReader = myCommand.ExecuteReader();
                             DataTable myTable = new DataTable();
 
@@ -701,7 +700,7 @@ namespace WindowsFormsApplication2
                                 conn.Open();
                                 OleDbCommand command = new OleDbCommand(selectsql, conn);
                                 command.Parameters.AddWithValue("@devicename", str);
-                                command.Parameters.AddWithValue("@groupname", this.treeView1.SelectedNode.Parent.Text.ToString());
+                                command.Parameters.AddWithValue("@groupname", this.treeView1.SelectedNode.Parent.Text);
                                 command.ExecuteNonQuery();
                             }
                             catch (Exception exception2)
@@ -824,89 +823,89 @@ namespace WindowsFormsApplication2
         /// </summary>
         private void groupload(string ip)
         {
-            string str = "0";
+            string unitCurrent = "0";
             // This uses the 300 ms variant for the probes, but the description and the
             // second-layout reads below go through the 1000 ms pduadd.
-            string str2 = pduadd2(".1.3.6.1.4.1.17420.1.2.5.0", ip);
-            if (str2 != "iperror")
+            string totaloutlets = pduadd2(".1.3.6.1.4.1.17420.1.2.5.0", ip);
+            if (totaloutlets != "iperror")
             {
                 if ((pduadd2(".1.3.6.1.4.1.17420.1.2.10.7.0", ip) == "N/A") & (pduadd2(".1.3.6.1.4.1.17420.2.2.9.1", ip) == "N/A"))
                 {
-                    string[] strArray = str2.Split(new char[] { ',' });
-                    int num = int.Parse(strArray[0]);
+                    string[] countFields = totaloutlets.Split(new char[] { ',' });
+                    int outletCount = int.Parse(countFields[0]);
                     // Per-outlet readings come as one comma list. The first count entries are
                     // used, and a list shorter than the count throws IndexOutOfRange.
-                    string[] strArray2 = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", ip).Split(new char[] { ',' });
+                    string[] currentFields = pduadd2(".1.3.6.1.4.1.17420.1.2.6.0", ip).Split(new char[] { ',' });
                     Pdu pdu = new Pdu(PduType.Get);
-                    string[] strArray3 = new string[num];
+                    string[] currents = new string[outletCount];
                     int num2 = 0;
-                    while (num2 <= (num - 1))
+                    while (num2 <= (outletCount - 1))
                     {
-                        strArray3[num2] = strArray2[num2];
+                        currents[num2] = currentFields[num2];
                         num2++;
                     }
                     DataGridViewRowCollection rows = this.dataGridView3.Rows;
-                    str = "0";
+                    unitCurrent = "0";
                     num2 = 1;
-                    while (num2 <= num)
+                    while (num2 <= outletCount)
                     {
                         // Readings are in tenths, as in savegroupdata. Values 12 and 8 add 1.2 +
                         // 0.8 = 2.0.
-                        this.label19.Text = (float.Parse(this.label19.Text) + (float.Parse(strArray3[num2 - 1]) / 10f)).ToString();
-                        // str repeats the per-device sum, kept separate from the label19 running
-                        // total.
-                        str = (float.Parse(str) + (float.Parse(strArray3[num2 - 1]) / 10f)).ToString();
+                        this.label19.Text = (float.Parse(this.label19.Text) + (float.Parse(currents[num2 - 1]) / 10f)).ToString();
+                        // unitCurrent repeats the per-device sum, kept separate from the label19
+                        // running total.
+                        unitCurrent = (float.Parse(unitCurrent) + (float.Parse(currents[num2 - 1]) / 10f)).ToString();
                         num2++;
                     }
                     DataGridViewRowCollection rows2 = rows;
                     // The row's columns are the status icon, the description, the IP, the status
                     // text and the current. The status text is always " Normal".
-                    object[] objArray1 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", str };
+                    object[] objArray1 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", unitCurrent };
                     rows2.Add(objArray1);
                 }
                 else if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", ip) != "N/A")
                 {
-                    string[] strArray4 = str2.Split(new char[] { ',' });
-                    int num3 = int.Parse(strArray4[0]);
+                    string[] countFields = totaloutlets.Split(new char[] { ',' });
+                    int outletCount = int.Parse(countFields[0]);
                     Pdu pdu2 = new Pdu(PduType.Get);
-                    string[] strArray5 = new string[num3];
+                    string[] currents = new string[outletCount];
                     int num4 = 1;
-                    while (num4 <= num3)
+                    while (num4 <= outletCount)
                     {
-                        string str4 = "0";
+                        string current = "0";
                         // An outlet that returns "N/A" stays at "0", so the row is still added.
-                        string str5 = pduadd(".1.3.6.1.4.1.17420.2.3." + num4 + ".2", ip);
+                        string reading = pduadd(".1.3.6.1.4.1.17420.2.3." + num4 + ".2", ip);
            
-                        if (str5 != "N/A")
+                        if (reading != "N/A")
                         {
-                            str4 = str5;
+                            current = reading;
                         }
-                        strArray5[num4 - 1] = str4;
+                        currents[num4 - 1] = current;
                         num4++;
                     }
                     DataGridViewRowCollection rows3 = this.dataGridView3.Rows;
-                    str = "0";
+                    unitCurrent = "0";
                     num4 = 1;
-                    while (num4 <= num3)
+                    while (num4 <= outletCount)
                     {
                         // Readings are in hundredths here: a raw 250 becomes 2.5.
-                        this.label19.Text = (float.Parse(this.label19.Text) + (float.Parse(strArray5[num4 - 1]) / 100f)).ToString();
-                        str = (float.Parse(str) + (float.Parse(strArray5[num4 - 1]) / 100f)).ToString();
+                        this.label19.Text = (float.Parse(this.label19.Text) + (float.Parse(currents[num4 - 1]) / 100f)).ToString();
+                        unitCurrent = (float.Parse(unitCurrent) + (float.Parse(currents[num4 - 1]) / 100f)).ToString();
                         num4++;
                     }
                     DataGridViewRowCollection rows4 = rows3;
-                    object[] objArray2 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", str };
+                    object[] objArray2 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", unitCurrent };
                     rows4.Add(objArray2);
                 }
                 else
                 {
-                    str = "0";
+                    unitCurrent = "0";
                     DataGridViewRowCollection rows5 = this.dataGridView3.Rows;
                     // The unit reports one total in hundredths, so 345 shows as 3.45.
-                    str = (float.Parse(pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip)) / 100f).ToString();
-                    this.label19.Text = (float.Parse(this.label19.Text) + float.Parse(str)).ToString();
+                    unitCurrent = (float.Parse(pduadd(".1.3.6.1.4.1.17420.1.3.7.0", ip)) / 100f).ToString();
+                    this.label19.Text = (float.Parse(this.label19.Text) + float.Parse(unitCurrent)).ToString();
                     DataGridViewRowCollection rows6 = rows5;
-                    object[] objArray3 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", str };
+                    object[] objArray3 = new object[] { WindowsFormsApplication2.Properties.Resources.normal, pduadd(".1.3.6.1.2.1.1.1.0", ip), ip, " Normal", unitCurrent };
                     rows6.Add(objArray3);
                 }
             }

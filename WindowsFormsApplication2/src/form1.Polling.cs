@@ -112,7 +112,7 @@ namespace WindowsFormsApplication2
             deviceeditdevicexx.TopLevel = true;
             // The dialog receives "device address,parent text" as one comma-joined string; the
             // address is the node's tooltip, as its label may be the device's name.
-            deviceeditdevicexx.TextBoxMsg = treeView1.SelectedNode.ToolTipText.ToString()+ "," + treeView1.SelectedNode.Parent.Text.ToString(); 
+            deviceeditdevicexx.TextBoxMsg = treeView1.SelectedNode.ToolTipText.ToString()+ "," + treeView1.SelectedNode.Parent.Text; 
             deviceeditdevicexx.Show();
             deviceeditdevicexx.FormClosed += new FormClosedEventHandler(form1_Load);
         }
@@ -131,7 +131,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private static string pduadd2(string addpdu,string pduip)
         {
-            string pdutime = "";            
+            string reply = "";            
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
@@ -144,19 +144,19 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);
                 if (result.Pdu.ErrorStatus != 0)
                 {
-                    pdutime = "N/A";
+                    reply = "N/A";
                 }
                 else
                 {                     
-                    pdutime = result.Pdu.VbList[0].Value.ToString();
+                    reply = result.Pdu.VbList[0].Value.ToString();
                 }
             }
             catch (Exception er)
             {
-                pdutime = "iperror";
+                reply = "iperror";
             }
             target.Dispose();
-            return pdutime;
+            return reply;
         }
         /// <summary>
         /// Same contract as pduadd2, but with a 2000 ms timeout and one retry. An unreachable
@@ -165,7 +165,7 @@ namespace WindowsFormsApplication2
         /// </summary>
         private string pduadd(string addpdu, string pduip)
         {
-            string pdutime = "";
+            string reply = "";
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
@@ -178,19 +178,19 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);
                 if (result.Pdu.ErrorStatus != 0)
                 {
-                    pdutime = "N/A";
+                    reply = "N/A";
                 }
                 else
                 {                
-                    pdutime = result.Pdu.VbList[0].Value.ToString();
+                    reply = result.Pdu.VbList[0].Value.ToString();
                 }
             }
             catch (Exception er)
             {
-                pdutime = "iperror";
+                reply = "iperror";
             }
             target.Dispose();
-            return pdutime;
+            return reply;
         }
         /// <summary>
         /// Reads the device's outlet count, which is the first comma-separated field of the
@@ -202,13 +202,12 @@ namespace WindowsFormsApplication2
         private void pduload(string pduip, int ii, int jj,int alljj)
         {
             label41.Text = "0";
-            int snum = 0;
+            int outletCount = 0;
             OctetString community = new OctetString("public");
             AgentParameters param = new AgentParameters(community);
             param.Version = SnmpVersion.Ver1;
             IpAddress agent = new IpAddress(pduip);
             UdpTarget target = new UdpTarget((IPAddress)agent, 161, 1000, 0);
-            float nosrate = 0.0f;
             Pdu pdu = new Pdu(PduType.Get);
             pdu.VbList.Add(".1.3.6.1.4.1.17420.1.2.5.0");
             try
@@ -219,9 +218,9 @@ namespace WindowsFormsApplication2
                 SnmpV1Packet result = (SnmpV1Packet)target.Request(pdu, param);                
                 string value = result.Pdu.VbList[0].Value.ToString();
                 string[] split = value.Split(',');
-                snum = int.Parse(split[0]);
-                int aaa = 1;
-                while (aaa <= snum)
+                outletCount = int.Parse(split[0]);
+                int outlet = 1;
+                while (outlet <= outletCount)
                 {
                     // This probe of the .2.2.9.1 object decides which OID layout to use. If it
                     // answers, outlet names come from .2.2.9.n; otherwise they come from
@@ -230,7 +229,7 @@ namespace WindowsFormsApplication2
                     if (pduadd(".1.3.6.1.4.1.17420.2.2.9.1", pduip) != "N/A")
                     {
                         Pdu pdu2 = new Pdu(PduType.Get);
-                        pdu2.VbList.Add(".1.3.6.1.4.1.17420.2.2.9." + aaa);
+                        pdu2.VbList.Add(".1.3.6.1.4.1.17420.2.2.9." + outlet);
                         SnmpV1Packet result2 = (SnmpV1Packet)target.Request(pdu2, param);
                         treeView1.Nodes[0].Nodes[alljj].Nodes.Add(result2.Pdu.VbList[0].Value.ToString());
                         treeView1.Nodes[0].Nodes[alljj].ToolTipText = pduip;
@@ -240,7 +239,7 @@ namespace WindowsFormsApplication2
                     else
                     {
                         Pdu pdu2 = new Pdu(PduType.Get);
-                        pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.9." + aaa + ".20.0");
+                        pdu2.VbList.Add(".1.3.6.1.4.1.17420.1.2.9." + outlet + ".20.0");
                         SnmpV1Packet result2 = (SnmpV1Packet)target.Request(pdu2, param);
                         treeView1.Nodes[0].Nodes[alljj].Nodes.Add(result2.Pdu.VbList[0].Value.ToString());
                         treeView1.Nodes[0].Nodes[alljj].ToolTipText = pduip;
@@ -250,7 +249,7 @@ namespace WindowsFormsApplication2
 
                     }
                     
-                    aaa = aaa + 1;
+                    outlet = outlet + 1;
                 }
               
 
@@ -373,7 +372,7 @@ namespace WindowsFormsApplication2
                     string[] valueRow = new string[count];
                     if (sdr[0].ToString() != "")
                     {
-                        float nosrate = 0.0f;
+                        float groupCurrent = 0.0f;
                         if (sdr[1].ToString() != "")
                         {
                             string[] IP = sdr[1].ToString().Split(',');
@@ -401,24 +400,24 @@ namespace WindowsFormsApplication2
                                       string result = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip);
                                       char[] split = new Char[] { ',' };
                                       string[] values = result.Split(split);
-                                      int count1 = int.Parse(values[0]);
+                                      int outletCount = int.Parse(values[0]);
                                       Pdu pdu = new Pdu(PduType.Get);
-                                      string[] rsinfo = new string[count1];
+                                      string[] currents = new string[outletCount];
                                       int aaa = 1;
-                                      while (aaa <= count1)
+                                      while (aaa <= outletCount)
                                       {
-                                          rsinfo[aaa - 1] = pduadd(".1.3.6.1.4.1.17420.1.2.9." + aaa + ".11.0", ip);
+                                          currents[aaa - 1] = pduadd(".1.3.6.1.4.1.17420.1.2.9." + aaa + ".11.0", ip);
                                           aaa = aaa + 1;
                                       }
 
                                       pduinfo = "0";
                                       aaa = 1;
-                                      while (aaa <= count1)
+                                      while (aaa <= outletCount)
                                       {
                                           // An outlet that answers "N/A" or "iperror" adds nothing.
-                                          if (rsinfo[aaa - 1] != "N/A" && rsinfo[aaa - 1] != "iperror")
+                                          if (currents[aaa - 1] != "N/A" && currents[aaa - 1] != "iperror")
                                           {
-                                              nosrate = nosrate + float.Parse(rsinfo[aaa - 1].ToString()) / 10;
+                                              groupCurrent = groupCurrent + float.Parse(currents[aaa - 1]) / 10;
                                           }
                                           aaa++;
                                       }
@@ -428,26 +427,26 @@ namespace WindowsFormsApplication2
                                       string result = pduadd(".1.3.6.1.4.1.17420.1.2.5.0", ip);
                                       char[] split = new Char[] { ',' };
                                       string[] values = result.Split(split);
-                                      int count1 = int.Parse(values[0]);
+                                      int outletCount = int.Parse(values[0]);
                                       Pdu pdu = new Pdu(PduType.Get);
-                                      string[] rsinfo = new string[count1];
+                                      string[] currents = new string[outletCount];
                                       int aaa = 1;
-                                      while (aaa <= count1)
+                                      while (aaa <= outletCount)
                                       {
-                                          string sss = "0";
-                                          string squit = pduadd(".1.3.6.1.4.1.17420.2.3." + aaa + ".2", ip);
-                                          if (squit != "N/A" && squit != "iperror")
+                                          string current = "0";
+                                          string reading = pduadd(".1.3.6.1.4.1.17420.2.3." + aaa + ".2", ip);
+                                          if (reading != "N/A" && reading != "iperror")
                                           {
-                                              sss = squit;
+                                              current = reading;
                                           }
-                                          rsinfo[aaa - 1] = sss;
+                                          currents[aaa - 1] = current;
                                           aaa = aaa + 1;
                                       }
                                       pduinfo = "0";
                                       aaa = 1;
-                                      while (aaa <= count1)
+                                      while (aaa <= outletCount)
                                       {
-                                          nosrate = nosrate + float.Parse(rsinfo[aaa - 1].ToString()) / 100;
+                                          groupCurrent = groupCurrent + float.Parse(currents[aaa - 1]) / 100;
                                           aaa++;
                                       }                                     
                                   }
@@ -460,9 +459,9 @@ namespace WindowsFormsApplication2
                                 target.Dispose();
                             }
                         }
-                        // nosrate is reset for each group, so every row holds one group's total,
-                        // formatted with the current culture's decimal separator.
-                        savegroupdatabase(sdr[0].ToString(), nosrate.ToString());
+                        // groupCurrent is reset for each group, so every row holds one group's
+                        // total, formatted with the current culture's decimal separator.
+                        savegroupdatabase(sdr[0].ToString(), groupCurrent.ToString());
 
 
                     }
