@@ -93,14 +93,14 @@ namespace WindowsFormsApplication2
                                             myconnection.Open();
 
 
-                                            string sConnection = "";
+                                            string selectQuery = "";
                                             if (this.groupname == "All Device")
                                             {
                                                 if (page.Text == "1")
                                                 {
                                                     // From the first page the next one starts after
                                                     // its n rows, oldest first: "LIMIT n,n".
-                                                    sConnection = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    selectQuery = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
@@ -109,7 +109,7 @@ namespace WindowsFormsApplication2
                                                     // page at "3" this gives "LIMIT 60,20": skip 60
                                                     // rows, then take 20. MySQL reads "LIMIT a,b" as
                                                     // offset a, count b.
-                                                    sConnection = "Select  * from groupinfo    ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    selectQuery = "Select  * from groupinfo    ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
@@ -120,15 +120,15 @@ namespace WindowsFormsApplication2
                                                     // @groupname is bound below only when a group other
                                                     // than "All Device" is selected. That keeps the
                                                     // placeholder and its parameter in step.
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    selectQuery = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
-                                                    sConnection = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    selectQuery = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 
                                             }
-                                            MySqlDataAdapter sda = new MySqlDataAdapter(sConnection, myconnection);
+                                            MySqlDataAdapter sda = new MySqlDataAdapter(selectQuery, myconnection);
                                             // This test must match the one that chose the query
                                             // text. A named parameter left unbound on a query that
                                             // uses it makes the fill fail.
@@ -169,10 +169,9 @@ namespace WindowsFormsApplication2
                                             {
                                                 myconnection.Close();
                                             }
-                                            Exception err = f;
                                             // The full exception text, stack trace included, is
                                             // shown first, followed by the question.
-                                            DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                            DialogResult ds = MessageBox.Show(f.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
                                             {
 
@@ -204,11 +203,11 @@ namespace WindowsFormsApplication2
                                         {
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
                                             myconnection = new SqlConnection(MyConString);
-                                            SqlCommand mysqlcommand2 = myconnection.CreateCommand();
+                                            SqlCommand sqlCommand = myconnection.CreateCommand();
                                             myconnection.Open();
 
 
-                                            string sConnection = "";
+                                            string selectQuery = "";
                                             if (this.groupname == "All Device")
                                             {
                                                 // SQL Server here has no offset clause, so a page is
@@ -218,7 +217,7 @@ namespace WindowsFormsApplication2
                                                 // grouptimes and the outer takes TOP 20 of what
                                                 // remains. Both queries take the oldest first, as
                                                 // the first page does.
-                                                sConnection= "Select TOP "+ this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP " 
+                                                selectQuery= "Select TOP "+ this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP " 
                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString()  + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                             }
                                             else 
@@ -226,10 +225,10 @@ namespace WindowsFormsApplication2
                                                 // The inner TOP list is taken from this group's rows
                                                 // only, so the skipped grouptimes are its earlier
                                                 // pages.
-                                                sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP "                                                         
+                                                selectQuery = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP "                                                         
                                                          + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                             }
-                                            SqlDataAdapter sda = new SqlDataAdapter(sConnection, myconnection);
+                                            SqlDataAdapter sda = new SqlDataAdapter(selectQuery, myconnection);
                                             if (this.groupname != "All Device")
                                             {
                                                 sda.SelectCommand.Parameters.AddWithValue("@groupname", this.groupname);
@@ -256,8 +255,7 @@ namespace WindowsFormsApplication2
                                             {
                                                 myconnection.Close();
                                             }
-                                            Exception err = f;
-                                            DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                            DialogResult ds = MessageBox.Show(f.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
                                             {
 
@@ -283,7 +281,7 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(this.page.Text) < int.Parse(this.countoage.Text))
                                 {
 
-                                    string sConnection = "";
+                                    string selectQuery = "";
 
                                     string MyConString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\pdu.mdb";
                                     if (this.groupname == "All Device")
@@ -291,7 +289,7 @@ namespace WindowsFormsApplication2
                                         // The Access path uses the same TOP / NOT IN paging as the
                                         // SQL Server path. Both use page × size for the inner TOP,
                                         // so page "1" with 20 rows skips the first 20 grouptimes.
-                                        sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP "
+                                        selectQuery = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where  [grouptime] NOT IN (Select TOP "
                                                     + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                     }
                                     else
@@ -300,12 +298,12 @@ namespace WindowsFormsApplication2
                                         // two "?" placeholders (the group's rows and the group's
                                         // earlier pages) are filled by the parameters added below,
                                         // in the same order.
-                                        sConnection = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP "
+                                        selectQuery = "Select TOP " + this.comboBox2.SelectedItem + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP "
                                                      + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                     }
 
                                     OleDbConnection conn = new OleDbConnection(MyConString);
-                                    OleDbCommand icmd = new OleDbCommand(sConnection, conn);
+                                    OleDbCommand icmd = new OleDbCommand(selectQuery, conn);
                                     if (this.groupname != "All Device")
                                     {
                                         // The name given for an OleDb parameter is ignored. Only
@@ -348,8 +346,7 @@ namespace WindowsFormsApplication2
                         // Only the message is shown for errors outside the per-back-end handlers.
                         // This includes a bad settings file and a parse failure in the Access
                         // path.
-                        Exception err = e2;
-                        MessageBox.Show(err.Message);
+                        MessageBox.Show(e2.Message);
 
                     }
 
@@ -414,29 +411,29 @@ namespace WindowsFormsApplication2
                                             myconnection.Open();
 
 
-                                            string sConnection = "";
+                                            string selectQuery = "";
    
                                                 // The device query has no "All Device" case, so
                                                 // @deviceid is always present and always bound
                                                 // below.
                                                 if (page.Text == "1")
                                                 {
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
+                                                    selectQuery = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + this.comboBox2.SelectedItem + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 else
                                                 {
                                                     // Same offset rule as the group query: with 20 rows
                                                     // and page "2" this gives "LIMIT 40,20".
-                                                    sConnection = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
+                                                    selectQuery = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + "," + this.comboBox2.SelectedItem;
                                                 }
                                                 if (this.level == "2")
                                                 {
-                                                    sConnection = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
+                                                    selectQuery = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + "," + this.comboBox2.SelectedItem.ToString();
                                                 }
                                             
 
                                            
-                                            MySqlDataAdapter sda = new MySqlDataAdapter(sConnection, myconnection);
+                                            MySqlDataAdapter sda = new MySqlDataAdapter(selectQuery, myconnection);
                                             sda.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
                                             if (this.level == "2")
                                             {
@@ -484,8 +481,7 @@ namespace WindowsFormsApplication2
                                             {
                                                 myconnection.Close();
                                             }
-                                            Exception err = f;
-                                            DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                            DialogResult ds = MessageBox.Show(f.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
                                             {
 
@@ -511,24 +507,24 @@ namespace WindowsFormsApplication2
                                         {
                                             string MyConString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
                                             myconnection = new SqlConnection(MyConString);
-                                            SqlCommand mysqlcommand2 = myconnection.CreateCommand();
+                                            SqlCommand sqlCommand = myconnection.CreateCommand();
                                             myconnection.Open();
 
 
-                                            string sConnection = "";
+                                            string selectQuery = "";
 
                                             // The inner TOP list covers this device's rows only,
                                             // oldest first like the outer one. Rows that share a
                                             // pdudate are all excluded together.
-                                            sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP "
+                                            selectQuery = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP "
                                                          + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY [pdudate]";
                                             if (this.level == "2")
                                             {
-                                                sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
+                                                selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
                                             }
                                           
 
-                                            SqlDataAdapter sda = new SqlDataAdapter(sConnection, myconnection);
+                                            SqlDataAdapter sda = new SqlDataAdapter(selectQuery, myconnection);
                                             sda.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
                                             if (this.level == "2")
                                             {
@@ -571,8 +567,7 @@ namespace WindowsFormsApplication2
                                             {
                                                 myconnection.Close();
                                             }
-                                            Exception err = f;
-                                            DialogResult ds = MessageBox.Show(err.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                            DialogResult ds = MessageBox.Show(f.ToString() + "Do you want to modify database settings?", "Open database failed", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                             if (ds == DialogResult.Yes)
                                             {
 
@@ -600,14 +595,14 @@ namespace WindowsFormsApplication2
 
                                     // Both "?" are bound by position to the device id added below
                                     // (an outlet's text takes its name for the last two).
-                                    string sConnection = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP "
+                                    string selectQuery = "Select TOP " + this.comboBox2.SelectedItem + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP "
                                                          + (int.Parse(comboBox2.SelectedItem.ToString()) * int.Parse(page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY [pdudate]";
                                     if (this.level == "2")
                                     {
-                                        sConnection = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
+                                        selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
                                     }
                                     OleDbConnection conn = new OleDbConnection(MyConString);
-                                    OleDbCommand icmd = new OleDbCommand(sConnection, conn);
+                                    OleDbCommand icmd = new OleDbCommand(selectQuery, conn);
                                     icmd.Parameters.AddWithValue("?", this.deviceid);
                                     icmd.Parameters.AddWithValue("?", this.deviceid);
                                     if (this.level == "2")
@@ -658,8 +653,7 @@ namespace WindowsFormsApplication2
                     catch (Exception e2)
                     {
                         myConnection.Close();
-                        Exception err = e2;
-                        MessageBox.Show(err.Message);
+                        MessageBox.Show(e2.Message);
 
                     }
 
