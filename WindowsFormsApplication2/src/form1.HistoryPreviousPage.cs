@@ -37,14 +37,14 @@ namespace WindowsFormsApplication2
                     myconnect.Open();
                     try
                     {
-                        OleDbCommand getpasswordcmd = new OleDbCommand();
-                        getpasswordcmd.CommandType = CommandType.Text;
-                        getpasswordcmd.Connection = myconnect;
+                        OleDbCommand settingsCommand = new OleDbCommand();
+                        settingsCommand.CommandType = CommandType.Text;
+                        settingsCommand.Connection = myconnect;
                         // databaseinfo columns are read by position: 0 is the engine ("mysql" or
                         // "mssql"), 1 the server, 2 the database name, 3 the user, 4 the password
                         // and 5 the active flag.
-                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
-                        OleDbDataReader dr = getpasswordcmd.ExecuteReader();
+                        settingsCommand.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
+                        OleDbDataReader dr = settingsCommand.ExecuteReader();
 
                         //loadding DataReader object to DataTable
                         DataTable dt = new DataTable();
@@ -76,7 +76,7 @@ namespace WindowsFormsApplication2
                                             MySqlConnection mycon = new MySqlConnection(MyConString);
                                             MySqlCommand mycom = mycon.CreateCommand();
                                             mycon.Open();
-                                            string a = "";
+                                            string selectQuery = "";
 
 
                                             // The page number is decremented before the query is
@@ -91,7 +91,7 @@ namespace WindowsFormsApplication2
                                                 {
                                                     // The first page needs no offset, so only the row
                                                     // count is given.
-                                                    a = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
+                                                    selectQuery = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
 
                                                 }
                                                 else
@@ -99,7 +99,7 @@ namespace WindowsFormsApplication2
                                                     // The MySQL LIMIT offset is rows-per-page times
                                                     // (page - 1). For example, page 4 at 50 rows gives
                                                     // "LIMIT 150,50".
-                                                    a = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                    selectQuery = "Select  * from groupinfo  ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
 
                                                 }
 
@@ -108,16 +108,16 @@ namespace WindowsFormsApplication2
                                             {
                                                 if (page.Text == "1")
                                                 {
-                                                    a = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
+                                                    selectQuery = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
 
                                                 }
                                                 else
                                                 {
-                                                    a = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                    selectQuery = "Select  * from groupinfo  where groupname= @groupname ORDER BY grouptime LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
                                                 }
 
                                             }
-                                            MySqlDataAdapter mda = new MySqlDataAdapter(a, mycon);
+                                            MySqlDataAdapter mda = new MySqlDataAdapter(selectQuery, mycon);
                                             // The parameter is added even when the query has no
                                             // @groupname, as in the "All Device" query.
                                             mda.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
@@ -172,17 +172,17 @@ namespace WindowsFormsApplication2
                                             SqlConnection mycon = new SqlConnection(MyConString);
                                             SqlCommand mycom = mycon.CreateCommand();
                                             mycon.Open();
-                                            string a = "";
+                                            string selectQuery = "";
                                             if (groupname == "All Device")
                                             {
                                                 // This query is the first page, as the page size
                                                 // shows it.
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
+                                                selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
 
                                             }
                                             else
                                             {
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname ORDER BY grouptime ";
+                                                selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname ORDER BY grouptime ";
 
                                             }
                                             // The decrement happens after the first query is
@@ -196,7 +196,7 @@ namespace WindowsFormsApplication2
                                             }
                                             else if (groupname == "All Device")
                                             {
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
+                                                selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
                                             }
                                             else
                                             {
@@ -204,10 +204,10 @@ namespace WindowsFormsApplication2
                                                 // times (new page - 1) of the group's rows. From page
                                                 // 3 at 20 rows the new page is 2, so 20 rows are
                                                 // skipped.
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY grouptime ";
+                                                selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY grouptime ";
 
                                             }
-                                            SqlDataAdapter mda = new SqlDataAdapter(a, mycon);
+                                            SqlDataAdapter mda = new SqlDataAdapter(selectQuery, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
                                             DataTable table = new DataTable("log");
                                             mda.Fill(table);
@@ -256,17 +256,17 @@ namespace WindowsFormsApplication2
                                 // SQL Server, with a positional "?" parameter.
                                 if (int.Parse(page.Text) > 1)
                                 {
-                                    string a = "";
+                                    string selectQuery = "";
 
                                     String oleDBConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                                     if (groupname == "All Device")
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
+                                        selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
 
                                     }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? ORDER BY grouptime ";
+                                        selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? ORDER BY grouptime ";
 
                                     }
                                     // As in the SQL Server branch, the query built above is kept
@@ -280,11 +280,11 @@ namespace WindowsFormsApplication2
                                     }
                                     else if (groupname == "All Device")
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
+                                        selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY grouptime ";
                                     }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY grouptime ";
+                                        selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY grouptime ";
 
                                     }
 
@@ -295,10 +295,10 @@ namespace WindowsFormsApplication2
                                     DataTable dtResult;
 
                                     conn = new OleDbConnection(oleDBConnString);
-                                    cmd = new OleDbCommand(a, conn);
+                                    cmd = new OleDbCommand(selectQuery, conn);
                                     // The "All Device" queries have no placeholder, so the group
                                     // name is added once for every "?" present.
-                                    for (int q = a.IndexOf('?'); q >= 0; q = a.IndexOf('?', q + 1))
+                                    for (int q = selectQuery.IndexOf('?'); q >= 0; q = selectQuery.IndexOf('?', q + 1))
                                     {
                                         // OleDb binds parameters by position, not by name, so the
                                         // "?" name has no effect. Only the order of parameters
@@ -360,11 +360,11 @@ namespace WindowsFormsApplication2
                     myconnect.Open();
                     try
                     {
-                        OleDbCommand getpasswordcmd = new OleDbCommand();
-                        getpasswordcmd.CommandType = CommandType.Text;
-                        getpasswordcmd.Connection = myconnect;
-                        getpasswordcmd.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
-                        OleDbDataReader dr = getpasswordcmd.ExecuteReader();
+                        OleDbCommand settingsCommand = new OleDbCommand();
+                        settingsCommand.CommandType = CommandType.Text;
+                        settingsCommand.Connection = myconnect;
+                        settingsCommand.CommandText = "SELECT * FROM databaseinfo ORDER BY statu DESC";
+                        OleDbDataReader dr = settingsCommand.ExecuteReader();
 
                         //loadding DataReader object to DataTable
                         DataTable dt = new DataTable();
@@ -394,7 +394,7 @@ namespace WindowsFormsApplication2
                                             MySqlConnection mycon = new MySqlConnection(MyConString);
                                             MySqlCommand mycom = mycon.CreateCommand();
                                             mycon.Open();
-                                            string a = "";
+                                            string selectQuery = "";
 
 
                                             // The page is decremented first, so the offset targets
@@ -403,7 +403,7 @@ namespace WindowsFormsApplication2
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
-                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + comboBox2.SelectedItem.ToString();
+                                                selectQuery = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + comboBox2.SelectedItem.ToString();
 
                                             }
                                             else
@@ -411,16 +411,16 @@ namespace WindowsFormsApplication2
                                                 // The offset is rows-per-page times (new page - 1).
                                                 // From page 5 at 10 rows the new page is 4, giving
                                                 // "LIMIT 30,10".
-                                                a = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                selectQuery = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
 
                                             }
 
 
                                             if (level == "2")
                                             {
-                                                a = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
+                                                selectQuery = "Select " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY pdutime DESC LIMIT " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + "," + comboBox2.SelectedItem.ToString();
                                             }
-                                            MySqlDataAdapter mda = new MySqlDataAdapter(a, mycon);
+                                            MySqlDataAdapter mda = new MySqlDataAdapter(selectQuery, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
                                             if (level == "2")
                                             {
@@ -488,7 +488,7 @@ namespace WindowsFormsApplication2
                                             mycon.Open();
                                             // This default query fetches the first page and is
                                             // used when the new page is 1.
-                                            string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate ";
+                                            string selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid ORDER BY pdudate ";
                                             page.Text = (int.Parse(page.Text) - 1).ToString();
                                             if (page.Text == "1")
                                             {
@@ -501,14 +501,14 @@ namespace WindowsFormsApplication2
                                                 // pdudate. From page 3 at 20 rows the new page is 2,
                                                 // and the device's 20 earliest pdudate values are
                                                 // skipped.
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY pdudate ";
+                                                selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY pdudate ";
 
                                             }
                                             if (level == "2")
                                             {
-                                                a = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
+                                                selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
                                             }
-                                            SqlDataAdapter mda = new SqlDataAdapter(a, mycon);
+                                            SqlDataAdapter mda = new SqlDataAdapter(selectQuery, mycon);
                                             mda.SelectCommand.Parameters.AddWithValue("@deviceid", deviceid);
                                             if (level == "2")
                                             {
@@ -574,7 +574,7 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(page.Text) > 1)
                                 {
                                     String oleDBConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                                    string a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? ORDER BY pdudate ";
+                                    string selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? ORDER BY pdudate ";
                                     page.Text = (int.Parse(page.Text) - 1).ToString();
                                     if (page.Text == "1")
                                     {
@@ -583,12 +583,12 @@ namespace WindowsFormsApplication2
                                     }
                                     else
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY pdudate ";
+                                        selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY pdudate ";
 
                                     }
                                     if (level == "2")
                                     {
-                                        a = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND pduname= ?" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
+                                        selectQuery = "Select TOP " + comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND pduname= ?" + (page.Text == "1" ? "" : " AND [pdutime] NOT IN (Select TOP " + (int.Parse(comboBox2.SelectedItem.ToString()) * (int.Parse(page.Text) - 1)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC )") + " ORDER BY pdutime DESC";
                                     }
                                     OleDbConnection conn;
                                     OleDbCommand cmd;
@@ -596,10 +596,10 @@ namespace WindowsFormsApplication2
                                     DataTable dtResult;
 
                                     conn = new OleDbConnection(oleDBConnString);
-                                    cmd = new OleDbCommand(a, conn);
+                                    cmd = new OleDbCommand(selectQuery, conn);
                                     // The ip is added once for every "?" present; an outlet's
                                     // texts take its name for every second one.
-                                    for (int q = a.IndexOf('?'), k = 0; q >= 0; q = a.IndexOf('?', q + 1), k++)
+                                    for (int q = selectQuery.IndexOf('?'), k = 0; q >= 0; q = selectQuery.IndexOf('?', q + 1), k++)
                                     {
                                         cmd.Parameters.AddWithValue("?", (level == "2" && k % 2 == 1) ? lv3name : deviceid);
                                     }
