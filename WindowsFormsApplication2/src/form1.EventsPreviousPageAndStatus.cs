@@ -60,7 +60,7 @@ namespace WindowsFormsApplication2
                                 // lowest page this handler shows.
                                 if (int.Parse(page2.Text) > 1)
                                 {
-                                    string temp = "Select eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + comboBox3.SelectedItem.ToString();
+                                    string selectQuery = "Select eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + comboBox3.SelectedItem.ToString();
                                     // The counter is lowered first, and the new value decides the
                                     // query. A result of 1 keeps the plain first-page query.
                                     page2.Text = (int.Parse(page2.Text) - 1).ToString();
@@ -70,7 +70,7 @@ namespace WindowsFormsApplication2
                                         // The MySQL offset is page size times (new page minus one).
                                         // With a page size of 20 going from page 3 to page 2, the
                                         // query is LIMIT 20,20, newest first as the first page.
-                                        temp = "Select  eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
+                                        selectQuery = "Select  eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
                                     }
                                     try
                                     {
@@ -80,9 +80,9 @@ namespace WindowsFormsApplication2
                                         MySql.Data.MySqlClient.MySqlConnection dbConn = new MySql.Data.MySqlClient.MySqlConnection(dbConnStr);
                                         MySqlCommand dbCmd = dbConn.CreateCommand();
                                         dbConn.Open();
-                                        MySqlDataAdapter apter = new MySqlDataAdapter(temp, dbConn);
+                                        MySqlDataAdapter adapter = new MySqlDataAdapter(selectQuery, dbConn);
                                         DataTable table = new DataTable("log");
-                                        apter.Fill(table);
+                                        adapter.Fill(table);
                                         dbConn.Close();
                                         // Binding replaces the grid's columns, so headers and
                                         // widths are set again after every fill. They are
@@ -126,7 +126,7 @@ namespace WindowsFormsApplication2
                                 if (int.Parse(page2.Text) > 1)
                                 {
                                     // SQL Server has no LIMIT, so it uses TOP for the page size.
-                                    string temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
+                                    string selectQuery = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
                                     page2.Text = (int.Parse(page2.Text) - 1).ToString();
                                     if (page2.Text == "1") { }
                                     else
@@ -135,7 +135,7 @@ namespace WindowsFormsApplication2
                                         // (page size times (new page minus one)) event times, newest
                                         // first as the first page. With a page size of 20 and a new
                                         // page of 2, the newest 20 times are excluded.
-                                        temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events "
+                                        selectQuery = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events "
                                        + " where [eventtime]NOT IN (Select TOP "
                                        + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString()
                                        + " [eventtime] from events "
@@ -147,9 +147,9 @@ namespace WindowsFormsApplication2
                                         SqlConnection dbConn = new SqlConnection(dbConnStr);
                                         SqlCommand dbCmd = dbConn.CreateCommand();
                                         dbConn.Open();
-                                        SqlDataAdapter apter = new SqlDataAdapter(temp, dbConn);
+                                        SqlDataAdapter adapter = new SqlDataAdapter(selectQuery, dbConn);
                                         DataTable table = new DataTable("log");
-                                        apter.Fill(table);
+                                        adapter.Fill(table);
                                         dbConn.Close();
                                         dataGridView5.DataSource = table;
                                         dataGridView5.Columns[0].HeaderText = "Time";
@@ -189,24 +189,24 @@ namespace WindowsFormsApplication2
                             {
 
                                 string con = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-                                string temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
+                                string selectQuery = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
                                 page2.Text = (int.Parse(page2.Text) - 1).ToString();
                                 if (page2.Text == "1") { }
                                 else
                                 {
-                                    temp = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event"
+                                    selectQuery = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event"
                                         + " from events where [eventtime]NOT IN (Select TOP "
                                         + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString()
                                         + " [eventtime] from events "
                                         + " ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
                                 }
                                 OleDbConnection myconn = new OleDbConnection(con);
-                                OleDbCommand oleload = new OleDbCommand(temp, myconn);
+                                OleDbCommand oleload = new OleDbCommand(selectQuery, myconn);
                                 myconn.Open();
                                 oleload.CommandType = CommandType.Text;
-                                OleDbDataAdapter apter = new OleDbDataAdapter(oleload);
+                                OleDbDataAdapter adapter = new OleDbDataAdapter(oleload);
                                 DataTable table = new DataTable();
-                                apter.Fill(table);
+                                adapter.Fill(table);
                                 myconn.Close();
                                 dataGridView5.DataSource = table;
                                 dataGridView5.Columns[0].HeaderText = "Time";
