@@ -23,7 +23,7 @@ namespace WindowsFormsApplication2
             // The wait cursor is set here and never restored in this method. Each query below runs
             // synchronously on the UI thread, so the form stays blocked until Fill returns.
             Cursor.Current = Cursors.WaitCursor;
-            string text15;
+            string selectQuery;
             // Any other level value, or an empty groupname or deviceid, leaves the grid and the
             // page counter unchanged.
             if (this.level == "0")
@@ -195,11 +195,10 @@ namespace WindowsFormsApplication2
                                 SqlConnection connection4 = null;
                                 try
                                 {
-                                    string str4 = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
-                                    connection4 = new SqlConnection(str4);
+                                    string connectionString = "server=" + reader[1].ToString() + ";uid=" + reader[3].ToString() + ";pwd=" + reader[4].ToString() + ";database=" + reader[2].ToString();
+                                    connection4 = new SqlConnection(connectionString);
                                     SqlCommand command4 = connection4.CreateCommand();
                                     connection4.Open();
-                                    string str5 = "";
                                     if (this.groupname == "All Device")
                                     {
                                         // SQL Server here uses TOP with NOT IN instead of LIMIT.
@@ -208,13 +207,13 @@ namespace WindowsFormsApplication2
                                         // 2, it skips the 20 oldest grouptime values and takes the
                                         // next 10. Rows skipped this way are matched by grouptime
                                         // alone.
-                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
+                                        selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                     }
                                     else
                                     {
-                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY [grouptime]";
+                                        selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= @groupname ORDER BY [grouptime] ) ORDER BY [grouptime]";
                                     }
-                                    SqlDataAdapter adapter4 = new SqlDataAdapter(text15, connection4);
+                                    SqlDataAdapter adapter4 = new SqlDataAdapter(selectQuery, connection4);
                                     if (this.groupname != "All Device")
                                     {
                                         // SqlClient binds parameters by name, so "@groupname" must
@@ -264,20 +263,20 @@ namespace WindowsFormsApplication2
                             }
                             // Access (Jet SQL) has no LIMIT, so the same TOP and NOT IN paging as
                             // the SQL Server branch is used here.
-                            text15 = "";
-                            string str3 = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
+                            selectQuery = "";
+                            string provider = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                             if (this.groupname == "All Device")
                             {
-                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
+                                selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo  ORDER BY [grouptime] ) ORDER BY [grouptime]";
                             }
                             else
                             {
                                 // OleDb binds parameters by position, not by name. The two "?"
                                 // take the parameters added below, whatever name they are given.
-                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY [grouptime]";
+                                selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= ? AND  [grouptime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [grouptime] from groupinfo where groupname= ? ORDER BY [grouptime] ) ORDER BY [grouptime]";
                             }
-                            OleDbConnection connection2 = new OleDbConnection(str3);
-                            OleDbCommand selectCommand = new OleDbCommand(text15, connection2);
+                            OleDbConnection connection2 = new OleDbConnection(provider);
+                            OleDbCommand selectCommand = new OleDbCommand(selectQuery, connection2);
                             if (this.groupname != "All Device")
                             {
                                 // The parameters are added only for the filtered text. An extra
@@ -344,8 +343,8 @@ namespace WindowsFormsApplication2
                         int num4 = reader3.FieldCount;
                         for (int k = 0; k < num4; k++)
                         {
-                            string str6 = reader3.GetName(k);
-                            table5.Columns.Add(str6);
+                            string name = reader3.GetName(k);
+                            table5.Columns.Add(name);
                         }
                         while (reader3.Read())
                         {
@@ -358,8 +357,8 @@ namespace WindowsFormsApplication2
                                         MySqlConnection connection5 = null;
                                         try
                                         {
-                                            string str7 = "server=" + reader3[1].ToString() + ";uid=" + reader3[3].ToString() + ";pwd=" + reader3[4].ToString() + ";database=" + reader3[2].ToString();
-                                            connection5 = new MySqlConnection(str7);
+                                            string connectionString = "server=" + reader3[1].ToString() + ";uid=" + reader3[3].ToString() + ";pwd=" + reader3[4].ToString() + ";database=" + reader3[2].ToString();
+                                            connection5 = new MySqlConnection(connectionString);
                                             MySqlCommand command5 = connection5.CreateCommand();
                                             connection5.Open();
                                             string commandText = "";
@@ -451,19 +450,19 @@ namespace WindowsFormsApplication2
                                 SqlConnection connection6 = null;
                                 try
                                 {
-                                    string str8 = "server=" + reader3[1].ToString() + ";uid=" + reader3[3].ToString() + ";pwd=" + reader3[4].ToString() + ";database=" + reader3[2].ToString();
-                                    connection6 = new SqlConnection(str8);
+                                    string connectionString = "server=" + reader3[1].ToString() + ";uid=" + reader3[3].ToString() + ";pwd=" + reader3[4].ToString() + ";database=" + reader3[2].ToString();
+                                    connection6 = new SqlConnection(connectionString);
                                     SqlCommand command6 = connection6.CreateCommand();
                                     connection6.Open();
                                     // Pages are skipped by pdudate. For example, with page size 25
                                     // on page 3, the device's 75 oldest pdudate values are
                                     // excluded and the next 25 are taken.
-                                    text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY [pdudate]";
+                                    selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @deviceid AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= @deviceid ORDER BY [pdudate] ) ORDER BY [pdudate]";
                                     if (this.level == "2")
                                     {
-                                        text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
+                                        selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= @deviceid AND pduname= @pduname AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= @deviceid AND pduname= @pduname ORDER BY [pdutime] DESC ) ORDER BY [pdutime] DESC";
                                     }
-                                    SqlDataAdapter adapter6 = new SqlDataAdapter(text15, connection6);
+                                    SqlDataAdapter adapter6 = new SqlDataAdapter(selectQuery, connection6);
                                     adapter6.SelectCommand.Parameters.AddWithValue("@deviceid", this.deviceid);
                                     if (this.level == "2")
                                     {
@@ -525,14 +524,13 @@ namespace WindowsFormsApplication2
                             string provider = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
                             // This is the Access variant of the device query, with a positional
                             // "?" in place of @deviceid.
-                            text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY [pdudate]";
+                            selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= ? AND  [pdudate] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdudate] from pduinfo where ip= ? ORDER BY [pdudate] ) ORDER BY [pdudate]";
                             if (this.level == "2")
                             {
-                                text15 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
+                                selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " " + outlet + " from pduinfo2 where ip= ? AND [pdutime] NOT IN (Select TOP " + (int.Parse(this.comboBox2.SelectedItem.ToString()) * int.Parse(this.page.Text)).ToString() + " [pdutime] from pduinfo2 where ip= ? AND pduname= ? ORDER BY [pdutime] DESC ) AND pduname= ? ORDER BY [pdutime] DESC";
                             }
-                            string selectCommandText = text15;
                             OleDbConnection connection = new OleDbConnection(provider);
-                            OleDbCommand command = new OleDbCommand(selectCommandText, connection);
+                            OleDbCommand command = new OleDbCommand(selectQuery, connection);
                             // Its position is what binds it to each "?" in the text.
                             command.Parameters.AddWithValue("?", this.deviceid);
                             command.Parameters.AddWithValue("?", this.deviceid);
