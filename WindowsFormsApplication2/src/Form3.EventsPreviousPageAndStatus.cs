@@ -63,7 +63,7 @@ namespace WindowsFormsApplication2
 							{
 								if (int.Parse(page2.Text) > 1)
 								{
-									string text = "Select eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + comboBox3.SelectedItem.ToString();
+									string selectQuery = "Select eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + comboBox3.SelectedItem.ToString();
 									// page2 is decremented before the query is built, so the query
 									// targets the page being moved to.
 									page2.Text = (int.Parse(page2.Text) - 1).ToString();
@@ -76,15 +76,15 @@ namespace WindowsFormsApplication2
 										// Offset is page size times (the new page minus one). With
 										// 10 per page and page2 now 3 this gives "LIMIT 20,10",
 										// newest first as the first page.
-										text = "Select  eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
+										selectQuery = "Select  eventtime,ip,pdu,event from events ORDER BY eventtime DESC LIMIT " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + "," + comboBox3.SelectedItem.ToString();
 									}
 									try
 									{
-										string text2 = "server=" + oleDbDataReader[1].ToString() + ";uid=" + oleDbDataReader[3].ToString() + ";pwd=" + oleDbDataReader[4].ToString() + ";database=" + oleDbDataReader[2].ToString();
-										MySqlConnection mySqlConnection = new MySqlConnection(text2);
+										string connectionString = "server=" + oleDbDataReader[1].ToString() + ";uid=" + oleDbDataReader[3].ToString() + ";pwd=" + oleDbDataReader[4].ToString() + ";database=" + oleDbDataReader[2].ToString();
+										MySqlConnection mySqlConnection = new MySqlConnection(connectionString);
 										MySqlCommand mySqlCommand = mySqlConnection.CreateCommand();
 										mySqlConnection.Open();
-										MySqlDataAdapter mySqlDataAdapter = new MySqlDataAdapter(text, mySqlConnection);
+										MySqlDataAdapter mySqlDataAdapter = new MySqlDataAdapter(selectQuery, mySqlConnection);
 										DataTable dataTable2 = new DataTable("log");
 										mySqlDataAdapter.Fill(dataTable2);
 										mySqlConnection.Close();
@@ -124,22 +124,22 @@ namespace WindowsFormsApplication2
 							{
 								if (int.Parse(page2.Text) > 1)
 								{
-									string text4 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
+									string selectQuery = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
 									page2.Text = (int.Parse(page2.Text) - 1).ToString();
 									if (page2.Text != "1")
 									{
 										// SQL Server here pages with TOP and NOT IN, skipping the
 										// first rows taken newest first, as the first page. With 10
 										// per page and page2 now 3, the subquery takes TOP 20.
-										text4 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events  where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
+										selectQuery = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events  where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
 									}
 									try
 									{
-										string text5 = "server=" + oleDbDataReader[1].ToString() + ";uid=" + oleDbDataReader[3].ToString() + ";pwd=" + oleDbDataReader[4].ToString() + ";database=" + oleDbDataReader[2].ToString();
-										SqlConnection sqlConnection = new SqlConnection(text5);
+										string connectionString = "server=" + oleDbDataReader[1].ToString() + ";uid=" + oleDbDataReader[3].ToString() + ";pwd=" + oleDbDataReader[4].ToString() + ";database=" + oleDbDataReader[2].ToString();
+										SqlConnection sqlConnection = new SqlConnection(connectionString);
 										SqlCommand sqlCommand = sqlConnection.CreateCommand();
 										sqlConnection.Open();
-										SqlDataAdapter sqlDataAdapter = new SqlDataAdapter(text4, sqlConnection);
+										SqlDataAdapter sqlDataAdapter = new SqlDataAdapter(selectQuery, sqlConnection);
 										DataTable dataTable3 = new DataTable("log");
 										sqlDataAdapter.Fill(dataTable3);
 										sqlConnection.Close();
@@ -177,7 +177,7 @@ namespace WindowsFormsApplication2
 						if (int.Parse(page2.Text) > 1)
 						{
 							string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\pdu.mdb";
-							string text3 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
+							string selectQuery = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
 							page2.Text = (int.Parse(page2.Text) - 1).ToString();
 							if (page2.Text == "1")
 							{
@@ -186,10 +186,10 @@ namespace WindowsFormsApplication2
 							{
 								// Same TOP / NOT IN paging as the SQL Server branch, using Jet
 								// syntax.
-								text3 = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
+								selectQuery = "Select TOP " + comboBox3.SelectedItem.ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(comboBox3.SelectedItem.ToString()) * (int.Parse(page2.Text) - 1)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
 							}
 							OleDbConnection selectConnection = new OleDbConnection(connectionString);
-							OleDbCommand oleDbCommand2 = new OleDbCommand(text3, selectConnection);
+							OleDbCommand oleDbCommand2 = new OleDbCommand(selectQuery, selectConnection);
 							selectConnection.Open();
 							oleDbCommand2.CommandType = CommandType.Text;
 							OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter(oleDbCommand2);
