@@ -272,7 +272,6 @@ namespace WindowsFormsApplication2
 				}
 				while (oleDbDataReader.Read())
 				{
-					string[] array = new string[fieldCount];
 					string groupname = oleDbDataReader[0].ToString();
 					string devicename = oleDbDataReader[1].ToString();
 					// A row with an empty group name is skipped without advancing indexnum, so it
@@ -281,14 +280,12 @@ namespace WindowsFormsApplication2
 					{
 						if (devicename != "")
 						{
-							string[] array2 = devicename.Split(',');
+							string[] ipaddress = devicename.Split(',');
 							indexjj = 0;
-							string[] array3 = array2;
-							foreach (string text in array3)
+							foreach (string ip in ipaddress)
 							{
 								num3 = 0;
 								num4 = 0;
-								string ip = text;
 								try
 								{
 									// Dictionary.Add throws on a key already present. Swallowing
@@ -316,9 +313,9 @@ namespace WindowsFormsApplication2
 								try
 								{
 									treeView1.Nodes[0].ImageIndex = 0;
-									treeView1.Nodes[int.Parse(indexnum.ToString())].ImageIndex = 0;
+									treeView1.Nodes[indexnum].ImageIndex = 0;
 									treeView1.Nodes[0].SelectedImageIndex = 0;
-									treeView1.Nodes[int.Parse(indexnum.ToString())].SelectedImageIndex = 0;
+									treeView1.Nodes[indexnum].SelectedImageIndex = 0;
 									// The alert mail runs on its own thread. Its argument is one
 									// string: "ip,groupIndex,indexInGroup,overallIndex".
 									ParameterizedThreadStart start = sendemail;

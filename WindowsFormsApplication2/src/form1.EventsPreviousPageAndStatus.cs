@@ -296,7 +296,6 @@ namespace WindowsFormsApplication2
                 }
                 while (rd2.Read())
                 {
-                    string[] results = new string[col2];
                     string groupname = rd2[0].ToString();
                     string devicename = rd2[1].ToString();
                     if (groupname != "")
@@ -308,11 +307,10 @@ namespace WindowsFormsApplication2
                             // indexjj is the position within the group, and alljj is the position
                             // across all groups in this round.
                             indexjj = 0;
-                            foreach (string per in ipaddress)
+                            foreach (string ip in ipaddress)
                             {
                                 num3 = 0;
                                 num4 = 0;
-                                string ip = per;
                                 try
                                 {
                                     // Each state starts as "normal" the first time an IP is seen.
@@ -343,16 +341,16 @@ namespace WindowsFormsApplication2
                                     // The root and group icons are set back to image 0 before the
                                     // email thread may change them.
                                     treeView1.Nodes[0].ImageIndex = 0;
-                                    treeView1.Nodes[int.Parse(indexnum.ToString())].ImageIndex = 0;
+                                    treeView1.Nodes[indexnum].ImageIndex = 0;
                                     treeView1.Nodes[0].SelectedImageIndex = 0;
-                                    treeView1.Nodes[int.Parse(indexnum.ToString())].SelectedImageIndex = 0;
+                                    treeView1.Nodes[indexnum].SelectedImageIndex = 0;
                                     ParameterizedThreadStart par = new ParameterizedThreadStart(sendemail);
                                     starsendemail = new Thread(par);
                                     // The thread argument is one comma-joined string: ip, group
                                     // index, index in group, overall index.
                                     starsendemail.Start(ip + "," + indexnum.ToString() + "," + indexjj.ToString() + "," + alljj.ToString());
                                 }
-                                catch (Exception p)
+                                catch (Exception)
                                 {
 
                                 }
