@@ -34,13 +34,13 @@ namespace WindowsFormsApplication2
             {
                 // Ceiling division of rows by page size. With 95 rows and a size of 20, 95 % 20 =
                 // 15 > 0, so 95 / 20 + 1 = 5 pages. With 100 rows it is exactly 5.
-                if (int.Parse(dataGridView5.RowCount.ToString()) % int.Parse(this.comboBox3.SelectedItem.ToString()) > 0)
+                if (dataGridView5.RowCount % int.Parse(this.comboBox3.SelectedItem.ToString()) > 0)
                 {
-                    countoage2.Text = (int.Parse(dataGridView5.RowCount.ToString()) / int.Parse(this.comboBox3.SelectedItem.ToString()) + 1).ToString();
+                    countoage2.Text = (dataGridView5.RowCount / int.Parse(this.comboBox3.SelectedItem.ToString()) + 1).ToString();
                 }
                 else
                 {
-                    countoage2.Text = (int.Parse(dataGridView5.RowCount.ToString()) / int.Parse(this.comboBox3.SelectedItem.ToString())).ToString();
+                    countoage2.Text = (dataGridView5.RowCount / int.Parse(this.comboBox3.SelectedItem.ToString())).ToString();
                 }
             }
             else

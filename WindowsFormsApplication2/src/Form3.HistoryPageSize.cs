@@ -37,14 +37,12 @@ namespace WindowsFormsApplication2
                 // Every item other than "ALL" must be integer text, or int.Parse throws.
                 if (dataGridView4.RowCount % int.Parse(comboBox2.SelectedItem.ToString()) > 0)
                 {
-                    // The RowCount.ToString() and int.Parse round trip yields the same int as
-                    // RowCount itself.
-                    countoage.Text = (int.Parse(dataGridView4.RowCount.ToString()) / int.Parse(comboBox2.SelectedItem.ToString()) + 1).ToString();
+                    countoage.Text = (dataGridView4.RowCount / int.Parse(comboBox2.SelectedItem.ToString()) + 1).ToString();
                 }
 
                 else
                 {
-                    countoage.Text = (int.Parse(dataGridView4.RowCount.ToString()) / int.Parse(comboBox2.SelectedItem.ToString())).ToString();
+                    countoage.Text = (dataGridView4.RowCount / int.Parse(comboBox2.SelectedItem.ToString())).ToString();
                 }
             
             

@@ -74,7 +74,7 @@ namespace WindowsFormsApplication2
                                 {
                                     // Moving back is only allowed above page 1, so the page never
                                     // drops below 1 on this path.
-                                    if (int.Parse(page.Text) > int.Parse("1"))
+                                    if (int.Parse(page.Text) > 1)
                                     {
                                         try
                                         {
@@ -393,7 +393,7 @@ namespace WindowsFormsApplication2
                             {
                                 if (reader[0].ToString() == "mysql")
                                 {
-                                    if (int.Parse(page.Text) > int.Parse("1"))
+                                    if (int.Parse(page.Text) > 1)
                                     {
                                         try
                                         {

@@ -31,13 +31,13 @@ namespace WindowsFormsApplication2
                 // This is ceiling division of rows by page size. For example, 95 rows at 20 per
                 // page gives 95 % 20 = 15 > 0, so 95 / 20 + 1 = 5 pages. 100 rows at 20 per page
                 // divides evenly, giving 5 pages.
-                if (int.Parse(dataGridView5.RowCount.ToString()) % int.Parse(comboBox3.SelectedItem.ToString()) > 0)
+                if (dataGridView5.RowCount % int.Parse(comboBox3.SelectedItem.ToString()) > 0)
                 {
-                    countoage2.Text = (int.Parse(dataGridView5.RowCount.ToString()) / int.Parse(comboBox3.SelectedItem.ToString()) + 1).ToString();
+                    countoage2.Text = (dataGridView5.RowCount / int.Parse(comboBox3.SelectedItem.ToString()) + 1).ToString();
                 }
                 else
                 {
-                    countoage2.Text = (int.Parse(dataGridView5.RowCount.ToString()) / int.Parse(comboBox3.SelectedItem.ToString())).ToString();
+                    countoage2.Text = (dataGridView5.RowCount / int.Parse(comboBox3.SelectedItem.ToString())).ToString();
                 }
             }
             else

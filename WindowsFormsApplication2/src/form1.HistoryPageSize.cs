@@ -47,7 +47,7 @@ namespace WindowsFormsApplication2
                 // ran. A page size of "0" would throw DivideByZeroException, and any item other
                 // than "ALL" that is not an integer makes int.Parse throw FormatException. Both
                 // happen outside every try block, so they leave this handler uncaught.
-                this.countoage.Text = (int.Parse(this.dataGridView4.RowCount.ToString()) % int.Parse(this.comboBox2.SelectedItem.ToString()) > 0) ? ((int.Parse(this.dataGridView4.RowCount.ToString()) / int.Parse(this.comboBox2.SelectedItem.ToString()) + 1).ToString()) : ((int.Parse(this.dataGridView4.RowCount.ToString()) / int.Parse(this.comboBox2.SelectedItem.ToString())).ToString());
+                this.countoage.Text = (this.dataGridView4.RowCount % int.Parse(this.comboBox2.SelectedItem.ToString()) > 0) ? ((this.dataGridView4.RowCount / int.Parse(this.comboBox2.SelectedItem.ToString()) + 1).ToString()) : ((this.dataGridView4.RowCount / int.Parse(this.comboBox2.SelectedItem.ToString())).ToString());
             }
             else
             {
