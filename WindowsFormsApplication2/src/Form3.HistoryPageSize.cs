@@ -130,11 +130,11 @@ namespace WindowsFormsApplication2
                                                 str = "Select * from groupinfo where groupname= @groupname ORDER BY grouptime LIMIT " + comboBox2.SelectedItem.ToString();
                                             }
 
-                                            MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
-                                            dbdataset.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
+                                            MySql.Data.MySqlClient.MySqlDataAdapter adapter = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
+                                            adapter.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
 
                                             DataTable data = new DataTable("log");
-                                            dbdataset.Fill(data);
+                                            adapter.Fill(data);
                                             connect.Close();
                                             // Rebinding DataSource regenerates the columns, so the
                                             // header and width settings below must come after it.
@@ -209,11 +209,11 @@ namespace WindowsFormsApplication2
                                             }
                                             // The parameter is bound by its name, @groupname, so
                                             // an unused parameter does no harm here.
-                                            SqlDataAdapter dbdataset = new SqlDataAdapter(str, m);
-                                            dbdataset.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
+                                            SqlDataAdapter adapter = new SqlDataAdapter(str, m);
+                                            adapter.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
 
                                             DataTable data = new DataTable("log");
-                                            dbdataset.Fill(data);
+                                            adapter.Fill(data);
                                             m.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -275,10 +275,10 @@ namespace WindowsFormsApplication2
                                     }
                                     objConn.Open();
                                     cmd.CommandType = CommandType.Text;
-                                    OleDbDataAdapter data = new OleDbDataAdapter(cmd);
+                                    OleDbDataAdapter adapter = new OleDbDataAdapter(cmd);
 
                                     DataTable dt = new DataTable();
-                                    data.Fill(dt);
+                                    adapter.Fill(dt);
                                     objConn.Close();
 
                                     // The header and width setup below has to run after binding,
@@ -359,11 +359,11 @@ namespace WindowsFormsApplication2
                                             // temperature, humidity.
                                             string str = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip ORDER BY pdudate LIMIT " + comboBox2.SelectedItem.ToString();
 
-                                            MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
-                                            dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
+                                            MySql.Data.MySqlClient.MySqlDataAdapter adapter = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
+                                            adapter.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
 
                                             DataTable data = new DataTable("log");
-                                            dbdataset.Fill(data);
+                                            adapter.Fill(data);
                                             connect.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Date";
@@ -418,11 +418,11 @@ namespace WindowsFormsApplication2
                                             // the oldest n readings for the device come back.
                                             string str = "Select TOP " + comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip ORDER BY pdudate ";
 
-                                            SqlDataAdapter dbdataset = new SqlDataAdapter(str, m);
-                                            dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
+                                            SqlDataAdapter adapter = new SqlDataAdapter(str, m);
+                                            adapter.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
 
                                             DataTable data = new DataTable("log");
-                                            dbdataset.Fill(data);
+                                            adapter.Fill(data);
                                             m.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Date";
@@ -476,10 +476,10 @@ namespace WindowsFormsApplication2
                                     cmd.Parameters.AddWithValue("?", deviceid);
                                     objConn.Open();
                                     cmd.CommandType = CommandType.Text;
-                                    OleDbDataAdapter data = new OleDbDataAdapter(cmd);
+                                    OleDbDataAdapter adapter = new OleDbDataAdapter(cmd);
 
                                     DataTable dt = new DataTable();
-                                    data.Fill(dt);
+                                    adapter.Fill(dt);
                                     objConn.Close();
 
                                     dataGridView4.DataSource = dt;
@@ -576,11 +576,11 @@ namespace WindowsFormsApplication2
                                                 str = "Select * from groupinfo where groupname= @groupname ORDER BY grouptime DESC";
                                             }
 
-                                            MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
-                                            dbdataset.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
+                                            MySql.Data.MySqlClient.MySqlDataAdapter adapter = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
+                                            adapter.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
 
                                             DataTable data = new DataTable("log");
-                                            dbdataset.Fill(data);
+                                            adapter.Fill(data);
                                             connect.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -631,11 +631,11 @@ namespace WindowsFormsApplication2
                                             {
                                                 str = "Select * from groupinfo where groupname= @groupname ORDER BY grouptime DESC";
                                             }
-                                            SqlDataAdapter dbdataset = new SqlDataAdapter(str, m);
-                                            dbdataset.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
+                                            SqlDataAdapter adapter = new SqlDataAdapter(str, m);
+                                            adapter.SelectCommand.Parameters.AddWithValue("@groupname", groupname);
 
                                             DataTable data = new DataTable("log");
-                                            dbdataset.Fill(data);
+                                            adapter.Fill(data);
                                             m.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Group Name";
@@ -692,10 +692,10 @@ namespace WindowsFormsApplication2
                                     }
                                     objConn.Open();
                                     cmd.CommandType = CommandType.Text;
-                                    OleDbDataAdapter data = new OleDbDataAdapter(cmd);
+                                    OleDbDataAdapter adapter = new OleDbDataAdapter(cmd);
 
                                     DataTable dt = new DataTable();
-                                    data.Fill(dt);
+                                    adapter.Fill(dt);
                                     objConn.Close();
 
                                     dataGridView4.DataSource = dt;
@@ -766,11 +766,11 @@ namespace WindowsFormsApplication2
                                             // No row cap, newest pdudate first.
                                             string str = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip ORDER BY pdudate DESC";
 
-                                            MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
-                                            dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
+                                            MySql.Data.MySqlClient.MySqlDataAdapter adapter = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
+                                            adapter.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
 
                                             DataTable data = new DataTable("log");
-                                            dbdataset.Fill(data);
+                                            adapter.Fill(data);
                                             connect.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Date";
@@ -821,11 +821,11 @@ namespace WindowsFormsApplication2
                                             m.Open();
                                             string str = "Select pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip ORDER BY pdudate DESC";
 
-                                            SqlDataAdapter dbdataset = new SqlDataAdapter(str, m);
-                                            dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
+                                            SqlDataAdapter adapter = new SqlDataAdapter(str, m);
+                                            adapter.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
 
                                             DataTable data = new DataTable("log");
-                                            dbdataset.Fill(data);
+                                            adapter.Fill(data);
                                             m.Close();
                                             dataGridView4.DataSource = data;
                                             dataGridView4.Columns[0].HeaderText = "Date";
@@ -877,10 +877,10 @@ namespace WindowsFormsApplication2
                                     cmd.Parameters.AddWithValue("?", deviceid);
                                     objConn.Open();
                                     cmd.CommandType = CommandType.Text;
-                                    OleDbDataAdapter data = new OleDbDataAdapter(cmd);
+                                    OleDbDataAdapter adapter = new OleDbDataAdapter(cmd);
 
                                     DataTable dt = new DataTable();
-                                    data.Fill(dt);
+                                    adapter.Fill(dt);
                                     objConn.Close();
 
                                     dataGridView4.DataSource = dt;
@@ -973,12 +973,12 @@ namespace WindowsFormsApplication2
                                                 string str = "Select pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC" + limit;
 
 
-                                                MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
-                                                dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
-                                                dbdataset.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                                MySql.Data.MySqlClient.MySqlDataAdapter adapter = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
+                                                adapter.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
+                                                adapter.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
 
                                                 DataTable data = new DataTable("log");
-                                                dbdataset.Fill(data);
+                                                adapter.Fill(data);
                                                 connect.Close();
                                                 dataGridView4.DataSource = data;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
@@ -1005,12 +1005,12 @@ namespace WindowsFormsApplication2
                                                 // The column name curent must match pduinfo2 exactly
                                                 // as spelled here.
                                                 string str = "Select pduname,pdutime,curent from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC" + limit;
-                                                MySql.Data.MySqlClient.MySqlDataAdapter dbdataset = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
-                                                dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
-                                                dbdataset.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                                MySql.Data.MySqlClient.MySqlDataAdapter adapter = new MySql.Data.MySqlClient.MySqlDataAdapter(str, connect);
+                                                adapter.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
+                                                adapter.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
 
                                                 DataTable data = new DataTable("log");
-                                                dbdataset.Fill(data);
+                                                adapter.Fill(data);
                                                 connect.Close();
                                                 dataGridView4.DataSource = data;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
@@ -1064,12 +1064,12 @@ namespace WindowsFormsApplication2
 
 
                                                 string str = "Select " + top + "pduname,pdutime,pdukw,pdukwh,pduv,pdua,pdupf from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC";
-                                                SqlDataAdapter dbdataset = new SqlDataAdapter(str, m);
-                                                dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
-                                                dbdataset.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                                SqlDataAdapter adapter = new SqlDataAdapter(str, m);
+                                                adapter.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
+                                                adapter.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
 
                                                 DataTable data = new DataTable("log");
-                                                dbdataset.Fill(data);
+                                                adapter.Fill(data);
                                                 m.Close();
                                                 dataGridView4.DataSource = data;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
@@ -1091,12 +1091,12 @@ namespace WindowsFormsApplication2
                                             else
                                             {
                                                 string str = "Select " + top + "pduname,pdutime,curent from pduinfo2 where ip= @ip" + " AND pduname= @pduname" + " ORDER BY pdutime DESC";
-                                                SqlDataAdapter dbdataset = new SqlDataAdapter(str, m);
-                                                dbdataset.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
-                                                dbdataset.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
+                                                SqlDataAdapter adapter = new SqlDataAdapter(str, m);
+                                                adapter.SelectCommand.Parameters.AddWithValue("@ip", deviceid);
+                                                adapter.SelectCommand.Parameters.AddWithValue("@pduname", lv3name);
 
                                                 DataTable data = new DataTable("log");
-                                                dbdataset.Fill(data);
+                                                adapter.Fill(data);
                                                 m.Close();
                                                 dataGridView4.DataSource = data;
                                                 dataGridView4.Columns[0].HeaderText = "Name";
@@ -1149,10 +1149,10 @@ namespace WindowsFormsApplication2
                                         cmd.Parameters.AddWithValue("?", lv3name);
                                         objConn.Open();
                                         cmd.CommandType = CommandType.Text;
-                                        OleDbDataAdapter data = new OleDbDataAdapter(cmd);
+                                        OleDbDataAdapter adapter = new OleDbDataAdapter(cmd);
 
                                         DataTable dt = new DataTable();
-                                        data.Fill(dt);
+                                        adapter.Fill(dt);
                                         objConn.Close();
 
                                         dataGridView4.DataSource = dt;
@@ -1186,10 +1186,10 @@ namespace WindowsFormsApplication2
                                         cmd.Parameters.AddWithValue("?", lv3name);
                                         objConn.Open();
                                         cmd.CommandType = CommandType.Text;
-                                        OleDbDataAdapter data = new OleDbDataAdapter(cmd);
+                                        OleDbDataAdapter adapter = new OleDbDataAdapter(cmd);
 
                                         DataTable dt = new DataTable();
-                                        data.Fill(dt);
+                                        adapter.Fill(dt);
                                         objConn.Close();
 
                                         dataGridView4.DataSource = dt;
