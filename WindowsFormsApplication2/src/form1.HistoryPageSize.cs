@@ -188,18 +188,18 @@ namespace WindowsFormsApplication2
                                             SqlConnection connection4 = new SqlConnection(connectionString);
                                             SqlCommand command4 = connection4.CreateCommand();
                                             connection4.Open();
-                                            string str4 = "";
+                                            string selectQuery = "";
                                             if (this.groupname == "All Device")
                                             {
                                                 // TOP takes the page size directly from the combo
                                                 // box text, just as LIMIT does in the MySQL branch.
-                                                str4 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
+                                                selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo ORDER BY grouptime ";
                                             }
                                             else
                                             {
-                                                str4 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname ORDER BY grouptime ";
+                                                selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " * from groupinfo where groupname= @groupname ORDER BY grouptime ";
                                             }
-                                            SqlDataAdapter adapter4 = new SqlDataAdapter(str4, connection4);
+                                            SqlDataAdapter adapter4 = new SqlDataAdapter(selectQuery, connection4);
                                             adapter4.SelectCommand.Parameters.AddWithValue("@groupname", this.groupname);
                                             DataTable table4 = new DataTable("log");
                                             adapter4.Fill(table4);
@@ -382,8 +382,8 @@ namespace WindowsFormsApplication2
                                             // SQL Server and Jet order the page by pdudate
                                             // ascending, so a limited page holds the oldest
                                             // readings. The "ALL" path sorts descending instead.
-                                            string str8 = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip ORDER BY pdudate ";
-                                            SqlDataAdapter adapter8 = new SqlDataAdapter(str8, connection8);
+                                            string selectQuery = "Select TOP " + this.comboBox2.SelectedItem.ToString() + " pdudate,pducurrent, pduv,pdufreq,pdupf,pdutemp,pduhumidity from pduinfo where ip= @ip ORDER BY pdudate ";
+                                            SqlDataAdapter adapter8 = new SqlDataAdapter(selectQuery, connection8);
                                             adapter8.SelectCommand.Parameters.AddWithValue("@ip", this.deviceid);
                                             DataTable table8 = new DataTable("log");
                                             adapter8.Fill(table8);
