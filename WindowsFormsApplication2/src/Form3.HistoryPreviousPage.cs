@@ -55,8 +55,8 @@ namespace WindowsFormsApplication2
                         for (int i = 0; i < FieldCount; i++)
                         {
 
-                            string g = reader.GetName(i);
-                            dbSchemaTable.Columns.Add(g);
+                            string name = reader.GetName(i);
+                            dbSchemaTable.Columns.Add(name);
 
                         }
                         while (reader.Read())
@@ -306,10 +306,10 @@ namespace WindowsFormsApplication2
                                     cnn.Open();
                                     cmd2.CommandType = System.Data.CommandType.Text;
                                     OleDbDataAdapter oda = new OleDbDataAdapter(cmd2);
-                                    DataTable dtblTablses = new DataTable();
-                                    oda.Fill(dtblTablses);
+                                    DataTable table = new DataTable();
+                                    oda.Fill(table);
                                     cnn.Close();
-                                    dataGridView4.DataSource = dtblTablses;
+                                    dataGridView4.DataSource = table;
                                     dataGridView4.Columns[0].HeaderText = "Group Name";
                                     dataGridView4.Columns[1].HeaderText = "Time";
                                     dataGridView4.Columns[2].HeaderText = "Current";
@@ -381,8 +381,8 @@ namespace WindowsFormsApplication2
                         for (int i = 0; i < FieldCount; i++)
                         {
 
-                            string g = reader.GetName(i);
-                            dbSchemaTable.Columns.Add(g);
+                            string name = reader.GetName(i);
+                            dbSchemaTable.Columns.Add(name);
 
                         }
                         while (reader.Read())
@@ -615,14 +615,14 @@ namespace WindowsFormsApplication2
                                     cnn.Open();
                                     cmd2.CommandType = System.Data.CommandType.Text;
                                     OleDbDataAdapter oda = new OleDbDataAdapter(cmd2);
-                                    DataTable dtblTablses = new DataTable();
-                                    oda.Fill(dtblTablses);
+                                    DataTable table = new DataTable();
+                                    oda.Fill(table);
                                     cnn.Close();
-                                    dataGridView4.DataSource = dtblTablses;
+                                    dataGridView4.DataSource = table;
                                     // An outlet's page has the headers and widths of its first page.
                                     if (level == "2")
                                     {
-                                        outletheaders(dtblTablses, 120, 170);
+                                        outletheaders(table, 120, 170);
                                         break;
                                     }
                                     dataGridView4.Columns[0].HeaderText = "Date";
