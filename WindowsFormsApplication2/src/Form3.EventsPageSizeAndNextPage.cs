@@ -180,10 +180,10 @@ namespace WindowsFormsApplication2
 
                             // This is the fixed path to the local Access file, the same one that
                             // holds databaseinfo.
-                            string cb = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
+                            string connectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
                             // The Jet provider accepts TOP n in the same way as SQL Server.
                             String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
-                            OleDbConnection oleDbConnection = new OleDbConnection(cb);
+                            OleDbConnection oleDbConnection = new OleDbConnection(connectionString);
                             OleDbCommand oleDbCommand = new OleDbCommand(sql, oleDbConnection);
                             oleDbConnection.Open();
                             oleDbCommand.CommandType = CommandType.Text;
@@ -322,11 +322,11 @@ namespace WindowsFormsApplication2
                         }
                         else
                         {
-                            string cb = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
+                            string connectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
                             // This is the same newest-first full listing, read from the local
                             // Access file.
                             String sql = "Select eventtime,ip,pdu,event from events ORDER BY eventtime DESC";
-                            OleDbConnection oleDbConnection = new OleDbConnection(cb);
+                            OleDbConnection oleDbConnection = new OleDbConnection(connectionString);
                             OleDbCommand oleDbCommand = new OleDbCommand(sql, oleDbConnection);
                             oleDbConnection.Open();
                             oleDbCommand.CommandType = CommandType.Text;
@@ -500,11 +500,11 @@ namespace WindowsFormsApplication2
                         // paging as SQL Server.
                         if (int.Parse(this.page2.Text) < int.Parse(this.countoage2.Text))
                         {
-                            string cb = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
+                            string connectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\pdu.mdb";
                             // The Jet query has the same structure and order as the SQL Server
                             // one.
                             String sql = "Select TOP " + int.Parse(this.comboBox3.SelectedItem.ToString()).ToString() + " eventtime,ip,pdu,event from events where [eventtime]NOT IN (Select TOP " + (int.Parse(this.comboBox3.SelectedItem.ToString()) * int.Parse(this.page2.Text)).ToString() + " [eventtime] from events  ORDER BY [eventtime] DESC) ORDER BY [eventtime] DESC";
-                            OleDbConnection oleDbConnection = new OleDbConnection(cb);
+                            OleDbConnection oleDbConnection = new OleDbConnection(connectionString);
                             OleDbCommand oleDbCommand = new OleDbCommand(sql, oleDbConnection);
                             oleDbConnection.Open();
                             oleDbCommand.CommandType = CommandType.Text;
