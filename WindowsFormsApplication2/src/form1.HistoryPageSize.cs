@@ -63,7 +63,7 @@ namespace WindowsFormsApplication2
                 {
                     if (this.groupname != "")
                     {
-                        string[] textArray13;
+                        string[] connectionParts;
                         // The label text "Hotname:" is kept as shown, padded with spaces, and
                         // followed by the group name.
                         this.label32.Text = "Hotname:         " + this.groupname;
@@ -111,8 +111,8 @@ namespace WindowsFormsApplication2
                                             // and database into fixed positions. A value
                                             // containing ";" would change how the string is split
                                             // into fields.
-                                            textArray13 = new string[] { "server=", reader[1].ToString(), ";uid=", reader[3].ToString(), ";pwd=", reader[4].ToString(), ";database=", reader[2].ToString() };
-                                            string connectionString = string.Concat(textArray13);
+                                            connectionParts = new string[] { "server=", reader[1].ToString(), ";uid=", reader[3].ToString(), ";pwd=", reader[4].ToString(), ";database=", reader[2].ToString() };
+                                            string connectionString = string.Concat(connectionParts);
                                             MySqlConnection conn = new MySqlConnection(connectionString);
                                             MySqlCommand command = conn.CreateCommand();
                                             conn.Open();
@@ -183,8 +183,8 @@ namespace WindowsFormsApplication2
                                         {
                                             // SQL Server uses the same connection-string layout as
                                             // MySQL, with the same databaseinfo columns.
-                                            textArray13 = new string[] { "server=", reader[1].ToString(), ";uid=", reader[3].ToString(), ";pwd=", reader[4].ToString(), ";database=", reader[2].ToString() };
-                                            string connectionString = string.Concat(textArray13);
+                                            connectionParts = new string[] { "server=", reader[1].ToString(), ";uid=", reader[3].ToString(), ";pwd=", reader[4].ToString(), ";database=", reader[2].ToString() };
+                                            string connectionString = string.Concat(connectionParts);
                                             SqlConnection connection4 = new SqlConnection(connectionString);
                                             SqlCommand command4 = connection4.CreateCommand();
                                             connection4.Open();
@@ -292,7 +292,7 @@ namespace WindowsFormsApplication2
                     // and page have already been updated above.
                     if (this.deviceid != "")
                     {
-                        string[] textArray24;
+                        string[] connectionParts;
                         // For device levels the label shows deviceid instead of the group name.
                         this.label32.Text = "Hotname:         " + this.deviceid;
                         OleDbConnection connection3 = new OleDbConnection();
@@ -320,8 +320,8 @@ namespace WindowsFormsApplication2
                                     {
                                         try
                                         {
-                                            textArray24 = new string[] { "server=", reader2[1].ToString(), ";uid=", reader2[3].ToString(), ";pwd=", reader2[4].ToString(), ";database=", reader2[2].ToString() };
-                                            string connectionString = string.Concat(textArray24);
+                                            connectionParts = new string[] { "server=", reader2[1].ToString(), ";uid=", reader2[3].ToString(), ";pwd=", reader2[4].ToString(), ";database=", reader2[2].ToString() };
+                                            string connectionString = string.Concat(connectionParts);
                                             MySqlConnection conn2 = new MySqlConnection(connectionString);
                                             MySqlCommand command3 = conn2.CreateCommand();
                                             conn2.Open();
@@ -374,8 +374,8 @@ namespace WindowsFormsApplication2
                                     {
                                         try
                                         {
-                                            textArray24 = new string[] { "server=", reader2[1].ToString(), ";uid=", reader2[3].ToString(), ";pwd=", reader2[4].ToString(), ";database=", reader2[2].ToString() };
-                                            string connectionString = string.Concat(textArray24);
+                                            connectionParts = new string[] { "server=", reader2[1].ToString(), ";uid=", reader2[3].ToString(), ";pwd=", reader2[4].ToString(), ";database=", reader2[2].ToString() };
+                                            string connectionString = string.Concat(connectionParts);
                                             SqlConnection connection8 = new SqlConnection(connectionString);
                                             SqlCommand command5 = connection8.CreateCommand();
                                             connection8.Open();
@@ -472,7 +472,7 @@ namespace WindowsFormsApplication2
                 {
                     if (this.groupname != "")
                     {
-                        string[] textArray37;
+                        string[] connectionParts;
                         this.label32.Text = "Hotname:         " + this.groupname;
                         OleDbConnection connection5 = new OleDbConnection();
                         connection5.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\" + @"pdu.mdb";
@@ -499,8 +499,8 @@ namespace WindowsFormsApplication2
                                     {
                                         try
                                         {
-                                            textArray37 = new string[] { "server=", reader4[1].ToString(), ";uid=", reader4[3].ToString(), ";pwd=", reader4[4].ToString(), ";database=", reader4[2].ToString() };
-                                            string connectionString = string.Concat(textArray37);
+                                            connectionParts = new string[] { "server=", reader4[1].ToString(), ";uid=", reader4[3].ToString(), ";pwd=", reader4[4].ToString(), ";database=", reader4[2].ToString() };
+                                            string connectionString = string.Concat(connectionParts);
                                             MySqlConnection conn = new MySqlConnection(connectionString);
                                             MySqlCommand command = conn.CreateCommand();
                                             conn.Open();
@@ -551,8 +551,8 @@ namespace WindowsFormsApplication2
                                     {
                                         try
                                         {
-                                            textArray37 = new string[] { "server=", reader4[1].ToString(), ";uid=", reader4[3].ToString(), ";pwd=", reader4[4].ToString(), ";database=", reader4[2].ToString() };
-                                            string connectionString = string.Concat(textArray37);
+                                            connectionParts = new string[] { "server=", reader4[1].ToString(), ";uid=", reader4[3].ToString(), ";pwd=", reader4[4].ToString(), ";database=", reader4[2].ToString() };
+                                            string connectionString = string.Concat(connectionParts);
                                             SqlConnection connection7 = new SqlConnection(connectionString);
                                             SqlCommand command7 = connection7.CreateCommand();
                                             connection7.Open();
@@ -649,7 +649,7 @@ namespace WindowsFormsApplication2
                 {
                     if (this.deviceid != "")
                     {
-                        string[] textArray49;
+                        string[] connectionParts;
                         this.label32.Text = "Hotname:         " + this.deviceid;
                         OleDbConnection connection6 = new OleDbConnection();
                         connection6.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + @"C:\" + @"pdu.mdb";
@@ -676,8 +676,8 @@ namespace WindowsFormsApplication2
                                     {
                                         try
                                         {
-                                            textArray49 = new string[] { "server=", reader5[1].ToString(), ";uid=", reader5[3].ToString(), ";pwd=", reader5[4].ToString(), ";database=", reader5[2].ToString() };
-                                            string connectionString = string.Concat(textArray49);
+                                            connectionParts = new string[] { "server=", reader5[1].ToString(), ";uid=", reader5[3].ToString(), ";pwd=", reader5[4].ToString(), ";database=", reader5[2].ToString() };
+                                            string connectionString = string.Concat(connectionParts);
                                             MySqlConnection conn2 = new MySqlConnection(connectionString);
                                             MySqlCommand command3 = conn2.CreateCommand();
                                             conn2.Open();
@@ -725,8 +725,8 @@ namespace WindowsFormsApplication2
                                     {
                                         try
                                         {
-                                            textArray49 = new string[] { "server=", reader5[1].ToString(), ";uid=", reader5[3].ToString(), ";pwd=", reader5[4].ToString(), ";database=", reader5[2].ToString() };
-                                            string connectionString = string.Concat(textArray49);
+                                            connectionParts = new string[] { "server=", reader5[1].ToString(), ";uid=", reader5[3].ToString(), ";pwd=", reader5[4].ToString(), ";database=", reader5[2].ToString() };
+                                            string connectionString = string.Concat(connectionParts);
                                             SqlConnection connection9 = new SqlConnection(connectionString);
                                             SqlCommand command9 = connection9.CreateCommand();
                                             connection9.Open();
@@ -824,7 +824,7 @@ namespace WindowsFormsApplication2
                 // empty.
                 if (this.deviceid != "")
                 {
-                    string[] textArray61;
+                    string[] connectionParts;
                     // A page size other than "ALL" takes that many of the outlet's rows, newest first.
                     string top = (this.comboBox2.SelectedItem.ToString() != "ALL") ? ("TOP " + this.comboBox2.SelectedItem.ToString() + " ") : "";
                     string limit = (this.comboBox2.SelectedItem.ToString() != "ALL") ? (" LIMIT " + this.comboBox2.SelectedItem.ToString()) : "";
@@ -854,8 +854,8 @@ namespace WindowsFormsApplication2
                                 {
                                     try
                                     {
-                                        textArray61 = new string[] { "server=", reader3[1].ToString(), ";uid=", reader3[3].ToString(), ";pwd=", reader3[4].ToString(), ";database=", reader3[2].ToString() };
-                                        string connectionString = string.Concat(textArray61);
+                                        connectionParts = new string[] { "server=", reader3[1].ToString(), ";uid=", reader3[3].ToString(), ";pwd=", reader3[4].ToString(), ";database=", reader3[2].ToString() };
+                                        string connectionString = string.Concat(connectionParts);
                                         MySqlConnection conn2 = new MySqlConnection(connectionString);
                                         MySqlCommand command3 = conn2.CreateCommand();
                                         conn2.Open();
@@ -937,8 +937,8 @@ namespace WindowsFormsApplication2
                                 {
                                     try
                                     {
-                                        textArray61 = new string[] { "server=", reader3[1].ToString(), ";uid=", reader3[3].ToString(), ";pwd=", reader3[4].ToString(), ";database=", reader3[2].ToString() };
-                                        string connectionString = string.Concat(textArray61);
+                                        connectionParts = new string[] { "server=", reader3[1].ToString(), ";uid=", reader3[3].ToString(), ";pwd=", reader3[4].ToString(), ";database=", reader3[2].ToString() };
+                                        string connectionString = string.Concat(connectionParts);
                                         SqlConnection connection10 = new SqlConnection(connectionString);
                                         SqlCommand command11 = connection10.CreateCommand();
                                         connection10.Open();
