@@ -197,7 +197,7 @@ namespace WindowsFormsApplication2
                         // Port current comes in tenths of an amp, so 123 shows as 12.3.
                         c = ((float.Parse(port[i - 5].ToString())) / 10).ToString();
                         // ampere sums every port that reported a value. It becomes the device
-                        // total only in the fallback paths below that use phaseL/phaseH.
+                        // total only in the fallback paths below that use warninglimit/overloadlimit.
                         ampere += ((float.Parse(port[i - 5].ToString())) / 10);
                     }
                     else
@@ -379,8 +379,8 @@ namespace WindowsFormsApplication2
             var tmpH2 = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", deviceid);
             var humidityL2 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", deviceid);
             var humidityH2 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", deviceid);
-            var phaseL = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", deviceid);
-            var phaseH = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", deviceid);
+            var warninglimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", deviceid);
+            var overloadlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", deviceid);
             var sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", deviceid);
             var sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", deviceid);
             label11.Text += string.Format("Temp.1   {0}/{1} \r\n", tmpL, tmpH);
@@ -547,7 +547,7 @@ namespace WindowsFormsApplication2
                             }
                         }
                     }
-                    else if (phaseL != "N/A")
+                    else if (warninglimit != "N/A")
                     {
                         phase2.Visible = false;
                         phase3.Visible = false;
@@ -557,16 +557,16 @@ namespace WindowsFormsApplication2
                         TotalCurrent3image.Visible = false;
                         pictureBox11.Visible = false;
                         pictureBox12.Visible = false;
-                        phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(phaseL) / 10).ToString(), (int.Parse(phaseH) / 10).ToString());
+                        phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                         totalCurrent1.Text = ampere.ToString() + " A";
                         // ampere is converted back to tenths for the limits, rounded, as float
                         // sums of tenths are not exact.
-                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(ampere * 10) / int.Parse(phaseH));
-                        if ((ampere * 10) > int.Parse(phaseL))
+                        TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(ampere * 10) / int.Parse(overloadlimit));
+                        if ((ampere * 10) > int.Parse(warninglimit))
                         {
                             pictureBox10.BackColor = Color.Yellow;
                             num3 += 1;
-                            if ((ampere * 10) > int.Parse(phaseH))
+                            if ((ampere * 10) > int.Parse(overloadlimit))
                             {
                                 pictureBox10.BackColor = Color.Red;
                                 num4 += 1;
@@ -575,7 +575,7 @@ namespace WindowsFormsApplication2
                     }
                 }
             }
-            else if (phaseL != "N/A")
+            else if (warninglimit != "N/A")
             {
                 phase2.Visible = false;
                 phase3.Visible = false;
@@ -585,14 +585,14 @@ namespace WindowsFormsApplication2
                 TotalCurrent3image.Visible = false;
                 pictureBox11.Visible = false;
                 pictureBox12.Visible = false;
-                phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(phaseL) / 10).ToString(), (int.Parse(phaseH) / 10).ToString());
+                phase1.Text = string.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                 totalCurrent1.Text = ampere.ToString() + " A";
-                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(ampere * 10) / int.Parse(phaseH));
-                if ((ampere * 10) > int.Parse(phaseL))
+                TotalCurrent1image.Height = 85 - (85 * (int)Math.Round(ampere * 10) / int.Parse(overloadlimit));
+                if ((ampere * 10) > int.Parse(warninglimit))
                 {
                     pictureBox10.BackColor = Color.Yellow;
                     num3 += 1;
-                    if ((ampere * 10) > int.Parse(phaseH))
+                    if ((ampere * 10) > int.Parse(overloadlimit))
                     {
                         num4 += 1;
                         pictureBox10.BackColor = Color.Red;

@@ -649,10 +649,10 @@ namespace WindowsFormsApplication2
                     string tempuprange1 = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", e.Node.ToolTipText);
                     string humiditylowrang1 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", e.Node.ToolTipText);
                     string humidityuprange1 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", e.Node.ToolTipText);
-                    string kwcurrent = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.ToolTipText);
-                    string kwcurrent1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.ToolTipText);
-                    string tempstmp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.ToolTipText);
-                    string humistmp = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.ToolTipText);
+                    string warninglimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", e.Node.ToolTipText);
+                    string overloadlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", e.Node.ToolTipText);
+                    string sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", e.Node.ToolTipText);
+                    string sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", e.Node.ToolTipText);
                     label11.Text += String.Format("Temp.1   {0}/{1} \r\n", templowrang, tempuprange);
                     label12.Text += String.Format("Humidity.1   {0}/{1} \r\n", humiditylowrang, humidityuprange);
                     label15.Text += String.Format("Temp.2   {0}/{1} \r\n", templowrang1, tempuprange1);
@@ -703,7 +703,7 @@ namespace WindowsFormsApplication2
                         label14.Text = "N/A";
                     }
                     // The second sensor is read from tt1 only on outlet-layout devices. Metering
-                    // devices use the separate tempstmp/humistmp readings in the next branch.
+                    // devices use the separate sensor2temp/sensor2humidity readings in the next branch.
                     if (tt1[7].ToString() != "0" & tt1[7].ToString() != "N/A" & devicetype1 == "N/A")
                     {
                         temp2pic.BackColor = Color.Green;
@@ -736,30 +736,30 @@ namespace WindowsFormsApplication2
                     {
                         temp2pic.BackColor = Color.Green;
                         humiditi2pic.BackColor = Color.Green;
-                        // Metering devices take the second sensor from the separate tempstmp and
-                        // humistmp readings, which must be integers for the height and Fahrenheit
+                        // Metering devices take the second sensor from the separate sensor2temp and
+                        // sensor2humidity readings, which must be integers for the height and Fahrenheit
                         // math.
-                        temp2.Height = 85 - 85 * int.Parse(tempstmp) / int.Parse(tempuprange1);
-                        if (float.Parse(tempstmp) < int.Parse(templowrang1) | float.Parse(tempstmp) > int.Parse(tempuprange1))
+                        temp2.Height = 85 - 85 * int.Parse(sensor2temp) / int.Parse(tempuprange1);
+                        if (float.Parse(sensor2temp) < int.Parse(templowrang1) | float.Parse(sensor2temp) > int.Parse(tempuprange1))
                         {
                             temp2pic.BackColor = Color.Yellow;
                             num3++;
                         }
-                        Humidity2.Height = 85 - 85 * int.Parse(humistmp) / int.Parse(humidityuprange1);
-                        if (float.Parse(humistmp) < int.Parse(humiditylowrang1) | float.Parse(humistmp) > int.Parse(humidityuprange1))
+                        Humidity2.Height = 85 - 85 * int.Parse(sensor2humidity) / int.Parse(humidityuprange1);
+                        if (float.Parse(sensor2humidity) < int.Parse(humiditylowrang1) | float.Parse(sensor2humidity) > int.Parse(humidityuprange1))
                         {
                             humiditi2pic.BackColor = Color.Yellow;
                             num3++;
                         }
                         if (q == "f")
                         {
-                            label6.Text += String.Format("{0}°F \r\n", (int.Parse(tempstmp) * 9 / 5 + 32).ToString());
+                            label6.Text += String.Format("{0}°F \r\n", (int.Parse(sensor2temp) * 9 / 5 + 32).ToString());
                         }
                         else
                         {
-                            label6.Text += String.Format("{0}°C \r\n", tempstmp);
+                            label6.Text += String.Format("{0}°C \r\n", sensor2temp);
                         }
-                        label7.Text = String.Format("{0}%\r\n", humistmp);
+                        label7.Text = String.Format("{0}%\r\n", sensor2humidity);
                     }
                     else
                     {
@@ -831,7 +831,7 @@ namespace WindowsFormsApplication2
                                     }
                                 }
                             }
-                            else if (kwcurrent != "N/A")
+                            else if (warninglimit != "N/A")
                             {
                                 phase2.Visible = false;
                                 phase3.Visible = false;
@@ -842,19 +842,19 @@ namespace WindowsFormsApplication2
                                 pictureBox11.Visible = false;
                                 pictureBox12.Visible = false;
 
-                                phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
+                                phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                                 // When the outlet sum is used, the label shows the summed amps
                                 // instead of the device reading.
                                 totalCurrent1.Text = allstotalCurrent.ToString() + " A";
                                 // The sum is scaled back to tenths and rounded to an int.
-                                TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
+                                TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(overloadlimit);
                                 // The warning and critical thresholds are read in tenths. For
                                 // example, a sum of 12.5 A (125) passes a warning of 120.
-                                if (allstotalCurrent * 10 > int.Parse(kwcurrent))
+                                if (allstotalCurrent * 10 > int.Parse(warninglimit))
                                 {
                                     pictureBox10.BackColor = Color.Yellow;
                                     num3++;
-                                    if (allstotalCurrent * 10 > int.Parse(kwcurrent1))
+                                    if (allstotalCurrent * 10 > int.Parse(overloadlimit))
                                     {
                                         pictureBox10.BackColor = Color.Red;
                                         num4++;
@@ -865,7 +865,7 @@ namespace WindowsFormsApplication2
                         }
 
                     }
-                    else if (kwcurrent != "N/A")
+                    else if (warninglimit != "N/A")
                     {
                         phase2.Visible = false;
                         phase3.Visible = false;
@@ -875,14 +875,14 @@ namespace WindowsFormsApplication2
                         TotalCurrent3image.Visible = false;
                         pictureBox11.Visible = false;
                         pictureBox12.Visible = false;
-                        phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
+                        phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                         totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                        TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
-                        if (allstotalCurrent * 10 > int.Parse(kwcurrent))
+                        TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(overloadlimit);
+                        if (allstotalCurrent * 10 > int.Parse(warninglimit))
                         {
                             pictureBox10.BackColor = Color.Yellow;
                             num3++;
-                            if (allstotalCurrent * 10 > int.Parse(kwcurrent1))
+                            if (allstotalCurrent * 10 > int.Parse(overloadlimit))
                             {
                                 num4++;
                                 pictureBox10.BackColor = Color.Red;
@@ -1286,8 +1286,8 @@ namespace WindowsFormsApplication2
                         tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.7.0", parentip));
                         tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.8.0", parentip));
                         tt1.Add(pduadd(".1.3.6.1.4.1.17420.1.2.3.0", parentip));
-                        string tempstmp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", parentip);
-                        string humistmp = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", parentip);
+                        string sensor2temp = pduadd(".1.3.6.1.4.1.17420.1.2.7.1", parentip);
+                        string sensor2humidity = pduadd(".1.3.6.1.4.1.17420.1.2.8.1", parentip);
                         string[] units = new string[] { " V", " Hz", "", " W", " VA", " kWz", " kWz" };
                         // This caption has a ninth row, PDU Current, filled by the eighth format
                         // slot below.
@@ -1395,8 +1395,8 @@ namespace WindowsFormsApplication2
                         string tempuprange1 = pduadd(".1.3.6.1.4.1.17420.1.4.47.0", parentip);
                         string humiditylowrang1 = pduadd(".1.3.6.1.4.1.17420.1.4.48.0", parentip);
                         string humidityuprange1 = pduadd(".1.3.6.1.4.1.17420.1.4.49.0", parentip);
-                        string kwcurrent = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", parentip);
-                        string kwcurrent1 = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", parentip);
+                        string warninglimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.15.0", parentip);
+                        string overloadlimit = pduadd(".1.3.6.1.4.1.17420.1.2.9.1.16.0", parentip);
                         label11.Text += String.Format("Temp.1   {0}/{1} \r\n", templowrang, tempuprange);
                         label12.Text += String.Format("Humidity.1   {0}/{1} \r\n", humiditylowrang, humidityuprange);
                         label15.Text += String.Format("Temp.2   {0}/{1} \r\n", templowrang1, tempuprange1);
@@ -1466,27 +1466,27 @@ namespace WindowsFormsApplication2
                         {
                             temp2pic.BackColor = Color.Green;
                             humiditi2pic.BackColor = Color.Green;
-                            temp2.Height = 85 - 85 * int.Parse(tempstmp) / int.Parse(tempuprange1);
-                            if (float.Parse(tempstmp) < int.Parse(templowrang1) | float.Parse(tempstmp) > int.Parse(tempuprange1))
+                            temp2.Height = 85 - 85 * int.Parse(sensor2temp) / int.Parse(tempuprange1);
+                            if (float.Parse(sensor2temp) < int.Parse(templowrang1) | float.Parse(sensor2temp) > int.Parse(tempuprange1))
                             {
                                 temp2pic.BackColor = Color.Yellow;
                                 num3++;
                             }
-                            Humidity2.Height = 85 - 85 * int.Parse(humistmp) / int.Parse(humidityuprange1);
-                            if (float.Parse(humistmp) < int.Parse(humiditylowrang1) | float.Parse(humistmp) > int.Parse(humidityuprange1))
+                            Humidity2.Height = 85 - 85 * int.Parse(sensor2humidity) / int.Parse(humidityuprange1);
+                            if (float.Parse(sensor2humidity) < int.Parse(humiditylowrang1) | float.Parse(sensor2humidity) > int.Parse(humidityuprange1))
                             {
                                 humiditi2pic.BackColor = Color.Yellow;
                                 num3++;
                             }
                             if (q == "f")
                             {
-                                label6.Text += String.Format("{0}°F \r\n", (int.Parse(tempstmp) * 9 / 5 + 32).ToString());
+                                label6.Text += String.Format("{0}°F \r\n", (int.Parse(sensor2temp) * 9 / 5 + 32).ToString());
                             }
                             else
                             {
-                                label6.Text += String.Format("{0}°C \r\n", tempstmp);
+                                label6.Text += String.Format("{0}°C \r\n", sensor2temp);
                             }
-                            label7.Text = String.Format("{0}%\r\n", humistmp);
+                            label7.Text = String.Format("{0}%\r\n", sensor2humidity);
                         }
                         else
                         {
@@ -1547,7 +1547,7 @@ namespace WindowsFormsApplication2
                                         }
                                     }
                                 }
-                                else if (kwcurrent != "N/A")
+                                else if (warninglimit != "N/A")
                                 {
                                     phase2.Visible = false;
                                     phase3.Visible = false;
@@ -1557,14 +1557,14 @@ namespace WindowsFormsApplication2
                                     TotalCurrent3image.Visible = false;
                                     pictureBox11.Visible = false;
                                     pictureBox12.Visible = false;
-                                    phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
+                                    phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                                     totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
-                                    if (allstotalCurrent * 10 > int.Parse(kwcurrent))
+                                    TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(overloadlimit);
+                                    if (allstotalCurrent * 10 > int.Parse(warninglimit))
                                     {
                                         pictureBox10.BackColor = Color.Yellow;
                                         num3++;
-                                        if (allstotalCurrent * 10 > int.Parse(kwcurrent1))
+                                        if (allstotalCurrent * 10 > int.Parse(overloadlimit))
                                         {
                                             pictureBox10.BackColor = Color.Red;
                                             num4++;
@@ -1573,7 +1573,7 @@ namespace WindowsFormsApplication2
                                 }
                             }
                         }
-                        else if (kwcurrent != "N/A")
+                        else if (warninglimit != "N/A")
                         {
                             phase2.Visible = false;
                             phase3.Visible = false;
@@ -1583,14 +1583,14 @@ namespace WindowsFormsApplication2
                             TotalCurrent3image.Visible = false;
                             pictureBox11.Visible = false;
                             pictureBox12.Visible = false;
-                            phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(kwcurrent) / 10).ToString(), (int.Parse(kwcurrent1) / 10).ToString());
+                            phase1.Text = String.Format("Device {0}/{1} \r\n", (int.Parse(warninglimit) / 10).ToString(), (int.Parse(overloadlimit) / 10).ToString());
                             totalCurrent1.Text = allstotalCurrent.ToString() + " A";
-                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(kwcurrent1);
-                            if (allstotalCurrent * 10 > int.Parse(kwcurrent))
+                            TotalCurrent1image.Height = 85 - 85 * (int)Math.Round(allstotalCurrent * 10) / int.Parse(overloadlimit);
+                            if (allstotalCurrent * 10 > int.Parse(warninglimit))
                             {
                                 pictureBox10.BackColor = Color.Yellow;
                                 num3++;
-                                if (allstotalCurrent * 10 > int.Parse(kwcurrent1))
+                                if (allstotalCurrent * 10 > int.Parse(overloadlimit))
                                 {
                                     num4++;
                                     pictureBox10.BackColor = Color.Red;
