@@ -251,6 +251,12 @@ namespace Tests
                     Assert.Equal("180", agent.Get("1.3.6.1.4.1.17420.1.2.12.2.10.0"));
                     Assert.Empty(Children(main, "rack1"));
                     Assert.Equal(new[] { "127.0.0.29", "pdu-20" }, Children(main, "rack2"));
+                    // A device that does not answer has no tooltip: the dialog is handed its label.
+                    Select(main, "rack2", 0);
+                    Click(main, "editToolStripMenuItem");
+                    dialog = Opened<deviceeditdevice>();
+                    Assert.Equal("127.0.0.29", Support.Get<Label>(dialog, "lbHostname").Text);
+                    Support.Watch(() => dialog.Close());
 
                     // Removal takes the address of the device shown by its name, and the label of the one that does not answer.
                     Select(main, "rack2", 1);
@@ -258,12 +264,13 @@ namespace Tests
                     Assert.Equal("127.0.0.29", Support.Rows("SELECT devicename FROM userinfo WHERE groupname='rack2'").Single()[0]);
                     Assert.Equal(new[] { "127.0.0.29" }, Children(main, "rack2"));
                     Select(main, "rack2", 0);
-                    // A status round's mail thread still waits on 127.0.0.29 when the removal rebuilds the
-                    // tree: the rebuild stops it before it marks a node that is gone (which ends the program).
+                    // A status round's mail threads may still wait on 127.0.0.29 when the removal rebuilds the
+                    // tree: the rebuild ends them all before one marks a node that is gone (which ends the program).
                     Support.Call(main, "timer2_Tick", main, EventArgs.Empty);
-                    var mail = Support.Get<System.Threading.Thread>(main, "starsendemail");
+                    var mail = Support.Get<List<System.Threading.Thread>>(main, "statusthreads").ToList();
+                    Assert.NotEmpty(mail);
                     Assert.Equal(new[] { "Do you really wnat to delete :127.0.0.29" }, Click(main, "removeSelectDeviceToolStripMenuItem", DialogResult.Yes));
-                    Assert.True(mail.Join(1000));
+                    Assert.DoesNotContain(mail, t => t.IsAlive);
                     Assert.Equal("", Support.Rows("SELECT devicename FROM userinfo WHERE groupname='rack2'").Single()[0]);
                     Assert.Empty(Children(main, "rack2"));
                     Assert.True(Timers(main));
@@ -432,6 +439,8 @@ namespace Tests
             {
                 Database();
                 Group("rack1", "127.0.0.24");
+                // 127.0.0.29 does not answer: the tree shows its address.
+                Group("rack2", "127.0.0.29");
                 Community("127.0.0.24", "private");
                 using (var agent = new Agent("127.0.0.24", "outlet"))
                 {
@@ -453,6 +462,19 @@ namespace Tests
                     Assert.Equal(new[] { "Do you really wnat to delete :pdu-24" }, Click(user, "removeSelectDeviceToolStripMenuItem", DialogResult.Yes));
                     Assert.Equal("", Support.Rows("SELECT devicename FROM userinfo WHERE groupname='rack1'").Single()[0]);
                     Assert.Empty(Children(user, "rack1"));
+
+                    // Edit Device hands the dialog the label of a device that does not answer; closing it
+                    // rebuilds the tree, which first ends every mail thread of the status round.
+                    Select(user, "rack2", 0);
+                    Click(user, "editToolStripMenuItem");
+                    var dialog = Opened<deviceeditdevice>();
+                    Assert.Equal("127.0.0.29", Support.Get<Label>(dialog, "lbHostname").Text);
+                    Support.Call(user, "timer2_Tick", user, EventArgs.Empty);
+                    var mail = Support.Get<List<System.Threading.Thread>>(user, "statusthreads").ToList();
+                    Assert.NotEmpty(mail);
+                    Support.Watch(() => dialog.Close());
+                    Assert.DoesNotContain(mail, t => t.IsAlive);
+                    Assert.Equal(new[] { "127.0.0.29" }, Children(user, "rack2"));
                 }
             });
         }

@@ -394,6 +394,17 @@ namespace Tests
                     Range(f, "dateTimePicker8", "dateTimePicker9", "2023/02/05", "2023/02/10");
                     Click(f, "button11");
                     Assert.Equal(Span(6, 7, true), Cells(f, "dataGridView5", 1));
+
+                    // As in Access, a page's TOP keeps the events that tie with its last one: with three at
+                    // stamp 15, page 1 holds all three and page 2 starts after them.
+                    Support.Sql(Event(15));
+                    Support.Sql(Event(15));
+                    Range(f, "dateTimePicker8", "dateTimePicker9", "2023/01/01", "2023/12/31");
+                    Choose(f, "comboBox3", "ALL");
+                    Choose(f, "comboBox3", "10");
+                    AssertPage(f, "1", "3", "dataGridView5", 0, Span(15, 24, true).Concat(new[] { Times[15], Times[15] }).ToArray());
+                    Click(f, "button14");
+                    AssertPage(f, "2", "3", "dataGridView5", 0, Span(5, 14, true));
                 });
             });
         }

@@ -239,6 +239,7 @@ namespace WindowsFormsApplication2
 		/// </summary>
 		private void timer2_Tick(object sender, EventArgs e)
 		{
+			statusthreads.RemoveAll(statusthread => !statusthread.IsAlive);
 			// The previous totals are summed into sumstatu before the labels are reset. This order
 			// matters, since after the reset the labels read zero.
 			sumstatu = int.Parse(normal.Text) + int.Parse(warninglable.Text) + int.Parse(criticallable.Text);
@@ -319,7 +320,9 @@ namespace WindowsFormsApplication2
 									// The alert mail runs on its own thread. Its argument is one
 									// string: "ip,groupIndex,indexInGroup,overallIndex".
 									ParameterizedThreadStart start = sendemail;
-									new Thread(start).Start(ip + "," + indexnum.ToString() + "," + indexjj.ToString() + "," + alljj.ToString());
+									Thread statusthread = new Thread(start);
+									statusthread.Start(ip + "," + indexnum.ToString() + "," + indexjj.ToString() + "," + alljj.ToString());
+									statusthreads.Add(statusthread);
 								}
 								catch (Exception)
 								{

@@ -597,7 +597,8 @@ namespace WindowsFormsApplication2
                     db2.TopLevel = true;
                     // This assumes SelectedNode and its Parent are non-null, which the level check
                     // is relied on to ensure.
-                    db2.TextBoxMsg = this.treeView1.SelectedNode.ToolTipText.ToString() + "," + this.treeView1.SelectedNode.Parent.Text;
+                    // The address is the node's tooltip, or its label when the device did not answer.
+                    db2.TextBoxMsg = (this.treeView1.SelectedNode.ToolTipText != "" ? this.treeView1.SelectedNode.ToolTipText : this.treeView1.SelectedNode.Text) + "," + this.treeView1.SelectedNode.Parent.Text;
                     db2.Show();
                     // The handler is attached after Show, which works because Show does not block.
                     db2.FormClosed += new FormClosedEventHandler(form1_Load);

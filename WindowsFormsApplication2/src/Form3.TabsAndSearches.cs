@@ -1766,6 +1766,7 @@ namespace WindowsFormsApplication2
             
             timer1.Enabled = false;
             timer2.Enabled = false;
+            endstatusthreads();
 
 
             // iprow counts devices across all groups, and indexrow counts them within the current

@@ -30,6 +30,8 @@ namespace WindowsFormsApplication2
         int num3 = 0;
         int num4 = 0;
         Thread threadpduinfo;
+        // The email threads of the status rounds, started by timer2_Tick.
+        List<Thread> statusthreads = new List<Thread>();
         int sccess = 2;
         string ip = "";
         string pduname = "PDU";
@@ -393,6 +395,20 @@ namespace WindowsFormsApplication2
         }
 
         /// <summary>
+        /// Ends every status round's email thread still running. They mark the tree nodes by the
+        /// positions they were given, which a rebuild of the tree changes.
+        /// </summary>
+        private void endstatusthreads()
+        {
+            foreach (Thread statusthread in statusthreads)
+            {
+                statusthread.Abort();
+                statusthread.Join();
+            }
+            statusthreads.Clear();
+        }
+
+        /// <summary>
         /// Rebuilds the whole device tree from the database and re-reads the poll period. The menu
         /// forms also wire this handler to FormClosed, so it runs again each time one of those
         /// forms closes. Both timers are switched on first, and the period row read at the end then
@@ -402,7 +418,7 @@ namespace WindowsFormsApplication2
         {
             try
             {
-                
+                endstatusthreads();
 
                 timer1.Enabled = true;
                 timer2.Enabled = true;

@@ -35,6 +35,7 @@ namespace WindowsFormsApplication2
             }
             timer1.Enabled = false;
             timer2.Enabled = false;
+            endstatusthreads();
             int iprow=0;
             staracc = "0";
             string PDUname = "";

@@ -259,6 +259,7 @@ namespace WindowsFormsApplication2
                 {
                     starsendemail.Abort();
                 }
+            statusthreads.RemoveAll(statusthread => !statusthread.IsAlive);
 
             // The previous round's total of healthy, warning and critical units is saved before
             // the counters reset. Unreachable units are not in this total.
@@ -349,6 +350,7 @@ namespace WindowsFormsApplication2
                                     // The thread argument is one comma-joined string: ip, group
                                     // index, index in group, overall index.
                                     starsendemail.Start(ip + "," + indexnum.ToString() + "," + indexjj.ToString() + "," + alljj.ToString());
+                                    statusthreads.Add(starsendemail);
                                 }
                                 catch (Exception)
                                 {

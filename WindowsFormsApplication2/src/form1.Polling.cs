@@ -111,8 +111,9 @@ namespace WindowsFormsApplication2
             deviceeditdevice deviceeditdevicexx = new deviceeditdevice();
             deviceeditdevicexx.TopLevel = true;
             // The dialog receives "device address,parent text" as one comma-joined string; the
-            // address is the node's tooltip, as its label may be the device's name.
-            deviceeditdevicexx.TextBoxMsg = treeView1.SelectedNode.ToolTipText.ToString()+ "," + treeView1.SelectedNode.Parent.Text; 
+            // address is the node's tooltip, as its label may be the device's name, or the label
+            // of a device that did not answer and so has no tooltip.
+            deviceeditdevicexx.TextBoxMsg = (treeView1.SelectedNode.ToolTipText != "" ? treeView1.SelectedNode.ToolTipText : treeView1.SelectedNode.Text) + "," + treeView1.SelectedNode.Parent.Text;
             deviceeditdevicexx.Show();
             deviceeditdevicexx.FormClosed += new FormClosedEventHandler(form1_Load);
         }

@@ -275,6 +275,8 @@ namespace WindowsFormsApplication2
         private ContextMenuStrip contextMenuStrip4;
         private ToolStripMenuItem exitToolStripMenuItem1;
         Thread starsendemail;
+        // The email threads of the status rounds, started by timer2_Tick.
+        List<Thread> statusthreads = new List<Thread>();
 
         public form1()
         {
@@ -312,16 +314,25 @@ namespace WindowsFormsApplication2
             help.Show();
         }
 
+        /// <summary>
+        /// Ends every status round's email thread still running. They mark the tree nodes by the
+        /// positions they were given, which a rebuild of the tree changes.
+        /// </summary>
+        private void endstatusthreads()
+        {
+            foreach (Thread statusthread in statusthreads)
+            {
+                statusthread.Abort();
+                statusthread.Join();
+            }
+            statusthreads.Clear();
+        }
+
         private void form1_Load(object sender, EventArgs e)
         {
             try
             {
-                // As at each status round, an email thread still running is aborted: it marks the
-                // tree nodes by their positions, which the rebuild below changes.
-                if (starsendemail != null && starsendemail.IsAlive)
-                {
-                    starsendemail.Abort();
-                }
+                endstatusthreads();
                 
 
                 timer1.Enabled = true;

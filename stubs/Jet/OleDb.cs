@@ -1,7 +1,8 @@
 // Stand-in for the Access (Jet OLE DB 4.0) engine: the System.Data.OleDb classes the PDU Manager calls,
 // keeping the data in SQLite through Mono.Data.Sqlite (Mono's own OleDb classes throw NotImplementedException).
 // "Data Source=C:\pdu.mdb" is the file $JET_DRIVES/C/pdu.mdb (JET_DRIVES defaults to the home folder).
-// The Access SQL the code sends is rewritten for SQLite: TOP n -> LIMIT n, month(x) on 'yyyy/MM/dd ...'
+// The Access SQL the code sends is rewritten for SQLite: TOP n -> LIMIT n (with the rows that tie with the
+// n-th where an ORDER BY follows), month(x) on 'yyyy/MM/dd ...'
 // text, and ? parameters bound by position in the order added (names ignored).
 using System.Collections.Generic;
 using System.IO;
@@ -128,21 +129,6 @@ namespace System.Data.OleDb
             if (Connection == null || Connection.sqlite == null)
                 throw new InvalidOperationException("The command needs an open and available Connection.");
             string sql = Regex.Replace(CommandText, @"\bmonth\s*\(([^()]*)\)", "CAST(substr($1,6,2) AS INTEGER)", RegexOptions.IgnoreCase);
-            Match top;
-            while ((top = Regex.Match(sql, @"\bselect\s+top\s+(\d+)\s*", RegexOptions.IgnoreCase)).Success)
-            {
-                // LIMIT goes at the end of this SELECT: the end of the text or the ')' closing its subquery.
-                int end = top.Index, depth = 0;
-                while (end < sql.Length && depth >= 0)
-                {
-                    if (sql[end] == '(') depth++;
-                    else if (sql[end] == ')') depth--;
-                    end++;
-                }
-                if (depth < 0) end--;
-                sql = sql.Substring(0, top.Index) + "SELECT " + sql.Substring(top.Index + top.Length, end - top.Index - top.Length)
-                    + " LIMIT " + top.Groups[1].Value + sql.Substring(end);
-            }
             SqliteCommand c = Connection.sqlite.CreateCommand();
             StringBuilder text = new StringBuilder();
             bool quoted = false;
@@ -163,7 +149,42 @@ namespace System.Data.OleDb
                 c.Parameters.Add(new SqliteParameter("@p" + n, Parameters.values[n]));
                 n++;
             }
-            c.CommandText = text.ToString();
+            // Parameters first: a TOP with ORDER BY below repeats its FROM part, and each copy of a
+            // parameter binds the same value.
+            sql = text.ToString();
+            Match top;
+            while ((top = Regex.Match(sql, @"\bselect\s+top\s+(\d+)\s*", RegexOptions.IgnoreCase)).Success)
+            {
+                // LIMIT goes at the end of this SELECT: the end of the text or the ')' closing its subquery.
+                int end = top.Index, depth = 0;
+                while (end < sql.Length && depth >= 0)
+                {
+                    if (sql[end] == '(') depth++;
+                    else if (sql[end] == ')') depth--;
+                    end++;
+                }
+                if (depth < 0) end--;
+                string body = sql.Substring(top.Index + top.Length, end - top.Index - top.Length);
+                string limit = top.Groups[1].Value;
+                // As in Access, TOP n with an ORDER BY keeps every row that ties with the n-th: the
+                // limit is the count of rows ranked n or better. FROM and ORDER BY are found outside
+                // the parentheses of subqueries.
+                StringBuilder outer = new StringBuilder(body);
+                depth = 0;
+                for (int i = 0; i < outer.Length; i++)
+                {
+                    if (body[i] == '(') depth++;
+                    if (depth > 0) outer[i] = ' ';
+                    if (body[i] == ')') depth--;
+                }
+                Match order = Regex.Match(outer.ToString(), @"\border\s+by\b", RegexOptions.IgnoreCase | RegexOptions.RightToLeft);
+                Match from = Regex.Match(outer.ToString(), @"\bfrom\b", RegexOptions.IgnoreCase);
+                if (order.Success && from.Success && from.Index < order.Index)
+                    limit = "(SELECT COUNT(*) FROM (SELECT RANK() OVER (ORDER BY " + body.Substring(order.Index + order.Length)
+                        + ") AS jet_rank " + body.Substring(from.Index, order.Index - from.Index) + ") WHERE jet_rank <= " + limit + ")";
+                sql = sql.Substring(0, top.Index) + "SELECT " + body + " LIMIT " + limit + sql.Substring(end);
+            }
+            c.CommandText = sql;
             return c;
         }
     }
